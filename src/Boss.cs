@@ -1,0 +1,1127 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using FMOD.Studio;
+using System.Runtime.CompilerServices;
+
+namespace ScourgeBringer
+{
+	internal sealed partial class Boss : IEnemy
+	{
+		#region Constants
+
+		public const int IconSize = 48;
+
+		#endregion
+
+		#region Fields
+
+		private string _name;
+		public bool IsBoss { [MethodImpl(MethodImplOptions.NoInlining)] get { return true; } }
+		public EnemySize Size { [MethodImpl(MethodImplOptions.NoInlining)] get { return EnemySize.Boss; } }
+		public HitSource HitSource { [MethodImpl(MethodImplOptions.NoInlining)] get { return HitSource.Normal; } }
+		public float ExtremeTorqueDamage { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hp; } }
+		public float ExtremeTorqueProgress { [MethodImpl(MethodImplOptions.NoInlining)] get { return _extrmeTorqueProgress; } }
+		public string Name { [MethodImpl(MethodImplOptions.NoInlining)] get { return _name; } }
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public Boss()
+		{
+
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ReactToExplosion()
+		{
+
+		}
+
+		#endregion
+
+		#region External properties
+
+		private int _catalogId;
+		public int CatalogID { [MethodImpl(MethodImplOptions.NoInlining)] get { return _catalogId; } }
+		public bool IsAltPhase { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isAltPhase; } }
+
+		private int _textureId;
+		private int _bestiaryOrder;
+		private int _bestiaryOffsetX;
+		private int _bestiaryOffsetY;
+		public int BestiaryOrder { [MethodImpl(MethodImplOptions.NoInlining)] get { return _bestiaryOrder; } }
+		public bool HideFromBestiary { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+
+		public float Life { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hp; } }
+
+		public float BulletResistance { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0.0f; } }
+		public int Money { [MethodImpl(MethodImplOptions.NoInlining)] get { return _money; } }
+		public float Fury { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0.0f; } }
+		public EnemyFamily Family { [MethodImpl(MethodImplOptions.NoInlining)] get { return _family; } }
+
+		private float _timeBeforeUIAppears;
+		private float _musicStartTime;
+		private int _outroSprayFrames;
+		private float _altTimeBeforeUIAppears;
+		private float _altMusicStartTime;
+		public float TimeBeforeBossUIAppears { [MethodImpl(MethodImplOptions.NoInlining)] get { return _timeBeforeUIAppears; } }
+		public float MusicStartTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return _musicStartTime; } }
+		public int OutroSprayFrames { [MethodImpl(MethodImplOptions.NoInlining)] get { return _outroSprayFrames; } }
+
+		public Vector2 Position
+		{
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			set
+			{
+
+			}
+		}
+
+		private float _rotation;
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Load(BinaryReader reader, int catalogId)
+		{
+
+		}
+
+		private BossPart[] _parts;
+		private BossPart[] _partsById;
+		public BossPart[] Parts { [MethodImpl(MethodImplOptions.NoInlining)] get { return _parts; } }
+
+		private BossPart[] _partsByDrawingOrder;
+		private Animation[] _animations;
+		private int _currentAnimation;
+		private float _animationRotation;
+		private float _drawingRotation;
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void LoadAssets()
+		{
+			_timeBeforeUIAppears = 0.0f;
+
+			if (_animations != null)
+			{
+				int i, count = _animations.Length;
+				for (i = 0; i < count; i++)
+					_animations[i].LoadAssets();
+			}
+
+			if (_parts != null)
+			{
+				int i, count = _parts.Length;
+				for (i = 0; i < count; i++)
+					_parts[i].LoadAssets();
+			}
+		}
+
+		public BossPart[] PartsById { [MethodImpl(MethodImplOptions.NoInlining)] get { return _partsById; } }
+		private float _currentSwordDamageModTime;
+		private float _currentTranquilizingTime;
+		private const float _modGlowTime = 0.08f;
+		private int _currentGlowFrame;
+		private float _currentGlowTime;
+		private bool _currentGlowDirection;
+		private const float _modParticleTime = 0.3f;
+		private float _currentModParticleTime;
+		private const float _tranquilizedFrameTime = 0.05f;
+		private float _currentTranquilizedFrameTime;
+		private int _currentTranquilizedFrame;
+		private BulletEmitter[] _weapons;
+		private BulletEmitter[] _weaponsById;
+		public BulletEmitter[] WeaponsById { [MethodImpl(MethodImplOptions.NoInlining)] get { return _weaponsById; } }
+		private BossSequence[][] _fireSequences;
+		private ParticleEmitter[] _particleEmitters;
+		private ParticleEmitter[] _particleEmittersById;
+		public ParticleEmitter[] ParticleEmittersById { [MethodImpl(MethodImplOptions.NoInlining)] get { return _particleEmittersById; } }
+		private BossSequence[][] _particleSequences;
+		private BossCollider[] _weakSpotColliders;
+		private BossCollider[] _attackColliders;
+		private BossCollider[] _collidersById;
+		public BossCollider[] CollidersById { [MethodImpl(MethodImplOptions.NoInlining)] get { return _collidersById; } }
+		private RectangleCollider _wallCollider;
+		private BossSequence[][] _colliderSequences;
+		private BossSequence[] _smashableSequences;
+		private int _lastRandomZoningID;
+		private int _lastRandomZoningZoneID;
+		private BossSound[] _sounds;
+		private BossSequence[][] _soundSequences;
+		private SoundEvent _getHitSound;
+		private SoundEvent _hpWarningSound;
+		/// <summary>
+		/// Builds the per-animation lookup tables from the loaded sequences. Each outer array has
+		/// one slot per animation and each inner array has one slot per sequence, so index j
+		/// matches GetSequence(j). Slots of other types stay null, and an animation with no
+		/// matching sequence keeps a null inner array.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void InitIds()
+		{
+			int i;
+
+			if (_parts != null)
+			{
+				// A part with DrawingPriority -1 is left out of the drawing order. Otherwise its
+				// priority is its slot, so priorities must be unique and below the part count.
+				for (i = 0; i < _parts.Length; i++)
+					if (_parts[i].DrawingPriority != -1)
+					{
+						if (_partsByDrawingOrder == null)
+							_partsByDrawingOrder = new BossPart[_parts.Length];
+						_partsByDrawingOrder[_parts[i].DrawingPriority] = _parts[i];
+					}
+
+				BuildPartsById(new List<BossPart>());
+			}
+
+			if (_animations != null)
+			{
+				for (i = 0; i < _animations.Length; i++)
+				{
+					int j, count = _animations[i].SequenceCount;
+					for (j = 0; j < count; j++)
+						if (_animations[i].GetSequence(j).FirstFrameType == BossSequenceItemType.Fire)
+						{
+							if (_fireSequences == null)
+								_fireSequences = new BossSequence[_animations.Length][];
+							BossSequence[] seqs = _fireSequences[i];
+							if (seqs == null)
+							{
+								_fireSequences[i] = new BossSequence[count];
+								seqs = _fireSequences[i];
+							}
+							seqs[j] = _animations[i].GetSequence(j);
+						}
+				}
+			}
+
+			_particleSequences = new BossSequence[_animations.Length][];
+
+			for (i = 0; i < _animations.Length; i++)
+			{
+				int j, count = _animations[i].SequenceCount;
+				for (j = 0; j < count; j++)
+					if (_animations[i].GetSequence(j).FirstFrameType == BossSequenceItemType.Particle)
+					{
+						BossSequence[] seqs = _particleSequences[i];
+						if (seqs == null)
+						{
+							_particleSequences[i] = new BossSequence[count];
+							seqs = _particleSequences[i];
+						}
+						seqs[j] = _animations[i].GetSequence(j);
+					}
+			}
+
+			// Only emitters that have an id are exposed by id, so ParticleEmittersCount counts
+			// these and not every emitter.
+			if (_particleEmitters != null)
+			{
+				List<ParticleEmitter> particle = new List<ParticleEmitter>();
+				for (i = 0; i < _particleEmitters.Length; i++)
+					if (_particleEmitters[i].HasId)
+						particle.Add(_particleEmitters[i]);
+				_particleEmittersById = particle.ToArray();
+			}
+
+			// Named weak-spot colliders are listed first and named attack colliders after them,
+			// and colliders with a null name get no id. _attackColliders must be non-null whenever
+			// _weakSpotColliders is.
+			if (_weakSpotColliders != null)
+			{
+				List<BossCollider> particle = new List<BossCollider>();
+				for (i = 0; i < _weakSpotColliders.Length; i++)
+					if (_weakSpotColliders[i].Name != null)
+						particle.Add(_weakSpotColliders[i]);
+				for (i = 0; i < _attackColliders.Length; i++)
+					if (_attackColliders[i].Name != null)
+						particle.Add(_attackColliders[i]);
+				_collidersById = particle.ToArray();
+			}
+
+			_colliderSequences = new BossSequence[_animations.Length][];
+
+			for (i = 0; i < _animations.Length; i++)
+			{
+				int j, count = _animations[i].SequenceCount;
+				for (j = 0; j < count; j++)
+				{
+					BossSequenceItemType type = _animations[i].GetSequence(j).FirstFrameType;
+					if (type == BossSequenceItemType.WeakspotCollider ||
+						type == BossSequenceItemType.AttackCollider ||
+						type == BossSequenceItemType.WallCollider)
+					{
+						BossSequence[] seqs = _colliderSequences[i];
+						if (seqs == null)
+						{
+							_colliderSequences[i] = new BossSequence[count];
+							seqs = _colliderSequences[i];
+						}
+						seqs[j] = _animations[i].GetSequence(j);
+					}
+				}
+			}
+
+			// Only the first wall-collider sequence of each animation is kept. Animations without
+			// one leave a null slot.
+			if (_wallCollider != null)
+			{
+				_smashableSequences = new BossSequence[_colliderSequences.Length];
+				int j, count = _smashableSequences.Length;
+				for (i = 0; i < count; i++)
+				{
+					if (_colliderSequences[i] == null)
+						continue;
+
+					int sequenceCount = _colliderSequences[i].Length;
+					for (j = 0; j < sequenceCount; j++)
+						if (_colliderSequences[i][j] != null && _colliderSequences[i][j].FirstFrameType == BossSequenceItemType.WallCollider)
+						{
+							_smashableSequences[i] = _colliderSequences[i][j];
+							break;
+						}
+				}
+			}
+
+			if (_sounds != null)
+			{
+				_soundSequences = new BossSequence[_animations.Length][];
+				for (i = 0; i < _animations.Length; i++)
+				{
+					int j, count = _animations[i].SequenceCount;
+					for (j = 0; j < count; j++)
+						if (_animations[i].GetSequence(j).FirstFrameType == BossSequenceItemType.Sound)
+						{
+							BossSequence[] seqs = _soundSequences[i];
+							if (seqs == null)
+							{
+								_soundSequences[i] = new BossSequence[count];
+								seqs = _soundSequences[i];
+							}
+							seqs[j] = _animations[i].GetSequence(j);
+						}
+				}
+			}
+
+			_getHitSound = SoundManager.LoadEvent("Extremus/GetHit");
+			_hpWarningSound = SoundManager.LoadEvent("Extremus/HPWarning");
+		}
+
+		public BossSound[] Sounds { [MethodImpl(MethodImplOptions.NoInlining)] get { return _sounds; } }
+
+		/// <summary>
+		/// Resolves each entry of the last attack table's AnimationID to an index into _animations
+		/// by comparing it with animation names. It throws InvalidOperationException if any entry
+		/// has no match, so bad data fails at load and not mid-fight.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void InitAttackID()
+		{
+			if (_attackTable == null)
+				return;
+
+			_attackAnimationID = new int[_attackTable[_attackTable.Length - 1].AnimationID.Length];
+			bool found = false;
+			for (int i = 0; i < _attackAnimationID.Length; i++)
+			{
+				found = false;
+				for (int j = 0; j < _animations.Length; j++)
+					if (_animations[j].Name == _attackTable[_attackTable.Length - 1].AnimationID[i])
+					{
+						_attackAnimationID[i] = j;
+						found = true;
+						break;
+					}
+				if (!found)
+					throw new InvalidOperationException();
+			}
+		}
+
+		public int ParticleEmittersCount { [MethodImpl(MethodImplOptions.NoInlining)] get { return _particleEmittersById.Length; } }
+		public int CollidersCount { [MethodImpl(MethodImplOptions.NoInlining)] get { return _collidersById.Length; } }
+		public int WeaponsCount { [MethodImpl(MethodImplOptions.NoInlining)] get { return _weaponsById.Length; } }
+		public int PartsCount { [MethodImpl(MethodImplOptions.NoInlining)] get { return _partsById.Length; } }
+
+		/// <summary>
+		/// Every animation is rewound, not only the chosen one. Parts get the same id, so each part
+		/// needs an animation at every boss animation index.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void PlayAnimation(int id)
+		{
+			_currentAnimation = id;
+
+			if (_animations != null)
+				for (int i = 0; i < _animations.Length; i++)
+					_animations[i].Reset(0);
+
+			if (_parts != null)
+				for (int i = 0; i < _parts.Length; i++)
+					_parts[i].PlayAnimation(id);
+		}
+
+		private int _introAnimation;
+		private int _stunAnimation;
+		private int _altStunAnimation;
+		private int _outroAnimation;
+		private int _phaseTransitionAnimation;
+
+		private int _nextAttackAnimation;
+		private int _previousAttackAnimation;
+
+		private int _animationsSinceLastStunnable;
+		private const int _maxNonStunnableAnimations = 7;
+
+		private int _currentRepeatedAnimation;
+		private int _remainingRepeatedAnimationCount;
+
+		private int _remainingIdleRepeatCount;
+		private int _nextRemainingIdleRepeatCount;
+
+		private float _nextAnimationTransitionTime;
+		private float _currentAnimationTransitionTime;
+
+		private bool _hasFirstAttacked;
+		private float _playerFollowTime;
+
+		private BossAttackTable[] _attackTable;
+		private BossAttackTable[] _altAttackTable;
+
+		private int[] _attackAnimationID;
+
+		private int _initialHP;
+		private int _altInitialHP;
+		private float _hp;
+		private bool _hasExploded;
+		private EnemyFamily _family;
+		private int _money;
+		private bool _smashResist;
+		private bool _altSmashResist;
+
+		private const float _shakeHitTime = 0.65f;
+		private const float _shakeHitForce = 10.5f;
+		private float _currentShakeHitTime;
+
+		private const float _hitBlinkTime = 0.2f;
+		private float _currentHitBlinkTime;
+		private int _currentHitBlinkFrame;
+		private float _currentHitBlinkFrameTime;
+		private const float _hitBlinkFrameTime = 0.1f;
+		private const float _timeBeforeNextBlink = 0.4f;
+		private float _currentTimeBeforeNextBlink;
+
+		private uint _lastSlashHitId;
+		private uint _lastPoundSlashHitId;
+		private uint _lastDashHitId;
+		private uint _lastSmashHitId;
+		private uint _lastExplosionId;
+
+		private const float _laserHitCooldown = 0.1f;
+		private float _currentLaserHitCooldown;
+
+		private float _currentForcedHitDirectionTime;
+		private float _forcedHitSpeed;
+		private bool _skipOneSmashHitForceFrame;
+		private const float _smashSpeedThreshold = 32.0f;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void InitGameplay(bool alive, Room room, bool fromSpawner)
+		{
+			// HP scales with GameplayManager.HPModifier and is truncated. With a modifier of 1.5
+			// this gives 3750, and 7500 for the alt phase.
+			_initialHP = (int)(2500 * GameplayManager.HPModifier);
+			_altInitialHP = (int)((2500 + 2500) * GameplayManager.HPModifier);
+			// A boss loaded as not alive starts at 0 HP and already counts as exploded.
+			_hp = alive ? _initialHP : 0;
+			_hasExploded = !alive;
+			_family = alive ? EnemyFamily.None : EnemyFamily.Extremus;
+			_money = GameplayManager.TryDropMoney(55, 225);
+
+			_smashResist = true;
+
+			_altSmashResist = true;
+
+			_currentShakeHitTime = 0.0f;
+			_isAltPhase = false;
+			_currentHitBlinkTime = 0.0f;
+			_currentHitBlinkFrame = 0;
+			_currentHitBlinkFrameTime = 0.0f;
+			_currentTimeBeforeNextBlink = 0.0f;
+			// uint.MaxValue is the no-hit-yet value for each last-hit id.
+			_lastSlashHitId = uint.MaxValue;
+			_lastPoundSlashHitId = uint.MaxValue;
+			_lastDashHitId = uint.MaxValue;
+			_lastSmashHitId = uint.MaxValue;
+			_lastExplosionId = uint.MaxValue;
+			_currentLaserHitCooldown = 0.0f;
+			_currentForcedHitDirectionTime = 0.0f;
+			_forcedHitSpeed = Player.Speed;
+			_skipOneSmashHitForceFrame = false;
+			_currentStunFrameTime = 0.0f;
+			_currentStunFrame = 0;
+			_currentStunTime = 0.0f;
+			_smashable = false;
+			_hasConcussion = false;
+			_hasRoundSlap = false;
+			_bouncedOffBoss = false;
+			_currentMarkTime = 0.0f;
+			_currentMarkFrame = 0;
+			_currentMarkFrameTime = 0.0f;
+
+			_forcedHitTimeSmash = 0.0f;
+			_forcedHitSpeedSmash = 0.0f;
+			_forceHitEasingSmash = null;
+			_forceHitEasingTypeSmash = default(EasingHelper.EasingType);
+			_forceHitReboundFactorSmash = 0.0f;
+
+			_baseStunTime = 1.5f;
+			_altBaseStunTime = 1.0f;
+
+			_currentWarningFrame = 0;
+			_currentWarningFrameTime = 0.0f;
+
+			_currentTargetFrameTime = 0.0f;
+			_currentTargetFrame = 0;
+			_specialDamageTime = 0.0f;
+
+			_currentBossMoneyTime = 0.0f;
+
+			_slashHitCount = 0;
+			_extremeTorqueDamageModifier = 0;
+			_extrmeTorqueProgress = 0.0f;
+
+			_currentBulletDamageDampener = 0;
+
+			_currentBloodParticleTime = 0.0f;
+
+			_currentReinforcementsTime = 0.0f;
+
+			if (_particleEmitters != null)
+				for (int i = _particleEmittersById.Length - 1; i >= 0; i--)
+					_particleEmittersById[i].Clear();
+
+			if (_weakSpotColliders != null)
+			{
+				for (int i = _weakSpotColliders.Length - 1; i >= 0; i--)
+				{
+					_weakSpotColliders[i].IsActive = false;
+					_weakSpotColliders[i].IsVisibleToPlayer = false;
+				}
+				for (int i = _attackColliders.Length - 1; i >= 0; i--)
+				{
+					_attackColliders[i].IsActive = false;
+					_attackColliders[i].IsVisibleToPlayer = false;
+				}
+			}
+
+			PlayAnimation(_introAnimation);
+			
+			if (_wallCollider != null)
+				_wallCollider.IsActive = false;
+
+			if (_sounds != null)
+				for (int i = _sounds.Length - 1; i >= 0; i--)
+					_sounds[i].Stop();
+
+			PlayAnimation(_introAnimation);
+			_nextAttackAnimation = -1;
+			_previousAttackAnimation = -1;
+			_animationsSinceLastStunnable = 0;
+			_currentRepeatedAnimation = 0;
+			_remainingIdleRepeatCount = 0;
+			_nextRemainingIdleRepeatCount = 0;
+			_nextAnimationTransitionTime = 0.0f;
+			_currentAnimationTransitionTime = 0.0f;
+			_hasFirstAttacked = false;
+			_playerFollowTime = 0.5f;
+
+			_nextAnimationTransitionTime = 1.0f;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void StopSounds()
+		{
+			if (_sounds != null)
+				for (int i = _sounds.Length - 1; i >= 0; i--)
+					_sounds[i].Stop();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void CheckSoundInstances()
+		{
+			if (_sounds != null)
+			{
+				int i, count = _sounds.Length;
+				for (i = 0; i < count; i++)
+					_sounds[i].CheckSoundInstance();
+			}
+		}
+
+		/// <summary>
+		/// Sets every particle, collider and sound sequence of the current animation to frame -1.
+		/// Fire sequences are not touched.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void CancelAttack()
+		{
+			if (_particleSequences != null && _particleSequences[_currentAnimation] != null)
+			{
+				for (int i = 0; i < _particleSequences[_currentAnimation].Length; i++)
+					if (_particleSequences[_currentAnimation][i] != null)
+						_particleSequences[_currentAnimation][i].SetFrame(-1);
+			}
+			if (_colliderSequences != null && _colliderSequences[_currentAnimation] != null)
+			{
+				for (int i = 0; i < _colliderSequences[_currentAnimation].Length; i++)
+					if (_colliderSequences[_currentAnimation][i] != null)
+						_colliderSequences[_currentAnimation][i].SetFrame(-1);
+			}
+			if (_soundSequences != null && _soundSequences[_currentAnimation] != null)
+			{
+				for (int i = 0; i < _soundSequences[_currentAnimation].Length; i++)
+					if (_soundSequences[_currentAnimation][i] != null)
+						_soundSequences[_currentAnimation][i].SetFrame(-1);
+			}
+		}
+
+		/// <summary>
+		/// A living boss loses smash resistance in both phases and its UI delay becomes one second.
+		/// An exploded boss bounces the player off instead. In both cases the current attack is
+		/// cancelled.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void PrepareSpecial()
+		{
+			if (!_hasExploded)
+			{
+				_altSmashResist = false;
+				_smashResist = false;
+				_timeBeforeUIAppears = 1.0f;
+			}
+			else
+				BounceOffFromBoss();
+
+			CancelAttack();
+		}
+
+		/// <summary>
+		/// Switches UI and music timing to the alt values and hides every part. Leaving the alt
+		/// phase copies the alt stun time, HP ceiling and attack table into the primary fields, so
+		/// they stay in effect from then on.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void FinishSpecial(float delayDamage)
+		{
+			_timeBeforeUIAppears = _altTimeBeforeUIAppears;
+			_musicStartTime = _altMusicStartTime;
+
+			foreach (BossPart part in _parts)
+				part.IsHidden = true;
+
+			if (_isAltPhase)
+			{
+				_isAltPhase = false;
+
+				_baseStunTime = _altBaseStunTime;
+
+				_initialHP = _altInitialHP;
+
+				_attackTable = _altAttackTable;
+			}
+
+			if (_weapons != null)
+				for (int i = _weapons.Length - 1; i >= 0; i--)
+				{
+					if (_weapons[i] == null)
+						continue;
+					_weapons[i].IsEmitting = false;
+				}
+
+			if (_particleEmitters != null)
+				for (int i = _particleEmitters.Length - 1; i >= 0; i--)
+				{
+					if (_particleEmitters[i] == null)
+						continue;
+					_particleEmitters[i].IsEmitting = false;
+				}
+
+			// Boss music is stopped even when it overrides other music. Any other track is
+			// replaced by Music.None.
+			if (Level.CurrentMusic == Music.BossExtremus)
+				Level.StopMusicDespiteOverride();
+			else
+				Level.PlayMusic(Music.None);
+
+			CancelAttack();
+			PlayAnimation(_outroAnimation);
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void HitBySpecial()
+		{
+			CancelAttack();
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void BounceOffEnemies()
+		{
+
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void BounceOffFromBoss()
+		{
+
+		}
+
+		#endregion
+
+		#region Information
+
+		public bool HasBouncedOffBoss { [MethodImpl(MethodImplOptions.NoInlining)] get { return _bouncedOffBoss; } }
+		public bool IsSmashed { [MethodImpl(MethodImplOptions.NoInlining)] get { return _smashable; } }
+
+		private float _baseStunTime;
+		private float _altBaseStunTime;
+
+		private const float _stunFrameTime = 0.08f;
+		private float _currentStunFrameTime;
+		private int _currentStunFrame;
+		private float _currentStunTime;
+
+		private bool _smashable;
+		private bool _hasConcussion;
+		private bool _hasRoundSlap;
+		private bool _bouncedOffBoss;
+
+		private float _currentMarkTime;
+		private int _currentMarkFrame;
+		private const float _markFrameTime = 0.05f;
+		private float _currentMarkFrameTime;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Mark()
+		{
+			_currentMarkTime = 1.0f;
+			_currentMarkFrame = 0;
+			_currentMarkFrameTime = 0;
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ShakeHit()
+		{
+			_currentShakeHitTime = 0.65f;
+		}
+
+		/// <summary>
+		/// Stuns the boss with the stun animation of the current phase. Coming from a non-stun
+		/// animation, the idle repeat count gets one extra and an interrupted attack is set to
+		/// repeat once. A stun while already stunned keeps the plain count.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Concussion()
+		{
+			if (_currentAnimation != _stunAnimation && _currentAnimation != _altStunAnimation)
+			{
+				_remainingIdleRepeatCount = _nextRemainingIdleRepeatCount + 1;
+				_remainingRepeatedAnimationCount = _attackAnimationID.Contains(_currentAnimation) ? 1 : 0;
+			}
+			else
+				_remainingIdleRepeatCount = _nextRemainingIdleRepeatCount;
+
+			// Parts are switched directly, not through PlayAnimation, so the boss's other
+			// animations are not rewound.
+			_currentAnimation = _isAltPhase ? _altStunAnimation : _stunAnimation;
+			if (_parts != null)
+				for (int i = _parts.Length - 1; i >= 0; i--)
+					_parts[i].PlayAnimation(_isAltPhase ? _altStunAnimation : _stunAnimation);
+
+			_currentStunTime = _isAltPhase ? _altBaseStunTime : _baseStunTime;
+			_currentStunFrame = 0;
+			_currentStunFrameTime = 0;
+
+			_currentHitBlinkTime = 0.0f;
+			_currentHitBlinkFrame = 0;
+			_currentHitBlinkFrameTime = 0.0f;
+
+			if (_wallCollider != null)
+			{
+				_wallCollider.IsActive = false;
+				if (_colliderSequences[_currentAnimation] != null)
+					for (int i = _colliderSequences[_currentAnimation].Length - 1; i >= 0; i--)
+						if (_colliderSequences[_currentAnimation][i] != null && _colliderSequences[_currentAnimation][i].FirstFrameType == BossSequenceItemType.WallCollider)
+							_colliderSequences[_currentAnimation][i].SetFrame(-1);
+			}
+			if (_weakSpotColliders != null)
+				for (int i = _weakSpotColliders.Length - 1; i >= 0; i--)
+				{
+					_weakSpotColliders[i].IsActive = false;
+					_attackColliders[i].IsActive = false;
+					_weakSpotColliders[i].IsVisibleToPlayer = false;
+					_attackColliders[i].IsVisibleToPlayer = false;
+				}
+			if (_particleEmitters != null)
+				for (int i = _particleEmitters.Length - 1; i >= 0; i--)
+					_particleEmitters[i].IsEmitting = false;
+			if (_weapons != null)
+				for (int i = _weapons.Length - 1; i >= 0; i--)
+					_weapons[i].IsEmitting = false;
+
+			_currentAnimationTransitionTime = float.MaxValue;
+			_nextAnimationTransitionTime = 0;
+
+			// A stun clears the bullet damage dampener.
+			_currentBulletDamageDampener = 0.0f;
+		}
+
+		#endregion
+
+		#region Game logic
+
+		#region Bullets
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void HitByBullet(float damage, float recoil, float recoilTime, Vector2 hitDirection, bool isExplosion, bool smashed, float smashForce, uint fireID)
+		{
+			// Hits are ignored once the boss has exploded unless smashed, and in the alt phase
+			// once its smash resistance is off.
+			if (_hasExploded && !smashed || _isAltPhase && !_altSmashResist)
+				return;
+
+			// While smashable, a smash id already on cooldown makes the hit return early.
+			// Otherwise the alt phase stuns and the normal phase marks for one second. A hit while
+			// not smashable only shakes.
+			if (_smashable)
+			{
+				if (!IsSmashOnCooldown(fireID, isExplosion))
+				{
+					if (_isAltPhase)
+						Concussion();
+					else
+					{
+						_currentMarkTime = 1.0f;
+						_currentMarkFrame = 0;
+						_currentMarkFrameTime = 0;
+					}
+				}
+				else
+					return;
+			}
+			else
+				_currentShakeHitTime = 0.6f;
+
+			Player player = Player.Instance;
+
+			// Damage and push apply only while the laser cooldown is at or below 0. Every hit that
+			// gets past the early returns restarts it at 0.1 s at the end.
+			if (_currentLaserHitCooldown <= 0.0f)
+			{
+				if (!isExplosion)
+				{
+					// Bullet damage builds fractional torque progress, and only whole units come
+					// off HP. Example: progress 2.7 removes 2 HP, and the 0.7 left over is dropped
+					// to 0.
+					_extrmeTorqueProgress += damage * _extremeTorqueDamageModifier;
+					if (_extrmeTorqueProgress >= 1.0f)
+					{
+						int extremeTorqueDamage = (int)_extrmeTorqueProgress;
+						_hp -= extremeTorqueDamage;
+						GameplayManager.AddBossDamage((uint)extremeTorqueDamage);
+						_extrmeTorqueProgress = _extrmeTorqueProgress - extremeTorqueDamage;
+						if ((int)_extrmeTorqueProgress == 0)
+							_extrmeTorqueProgress = 0;
+						else
+							_extremeTorqueDamageModifier = 0;
+					}
+					else
+					{
+						// Below one unit the modifier is divided by three, and any result under 1
+						// is zeroed. Example: 2.4 becomes 0.8, then 0.
+						_extremeTorqueDamageModifier /= 3;
+						if ((int)_extremeTorqueDamageModifier == 0)
+							_extremeTorqueDamageModifier = 0;
+					}
+				}
+				else
+				{
+					// Explosion damage is scaled by GetExplosionResistance and truncated. A result
+					// of 0 or less still deals 1 when smashed. Otherwise the method returns before
+					// the cooldown is set.
+					damage *= GetExplosionResistance();
+
+					int dmg = (int)damage;
+					if (dmg <= 0)
+					{
+						if (smashed)
+							dmg = 1;
+						else
+							return;
+					}
+
+					uint dmgVar = (uint)dmg;
+					GameplayManager.AddBossDamage(dmgVar);
+					if (!_hasExploded)
+					{
+						_hp -= dmg;
+						if (_hp <= 0)
+						{
+							_hp = 1;
+						}
+						else
+							damage = 0.0f;
+					}
+					_hp -= (int)damage;
+					GameplayManager.AddBossDamage((uint)damage);
+				}
+			}
+
+			if (_currentLaserHitCooldown <= 0.0f)
+			{
+				if (!isExplosion)
+				{
+					// Recoil turns the boss by the sign of the player's Y, scaled by damage and
+					// frame time. C# % keeps the sign, so the result stays within (-2π, 2π).
+					_rotation = (_rotation + recoil * (float)Math.Sign(player.Position.Y) * damage * DeltaTime) % MathHelper.TwoPi;
+					if (!_smashable)
+					{
+						// The push time added by one hit is capped at 0.8 × DeltaTime, and the
+						// running total at 0.3 s. Example: recoilTime 0.02 and damage 5 at
+						// DeltaTime 1/60 add min(0.1, 0.0133) = 0.0133.
+						float dmg = recoilTime * damage;
+						float dmg8 = 0.8f * DeltaTime;
+
+						if (dmg > dmg8)
+							dmg = dmg8;
+
+						_currentForcedHitDirectionTime += dmg;
+						if (_currentForcedHitDirectionTime > 0.3f)
+						{
+							_currentForcedHitDirectionTime = 0.3f;
+						}
+					}
+				}
+				else
+				{
+					_rotation = (_rotation + 0.075f * (float)Math.Sign(player.Position.Y)) % MathHelper.TwoPi;
+					if (!_smashable)
+					{
+						if (isExplosion)
+						{
+							// Time and speed are set before SetEasingSmash is called. The time is
+							// then replaced by the player's recoil time for speed 32.
+							_forcedHitTimeSmash = 0.4f;
+							_forcedHitSpeedSmash = 32.0f;
+
+							SetEasingSmash(hitDirection);
+							_forcedHitTimeSmash = player.CalculateRecoilTime(32.0f);
+						}
+					}
+				}
+
+				if (!isExplosion)
+					_lastSlashHitId = fireID;
+			}
+			// The smash id is recorded even during the cooldown, so CheckSmashAnticipationDelay
+			// can match it.
+			_lastSmashHitId = fireID;
+
+			_currentLaserHitCooldown = 0.1f;
+		}
+
+		#endregion
+
+		/// <summary>
+		/// Starts a blink one 0.1 s frame in: 0.3 s remain until the next blink and 0.1 s of blink
+		/// remain.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Blink()
+		{
+			_currentTimeBeforeNextBlink = 0.4f - 0.1f;
+			_currentHitBlinkFrameTime = 0;
+			_currentHitBlinkTime = 0.2f - 0.1f;
+			_currentHitBlinkFrame = 0;
+		}
+
+		private bool _isAltPhase;
+
+		public bool IsAlive { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hp > 0; } }
+		public bool IsExploding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+		public bool HasBeenSmashedWhileExploding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+		public bool IsDisposed { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+		public bool IsHiding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+		/// <summary>
+		/// A living boss shows its parts, starts its next animation and schedules reinforcements
+		/// after 5 s scaled by GetReinforcementTimeFactor. An exploded boss plays the hide sound
+		/// and its outro.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void ForceAppear()
+		{
+			_hasFirstAttacked = false;
+			GUI.ShowBossUI();
+			GUI.Instance.EnableInput();
+			if (!_hasExploded)
+			{
+				foreach (BossPart part in _parts)
+					part.IsHidden = false;
+
+				StartNextAnimation(true);
+				_currentReinforcementsTime = 5.0f * GetReinforcementTimeFactor();
+			}
+			else
+			{
+				SoundManager.PlayLevelSound("Boss/Hide");
+				PlayAnimation(_outroAnimation);
+			}
+		}
+		public bool HasExploded { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasExploded; } }
+		public bool IsVisibleToPlayer { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerNE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerN { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerNW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerSW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerS { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVisibleToPlayerSE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool CantBeTouched { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Applies only to the smash that last hit. It lengthens the forced push by the delay and
+		/// skips one frame of push.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void CheckSmashAnticipationDelay(float delay, uint smashId)
+		{
+			if (_lastSmashHitId == smashId)
+			{
+				_forcedHitTimeSmash += delay;
+				_skipOneSmashHitForceFrame = true;
+			}
+		}
+
+		public RectangleCollider HitCollider { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public bool IsVulnerable { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public BossCollider[] BossColliders { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+		private float _forcedHitTimeSmash;
+		private float _forcedHitSpeedSmash;
+		private EasingHelper.Easing _forceHitEasingSmash;
+		private EasingHelper.EasingType _forceHitEasingTypeSmash;
+		private float _forceHitReboundFactorSmash;
+
+		private float _currentWarningFrameTime;
+		private int _currentWarningFrame;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Update(float gameTime, Player player, Room room)
+		{
+
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void UpdateTransformations()
+		{
+			if (_wallCollider != null)
+				_wallCollider.Update();
+		}
+
+		/// <summary>
+		/// Reports the boss as defeated and resets the enemy count.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private void DropMoney(Vector2 direction, int moneyAmount = 0)
+		{
+			LevelObjectGroup.NotifyBossDefeated();
+			Game.ResetEnemyCount();
+		}
+
+		public float DrawingRotation { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingRotation; } }
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition)
+		{
+
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void DrawWarning(SpriteBatch spriteBatch, Vector2 scenePosition)
+		{
+
+		}
+
+		private const float _warningFrameTime = 0.08f;
+
+		private const float _targetFrameTime = 0.05f;
+		private float _currentTargetFrameTime;
+		private int _currentTargetFrame;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void DrawSpecialTarget(SpriteBatch spriteBatch, Vector2 scenePosition, Vector2 playerAiming, Vector2 playerPosition)
+		{
+
+		}
+
+		private float _specialAttackDamage;
+		private float _specialDamageTime;
+
+		private const float _bossMoneyTime = 0.05f;
+		private float _currentBossMoneyTime;
+
+		private float _slashHitCount;
+
+		private float _extremeTorqueDamageModifier;
+		private float _extrmeTorqueProgress;
+
+		private float _currentBulletDamageDampener;
+		private const float _bulletDamageDampenerPerHit = 0.875f;
+		private const float _bulletDamageDampenerReloadSpeed = 2.0f;
+
+		private float _currentBloodParticleTime;
+		private const float _bloodThreshold = 0.75f;
+
+		private const float _minBloodTime = 0.8f;
+		private const float _maxBloodTime = 0.1f;
+
+		private float _currentReinforcementsTime;
+		private const float _minReinforcementsTime = 1.0f;
+		private const float _maxReinforcementsTime = 4.0f;
+
+		private const int _minReinforcementsWave = 0;
+		private const int _maxReinforcementsWave = 2;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void DrawGameover(SpriteBatch spriteBatch, Vector2 position)
+		{
+
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void UpdateGameover(float gameTime)
+		{
+
+		}
+
+		#endregion
+	}
+
+	/// <summary>
+	/// InitAttackID reads only the last table's AnimationID, and its length sets the size of the
+	/// boss's attack-to-animation map.
+	/// </summary>
+	internal struct BossAttackTable
+	{
+		public float HPThreshold;
+		public int[] AnimationID;
+		public float[] AnimationChanceStart;
+		public int[] AttackRepeat;
+		public int[] PostAttackIdleRepeat;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Load(BinaryReader reader)
+		{
+
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// A single shared catalog reached through Instance. The private constructor keeps outside code
+	/// from creating one.
+	/// </summary>
+	internal sealed class BossCatalog
+	{
+		public const string FileName = "BossCatalog";
+
+		private static BossCatalog _instance;
+		private Boss[] _catalog;
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private BossCatalog()
+		{
+			
+		}
+
+		public static BossCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance; } }
+
+		/// <summary>
+		/// An out-of-range index throws IndexOutOfRangeException.
+		/// </summary>
+		public Boss this[int i] { [MethodImpl(MethodImplOptions.NoInlining)] get { return _catalog[i]; } }
+		public int Count { [MethodImpl(MethodImplOptions.NoInlining)] get { return _catalog.Length; } }
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Load()
+		{
+			
+		}
+
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public void Load(BinaryReader reader)
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,11 @@
+namespace ScourgeBringer;
+
+/// <summary>
+/// SingleFrame is zero, so an unset item reads as SingleFrame.
+/// </summary>
+internal enum BossSequenceItemType
+{
+	SingleFrame,
+	Start,
+	Stop
+}

@@ -1,0 +1,11 @@
+namespace ScourgeBringer;
+
+/// <summary>
+/// None is zero, so an unset direction reads as None.
+/// </summary>
+internal enum CollisionDirection
+{
+	None,
+	X,
+	Y
+}

@@ -1,0 +1,59 @@
+using Microsoft.Xna.Framework;
+
+using MonoGameLibrary;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// Members come in families of four up to DoubleHeavyRocket, then in a group of two and a group
+	/// of three, giving Count the value 21.
+	/// </summary>
+	enum DropWeaponType : int
+	{
+		BasicShotgun,
+		StraightShotgun,
+		DoubleShotgun,
+		SurgeShotgun,
+
+		MachineGun,
+		MiniGun,
+		TripleMachineGun,
+		DoubleMinigun,
+
+		PulseLaser,
+		HeavyLaser,
+		RapidLaser,
+		DoubleHeavyLaser,
+
+		RocketLauncher,
+		MiniNuke,
+		MultiLauncher,
+		DoubleHeavyRocket,
+
+		BasicRevolver,
+		MasterRevolver,
+
+		DoubleGun,
+		AssaultRifle,
+		PizzaGun,
+
+		Count,
+	}
+
+	/// <summary>
+	/// Count equals 3 and must stay after the last real state.
+	/// </summary>
+	enum DropWeaponBackgroundAnimationState : int
+	{
+		Idle,
+		Glitch,
+		Touched,
+		Count
+	}
+
+	enum DropWeaponBackgroundType : int
+	{
+		Normal,
+		Count
+	}
+}

@@ -1,0 +1,97 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+
+namespace ScourgeBringer
+{
+    #region EnemyCatalog Class
+    /// <summary>
+    /// Singleton instance to allow matching enemies when loading them from file
+    /// </summary>
+    internal sealed class EnemyCatalog
+    {
+        #region Public Const Fields
+
+        // The file name of the per room enemies file, the same for every rooms
+        public const string FileName = "EnemyCatalog";
+
+        #endregion
+
+        #region Private Fields
+
+        // The instance of the catalog
+        private static EnemyCatalog _instance;
+
+        // The catalog itself
+        private Enemy[][] _catalog;
+
+        #endregion
+
+        #region Singleton Constructor
+
+        /// <summary>
+        /// Private, so no code outside this class can create a catalog; callers go through
+        /// Instance.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private EnemyCatalog()
+        {
+
+        }
+
+        /// <summary>
+        /// Instance of the catalog
+        /// </summary>
+        public static EnemyCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)]get; }
+
+        /// <summary>
+        /// Load in Debug & Release
+        /// </summary>
+        /// <param name="reader"></param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Load(BinaryReader reader)
+        {
+        }
+
+        #endregion
+
+        #region Public Methods
+
+        /// <summary>
+        /// Create a catalog from file, only called once just after the app boot
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Load()
+        {
+
+        }
+
+        #endregion
+
+        #region Public Accessor
+
+        /// <summary>
+        /// The size cast to int picks the row, so EnemySize values double as row indices. A size or
+        /// id outside the arrays throws IndexOutOfRangeException. A read before the catalog is
+        /// filled throws NullReferenceException.
+        /// </summary>
+        public Enemy this[EnemySize size, int id]
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _catalog[(int)size][id]; }
+        }
+
+        /// <summary>
+        /// Number of enemies of that size. Valid ids for the indexer above run from 0 to this count
+        /// minus 1.
+        /// </summary>
+        public int this[EnemySize size]
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _catalog[(int)size].Length; }
+        }
+
+        #endregion
+    }
+
+    #endregion
+}

@@ -1,0 +1,16 @@
+using Microsoft.Xna.Framework;
+using MonoGameLibrary;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// EnemyType_CONSTRUCT, EnemyType_CREATURE and EnemyType_DEVIL in GameplayString follow this
+	/// same order.
+	/// </summary>
+	enum EnemyFamily : int
+	{
+		Construct,
+		Creature,
+		Devil
+	}
+}

@@ -1,0 +1,16 @@
+using Microsoft.Xna.Framework;
+using MonoGameLibrary;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// None is 0, so a default value applies no freeze.
+	/// </summary>
+	enum FreezerParam : int
+	{
+		None,
+		VeryLong,
+		Long,
+		Short
+	}
+}

@@ -1,0 +1,593 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using static ScourgeBringer.EasingHelper;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// Contain all game settings.
+	/// </summary>
+	sealed class GameSettings
+	{
+		/// <summary>
+		/// Only instance of the settings. The private constructor stops code outside the class from
+		/// creating another.
+		/// </summary>
+		private static GameSettings _instance;
+
+		#region Constant settings
+
+		// Level settings
+		public const int FirstTileset = 0;
+		/// <summary>
+		/// Tileset ids are plain ints and are not declared in numeric order (hub 1, snow 2,
+		/// tutorial 4), so one cannot be derived from another.
+		/// </summary>
+		public const int HubTileset = 1;
+		public const int TutorialTileset = 4;
+		public const int SnowTileset = 2;
+		public const int WarpTileset = 6;
+		public const int WarpTilesetBis = 7;
+		/// <summary>
+		/// Same value as WarpTilesetBis, so a test against either name matches the same tileset.
+		/// Changing one leaves the other at 7.
+		/// </summary>
+		public const int DoubleBackgroundTileset = 7;
+		public const int GreedBossRoomId = 29;
+		public const int GreedCatalogID = 6;
+
+		// Unlocked branches
+		public const int DefaultUnlockedBranchCount = 6;
+		/// <summary>
+		/// The demo unlocks half of the default branch count, 3 of 6.
+		/// </summary>
+		public const int DemoUnlockedBranchCount = 3;
+
+		// Various modifiers
+		public const int SpecialBaseSlash = 10;
+		public const int BonusSpecialSlashStep = 1;
+		/// <summary>
+		/// Max is an int, so it reads as a count of steps: 20 steps of 1 give at most +20.
+		/// </summary>
+		public const int BonusSpecialSlashMax = 20;
+		public const int ComboPlusHigh = 0;
+		public const int ComboPlusLow = 5;
+
+		public const float SpecialRechargeTime = 60.0f;
+
+		public const float WeaponModBossModifier = 0.5f;
+		public const float WeaponModBleedingDmg = 2.0f;
+		public const float WeaponModBleedingTime = 2.5f;
+		public const float WeaponModPhasingDmg = 2.0f;
+		public const float WeaponModPhasingTime = 2.5f;
+		public const float WeaponModBanishDmg = 2.0f;
+		public const float WeaponModBanishTime = 2.5f;
+		/// <summary>
+		/// 1.3333334f is 4/3 rounded to float precision. The nearby 0.33333334f and 0.6666667f
+		/// literals are likewise 1/3 and 2/3.
+		/// </summary>
+		public const float WeaponModStunningModifier = 1.3333334f;
+		public const float WeaponModPiercingModifier = 1.3333334f;
+		public const float WeaponModTranquilizingModifier = 0.5f;
+		public const float WeaponModTranquilizingTime = 2.0f;
+		public const float WeaponModUnsettlingBonus = 3.0f;
+		public const float WeaponModUnsettlingMalus = 0.5f;
+		public const float WeaponModUnsettlingChance = 0.33333334f;
+		public const float RevealMapThreshold = 0.6666667f;
+
+		public const int DefaultUpgradeCount = 3;
+
+		public const float HPAssistChance = 0.5f;
+
+		// Probabilities
+		public const float ChallengeRoomChance = 0.5f;
+		/// <summary>
+		/// Chances are fractions from 0 to 1, so 0.8 means four times out of five.
+		/// </summary>
+		public const float AltShopChance = 0.8f;
+		public const float AltShopTypeChance = 0.5f;
+
+		public const float ChanceToRandomRevealMap = 0.35f;
+
+		// Post games modifiers.
+		public const float PostGameDifficultyThreshold = 0.5f;
+		public const float PostGameMoneyThreshold = 0.5f;
+		public const int PostGameRoomsBig = 20;
+		/// <summary>
+		/// The Bigger tier is the harsher one: more rooms (25 against 20), less max HP (1 against
+		/// 3) and more enemy HP (2.0 against 1.5).
+		/// </summary>
+		public const int PostGameRoomsBigger = 25;
+		public const int PostGameMaxHPBig = 3;
+		public const int PostGameMaxHPBigger = 1;
+		public const float PostGameEnemyHPBig = 1.5f;
+		public const float PostGameEnemyHPBigger = 2.0f;
+		public const float PostGameEnemyBossTransitionSpeed = 1.5f;
+		public const float PostGameEnemyMoveSpeed = 1.5f;
+		public const float PostGameEnemyAttackTime = 0.65f;
+		public const int PostGameTrapDamage = 4;
+		public const float PostGameFloorTime = 1.0f;
+		public const int PostGameMinEnemyCount = 3;
+		public const float PostGameChangeOfCucumber = 0.5f;
+
+		// ArenaModifiers
+		public const int MinSinkRequirement = 30;
+		/// <summary>
+		/// Upper bound of the sink range. Keep MinSinkRequirement at or below it.
+		/// </summary>
+		public const int MaxSinkRequirement = 120;
+
+		// Gameplay modifiers
+		public const float GreedComebackHP = 1.5f;
+		#endregion
+
+		#region Assets settings
+		// Sound settings
+		private SoundEvent[] _tilesetMusic;
+		private SoundEvent[] _bossMusic;
+		private SoundEvent[] _tilesetWorldTitle;
+		private RichPresence[] _tilesetPresence;
+		#endregion
+
+		#region Items Settings
+		// Drop rarities
+		private DropRarity[] _itemRarity;
+
+		// Levels-up shop drop types
+		private DropItemType[] _shoppableHealthItems;
+		private DropItemType[] _shoppableUtilityItems;
+		private DropItemType[] _shoppableModItems;
+
+		// Level up drop types
+		private DropItemType[] _droppableHealthItems;
+		private DropItemType[] _droppableUtilityItems;
+		private DropItemType[] _droppableModItems;
+		#endregion
+
+		#region Weapons Settings
+		// Drop rarities
+		private DropRarity[] _weaponRarity;
+
+		// Levels-up shop drop types
+		private DropWeaponType[] _shoppableWeapons;
+
+		// Level up drop types
+		private DropWeaponType[] _droppableWeapons;
+		#endregion
+
+		#region Skill Settings
+
+		/// <summary>
+		/// Array for bosses, while mini-bosses use the single MiniBossSkillPoint value.
+		/// </summary>
+		private int[] _bossSkillPoint;
+		public const int MiniBossSkillPoint = 1;
+		private SkillType[] _skillOrder;
+		/// <summary>
+		/// Together with the type below, this selects a cubic ease-out, which moves fast at first
+		/// and slows toward the end.
+		/// </summary>
+		public const EasingHelper.Easing ExtremeTorqueEasing = EasingHelper.Easing.Cubic;
+		public const EasingHelper.EasingType ExtremeTorqueEasingType = EasingHelper.EasingType.Out;
+
+		private SkillType _skillBranch1;
+		private SkillType _skillBranch2;
+		private SkillType _skillBranch3;
+		private SkillType _skillBranch4;
+		private SkillType _skillBranch5;
+		private SkillType _skillBranch6;
+		/// <summary>
+		/// Seven branch fields, one more than DefaultUnlockedBranchCount.
+		/// </summary>
+		private SkillType _skillBranch7;
+		#endregion
+
+		#region Properties
+
+		/// <summary>
+		/// Singleton instance.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private GameSettings() { }
+
+		/// <summary>
+		/// Shared accessor for the single settings object.
+		/// </summary>
+		public static GameSettings Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Compatible weapons.
+		/// </summary>
+		public int[] PlayerCompatibleWeapons { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		#endregion
+
+		#region Skill zone
+
+		/// <summary>
+		/// Skill branch 1.
+		/// </summary>
+		public SkillType SkillBranch1 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 2.
+		/// </summary>
+		public SkillType SkillBranch2 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 3.
+		/// </summary>
+		public SkillType SkillBranch3 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 4.
+		/// </summary>
+		public SkillType SkillBranch4 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 5.
+		/// </summary>
+		public SkillType SkillBranch5 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 6.
+		/// </summary>
+		public SkillType SkillBranch6 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		/// <summary>
+		/// Skill branch 7.
+		/// </summary>
+		public SkillType SkillBranch7 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		#endregion
+
+		#region Game Mode zone
+		/// <summary>
+		/// Max Money allowed.
+		/// </summary>
+		public const int MaxMoney = 99999;
+		#endregion
+
+		#region Item Zone
+
+		// Chance of getting an item
+		private float[] _droppableRates;
+
+		// Item backgrounds
+		private DropItemBackgroundType[] _itemBackgrounds;
+		private DropWeaponBackgroundType[] _weaponBackgrounds;
+		#endregion
+
+		#region Weapon Zone
+		/// <summary>
+		/// Default weapon to use.
+		/// </summary>
+		public const DropWeaponType DefaultPlayerWeapon = DropWeaponType.BasicRevolver;
+		public const DropWeaponType PizzaPlayerWeapon = DropWeaponType.PizzaGun;
+
+		private int[] _playerCompatibleWeapons;
+		#endregion
+
+		#region Upgrade Zone
+
+		// Chance of getting an item
+		private UpgradeType _droppableUpgrades;
+		private UpgradeType _droppableCursedUpgrades;
+		#endregion
+
+		// Prices
+		private int[] _itemPrices;
+		private int[] _itemHPPrices;
+		private float[] _shoppableHealthItemsRates;
+		private float[] _shoppableUtilityItemsRates;
+		private float[] _shoppableModItemsRates;
+		private float[] _droppableHealthItemsRates;
+		private float[] _droppableUtilityItemsRates;
+		private float[] _droppableModItemsRates;
+
+		private int[] _weaponPrices;
+		private int[] _weaponHPPrices;
+		/// <summary>
+		/// Jagged arrays, unlike the flat item rate arrays, so their inner arrays may differ in
+		/// length.
+		/// </summary>
+		private float[][] _shoppableWeaponsRates;
+		private float[][] _droppableWeaponsRates;
+
+		private int[] _skillPrices;
+		#region Modifier Settings
+
+		// Various modifiers
+		// Stun Locker
+		public const float StunLockerDamageBonus = 1.1f;
+		public const float StunLockerEnemyBonus = 1.5f;
+		public const float StunLockerBossBonus = 1.25f;
+
+		// Ultra Combo
+		public const int UltraComboMinimum = 15;
+		/// <summary>
+		/// Ultra Combo spans 15 to 30. Keep the minimum below the maximum.
+		/// </summary>
+		public const int UltraComboMax = 30;
+
+		// Merciful Shop
+		public const float MercifulShopBonus = 0.05f;
+		/// <summary>
+		/// At 0.05 per step the bonus reaches this 0.5 cap after 10 steps.
+		/// </summary>
+		public const float MercifulShopMax = 0.5f;
+
+		// Scratch Card
+		public const float ScratchCardChance = 0.33333334f;
+
+		// Hard Skin
+		public const float HardSkinBonus = 0.33333334f;
+
+		// Numbing Field
+		public const float NumbingFieldTime = 1.25f;
+
+		// Free Rounds
+		public const float FreeRoundsBonus = 0.33333334f;
+
+		// Fusion Core
+		public const float FusionCoreBonus = 0.35f;
+		public const float FusionCoreTime = 1.0f;
+
+		// Lucky Charm
+		public const float LuckyCharmBonus = 1.65f;
+
+		// Bear Spirit
+		public const float BearSpiritBonus = 0.05f;
+
+		// Double Bleeding
+		public const float DoubleBleedingBonus = 2.0f;
+		public const int DoubleBleedingThreshold = 250;
+		public const int DoubleBleedingMinBonus = 500;
+
+		// Double-edges sword
+		public const float DoubleEdgeLowBonus = 0.1f;
+		/// <summary>
+		/// A second pair, DoubleEdgeBonus and DoubleEdgeMalus, appears further down under the same
+		/// heading. These are separate constants.
+		/// </summary>
+		public const float DoubleEdgeHighBonus = 0.2f;
+
+		// Juggler
+		public const float JugglerBonus = 0.1f;
+
+		// Super Charged
+		public const float SuperChargedLowBonus = 0.1f;
+		public const float SuperChargedHighBonus = 0.2f;
+
+		// Chance of Determination
+		public const float MaxChanceOfDetermination = 0.225f;
+		public const float AutoChanceOfDeterminationHPThreshold = 0.5f;
+
+		// Bullet Bending
+		public const float BulletBendingTime = 0.5f;
+
+		// High Confidence
+		public const float HighConfidenceDamageModifier = 0.05f;
+		/// <summary>
+		/// Max is a count, so 10 × 0.05 caps the damage bonus at +0.5.
+		/// </summary>
+		public const int HighConfidenceModifierMax = 10;
+
+		// Blood Favor
+		public const float BloodFavorDamageModifier = 0.05f;
+		public const int BloodFavorRequired = 1000;
+		/// <summary>
+		/// Same shape as High Confidence: at most 10 × 0.05 = +0.5.
+		/// </summary>
+		public const int BloodFavorMax = 10;
+
+		// Fast Speeding
+		public const float TopPredatorBonus = 0.5f;
+
+		// Repelent
+		public const float RepelentRecoil = 32.0f;
+
+		// Last Stand
+		public const float LastStandBonus = 0.50f;
+
+		// Faster Dragon
+		public const float FasterDragonBonus = 0.5f;
+
+		// Super Dragon Punch
+		public const float SuperDragonPunchCooldownModifier = 0.5f;
+
+		// Second Wind
+		public const float SecondWindHP = 0.34f;
+
+		// Glass Cannon
+		public const float GlassCanonHPMalus = 0.5f;
+		public const float GlassCannonDmgBonus = 0.5f;
+
+		// Gambler
+		public const int GambleHit = 2;
+
+		// Transmutation
+		public const int TransmutationRequired = 1;
+		public const int TransmutationGiven = 1000;
+
+		// Vampire
+		public const float VampireHPMalus = 0.67f;
+		public const int VampireRequired = 1000;
+
+		// Trade-Off
+		public const float TradeOffHpBonus = 0.5f;
+
+		// Instance Upgrade
+		public const float InstanceUpgradeHPMalus = 0.5f;
+
+		// Heatpipe
+		public const float BitingHarderDamageModifier = 1.5f;
+		public const float BitingHarderMarkTime = 2.0f;
+
+		// Deep Breath
+		public const float DeepBreathSpeedModifier = 0.75f;
+
+		// Double-edges sword
+		public const float DoubleEdgeBonus = 0.5f;
+		public const float DoubleEdgeMalus = 0.5f;
+
+		// Blood Bullet
+		public const int BloodBulletRequired = 200;
+		public const float BloodBulletBonus = 1.0f;
+
+		// Absorbing Smash
+		public const float AbsorbingSmashFuryPerHit = 0.5f;
+
+		// Almost Prepared
+		public const int StartingPackageBlood = 500;
+		public const int StartingPackageHighCombo = 2;
+		public const int StartingPackageLowCombo = 0;
+
+		// Charging Fury
+		public const float ChargingFuryConversionRate = 0.5f;
+		public const int ChargingFuryHPBonusThreshold = 16;
+
+		// Dirty Barry
+		public const float DirtyBarryDamageBonus = 1.5f;
+
+		// Chance of Determination
+		public const float BetPriceModifier = 0.5f;
+		public const int BetMaxModifier = 2;
+		public const int BetRotationCount = 3;
+
+		// Raining Blood
+		public const float RainingBloodModifier = 2.0f;
+
+		// Manual Override
+		public const float ManualOverrideAngle = 0.3926991f;
+
+		// Living Dangerously
+		public const float LivingDangerouslyChance = 0.40f;
+		public const float LivingDangerouslyMoneyConversion = 0.25f;
+
+		// Kinetic Energy
+		public const int CrystallizationRatio = 1300;
+
+		// Lets roll
+		public const int LetsRollCost = 2;
+
+		// Oak Skin
+		public const int OakSkinHP = 1;
+
+		// Resilient
+		public const int ResilientHP = 2;
+
+		// Gyroscopic Compass
+		public const float GyroscopicCompassTime = 2.0f;
+
+		// Concussion
+		public const float ConcussionModifier = 0.5f;
+		public const float ConcussionBossModifier = 0.25f;
+		public const float ConcussionSpeedThreshold = 240.0f;
+
+		// Extreme Torque
+		public const float ExtremeTorqueReductionSpeed = 2.0f;
+		public const float ExtremeTorqueDamageModifier = 10.0f;
+		public const float ExtremeTorqueForceModifier = 5.5f;
+		public const float ExtremeTorqueMaxHit = 5.5f;
+
+		// Lethal Club
+		public const float LethalClubFuryPerHit = 0.25f;
+
+		// Super Hot
+		public const float SuperHotModifier = 0.6f;
+
+		// Instant Gift
+		public const float InstantGiftAmount = 0.10f;
+
+		// Quality Looter
+		public const float QualityLooterChance = 0.33333334f;
+		public const float QualityLooterPerfectChance = 0.5f;
+
+		// Threat Dampener
+		public const float ThreatDampenerNormal = 0.75f;
+		public const float ThreatDampenerBoss = 0.9f;
+
+		// Generous Altar
+		public const int GenerousAltarYeild = 4;
+
+		// Smosh dash
+		public const float SmashDashCooldown = 4.0f;
+
+		// Persistant blessing
+		public const int PersistantBlessingMinimum = 3;
+
+		// Round trip slap
+		public const float RoundTripSlapStunModifier = 0.5f;
+
+		// Dying Hard
+		public const float DyingHardDamageModifier = 1.5f;
+		public const float DyingHardMarkTime = 2.0f;
+
+		// Heavy Hitter
+		public const float HeavyHitterDamageModifier = 1.5f;
+
+		// Bonus
+		public const float BonusSwordDmgStep = 0.05f;
+		public const float BonusDroneDmgStep = 0.05f;
+		public const float BonusSmashDmgStep = 0.05f;
+		public const float BonusSpecialCooldownStep = 0.07f;
+		public const float BonusReloadStep = 0.05f;
+		public const float BonusAmmoStep = 0.10f;
+		/// <summary>
+		/// Each Max here is an int count of its float step. Sword, drone and smash give 20 × 0.05 =
+		/// +1.0, special cooldown 10 × 0.07 = 0.7, reload 10 × 0.05 = 0.5, and ammo 5 × 0.10 = 0.5.
+		/// </summary>
+		public const int BonusSwordDmgMax = 20;
+		public const int BonusDroneDmgMax = 20;
+		public const int BonusSmashDmgMax = 20;
+		public const int BonusSpecialCooldownMax = 10;
+		public const int BonusReloadMax = 10;
+		public const int BonusAmmoMax = 5;
+		public const int MaxHP = 20;
+		#endregion
+
+		#region Levels-up shop settings
+
+		// Random item
+		public const float RandomDropChance = 0.185f;
+		public const float RandomDropWeaponChance = 0.10f;
+		public const float RandomDropHealthChance = 0.425f;
+		public const float RandomDropModChance = 0.30f;
+
+		// Secret items
+		public const float SecretHealthChance = 0.30f;
+		public const float SecretModCheck = 0.30f;
+		public const float SecretUtilityCheck = 0.60f;
+		#endregion
+
+		#region Methods
+
+		/// <summary>
+		/// Get the droppable upgrades.
+		/// </summary>
+		/// <param name="upgrades">Buffer recording drop.</param>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public void GetDroppableUpgrades(UpgradeType[] upgrades, bool reroll, bool isUpgradeRoom) { }
+		#endregion
+
+		public SkillType[] SkillOrder { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public int[] SkillPrices { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public SoundEvent[] TilesetMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public SoundEvent[] BossMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public SoundEvent[] TilesetWorldTitle { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public RichPresence[] TilesetRichPresence { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		#region Special Chance
+		public float ComputerLogChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+
+		public float StelaChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		#endregion
+	}
+}

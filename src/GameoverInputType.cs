@@ -1,0 +1,18 @@
+using Microsoft.Xna.Framework;
+using MonoGameLibrary;
+
+namespace ScourgeBringer
+{
+	/// <summary>
+	/// None is 0, so a default value means no input.
+	/// </summary>
+	enum GameoverInputType : int
+	{
+		None,
+		Left,
+		Right,
+		Up,
+		Down,
+		Continue
+	}
+}

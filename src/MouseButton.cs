@@ -1,0 +1,15 @@
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// LeftButton is 0, so default(MouseButton) is LeftButton.
+    /// </summary>
+    internal enum MouseButton
+    {
+        LeftButton,
+        RightButton,
+        XButton1,
+        XButton2,
+        MiddleButton
+    }
+
+}

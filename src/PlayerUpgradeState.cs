@@ -1,0 +1,13 @@
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// None is 0, so an unset field reads as None.
+    /// </summary>
+    enum PlayerUpgradeState
+    {
+        None,
+        SpinningToTarget,
+        Spinning,
+        Upgrading
+    }
+}

@@ -1,0 +1,59 @@
+using System.IO;
+using System.Runtime.CompilerServices;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Media;
+
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// This class lists all rooms available in the game
+    /// </summary>
+    sealed class RoomCatalog
+    {
+        public const string FileName = "RoomCatalog";
+        static RoomCatalog _instance;
+
+        /// <summary>
+        /// Jagged array: the first index is a tileset and the second a room within it, the same two
+        /// arguments as this[tileset, id].
+        /// </summary>
+        Room[][] _catalog;
+
+        #region Singleton
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        RoomCatalog() { }
+        public static RoomCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        #endregion
+
+        public int this[int tileset]
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
+
+        public Room this[int tileset, int id]
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Load(System.IO.BinaryReader reader)
+        {
+        }
+
+        /// <summary>
+        /// Parameterless overload; the other overload reads from a BinaryReader that the caller
+        /// supplies.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Load()
+        {
+        }
+    }
+}

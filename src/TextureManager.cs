@@ -1,0 +1,138 @@
+using System;
+using System.Runtime.CompilerServices;
+
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// Singleton holding loaded textures, fonts and fixed colours. The private constructor makes
+    /// Instance the only way to reach it.
+    /// </summary>
+    sealed class TextureManager
+    {
+        internal static TextureManager _instance;
+        private TextureManager() { }
+        public static TextureManager Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        ContentManager _content;
+        /// <summary>
+        /// ContentManager.Unload releases everything that manager loaded. Which of the two managers
+        /// loaded a texture therefore decides whether a given unload drops it.
+        /// </summary>
+        ContentManager _persistantContent;
+        GraphicsDevice _graphicsDevice;
+
+        public const int TilesetsAndBackgroundsCount = 8;
+        public const int CommonsCount = 15;
+        public const int BossesCount = 7;
+
+        // Buffers
+        Texture2D[] _backgrounds;
+        Texture2D[] _tilesets;
+        Texture2D[] _doors;
+        Texture2D[] _commons;
+        Texture2D[] _bosses;
+        BMFont _pixelatedFont;
+        BMFont _highdefFont;
+
+        // Doors
+        private const int _doorsBeginX = 0;
+        private const int _doorsBeginY = 0;
+        private const int _doorsSpaceWidth = 432;
+        private const int _openingFrames = 10;
+        private const int _closingFrames = 6;
+        private const int _closedFrames = 1;
+        private const int _openedFrames = 1;
+        private const int _singleBlinkingFrames = 3;
+        public const int DoorArrawFrames = 5;
+
+        // Spawner
+        public const int SpawnerTextureId = 0;
+        public const int SpawnerFramesCount = 13;
+        public const int SpawnerChargeFramesCount = 4;
+
+        // Colors
+        Color _backgroundColor = new Color(28, 17, 25);
+        Color _promptColor = new Color(65, 87, 70);
+        /// <summary>
+        /// Only the outer array of 8 is allocated, matching TilesetsAndBackgroundsCount. Each inner
+        /// array stays null until assigned.
+        /// </summary>
+        Color[][] _roomBackgroundColors = new Color[8][];
+
+        // Fx
+        public const int StunEffectFrameCount = 11;
+        public const int BossStunEffectFrameCount = 11;
+        public const int MarkFrameCount = 13;
+        public const int BossMarkFrameCount = 13;
+
+        public const int WarningSpecialTextureId = 0;
+        public const int WarningFrameCount = 7;
+        public const int BossWarningFrameCount = 7;
+
+        public const int TargetFrameCount = 6;
+        public const int EnemyGlowTexture = 6;
+        public const int HitParticleFrameCount = 7;
+
+        // Drops
+        public const int DropTextureId = 3;
+        public const int DropPriceFontTextureId = 0;
+        int[] _dropBackgoundFrameCount;
+        int[] _dropFrameCount;
+        int[] _weaponBackgroundFrameCount;
+        /// <summary>
+        /// 3 * 3 = 9 entries, one for each pairing of the two lists below.
+        /// </summary>
+        Color[] _dropTooltipColors = new Color[3
+            /* Power, Offensive, Defensive */
+            * 3
+            /* Command, Cross, Trait */
+        ];
+
+        // UI
+        public const int UITextureId = 0;
+        public const int PauseSettingsTextureId = 2;
+        public const int ButtonPromptTextureId = 2;
+        public const int SpecialBarFrameCount = 9;
+        public const int MenuUITextureId = 3;
+        Color _warningLaserColor;
+
+        // Bestiary
+        public const int BestiaryTextureId = 14;
+
+        public void Initialize(IServiceProvider serviceProvider, string rootDirectory, GraphicsDevice graphicsDevice) { }
+
+        public void LoadFont() { }
+
+        public void LoadPersistantTextures() { }
+
+        public void LoadTexture(int id, TextureType type) { }
+
+        /// <summary>
+        /// Several id constants above share a value, such as 0 and 2. A texture is looked up by id
+        /// and TextureType together.
+        /// </summary>
+        public Texture2D this[int id, TextureType type]
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
+
+        public void Unload(bool all) { }
+
+        public Color BackgroundColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        public Color PromptColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        public Color[][] RoomBackgroundColors { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        public Color[] DropTooltipColors { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        public BMFont Font { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        public Color WarningLaserColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+    }
+}

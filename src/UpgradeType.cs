@@ -1,0 +1,57 @@
+using System;
+
+namespace ScourgeBringer;
+[Flags]
+enum UpgradeType : ulong {
+    None = 0,
+    DodgeRoll = 1,
+    FusionCore = 2,
+    TurboLoot = 4,
+    InstantGift = 8,
+    StunLocker = 16,
+    KeenEye = 32,
+    UltraCombo = 64,
+    ThreatDampener = 128,
+    MercifulShop = 256,
+    SuperHot = 512,
+    LaidDownArms = 1024,
+    FreeHit = 2048,
+    LuckyCharm = 4096,
+    HardSkin = 8192,
+    Determinaton = 16384,
+    NumbingField = 32768,
+    DoubleBleeding = 65536,
+    BearSpirit = 131072,
+    FloorIsLava = 262144,
+    TwiceTheRage = 524288,
+    QualityLooter = 1048576,
+    Empowerment = 2097152,
+    BulletBending = 4194304,
+    GenerousAltar = 8388608,
+    BitingHarder = 16777216,
+    HeavyHitter = 33554432,
+    HighConfidence = 67108864,
+    InstantMod = 134217728,
+    BloodFavor = 268435456,
+    TopPredator = 536870912,
+    LastStand = 1073741824,
+    Rolling = 2147483648,
+    FasterDragon = 4294967296,
+    LargerSmash = 8589934592,
+    SuperDragonPunch = 17179869184,
+    SecondWind = 34359738368,
+    GlassCannnon = 68719476736,
+    AbsorbingSmash = 137438953472,
+    Gamble = 274877906944,
+    Transmute = 549755813888,
+    Vampire = 1099511627776,
+    TradeOff = 2199023255552,
+    InstantUpgrade = 4398046511104,
+    DoubleEdge = 8796093022208,
+    BloodBullet = 17592186044416,
+    /// <summary>
+    /// Count is 1&lt;&lt;45, one bit past BloodBullet at 1&lt;&lt;44, so Count - 1 masks all 45
+    /// upgrades. A new upgrade goes before it, and Count moves up one bit.
+    /// </summary>
+    Count = 35184372088832,
+}

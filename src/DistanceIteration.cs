@@ -1,4 +1,3 @@
-using MonoGameLibrary;
 
 namespace ScourgeBringer
 {

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
-using MonoGameLibrary;
 using MonoGameLibrary.Font;
 
 namespace ScourgeBringer

@@ -1,4 +1,3 @@
-using MonoGameLibrary;
 using Microsoft.Xna.Framework;
 
 namespace ScourgeBringer

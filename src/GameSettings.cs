@@ -2,7 +2,7 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using static ScourgeBringer.EasingHelper;
+using ScourgeBringer.EasingHelper;
 
 namespace ScourgeBringer
 {

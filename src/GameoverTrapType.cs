@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
-using MonoGameLibrary;
 using MonoGameLibrary.Font;
-using MonoGameLibrary.Spline;
 
 namespace ScourgeBringer
 {

@@ -140,3 +140,52 @@ namespace ScourgeBringer
         Count
     }
 }
+
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// Texts of the current language, one table per StringType
+    /// </summary>
+    sealed class LanguageManager
+    {
+        static LanguageManager _instance;
+
+        /// <summary>
+        /// Key enum of each StringType, in StringType order
+        /// </summary>
+        static readonly System.Type[] _keyTypes =
+        {
+            typeof(ItemsString), typeof(SettingsString), typeof(WeaponsString), typeof(GameplayString), typeof(UpgradesString),
+            typeof(SkillsString), typeof(DialogsString), typeof(PlatformsString), typeof(StaticString)
+        };
+
+        string[][] _tables;
+
+        LanguageManager()
+        {
+            Load(Language.EN);
+        }
+
+        public static LanguageManager Instance => _instance ??= new LanguageManager();
+
+        public Language Language { get; private set; }
+
+        /// <summary>
+        /// Loads the tables of a language. No text is shipped: a key reads as its own name.
+        /// </summary>
+        public void Load(Language language)
+        {
+            Language = language;
+            _tables = new string[(int)StringType.Count][];
+            for (int i = 0; i < _tables.Length; i++)
+                _tables[i] = System.Enum.GetNames(_keyTypes[i]);
+        }
+
+        public string this[StringType type, int key] => _tables[(int)type][key];
+
+        public string Get<T>(T key) where T : struct, System.Enum
+        {
+            return this[(StringType)System.Array.IndexOf(_keyTypes, typeof(T)), System.Convert.ToInt32(key)];
+        }
+    }
+}

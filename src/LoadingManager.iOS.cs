@@ -83,6 +83,13 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime)
         {
+            _currentGizmoRotation = (_currentGizmoRotation + _gizmoRotationSpeed * gameTime) % MathHelper.TwoPi;
+            _currentGizmoFrameTime += gameTime;
+            while (_currentGizmoFrameTime >= _gizmoFrameTime)
+            {
+                _currentGizmoFrameTime -= _gizmoFrameTime;
+                _currentGizmoFrame++;
+            }
         }
 
         /// <summary>
@@ -92,6 +99,12 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch)
         {
+            // The gizmo sheet is a row of square frames
+            var texture = TextureManager.Instance[TextureId, TextureType.Common];
+            int size = texture.Height;
+            var source = new Rectangle(_currentGizmoFrame % (texture.Width / size) * size, 0, size, size);
+            spriteBatch.Draw(texture, new Vector2(_gizmoX, _gizmoY), source, Color.White, _currentGizmoRotation,
+                new Vector2(size / 2f), 1f, SpriteEffects.None, 0f);
         }
     }
 }

@@ -1,8 +1,6 @@
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework;
 
-using MonoGameLibrary;
-using MonoGameLibrary.Spline;
 using MonoGameLibrary.Font;
 
 namespace ScourgeBringer

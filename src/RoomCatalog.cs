@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -33,13 +32,13 @@ namespace ScourgeBringer
         public int this[int tileset]
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _catalog[tileset].Length; }
         }
 
         public Room this[int tileset, int id]
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _catalog[tileset][id]; }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

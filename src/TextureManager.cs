@@ -4,6 +4,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
+using MonoGameLibrary.Font;
 
 namespace ScourgeBringer
 {
@@ -15,7 +16,7 @@ namespace ScourgeBringer
     {
         internal static TextureManager _instance;
         private TextureManager() { }
-        public static TextureManager Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static TextureManager Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new TextureManager(); } }
 
         ContentManager _content;
         /// <summary>
@@ -103,13 +104,48 @@ namespace ScourgeBringer
         // Bestiary
         public const int BestiaryTextureId = 14;
 
-        public void Initialize(IServiceProvider serviceProvider, string rootDirectory, GraphicsDevice graphicsDevice) { }
+        public void Initialize(IServiceProvider serviceProvider, string rootDirectory, GraphicsDevice graphicsDevice)
+        {
+            _content = new ContentManager(serviceProvider, rootDirectory);
+            _persistantContent = new ContentManager(serviceProvider, rootDirectory);
+            _graphicsDevice = graphicsDevice;
+            _backgrounds = new Texture2D[TilesetsAndBackgroundsCount];
+            _tilesets = new Texture2D[TilesetsAndBackgroundsCount];
+            _doors = new Texture2D[TilesetsAndBackgroundsCount];
+            _commons = new Texture2D[CommonsCount];
+            _bosses = new Texture2D[BossesCount];
+        }
 
-        public void LoadFont() { }
+        public void LoadFont()
+        {
+            _pixelatedFont = new BMFont(_persistantContent, "Fonts/Pixelated");
+            _highdefFont = new BMFont(_persistantContent, "Fonts/HighDefinition");
+        }
 
-        public void LoadPersistantTextures() { }
+        public void LoadPersistantTextures()
+        {
+            for (int id = 0; id < CommonsCount; id++)
+                _commons[id] = _persistantContent.Load<Texture2D>(TexturePath(id, TextureType.Common));
+        }
 
-        public void LoadTexture(int id, TextureType type) { }
+        public void LoadTexture(int id, TextureType type)
+        {
+            Buffer(type)[id] = _content.Load<Texture2D>(TexturePath(id, type));
+        }
+
+        static string TexturePath(int id, TextureType type) => type + "/" + id;
+
+        Texture2D[] Buffer(TextureType type)
+        {
+            switch (type)
+            {
+                case TextureType.Background: return _backgrounds;
+                case TextureType.Tileset: return _tilesets;
+                case TextureType.Doors: return _doors;
+                case TextureType.Bosses: return _bosses;
+                default: return _commons;
+            }
+        }
 
         /// <summary>
         /// Several id constants above share a value, such as 0 and 2. A texture is looked up by id
@@ -118,21 +154,26 @@ namespace ScourgeBringer
         public Texture2D this[int id, TextureType type]
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Buffer(type)[id]; }
         }
 
-        public void Unload(bool all) { }
+        public void Unload(bool all)
+        {
+            _content.Unload();
+            if (all)
+                _persistantContent.Unload();
+        }
 
-        public Color BackgroundColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Color BackgroundColor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _backgroundColor; } }
 
-        public Color PromptColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Color PromptColor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _promptColor; } }
 
-        public Color[][] RoomBackgroundColors { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Color[][] RoomBackgroundColors { [MethodImpl(MethodImplOptions.NoInlining)] get { return _roomBackgroundColors; } }
 
-        public Color[] DropTooltipColors { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Color[] DropTooltipColors { [MethodImpl(MethodImplOptions.NoInlining)] get { return _dropTooltipColors; } }
 
-        public BMFont Font { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public BMFont Font { [MethodImpl(MethodImplOptions.NoInlining)] get { return _pixelatedFont; } }
 
-        public Color WarningLaserColor { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Color WarningLaserColor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _warningLaserColor; } }
     }
 }

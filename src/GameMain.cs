@@ -1,0 +1,217 @@
+using System;
+using System.Runtime.ExceptionServices;
+using System.Threading;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace ScourgeBringer
+{
+    /// <summary>
+    /// Main class: owns the window, the screen flow and the scene render target
+    /// </summary>
+    sealed class GameMain : Microsoft.Xna.Framework.Game
+    {
+        /// <summary>
+        /// Size of the scene, scaled to the window
+        /// </summary>
+        public const int SceneWidth = 480;
+        public const int SceneHeight = 270;
+
+        /// <summary>
+        /// Duration of each half of the fade between screens
+        /// </summary>
+        const float _transitionDuration = 0.25f;
+
+        /// <summary>
+        /// Duration of the last frame in milliseconds
+        /// </summary>
+        public static float ElapsedTimeInMilliseconds { get; private set; }
+
+        public static GameMain Instance { get; private set; }
+
+        readonly GraphicsDeviceManager _graphics;
+        SpriteBatch _spriteBatch;
+        RenderTarget2D _scene;
+        Texture2D _pixel;
+
+        ScreenType _currentScreen = ScreenType.FirstFrame;
+        ScreenType _requestedScreen = ScreenType.PreNone;
+        TransitionState _transitionState;
+        float _currentTransitionTime;
+
+        volatile bool _isLoaded;
+        Exception _loadingException;
+
+        KeyboardState _previousKeyboardState;
+        GamePadState _previousGamePadState;
+        MouseState _previousMouseState;
+
+        public GameMain()
+        {
+            Instance = this;
+            _graphics = new GraphicsDeviceManager(this)
+            {
+                PreferredBackBufferWidth = SceneWidth * 2,
+                PreferredBackBufferHeight = SceneHeight * 2
+            };
+            Content.RootDirectory = "Content";
+            // The game draws its own cursor
+            IsMouseVisible = false;
+            Window.AllowUserResizing = true;
+        }
+
+        public ScreenType CurrentScreen => _currentScreen;
+
+        public TransitionState TransitionState => _transitionState;
+
+        /// <summary>
+        /// Asks for another screen: the current one fades out, then the new one fades in
+        /// </summary>
+        public void RequestScreen(ScreenType screen)
+        {
+            _requestedScreen = screen;
+        }
+
+        protected override void LoadContent()
+        {
+            _spriteBatch = new SpriteBatch(GraphicsDevice);
+            _scene = new RenderTarget2D(GraphicsDevice, SceneWidth, SceneHeight);
+            _pixel = new Texture2D(GraphicsDevice, 1, 1);
+            _pixel.SetData(new[] { Color.White });
+            TextureManager.Instance.Initialize(Services, Content.RootDirectory, GraphicsDevice);
+        }
+
+        /// <summary>
+        /// Loading done off the draw thread while the loading screen turns
+        /// </summary>
+        void Load()
+        {
+            try
+            {
+                TextureManager.Instance.LoadPersistantTextures();
+            }
+            catch (Exception exception)
+            {
+                _loadingException = exception;
+            }
+            _isLoaded = true;
+        }
+
+        bool AnyNewPress()
+        {
+            var keyboard = Keyboard.GetState();
+            var gamePad = GamePad.GetState(PlayerIndex.One);
+            var mouse = Mouse.GetState();
+            bool pressed = keyboard.GetPressedKeyCount() > _previousKeyboardState.GetPressedKeyCount()
+                || Array.Exists(Enum.GetValues<Buttons>(), b => gamePad.IsButtonDown(b) && _previousGamePadState.IsButtonUp(b))
+                || (mouse.LeftButton == ButtonState.Pressed && _previousMouseState.LeftButton == ButtonState.Released);
+            _previousKeyboardState = keyboard;
+            _previousGamePadState = gamePad;
+            _previousMouseState = mouse;
+            return pressed && IsActive;
+        }
+
+        void EnterScreen(ScreenType screen)
+        {
+            _currentScreen = screen;
+            switch (screen)
+            {
+                case ScreenType.StartLoading:
+                    TextureManager.Instance.LoadFont();
+                    TextureManager.Instance.LoadTexture(LoadingManager.TextureId, TextureType.Common);
+                    new Thread(Load) { IsBackground = true }.Start();
+                    break;
+            }
+        }
+
+        void UpdateTransition(float gameTime)
+        {
+            if (_transitionState == TransitionState.None && _requestedScreen != ScreenType.PreNone)
+            {
+                _transitionState = TransitionState.Disappearing;
+                _currentTransitionTime = 0f;
+            }
+            if (_transitionState == TransitionState.None)
+                return;
+            _currentTransitionTime += gameTime;
+            if (_currentTransitionTime < _transitionDuration)
+                return;
+            _currentTransitionTime = 0f;
+            if (_transitionState == TransitionState.Disappearing)
+            {
+                _transitionState = TransitionState.Appearing;
+                EnterScreen(_requestedScreen);
+                _requestedScreen = ScreenType.PreNone;
+            }
+            else
+                _transitionState = TransitionState.None;
+        }
+
+        protected override void Update(GameTime gameTime)
+        {
+            ElapsedTimeInMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
+            if (_loadingException != null)
+                ExceptionDispatchInfo.Capture(_loadingException).Throw();
+
+            UpdateTransition(dt);
+            bool anyPress = AnyNewPress();
+            switch (_currentScreen)
+            {
+                case ScreenType.FirstFrame:
+                    EnterScreen(ScreenType.StartLoading);
+                    break;
+                case ScreenType.StartLoading:
+                    EnterScreen(ScreenType.InitialLoading);
+                    break;
+                case ScreenType.InitialLoading:
+                    LoadingManager.Instance.Update(dt);
+                    if (_isLoaded)
+                        RequestScreen(ScreenType.Disclaimer);
+                    break;
+                case ScreenType.Disclaimer:
+                    if (anyPress && _transitionState == TransitionState.None)
+                        DisclaimerManager.Instance.Proceed();
+                    if (DisclaimerManager.Instance.HasFinished)
+                        RequestScreen(ScreenType.Title);
+                    break;
+            }
+            base.Update(gameTime);
+        }
+
+        protected override void Draw(GameTime gameTime)
+        {
+            GraphicsDevice.SetRenderTarget(_scene);
+            GraphicsDevice.Clear(Color.Black);
+            _spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp);
+            switch (_currentScreen)
+            {
+                case ScreenType.InitialLoading:
+                    LoadingManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Disclaimer:
+                    DisclaimerManager.Instance.Draw(_spriteBatch);
+                    break;
+            }
+            if (_transitionState != TransitionState.None)
+            {
+                float fade = _currentTransitionTime / _transitionDuration;
+                _spriteBatch.Draw(_pixel, new Rectangle(0, 0, SceneWidth, SceneHeight),
+                    Color.Black * (_transitionState == TransitionState.Disappearing ? fade : 1f - fade));
+            }
+            _spriteBatch.End();
+
+            // Scene scaled to the window, keeping its aspect ratio
+            GraphicsDevice.SetRenderTarget(null);
+            GraphicsDevice.Clear(Color.Black);
+            var viewport = GraphicsDevice.Viewport;
+            float scale = Math.Min(viewport.Width / (float)SceneWidth, viewport.Height / (float)SceneHeight);
+            int width = (int)(SceneWidth * scale), height = (int)(SceneHeight * scale);
+            _spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.PointClamp);
+            _spriteBatch.Draw(_scene, new Rectangle((viewport.Width - width) / 2, (viewport.Height - height) / 2, width, height), Color.White);
+            _spriteBatch.End();
+            base.Draw(gameTime);
+        }
+    }
+}

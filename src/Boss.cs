@@ -646,11 +646,11 @@ namespace ScourgeBringer
 				}
 
 			// Boss music is stopped even when it overrides other music. Any other track is
-			// replaced by Music.None.
-			if (Level.CurrentMusic == Music.BossExtremus)
+			// replaced by SoundEvent.None.
+			if (Array.IndexOf(GameSettings.Instance.BossMusic, Level.CurrentMusic) >= 0)
 				Level.StopMusicDespiteOverride();
 			else
-				Level.PlayMusic(Music.None);
+				Level.PlayMusic(SoundEvent.None);
 
 			CancelAttack();
 			PlayAnimation(_outroAnimation);

@@ -15,13 +15,17 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BossSound(SoundEvent evt, int sameEventCount)
 		{
-
+			_sound = evt;
+			_name = evt.ToString() + sameEventCount;
+			_instance = SoundManager.CreateInstance(evt);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public BossSound(SoundEvent evt, string name)
 		{
-
+			_sound = evt;
+			_name = name;
+			_instance = SoundManager.CreateInstance(evt);
 		}
 
 		/// <summary>

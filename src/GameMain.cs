@@ -80,6 +80,13 @@ namespace ScourgeBringer
             _pixel = new Texture2D(GraphicsDevice, 1, 1);
             _pixel.SetData(new[] { Color.White });
             TextureManager.Instance.Initialize(Services, Content.RootDirectory, GraphicsDevice);
+            SoundManager.Initialize(Content.RootDirectory);
+        }
+
+        protected override void UnloadContent()
+        {
+            SoundManager.Release();
+            base.UnloadContent();
         }
 
         /// <summary>
@@ -122,6 +129,9 @@ namespace ScourgeBringer
                     TextureManager.Instance.LoadTexture(LoadingManager.TextureId, TextureType.Common);
                     new Thread(Load) { IsBackground = true }.Start();
                     break;
+                case ScreenType.Title:
+                    SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
+                    break;
             }
         }
 
@@ -156,6 +166,7 @@ namespace ScourgeBringer
                 ExceptionDispatchInfo.Capture(_loadingException).Throw();
 
             UpdateTransition(dt);
+            SoundManager.Update();
             bool anyPress = AnyNewPress();
             switch (_currentScreen)
             {

@@ -190,12 +190,22 @@ namespace ScourgeBringer
 		/// Singleton instance.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private GameSettings() { }
+		private GameSettings()
+		{
+			// One entry per tileset, in the order the music entries run: worlds 1 to 6, tutorial, hub
+			_tilesetMusic = new[] { SoundEvent.MusicWorld1, SoundEvent.MusicWorld2, SoundEvent.MusicWorld3, SoundEvent.MusicWorld4,
+				SoundEvent.MusicWorld5, SoundEvent.MusicWorld6, SoundEvent.MusicTutorial, SoundEvent.MusicHub };
+			_tilesetWorldTitle = new[] { SoundEvent.WorldTitleW1, SoundEvent.WorldTitleW2, SoundEvent.WorldTitleW3, SoundEvent.WorldTitleW4,
+				SoundEvent.WorldTitleW5, SoundEvent.WorldTitleW6, SoundEvent.WorldTitleTutorial, SoundEvent.WorldTitleHub };
+			// One entry per boss: the bosses of worlds 1 to 6 (world 5's first phase), then Greed
+			_bossMusic = new[] { SoundEvent.MusicWorld1Boss, SoundEvent.MusicWorld2Boss, SoundEvent.MusicWorld3Boss, SoundEvent.MusicWorld4Boss,
+				SoundEvent.MusicWorld5BossP1, SoundEvent.MusicWorld6Boss, SoundEvent.MusicGreed };
+		}
 
 		/// <summary>
 		/// Shared accessor for the single settings object.
 		/// </summary>
-		public static GameSettings Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public static GameSettings Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ??= new GameSettings(); } }
 
 		/// <summary>
 		/// Compatible weapons.
@@ -577,11 +587,11 @@ namespace ScourgeBringer
 
 		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 
-		public SoundEvent[] TilesetMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SoundEvent[] TilesetMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _tilesetMusic; } }
 
-		public SoundEvent[] BossMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SoundEvent[] BossMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _bossMusic; } }
 
-		public SoundEvent[] TilesetWorldTitle { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SoundEvent[] TilesetWorldTitle { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _tilesetWorldTitle; } }
 
 		public RichPresence[] TilesetRichPresence { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 		#region Special Chance

@@ -126,6 +126,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void PlayAmbiance()
         {
+            // Each scene has its own ambiance, Intro1 to Intro6
+            _ambianceInstance.stop(STOP_MODE.ALLOWFADEOUT);
+            _ambianceInstance.release();
+            _ambianceInstance = SoundManager.PlayLevelSoundInstance(SoundEvent.Intro1 + _currentScene);
         }
 
         /// <summary>

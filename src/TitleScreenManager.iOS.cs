@@ -278,6 +278,11 @@ namespace ScourgeBringer
         /// </summary>
         float _targetMusicCredits;
         float _musicCreditsSpeed;
+
+        /// <summary>
+        /// Time a music transition takes to reach its target
+        /// </summary>
+        const float _musicTransitionTime = 1f;
         #endregion
 
         /// <summary>
@@ -393,6 +398,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SetMusicMenu(float target)
         {
+            _targetMusicMenu = target;
+            _musicMenuSpeed = Math.Abs(target - _currentMusicMenu) / _musicTransitionTime;
         }
 
         /// <summary>
@@ -402,6 +409,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SetMusicExit(float target)
         {
+            _targetMusicExit = target;
+            _musicExitSpeed = Math.Abs(target - _currentMusicExit) / _musicTransitionTime;
         }
 
         /// <summary>
@@ -411,6 +420,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void SetMusicCredits(float target)
         {
+            _targetMusicCredits = target;
+            _musicCreditsSpeed = Math.Abs(target - _currentMusicCredits) / _musicTransitionTime;
         }
 
         /// <summary>
@@ -420,6 +431,13 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateMusicTransition(float gameTime)
         {
+            // Each value drives the parameter of the same name of the title music
+            _currentMusicMenu += Math.Clamp(_targetMusicMenu - _currentMusicMenu, -_musicMenuSpeed * gameTime, _musicMenuSpeed * gameTime);
+            _currentMusicExit += Math.Clamp(_targetMusicExit - _currentMusicExit, -_musicExitSpeed * gameTime, _musicExitSpeed * gameTime);
+            _currentMusicCredits += Math.Clamp(_targetMusicCredits - _currentMusicCredits, -_musicCreditsSpeed * gameTime, _musicCreditsSpeed * gameTime);
+            SoundManager.MusicInstance.setParameterByName("Menu", _currentMusicMenu);
+            SoundManager.MusicInstance.setParameterByName("Exit", _currentMusicExit);
+            SoundManager.MusicInstance.setParameterByName("Credits", _currentMusicCredits);
         }
 
         /// <summary>

@@ -66,6 +66,20 @@ namespace ScourgeBringer
         public TransitionState TransitionState => _transitionState;
 
         /// <summary>
+        /// Mouse position in the scene, through the scaling Draw applies to it
+        /// </summary>
+        public Point MouseScenePosition
+        {
+            get
+            {
+                var window = new Vector2(GraphicsDevice.PresentationParameters.BackBufferWidth, GraphicsDevice.PresentationParameters.BackBufferHeight);
+                float scale = Math.Min(window.X / SceneWidth, window.Y / SceneHeight);
+                var border = (window - new Vector2(SceneWidth, SceneHeight) * scale) / 2f;
+                return ((Mouse.GetState().Position.ToVector2() - border) / scale).ToPoint();
+            }
+        }
+
+        /// <summary>
         /// Asks for another screen: the current one fades out, then the new one fades in
         /// </summary>
         public void RequestScreen(ScreenType screen)
@@ -97,6 +111,9 @@ namespace ScourgeBringer
             try
             {
                 TextureManager.Instance.LoadPersistantTextures();
+                TitleScreenManager.Instance.Load();
+                IntroManager.Instance.Load();
+                OutroManager.Instance.Load();
             }
             catch (Exception exception)
             {
@@ -121,6 +138,7 @@ namespace ScourgeBringer
 
         void EnterScreen(ScreenType screen)
         {
+            var previous = _currentScreen;
             _currentScreen = screen;
             switch (screen)
             {
@@ -130,6 +148,10 @@ namespace ScourgeBringer
                     new Thread(Load) { IsBackground = true }.Start();
                     break;
                 case ScreenType.Title:
+                    if (previous == ScreenType.Outro)
+                        TitleScreenManager.Instance.SuperReset();
+                    else
+                        TitleScreenManager.Instance.Reset();
                     SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
                     break;
             }
@@ -187,6 +209,16 @@ namespace ScourgeBringer
                     if (DisclaimerManager.Instance.HasFinished)
                         RequestScreen(ScreenType.Title);
                     break;
+                case ScreenType.Title:
+                    TitleScreenManager.Instance.Update(dt, IsActive);
+                    if (TitleScreenManager.Instance.ResquestNewGame)
+                        RequestScreen(ScreenType.Gameplay);
+                    break;
+                case ScreenType.Outro:
+                    OutroManager.Instance.Update(dt, IsActive);
+                    if (OutroManager.Instance.HasFinished)
+                        RequestScreen(ScreenType.Title);
+                    break;
             }
             base.Update(gameTime);
         }
@@ -203,6 +235,14 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Disclaimer:
                     DisclaimerManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Title:
+                    TitleScreenManager.Instance.Draw(_spriteBatch);
+                    if (TitleScreenManager.Instance.State == TitleScreenState.Introduction)
+                        IntroManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Outro:
+                    OutroManager.Instance.Draw(_spriteBatch);
                     break;
             }
             if (_transitionState != TransitionState.None)

@@ -110,6 +110,9 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
+            _texts = new[] { DialogsString.Intro_1, DialogsString.Intro_2, DialogsString.Intro_3, DialogsString.Intro_4, DialogsString.Intro_5, DialogsString.Intro_6 };
+            _textAlignment = new[] { TextAlignment.Centered, TextAlignment.Centered, TextAlignment.Centered, TextAlignment.Centered, TextAlignment.Centered, TextAlignment.Centered };
+            _textColor = Color.White;
         }
 
         /// <summary>
@@ -118,6 +121,20 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
+            _currentScene = 0;
+            HasFinished = false;
+            SetState(IntroState.Appearing);
+            PlayAmbiance();
+        }
+
+        /// <summary>
+        /// Enters a state of the current scene
+        /// </summary>
+        void SetState(IntroState state)
+        {
+            _state = state;
+            _currentStateTime = 0f;
+            _currentSoundCharTime = 0f;
         }
 
         /// <summary>
@@ -137,10 +154,9 @@ namespace ScourgeBringer
         /// </summary>
         public bool HasFinished
         {
-            // Get-only auto-property: it can only be assigned in the constructor or in an
-            // initializer.
             [MethodImpl(MethodImplOptions.NoInlining)]
             get;
+            private set;
         }
 
         /// <summary>
@@ -149,6 +165,33 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Proceed()
         {
+            // The text shows at once, then a second proceed leaves the scene
+            if (_state == IntroState.Prompting)
+                SetState(IntroState.Disappearing);
+            else if (_state != IntroState.Disappearing && _state != IntroState.None)
+                SetState(IntroState.Prompting);
+        }
+
+        /// <summary>
+        /// Text of the current scene
+        /// </summary>
+        string CurrentText
+        {
+            get { return LanguageManager.Instance.Get(_texts[_currentScene]); }
+        }
+
+        /// <summary>
+        /// Part of the text typed out so far
+        /// </summary>
+        internal string DisplayedText
+        {
+            get
+            {
+                if (_state == IntroState.Appearing || _state == IntroState.Waiting || HasFinished)
+                    return string.Empty;
+                string text = CurrentText;
+                return _state == IntroState.Writing ? text.Substring(0, System.Math.Min(text.Length, (int)(_currentStateTime / _soundCharTime))) : text;
+            }
         }
 
         /// <summary>
@@ -158,6 +201,48 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime)
         {
+            _currentStateTime += gameTime;
+            switch (_state)
+            {
+                case IntroState.Appearing:
+                    if (_currentStateTime >= _appearTime)
+                        SetState(IntroState.Waiting);
+                    break;
+                case IntroState.Waiting:
+                    if (_currentStateTime >= _waitTime)
+                        SetState(IntroState.Writing);
+                    break;
+                case IntroState.Writing:
+                    // One character each _soundCharTime, each with its sound
+                    _currentSoundCharTime += gameTime;
+                    while (_currentSoundCharTime >= _soundCharTime)
+                    {
+                        _currentSoundCharTime -= _soundCharTime;
+                        SoundManager.PlayLevelSound(SoundEvent.IntroText);
+                    }
+                    if (_currentStateTime >= CurrentText.Length * _soundCharTime)
+                        SetState(IntroState.Prompting);
+                    break;
+                case IntroState.Prompting:
+                    if (_currentStateTime >= _autoSkipTime)
+                        SetState(IntroState.Disappearing);
+                    break;
+                case IntroState.Disappearing:
+                    if (_currentStateTime < _disappearTime)
+                        break;
+                    if (++_currentScene < _texts.Length)
+                    {
+                        SetState(IntroState.Appearing);
+                        PlayAmbiance();
+                    }
+                    else
+                    {
+                        SetState(IntroState.None);
+                        _ambianceInstance.stop(STOP_MODE.ALLOWFADEOUT);
+                        HasFinished = true;
+                    }
+                    break;
+            }
         }
 
         /// <summary>
@@ -167,6 +252,31 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch)
         {
+            if (HasFinished)
+                return;
+            float alpha = _state == IntroState.Appearing ? _currentStateTime / _appearTime
+                : _state == IntroState.Disappearing ? 1f - _currentStateTime / _disappearTime : 1f;
+            DrawScene(spriteBatch, TextureManager.Instance[TextureId, TextureType.Common], _currentScene, alpha);
+
+            var font = TextureManager.Instance.Font;
+            font.DrawString(spriteBatch, DisplayedText, new Vector2(GameMain.SceneWidth / 2, 170), _textColor * alpha, _textAlignment[_currentScene]);
+            if (_state == IntroState.Prompting)
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(DialogsString.Intro_PROCEED), new Vector2(GameMain.SceneWidth / 2, 240),
+                    TextureManager.Instance.PromptColor, TextAlignment.Centered);
+        }
+
+        /// <summary>
+        /// Size of a scene picture: the texture holds them one under the other
+        /// </summary>
+        static readonly Point SceneSize = new Point(48, 27);
+
+        /// <summary>
+        /// Draws a scene picture of a texture, four times its size above the text
+        /// </summary>
+        internal static void DrawScene(SpriteBatch spriteBatch, Texture2D texture, int scene, float alpha, int column = 0)
+        {
+            spriteBatch.Draw(texture, new Rectangle(GameMain.SceneWidth / 2 - SceneSize.X * 2, 40, SceneSize.X * 4, SceneSize.Y * 4),
+                new Rectangle(column * SceneSize.X, scene * SceneSize.Y, SceneSize.X, SceneSize.Y), Color.White * alpha);
         }
     }
 }

@@ -105,6 +105,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
+            _texts = new[]
+            {
+                new[] { DialogsString.EndingA_1, DialogsString.EndingA_2 },
+                new[] { DialogsString.EndingB_1, DialogsString.EndingB_2 },
+                new[] { DialogsString.EndingC_1, DialogsString.EndingC_2 }
+            };
+            _textAlignment = new[]
+            {
+                new[] { TextAlignment.Centered, TextAlignment.Centered },
+                new[] { TextAlignment.Centered, TextAlignment.Centered },
+                new[] { TextAlignment.Centered, TextAlignment.Centered }
+            };
+            _textColor = Color.White;
         }
 
         /// <summary>
@@ -114,6 +127,55 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset(EndingType ending)
         {
+            _ending = ending;
+            _currentScene = 0;
+            HasFinished = false;
+            SetState(OutroState.Appearing);
+            // OutroContinuum, OutroSacrifice and OutroDestruction follow the endings' order
+            SoundManager.PlayMusic(SoundEvent.OutroContinuum + (int)ending);
+        }
+
+        /// <summary>
+        /// Enters a state
+        /// </summary>
+        void SetState(OutroState state)
+        {
+            _state = state;
+            _currentStateTime = 0f;
+            _currentSoundCharTime = 0f;
+        }
+
+        /// <summary>
+        /// Texts of the ending shown
+        /// </summary>
+        DialogsString[] Texts
+        {
+            get { return _texts[(int)_ending]; }
+        }
+
+        /// <summary>
+        /// The scenes are over: the credits show
+        /// </summary>
+        bool IsInCredits
+        {
+            get { return _currentScene >= Texts.Length; }
+        }
+
+        /// <summary>
+        /// Part of the text typed out so far, or the credits once the scenes are over
+        /// </summary>
+        internal string DisplayedText
+        {
+            get
+            {
+                // No credits text exists: the key name stands in, as it does for every text
+                if (IsInCredits)
+                    return StaticTextType.Credits.ToString();
+                if (_state == OutroState.Appearing || _state == OutroState.Waiting)
+                    return string.Empty;
+                string text = LanguageManager.Instance.Get(Texts[_currentScene]);
+                return _state == OutroState.Writing ? text.Substring(0, System.Math.Min(text.Length, (int)(_currentStateTime / _soundCharTime))) : text;
+            }
         }
 
         /// <summary>
@@ -121,10 +183,9 @@ namespace ScourgeBringer
         /// </summary>
         public bool HasFinished
         {
-            // Get-only auto-property: it can only be assigned in the constructor or in an
-            // initializer.
             [MethodImpl(MethodImplOptions.NoInlining)]
             get;
+            private set;
         }
 
         /// <summary>
@@ -133,6 +194,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Proceed()
         {
+            // The text shows at once, then a second proceed leaves the scene or the credits
+            if (_state == OutroState.Prompting || _state == OutroState.Credits)
+                SetState(OutroState.Disappearing);
+            else if (_state == OutroState.Appearing || _state == OutroState.Waiting || _state == OutroState.Writing)
+                SetState(OutroState.Prompting);
         }
 
         /// <summary>
@@ -142,6 +208,49 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime, bool isGameActive)
         {
+            _currentStateTime += gameTime;
+            switch (_state)
+            {
+                case OutroState.Appearing:
+                    if (_currentStateTime >= _appearTime)
+                        SetState(OutroState.Waiting);
+                    break;
+                case OutroState.Waiting:
+                    if (_currentStateTime >= _waitTime)
+                        SetState(OutroState.Writing);
+                    break;
+                case OutroState.Writing:
+                    // One character each _soundCharTime, each with its sound
+                    _currentSoundCharTime += gameTime;
+                    while (_currentSoundCharTime >= _soundCharTime)
+                    {
+                        _currentSoundCharTime -= _soundCharTime;
+                        SoundManager.PlayLevelSound(SoundEvent.IntroText);
+                    }
+                    if (_currentStateTime >= LanguageManager.Instance.Get(Texts[_currentScene]).Length * _soundCharTime)
+                        SetState(OutroState.Prompting);
+                    break;
+                case OutroState.Prompting:
+                case OutroState.Credits:
+                    if (_currentStateTime >= _autoSkipTime)
+                        SetState(OutroState.Disappearing);
+                    break;
+                case OutroState.FadingToCredits:
+                    if (_currentStateTime >= _appearTime)
+                        SetState(OutroState.Credits);
+                    break;
+                case OutroState.Disappearing:
+                    if (_currentStateTime < _disappearTime)
+                        break;
+                    if (IsInCredits)
+                    {
+                        SetState(OutroState.None);
+                        HasFinished = true;
+                    }
+                    else
+                        SetState(++_currentScene < Texts.Length ? OutroState.Appearing : OutroState.FadingToCredits);
+                    break;
+            }
         }
 
         /// <summary>
@@ -151,6 +260,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch)
         {
+            if (HasFinished)
+                return;
+            float alpha = _state == OutroState.Appearing || _state == OutroState.FadingToCredits ? _currentStateTime / _appearTime
+                : _state == OutroState.Disappearing ? 1f - _currentStateTime / _disappearTime : 1f;
+            var font = TextureManager.Instance.Font;
+            if (IsInCredits)
+            {
+                font.DrawString(spriteBatch, DisplayedText, new Vector2(GameMain.SceneWidth / 2, GameMain.SceneHeight / 2), Color.White * alpha, TextAlignment.Centered);
+                return;
+            }
+            // The texture holds a column of scenes for each ending
+            IntroManager.DrawScene(spriteBatch, TextureManager.Instance[TextureId, TextureType.Common], _currentScene, alpha, (int)_ending);
+            font.DrawString(spriteBatch, DisplayedText, new Vector2(GameMain.SceneWidth / 2, 170), _textColor * alpha, _textAlignment[(int)_ending][_currentScene]);
         }
     }
 }

@@ -8,6 +8,14 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static void OpenUrl(string url)
         {
+            // The system's handler opens the link; without one, nothing happens
+            try
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true })?.Dispose();
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
         }
 
         /// <summary>

@@ -27,6 +27,47 @@ namespace ScourgeBringer
         const int _textureId = 2;
 
         /// <summary>
+        /// Layout of the title texture: space frames of 16x16 at y 0, _spacePerLine to a line on two lines;
+        /// kyhra frames of 32x32 at y 32; drone frames of 16x16 at y 64; laser frames of 16x8 at y 80;
+        /// entry frames of 16x8 at y 88; the StaticTextType words, one a line, at x 128
+        /// </summary>
+        const int _spaceFrameCount = 16;
+        const int _kyhraFrameCount = 4;
+        const int _droneFrameCount = 8;
+        const int _laserFrameCount = 8;
+        const int _entryFrameCount = 8;
+        const int _staticTextX = 128;
+        const int _staticTextWidth = 64;
+        const int _staticTextHeight = 8;
+
+        /// <summary>
+        /// Position of the first menu entry and space between two entries
+        /// </summary>
+        const int _menuX = 40;
+        const int _menuY = 150;
+        const int _menuSpacing = 16;
+
+        /// <summary>
+        /// Largest credits rock amplitude, in pixels
+        /// </summary>
+        const float _rockMaxAmplitude = 2f;
+
+        /// <summary>
+        /// Link opened by the Discord entry
+        /// </summary>
+        const string _discordUrl = "https://discord.com/";
+
+        /// <summary>
+        /// No credits text exists: the key name stands in, as it does for every text
+        /// </summary>
+        static readonly string _creditsText = StaticTextType.Credits.ToString();
+
+        /// <summary>
+        /// Mouse position on the last frame, so that only a moving mouse changes the selection
+        /// </summary>
+        Point _previousMousePosition;
+
+        /// <summary>
         /// Current state of title screen
         /// </summary>
         TitleScreenState _state;
@@ -335,6 +376,13 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
+            _state = _requestedState = TitleScreenState.Engagement;
+            _selectedMenuItem = _previousSelectedMenuItem = MainMenuInput.NewGame;
+            _inOptions = _inCredits = _inExit = false;
+            _requestNewGame = false;
+            SetMusicMenu(0f);
+            SetMusicExit(0f);
+            SetMusicCredits(0f);
         }
 
         /// <summary>
@@ -343,6 +391,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SuperReset()
         {
+            Reset();
         }
 
         /// <summary>
@@ -389,6 +438,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
+            _engagementShadowColor = new Color(40, 24, 48);
+            _highlightColor = new Color(255, 90, 160);
+            _selectedColor = Color.White;
+            _socialColor = new Color(110, 130, 240);
         }
 
         /// <summary>
@@ -447,6 +500,71 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime, bool isGameActive)
         {
+            _state = _requestedState;
+            UpdateMusicTransition(gameTime);
+
+            _currentEngagementTickTime += gameTime;
+            if (_currentEngagementTickTime >= _engagementTickTime)
+            {
+                _currentEngagementTickTime -= _engagementTickTime;
+                _currentEngagementTick = !_currentEngagementTick;
+            }
+            Animate(gameTime, _kyhraFrameTime, ref _currentKyhraFrameTime, ref _currentKyhraFrame);
+            Animate(gameTime, _droneFrameTime, ref _currentDroneFrameTime, ref _currentDroneFrame);
+            Animate(gameTime, _spaceFrameTime, ref _currentSpaceFrameTime, ref _currentSpaceFrame);
+            Animate(gameTime, _laserFrameTime, ref _currentLaserFrameTime, ref _currentLaserFrame);
+
+            // The entry animation plays once each time the selection changes
+            if (_selectedMenuItem != _previousSelectedMenuItem)
+            {
+                SoundManager.PlayLevelSound(SoundEvent.UIScroll);
+                _previousSelectedMenuItem = _selectedMenuItem;
+                _currentEntryAnimationFrame = 0;
+                _currentEntryAnimationTime = 0f;
+            }
+            if (_currentEntryAnimationFrame < _entryFrameCount - 1)
+                Animate(gameTime, _entryAnimationTime, ref _currentEntryAnimationTime, ref _currentEntryAnimationFrame);
+
+            if (_inCredits)
+                for (int i = 0; i < _rockOffsets.Length; i++)
+                {
+                    _rockOffsets[i] = (_rockOffsets[i] + MathHelper.TwoPi * gameTime) % MathHelper.TwoPi;
+                    _currentRockAmplitudes[i] = Math.Min(_currentRockAmplitudes[i] + _rockAmplitudeSpeed * gameTime, _rockMaxAmplitude);
+                }
+
+            if (_state == TitleScreenState.Introduction)
+            {
+                IntroManager.Instance.Update(gameTime);
+                if (IntroManager.Instance.HasFinished)
+                    StartGame();
+            }
+        }
+
+        /// <summary>
+        /// Moves an animation to its next frame each time its frame time has passed
+        /// </summary>
+        static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame)
+        {
+            currentTime += gameTime;
+            while (currentTime >= frameTime)
+            {
+                currentTime -= frameTime;
+                currentFrame++;
+            }
+        }
+
+        /// <summary>
+        /// Leaves the engagement prompt for the main menu
+        /// </summary>
+        /// <returns>The input was used to leave the prompt</returns>
+        bool Engage()
+        {
+            if (_requestedState != TitleScreenState.Engagement)
+                return false;
+            _requestedState = TitleScreenState.MainMenu;
+            SoundManager.PlayLevelSound(SoundEvent.UISelect);
+            SetMusicMenu(1f);
+            return true;
         }
 
         /// <summary>
@@ -455,6 +573,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputOption()
         {
+            Engage();
         }
 
         /// <summary>
@@ -463,6 +582,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void StartGame()
         {
+            _requestNewGame = true;
         }
 
         /// <summary>
@@ -472,6 +592,52 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputSelect(bool fromMouseClick)
         {
+            if (Engage() || _requestNewGame)
+                return;
+            if (_requestedState == TitleScreenState.Introduction)
+                IntroManager.Instance.Proceed();
+            else if (_inCredits)
+                InputCancel();
+            else if (_inExit)
+            {
+                if (fromMouseClick && !ExitChoiceBounds(_exitConfirmationSelection).Contains(GameMain.Instance.MouseScenePosition))
+                    return;
+                if (_exitConfirmationSelection)
+                    GameMain.Instance.Exit();
+                else
+                    InputCancel();
+            }
+            else if (!fromMouseClick || MenuEntryBounds(_selectedMenuItem).Contains(GameMain.Instance.MouseScenePosition))
+            {
+                SoundManager.PlayLevelSound(_selectedMenuItem == MainMenuInput.NewGame ? SoundEvent.UIStartGame : SoundEvent.UISelect);
+                switch (_selectedMenuItem)
+                {
+                    case MainMenuInput.NewGame:
+                        // The intro plays before a new game while ReplayIntro is Always, the unset setting
+                        _requestedState = TitleScreenState.Introduction;
+                        IntroManager.Instance.Reset();
+                        break;
+                    case MainMenuInput.Settings:
+                        _inOptions = true;
+                        break;
+                    case MainMenuInput.Credits:
+                        _inCredits = true;
+                        _rockOffsets = new float[_creditsText.Length];
+                        _currentRockAmplitudes = new float[_creditsText.Length];
+                        for (int i = 0; i < _rockOffsets.Length; i++)
+                            _rockOffsets[i] = i * 0.5f;
+                        SetMusicCredits(1f);
+                        break;
+                    case MainMenuInput.Exit:
+                        _inExit = true;
+                        _exitConfirmationSelection = false;
+                        SetMusicExit(1f);
+                        break;
+                    case MainMenuInput.Discord:
+                        SystemHelper.OpenUrl(_discordUrl);
+                        break;
+                }
+            }
         }
 
         /// <summary>
@@ -480,6 +646,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabLeft()
         {
+            Engage();
         }
 
         /// <summary>
@@ -488,6 +655,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabRight()
         {
+            Engage();
         }
 
         /// <summary>
@@ -496,6 +664,31 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputCancel()
         {
+            if (Engage() || _requestNewGame)
+                return;
+            if (_requestedState == TitleScreenState.Introduction)
+            {
+                IntroManager.Instance.Proceed();
+                return;
+            }
+            SoundManager.PlayLevelSound(SoundEvent.UIGoBack);
+            if (_inOptions)
+                _inOptions = false;
+            else if (_inCredits)
+            {
+                _inCredits = false;
+                SetMusicCredits(0f);
+            }
+            else if (_inExit)
+            {
+                _inExit = false;
+                SetMusicExit(0f);
+            }
+            else
+            {
+                _selectedMenuItem = MainMenuInput.Exit;
+                InputSelect(false);
+            }
         }
 
         /// <summary>
@@ -504,6 +697,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputUp()
         {
+            if (!Engage() && IsInMainMenu)
+                _selectedMenuItem = _selectedMenuItem == MainMenuInput.NewGame ? MainMenuInput.None - 1 : _selectedMenuItem - 1;
         }
 
         /// <summary>
@@ -512,6 +707,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputDown()
         {
+            if (!Engage() && IsInMainMenu)
+                _selectedMenuItem = (MainMenuInput)((int)(_selectedMenuItem + 1) % (int)MainMenuInput.None);
         }
 
         /// <summary>
@@ -520,6 +717,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputLeft()
         {
+            if (!Engage() && _inExit)
+            {
+                SoundManager.PlayLevelSound(SoundEvent.UIScroll);
+                _exitConfirmationSelection = !_exitConfirmationSelection;
+            }
         }
 
         /// <summary>
@@ -528,6 +730,15 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputRight()
         {
+            InputLeft();
+        }
+
+        /// <summary>
+        /// The main menu has the focus: no sub-menu is open
+        /// </summary>
+        bool IsInMainMenu
+        {
+            get { return _requestedState == TitleScreenState.MainMenu && !_inOptions && !_inCredits && !_inExit && !_requestNewGame; }
         }
 
         /// <summary>
@@ -548,6 +759,78 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch)
         {
+            if (_state == TitleScreenState.Introduction)
+                return;
+            var texture = TextureManager.Instance[_textureId, TextureType.Common];
+            var font = TextureManager.Instance.Font;
+            var center = new Vector2(GameMain.SceneWidth / 2, GameMain.SceneHeight / 2);
+
+            // Only a moving mouse selects: a still one leaves the keys and the pad in charge
+            Point? mousePosition = null;
+            var mouse = GameMain.Instance.MouseScenePosition;
+            if (mouse != _previousMousePosition)
+                mousePosition = _previousMousePosition = mouse;
+
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight),
+                new Rectangle(_currentSpaceFrame % _spacePerLine * 16, _currentSpaceFrame % _spaceFrameCount / _spacePerLine * 16, 16, 16),
+                TextureManager.Instance.BackgroundColor);
+            spriteBatch.Draw(texture, new Vector2(352, 120), new Rectangle(_currentKyhraFrame % _kyhraFrameCount * 32, 32, 32, 32), Color.White);
+            spriteBatch.Draw(texture, new Vector2(300, 80), new Rectangle(_currentDroneFrame % _droneFrameCount * 16, 64, 16, 16), Color.White);
+            spriteBatch.Draw(texture, new Rectangle(316, 84, 36, 8), new Rectangle(_currentLaserFrame % _laserFrameCount * 16, 80, 16, 8), _highlightColor);
+
+            if (_state == TitleScreenState.Engagement)
+            {
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(PlatformsString.DISCLAIMER_PROCEED), new Vector2(center.X, 200),
+                    _currentEngagementTick ? _highlightColor : Color.White, TextAlignment.Centered);
+                string version = typeof(TitleScreenManager).Assembly.GetName().Version.ToString();
+                font.DrawString(spriteBatch, version, new Vector2(GameMain.SceneWidth - 7, GameMain.SceneHeight - 11), _engagementShadowColor, TextAlignment.Right);
+                font.DrawString(spriteBatch, version, new Vector2(GameMain.SceneWidth - 8, GameMain.SceneHeight - 12), Color.White, TextAlignment.Right);
+            }
+            else if (_inCredits)
+            {
+                float x = center.X - font.MeasureString(_creditsText).X / 2f;
+                for (int i = 0; i < _creditsText.Length; i++)
+                {
+                    string character = _creditsText[i].ToString();
+                    font.DrawString(spriteBatch, character, new Vector2(x, center.Y + (float)Math.Sin(_rockOffsets[i]) * _currentRockAmplitudes[i]), Color.White);
+                    x += font.MeasureString(character).X;
+                }
+            }
+            else if (_inExit)
+            {
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(GameplayString.Pause_SURE), new Vector2(center.X, 120), Color.White, TextAlignment.Centered);
+                foreach (bool choice in new[] { true, false })
+                {
+                    var bounds = ExitChoiceBounds(choice);
+                    if (mousePosition.HasValue && bounds.Contains(mousePosition.Value))
+                        _exitConfirmationSelection = choice;
+                    font.DrawString(spriteBatch, LanguageManager.Instance.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO),
+                        bounds.Location.ToVector2(), choice == _exitConfirmationSelection ? _highlightColor : Color.White);
+                }
+            }
+            else if (!_inOptions)
+                for (var entry = MainMenuInput.NewGame; entry < MainMenuInput.None; entry++)
+                    DrawMenuEntry(spriteBatch, texture, _menuY + (int)entry * _menuSpacing, _menuX, entry,
+                        entry == MainMenuInput.Discord ? _socialColor : Color.White, mousePosition);
+        }
+
+        /// <summary>
+        /// Area of a main menu entry, the one the mouse selects
+        /// </summary>
+        Rectangle MenuEntryBounds(MainMenuInput entry)
+        {
+            int width = entry == MainMenuInput.Discord
+                ? (int)TextureManager.Instance.Font.MeasureString(LanguageManager.Instance.Get(StaticString.Title_DISCORD)).X : _staticTextWidth;
+            return new Rectangle(_menuX, _menuY + (int)entry * _menuSpacing, width, _staticTextHeight);
+        }
+
+        /// <summary>
+        /// Area of the yes (true) or no (false) choice of the exit confirmation
+        /// </summary>
+        Rectangle ExitChoiceBounds(bool choice)
+        {
+            var size = TextureManager.Instance.Font.MeasureString(LanguageManager.Instance.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO));
+            return new Rectangle(GameMain.SceneWidth / 2 + (choice ? -40 : 40) - (int)size.X / 2, 140, (int)size.X, (int)size.Y);
         }
 
         /// <summary>
@@ -562,7 +845,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawMenuEntry(SpriteBatch spriteBatch, Texture2D texture, int y, int x, MainMenuInput entry, Color baseColor, Point? mousePosition)
         {
-
+            if (mousePosition.HasValue && MenuEntryBounds(entry).Contains(mousePosition.Value))
+                _selectedMenuItem = entry;
+            var color = entry == _selectedMenuItem ? _highlightColor : baseColor;
+            if (entry == _selectedMenuItem)
+                spriteBatch.Draw(texture, new Vector2(x - 20, y), new Rectangle(_currentEntryAnimationFrame * 16, 88, 16, 8), _selectedColor);
+            if (entry == MainMenuInput.Discord)
+                TextureManager.Instance.Font.DrawString(spriteBatch, LanguageManager.Instance.Get(StaticString.Title_DISCORD), new Vector2(x, y), color);
+            else
+            {
+                // New game, then the StaticTextType words from Settings on, which follow the menu order
+                var word = entry == MainMenuInput.NewGame ? StaticTextType.Newgame : (StaticTextType)entry + 1;
+                spriteBatch.Draw(texture, new Vector2(x, y), new Rectangle(_staticTextX, (int)word * _staticTextHeight, _staticTextWidth, _staticTextHeight), color);
+            }
         }
 
         /// <summary>

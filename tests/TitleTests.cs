@@ -1,0 +1,195 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using ScourgeBringer;
+using Xunit;
+
+public class TitleTests
+{
+    static TitleScreenManager Title => TitleScreenManager.Instance;
+
+    /// <summary>
+    /// Title reset and past its prompt, on the main menu
+    /// </summary>
+    static void EnterMainMenu()
+    {
+        Title.Reset();
+        Title.InputSelect(false);
+        Title.Update(0.016f, true);
+        Assert.Equal(TitleScreenState.MainMenu, Title.State);
+    }
+
+    [Fact]
+    public void AKeyLeavesThePromptAndTheMenuWrapsBothWays()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            Title.Reset();
+            Title.InputDown();
+            Assert.Equal(TitleScreenState.Engagement, Title.State);
+            Title.Update(0.016f, true);
+            Assert.Equal(TitleScreenState.MainMenu, Title.State);
+
+            // New game, up to Discord, up to Exit
+            Title.InputUp();
+            Title.InputUp();
+            Title.InputSelect(false);
+            Assert.True(Title.InExit);
+            Title.InputCancel();
+            Assert.False(Title.InExit);
+
+            // Exit, down to Discord, down to New game, down to Settings
+            Title.InputDown();
+            Title.InputDown();
+            Title.InputDown();
+            Title.InputSelect(false);
+            Assert.True(Title.InOptions);
+            Title.InputCancel();
+            Assert.False(Title.InOptions);
+            Title.Reset();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void MouseSelectsTheEntryUnderItAndClicksElsewhereDoNothing()
+    {
+        GameThread.EnsureTitle();
+        // Scene point to window point, as GameMain scales the scene
+        Point Window(int x, int y) => GameThread.Invoke(() =>
+        {
+            var parameters = GameThread.Game.GraphicsDevice.PresentationParameters;
+            float scale = System.Math.Min(parameters.BackBufferWidth / (float)GameMain.SceneWidth, parameters.BackBufferHeight / (float)GameMain.SceneHeight);
+            return new Point((int)((parameters.BackBufferWidth - GameMain.SceneWidth * scale) / 2 + (x + 0.5f) * scale),
+                (int)((parameters.BackBufferHeight - GameMain.SceneHeight * scale) / 2 + (y + 0.5f) * scale));
+        });
+        GameThread.Invoke(() => { EnterMainMenu(); return 0; });
+
+        // Credits is the third entry: 16 pixels apart from y 150, at x 40
+        var credits = Window(45, 150 + 2 * 16 + 2);
+        GameThread.Invoke(() => { Mouse.SetPosition(credits.X, credits.Y); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.MouseScenePosition == new Point(45, 184), 5));
+        int frame = 0;
+        Assert.True(GameThread.WaitUntil(() => ++frame > 2));
+        var outside = Window(300, 20);
+        GameThread.Invoke(() =>
+        {
+            Title.InputSelect(true);
+            Assert.True(Title.InCredits);
+            Title.InputCancel();
+            Mouse.SetPosition(outside.X, outside.Y);
+            return 0;
+        });
+        frame = 0;
+        Assert.True(GameThread.WaitUntil(() => ++frame > 2));
+        GameThread.Invoke(() =>
+        {
+            Title.InputSelect(true);
+            Assert.False(Title.InCredits);
+            Title.Reset();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void NewGamePlaysTheIntroThenRequestsANewGame()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            EnterMainMenu();
+            Title.InputSelect(false);
+            Title.Update(0.016f, true);
+            Assert.Equal(TitleScreenState.Introduction, Title.State);
+            for (int scene = 0; scene < 6; scene++)
+            {
+                Assert.False(Title.ResquestNewGame);
+                Title.InputSelect(false);
+                Title.InputSelect(false);
+                Title.Update(0.75f, true);
+            }
+            Assert.True(Title.ResquestNewGame);
+            // Left before the game's own update sees the request
+            Title.Reset();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void IntroTypesOutItsSixScenesAndFinishes()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var intro = IntroManager.Instance;
+            intro.Reset();
+            // Appearing 4 s, waiting 0.25 s, then a character each 0.025 s
+            intro.Update(4f);
+            intro.Update(0.25f);
+            intro.Update(0.135f);
+            Assert.Equal("Intro", intro.DisplayedText);
+            // Each scene: 4 + 0.25 + 7 characters * 0.025 + 6 s prompt + 0.75 = 11.175 s
+            var texts = new System.Collections.Generic.HashSet<string>();
+            float time = 4.385f;
+            while (!intro.HasFinished)
+            {
+                texts.Add(intro.DisplayedText);
+                intro.Update(0.01f);
+                time += 0.01f;
+            }
+            Assert.InRange(time, 6 * 11.175f, 6 * 11.175f + 0.5f);
+            Assert.Superset(new System.Collections.Generic.HashSet<string> { "Intro_1", "Intro_2", "Intro_3", "Intro_4", "Intro_5", "Intro_6" }, texts);
+            Assert.True(intro.HasFinished);
+            return 0;
+        });
+    }
+
+    [Theory]
+    [InlineData(0, "EndingA_1", "EndingA_2")]
+    [InlineData(1, "EndingB_1", "EndingB_2")]
+    [InlineData(2, "EndingC_1", "EndingC_2")]
+    public void OutroShowsItsEndingTextsThenTheCredits(int ending, string first, string second)
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var outro = OutroManager.Instance;
+            outro.Reset((EndingType)ending);
+            outro.Update(4f, true);
+            outro.Update(0.25f, true);
+            outro.Update(1f, true);
+            Assert.Equal(first, outro.DisplayedText);
+            outro.Proceed();
+            outro.Update(0.75f, true);
+            outro.Proceed();
+            Assert.Equal(second, outro.DisplayedText);
+            outro.Proceed();
+            outro.Update(0.75f, true);
+            Assert.Equal("Credits", outro.DisplayedText);
+            Assert.False(outro.HasFinished);
+            outro.Update(4f, true);
+            outro.Proceed();
+            outro.Update(0.75f, true);
+            Assert.True(outro.HasFinished);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void FinishedOutroReturnsToTheTitlePrompt()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            EnterMainMenu();
+            OutroManager.Instance.Reset(EndingType.A);
+            GameThread.Game.RequestScreen(ScreenType.Outro);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Outro));
+        // The two scenes and the credits, each skipped
+        for (int step = 0; step < 7; step++)
+            GameThread.Invoke(() => { OutroManager.Instance.Proceed(); OutroManager.Instance.Update(4f, true); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && Title.State == TitleScreenState.Engagement));
+    }
+}

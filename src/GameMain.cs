@@ -80,6 +80,7 @@ namespace ScourgeBringer
             _pixel = new Texture2D(GraphicsDevice, 1, 1);
             _pixel.SetData(new[] { Color.White });
             TextureManager.Instance.Initialize(Services, Content.RootDirectory, GraphicsDevice);
+            InputManager.Instance.LoadMapping();
         }
 
         /// <summary>
@@ -157,6 +158,10 @@ namespace ScourgeBringer
 
             UpdateTransition(dt);
             bool anyPress = AnyNewPress();
+            InputManager.Instance.CheckGamepad();
+            if (InputManager.Instance.IsTouch)
+                VirtualGamePadManager.Instance.UpdateOverlay(dt);
+            InputManager.Instance.PlayerDevice.Update(dt);
             switch (_currentScreen)
             {
                 case ScreenType.FirstFrame:
@@ -176,6 +181,10 @@ namespace ScourgeBringer
                     if (DisclaimerManager.Instance.HasFinished)
                         RequestScreen(ScreenType.Title);
                     break;
+                case ScreenType.Title:
+                    if (_transitionState == TransitionState.None)
+                        InputManager.Instance.PlayerDevice.HandleTitleInputs(IsActive);
+                    break;
             }
             base.Update(gameTime);
         }
@@ -194,6 +203,8 @@ namespace ScourgeBringer
                     DisclaimerManager.Instance.Draw(_spriteBatch);
                     break;
             }
+            if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
+                VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)
             {
                 float fade = _currentTransitionTime / _transitionDuration;

@@ -70,5 +70,31 @@ namespace ScourgeBringer
         void CancelSelectGameplay();
         [MethodImpl(MethodImplOptions.NoInlining)]
         void CancelOptionGameplay();
+        /// <summary>
+        /// Gameplay actions, the twelve bindings OptionEntry.Up to OptionEntry.Map: held now, and
+        /// pressed on this frame only.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        bool IsActionDown(OptionEntry action);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        bool IsActionPressed(OptionEntry action);
+        /// <summary>
+        /// Move and aim directions, y down as on screen; the aim is zero where the mouse aims.
+        /// </summary>
+        Vector2 MoveDirection {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
+        Vector2 AimDirection {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
+        /// <summary>
+        /// Cursor in scene coordinates, null for a device without one.
+        /// </summary>
+        Point? MousePosition {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+        }
     }
 }

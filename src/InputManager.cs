@@ -1,4 +1,8 @@
+using System;
+using System.IO;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace ScourgeBringer
 {
@@ -16,11 +20,13 @@ namespace ScourgeBringer
 
         private InputManager()
         {
+            RestoreDefaultMapping();
         }
 
         // Reset device when world load
         public void Reset()
         {
+            _playerDevice?.Stop();
         }
 
         // Keypress to rebind
@@ -42,6 +48,28 @@ namespace ScourgeBringer
 
         public void CheckGamepad()
         {
+            // One device for the player: keyboard and mouse and every pad at once
+            if (_playerDevice == null)
+            {
+                _playerDevice = new HybridMouseGamePadInputHandler(0, InputHandlerTypes.MouseKeyboard);
+                IsTouch = TouchPanel.GetCapabilities().IsConnected;
+            }
+            // The device in use is the one pressed last (HandlerPriority)
+            _hasGamepad = _playerDevice.HandlerPriority == InputHandlerTypes.GamePad;
+        }
+
+        /// <summary>
+        /// Window position to scene position, the scene being scaled to the window as GameMain
+        /// draws it.
+        /// </summary>
+        internal static Point? ToScene(Vector2 position)
+        {
+            if (GameMain.Instance == null)
+                return null;
+            Rectangle window = GameMain.Instance.Window.ClientBounds;
+            float scale = Math.Min(window.Width / (float)GameMain.SceneWidth, window.Height / (float)GameMain.SceneHeight);
+            return new Point((int)((position.X - (window.Width - GameMain.SceneWidth * scale) / 2) / scale),
+                (int)((position.Y - (window.Height - GameMain.SceneHeight * scale) / 2) / scale));
         }
 
         /// <summary>
@@ -104,6 +132,18 @@ namespace ScourgeBringer
 
         void RestoreDefaultGamepadMapping()
         {
+            UpButton = new GamepadMapping(_defaultUpButton);
+            DownButton = new GamepadMapping(_defaultdownButton);
+            LeftButton = new GamepadMapping(_defaultLeftButton);
+            RightButton = new GamepadMapping(_defaultRightButton);
+            JumpButton = new GamepadMapping(_defaultJumpButton);
+            SlashButton = new GamepadMapping(_defaultSlashButton);
+            SmashButton = new GamepadMapping(_defaultSmashButton);
+            DashButton = new GamepadMapping(_defaultDashButton);
+            FireButton = new GamepadMapping(_defaultFireButton);
+            BlockMoveButton = new GamepadMapping(_defaultBlockMoveButton);
+            SpecialButton = new GamepadMapping(_defaultSpecialButton);
+            MapButton = new GamepadMapping(_defaultMapButton);
         }
 
         // Keyboard mapping
@@ -142,28 +182,149 @@ namespace ScourgeBringer
 
         void RestoreDefaultKeyboardMapping()
         {
+            UpKey = new KeyboardMapping(_defaultUpKey);
+            DownKey = new KeyboardMapping(_defaultdownKey);
+            LeftKey = new KeyboardMapping(_defaultLeftKey);
+            RightKey = new KeyboardMapping(_defaultRightKey);
+            JumpKey = new KeyboardMapping(_defaultJumpKey);
+            SlashKey = new KeyboardMapping(_defaultSlashKey);
+            SmashKey = new KeyboardMapping(_defaultSmashKey);
+            DashKey = new KeyboardMapping(_defaultDashKey);
+            FireKey = new KeyboardMapping(_defaultFireKey);
+            BlockMoveKey = new KeyboardMapping(_defaultBlockMoveKey);
+            SpecialKey = new KeyboardMapping(_defaultSpecialKey);
+            MapKey = new KeyboardMapping(_defaultMapKey);
         }
 
-        private void LoadGamepadMapping()
+        /// <summary>
+        /// Each file is its version byte, then the twelve bindings in field order (Up to Map). A
+        /// missing, short or bad file, or one of another version, gives the defaults.
+        /// </summary>
+        private void LoadGamepadMapping(string directory)
         {
+            try
+            {
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(directory, _gamepadMappingFile))))
+                {
+                    if (reader.ReadByte() != _gamepadFileFormatVersion)
+                        throw new InvalidDataException();
+                    UpButton.Read(reader);
+                    DownButton.Read(reader);
+                    LeftButton.Read(reader);
+                    RightButton.Read(reader);
+                    JumpButton.Read(reader);
+                    SlashButton.Read(reader);
+                    SmashButton.Read(reader);
+                    DashButton.Read(reader);
+                    FireButton.Read(reader);
+                    BlockMoveButton.Read(reader);
+                    SpecialButton.Read(reader);
+                    MapButton.Read(reader);
+                }
+            }
+            catch (Exception exception) when (exception is IOException || exception is InvalidDataException)
+            {
+                RestoreDefaultGamepadMapping();
+            }
         }
-        private void SaveGamepadMapping()
+        private void SaveGamepadMapping(string directory)
         {
+            Directory.CreateDirectory(directory);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(directory, _gamepadMappingFile))))
+            {
+                writer.Write(_gamepadFileFormatVersion);
+                UpButton.Write(writer);
+                DownButton.Write(writer);
+                LeftButton.Write(writer);
+                RightButton.Write(writer);
+                JumpButton.Write(writer);
+                SlashButton.Write(writer);
+                SmashButton.Write(writer);
+                DashButton.Write(writer);
+                FireButton.Write(writer);
+                BlockMoveButton.Write(writer);
+                SpecialButton.Write(writer);
+                MapButton.Write(writer);
+            }
         }
 
-        private void LoadKeyboardMapping()
+        private void LoadKeyboardMapping(string directory)
         {
+            try
+            {
+                using (BinaryReader reader = new BinaryReader(File.OpenRead(Path.Combine(directory, _keyboardMappingFile))))
+                {
+                    if (reader.ReadByte() != _keyboardFileFormatVersion)
+                        throw new InvalidDataException();
+                    UpKey.Read(reader);
+                    DownKey.Read(reader);
+                    LeftKey.Read(reader);
+                    RightKey.Read(reader);
+                    JumpKey.Read(reader);
+                    SlashKey.Read(reader);
+                    SmashKey.Read(reader);
+                    DashKey.Read(reader);
+                    FireKey.Read(reader);
+                    BlockMoveKey.Read(reader);
+                    SpecialKey.Read(reader);
+                    MapKey.Read(reader);
+                }
+            }
+            catch (Exception exception) when (exception is IOException || exception is InvalidDataException)
+            {
+                RestoreDefaultKeyboardMapping();
+            }
         }
-        private void SaveKeyboardMapping()
+        private void SaveKeyboardMapping(string directory)
         {
+            Directory.CreateDirectory(directory);
+            using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(directory, _keyboardMappingFile))))
+            {
+                writer.Write(_keyboardFileFormatVersion);
+                UpKey.Write(writer);
+                DownKey.Write(writer);
+                LeftKey.Write(writer);
+                RightKey.Write(writer);
+                JumpKey.Write(writer);
+                SlashKey.Write(writer);
+                SmashKey.Write(writer);
+                DashKey.Write(writer);
+                FireKey.Write(writer);
+                BlockMoveKey.Write(writer);
+                SpecialKey.Write(writer);
+                MapKey.Write(writer);
+            }
         }
 
         public void LoadMapping()
         {
+            LoadMapping(SaveDirectoryHelper.Instance.Path);
+        }
+
+        internal void LoadMapping(string directory)
+        {
+            LoadGamepadMapping(directory);
+            LoadKeyboardMapping(directory);
+            _playerDevice?.UpdateMapping();
         }
 
         public void SaveMapping()
         {
+            SaveMapping(SaveDirectoryHelper.Instance.Path);
+        }
+
+        /// <summary>
+        /// Writes only the files whose bindings changed, then hands the bindings to the device.
+        /// </summary>
+        internal void SaveMapping(string directory)
+        {
+            if (_hasUpdatedGamepadMapping)
+                SaveGamepadMapping(directory);
+            if (_hasUpdatedKeyboardMapping)
+                SaveKeyboardMapping(directory);
+            _hasUpdatedGamepadMapping = false;
+            _hasUpdatedKeyboardMapping = false;
+            _playerDevice?.UpdateMapping();
         }
     }
 }

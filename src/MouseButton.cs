@@ -9,7 +9,12 @@ namespace ScourgeBringer
         RightButton,
         XButton1,
         XButton2,
-        MiddleButton
+        MiddleButton,
+        /// <summary>
+        /// The wheel turned up or down; added after the buttons so stored values keep theirs.
+        /// </summary>
+        WheelUp,
+        WheelDown
     }
 
 }

@@ -11,12 +11,14 @@ namespace ScourgeBringer
         /// <summary>
         /// Read-only, so callers cannot change where saves go.
         /// </summary>
-        public string Path { get; }
+        public string Path => _saveDirectory;
 
         private string _saveDirectory;
 
         private SaveDirectoryHelper()
         {
+            // The user's application data folder, in a folder named after the game's namespace
+            _saveDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), typeof(SaveDirectoryHelper).Namespace);
         }
     }
 }

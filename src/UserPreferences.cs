@@ -128,7 +128,7 @@ namespace ScourgeBringer {
           kvp.Value.AssignedKey ? kvp.Value.Key.ToString() :
           kvp.Value.AssignedMouse ?
           (kvp.Value.MouseButton == MouseButton.WheelDown ? "WheelDown" : kvp.Value.MouseButton == MouseButton.WheelUp ? "WheelUp" :
-          kvp.Value.MouseButton == MouseButton.X1 ? "X1" : kvp.Value.MouseButton == MouseButton.X2 ? "X2" : ((int)kvp.Value.MouseButton).ToString()) : "None");
+          kvp.Value.MouseButton == MouseButton.XButton1 ? "X1" : kvp.Value.MouseButton == MouseButton.XButton2 ? "X2" : ((int)kvp.Value.MouseButton).ToString()) : "None");
 
       // These values go at file level, not inside a section.
       config.SetIntValue("Language", (int)_language);
@@ -254,8 +254,8 @@ namespace ScourgeBringer {
                 if (int.TryParse(value, out intValue)) PlayerInput.Instance.AssignMouse(input, (MouseButton)intValue);
                 else if (value.Equals("WheelDown")) PlayerInput.Instance.AssignMouse(input, MouseButton.WheelDown);
                 else if (value.Equals("WheelUp")) PlayerInput.Instance.AssignMouse(input, MouseButton.WheelUp);
-                else if (value.Equals("X1")) PlayerInput.Instance.AssignMouse(input, MouseButton.X1);
-                else if (value.Equals("X2")) PlayerInput.Instance.AssignMouse(input, MouseButton.X2);
+                else if (value.Equals("X1")) PlayerInput.Instance.AssignMouse(input, MouseButton.XButton1);
+                else if (value.Equals("X2")) PlayerInput.Instance.AssignMouse(input, MouseButton.XButton2);
                 else {
                   ButtonActionType buttonActionType;
                   if (System.Enum.TryParse(value, out buttonActionType)) PlayerInput.Instance.AssignButton(input, buttonActionType);

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input.Touch;
 
 namespace ScourgeBringer
 {
@@ -66,6 +67,19 @@ namespace ScourgeBringer
 		private float _actionButtonColliderSizeFallback;
 		private float _pauseButtonSize;
 		private float _pauseButtonColliderSize;
+
+		/// <summary>
+		/// Stick push from -1 to 1 on each axis, y down; buttons touched on this update.
+		/// </summary>
+		private Vector2 _thumbStick;
+		private readonly Vector2 _thumbStickCenter = new Vector2(48, 222);
+		private readonly HashSet<ActionButton> _pressedButtons = new HashSet<ActionButton>();
+
+		/// <summary>
+		/// Centre of each button in the scene, Smash to Map.
+		/// </summary>
+		private static readonly Vector2[] _buttonPositions = { new Vector2(404, 196), new Vector2(440, 196), new Vector2(440, 236), new Vector2(404, 236),
+			new Vector2(462, 18), new Vector2(368, 236), new Vector2(368, 196), new Vector2(18, 18) };
 		#endregion
 
 		#region Dash zone
@@ -76,6 +90,7 @@ namespace ScourgeBringer
 		/// </summary>
 		private const int _dashSamples = 60;
 		private float[] _dashTimes;
+		private Vector2[] _dashPositions;
 		private float _currentDashTime;
 		private int _currentDashPositionCount;
 		#endregion
@@ -136,12 +151,31 @@ namespace ScourgeBringer
 		/// Singleton instance.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private VirtualGamePadManager() { }
+		private VirtualGamePadManager()
+		{
+			_activeTouches = new Dictionary<ActionButton, int>();
+			_dashTimes = new float[_dashSamples];
+			_dashPositions = new Vector2[_dashSamples];
+			_thumbStickTouchID = -1;
+			_thumbStickBackgroundSize = 64;
+			_thumbStickSize = 32;
+			_thumbStickMargeOutSize = 16;
+			_actionButtonSize = 24;
+			_actionButtonColliderSize = 32;
+			_actionButtonColliderSizeFallback = 40;
+			_pauseButtonSize = 16;
+			_pauseButtonColliderSize = 24;
+		}
 
 		/// <summary>
 		/// Singleton instance.
 		/// </summary>
-		public static VirtualGamePadManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public static VirtualGamePadManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ?? (_instance = new VirtualGamePadManager()); } }
+
+		/// <summary>
+		/// Stick push, y down, length up to 1.
+		/// </summary>
+		public Vector2 ThumbStick { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _thumbStick; } }
 		#endregion
 
 		#region Methods
@@ -152,28 +186,148 @@ namespace ScourgeBringer
 		/// <param name="button">Button.</param>
 		/// <param name="position">Current position.</param>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void SetAction(ActionButton button, Vector2 position) { }
+		public void SetAction(ActionButton button, Vector2 position)
+		{
+			_activeTouches[button] = _touchID;
+			_pressedButtons.Add(button);
+			if(button == ActionButton.Dash)
+				AddDashPosition(position);
+		}
+
+		/// <summary>
+		/// Button of a gameplay action, Unknown for the actions the pad has none for.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private static ActionButton Button(OptionEntry action)
+		{
+			switch(action)
+			{
+				case OptionEntry.Smash: return ActionButton.Smash;
+				case OptionEntry.Fire: return ActionButton.Blast;
+				case OptionEntry.Jump: return ActionButton.Jump;
+				case OptionEntry.Special: return ActionButton.Special;
+				case OptionEntry.Dash: return ActionButton.Dash;
+				case OptionEntry.Map: return ActionButton.Map;
+				default: return ActionButton.Unknown;
+			}
+		}
+
+		/// <summary>
+		/// The action's button is held by a finger.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public bool IsActionDown(OptionEntry action) { return _activeTouches.ContainsKey(Button(action)); }
+
+		/// <summary>
+		/// The action's button was touched on this update.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public bool IsActionPressed(OptionEntry action) { return _pressedButtons.Contains(Button(action)); }
+
+		/// <summary>
+		/// Button under a new touch, first within the collider size, then within the fallback one.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private ActionButton ButtonAt(Vector2 position)
+		{
+			foreach(float actionSize in new[] { _actionButtonColliderSize, _actionButtonColliderSizeFallback })
+				for(ActionButton button = ActionButton.Smash; button < ActionButton.Unknown; button++)
+					if(Vector2.Distance(position, _buttonPositions[(int)button]) <= (button == ActionButton.Menu ? _pauseButtonColliderSize : actionSize) / 2)
+						return button;
+			return ActionButton.Unknown;
+		}
 
 		/// <summary>
 		/// Save the position of a point for dash trail.
 		/// </summary>
 		/// <param name="position">Position.</param>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private void AddDashPosition(Vector2 position) { }
+		private void AddDashPosition(Vector2 position)
+		{
+			// The oldest point leaves a full trail
+			if(_currentDashPositionCount == _dashSamples)
+			{
+				System.Array.Copy(_dashPositions, 1, _dashPositions, 0, _dashSamples - 1);
+				System.Array.Copy(_dashTimes, 1, _dashTimes, 0, _dashSamples - 1);
+				_currentDashPositionCount--;
+			}
+			_dashPositions[_currentDashPositionCount] = position;
+			_dashTimes[_currentDashPositionCount] = _currentDashTime;
+			_currentDashPositionCount++;
+		}
 
 		/// <summary>
 		/// Draw the overlay.
 		/// </summary>
 		/// <param name="spriteBatch">Batcher.</param>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void DrawOverlay(SpriteBatch spriteBatch) { }
+		public void DrawOverlay(SpriteBatch spriteBatch)
+		{
+			// Flat shapes cut from the UI texture
+			Texture2D texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+			Rectangle source = new Rectangle(0, 0, 1, 1);
+			spriteBatch.Draw(texture, Square(_thumbStickCenter, _thumbStickBackgroundSize), source, Color.White * 0.25f);
+			spriteBatch.Draw(texture, Square(_thumbStickCenter + _thumbStick * _thumbStickBackgroundSize / 2, _thumbStickSize), source, Color.White * 0.5f);
+			for(ActionButton button = ActionButton.Smash; button < ActionButton.Unknown; button++)
+				spriteBatch.Draw(texture, Square(_buttonPositions[(int)button], button == ActionButton.Menu ? _pauseButtonSize : _actionButtonSize), source,
+					Color.White * (_activeTouches.ContainsKey(button) ? 0.6f : 0.3f));
+			// Dash trail of the last 0.2 s
+			for(int i = 0; i < _currentDashPositionCount; i++)
+				if(_currentDashTime - _dashTimes[i] < 0.2f)
+					spriteBatch.Draw(texture, Square(_dashPositions[i], 2), source, Color.White * 0.5f);
+		}
+
+		private static Rectangle Square(Vector2 center, float size)
+		{
+			return new Rectangle((int)(center.X - size / 2), (int)(center.Y - size / 2), (int)size, (int)size);
+		}
 
 		/// <summary>
 		/// Update the overlay.
 		/// </summary>
 		/// <param name="gameTime">Time.</param>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void UpdateOverlay(float gameTime) { }
+		public void UpdateOverlay(float gameTime)
+		{
+			_pressedButtons.Clear();
+			_currentDashTime += gameTime;
+			foreach(TouchLocation touch in TouchPanel.GetState())
+			{
+				Point? scene = InputManager.ToScene(touch.Position);
+				if(scene == null)
+					continue;
+				Vector2 position = scene.Value.ToVector2();
+				_touchID = touch.Id;
+				if(touch.State == TouchLocationState.Released || touch.State == TouchLocationState.Invalid)
+				{
+					// The finger leaves its button or the stick
+					if(_thumbStickTouchID == touch.Id)
+					{
+						_thumbStickTouchID = -1;
+						_thumbStick = Vector2.Zero;
+					}
+					for(ActionButton button = ActionButton.Smash; button < ActionButton.Unknown; button++)
+						if(_activeTouches.TryGetValue(button, out int id) && id == touch.Id)
+							_activeTouches.Remove(button);
+					continue;
+				}
+				if(touch.State == TouchLocationState.Pressed)
+				{
+					if(Vector2.Distance(position, _thumbStickCenter) <= _thumbStickBackgroundSize / 2 + _thumbStickMargeOutSize)
+						_thumbStickTouchID = touch.Id;
+					else if(ButtonAt(position) != ActionButton.Unknown)
+						SetAction(ButtonAt(position), position);
+				}
+				if(_thumbStickTouchID == touch.Id)
+				{
+					_thumbStick = (position - _thumbStickCenter) / (_thumbStickBackgroundSize / 2);
+					if(_thumbStick.Length() > 1)
+						_thumbStick.Normalize();
+				}
+				else if(_activeTouches.TryGetValue(ActionButton.Dash, out int dashID) && dashID == touch.Id)
+					AddDashPosition(position);
+			}
+		}
 		#endregion
 	}
 }

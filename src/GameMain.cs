@@ -81,6 +81,7 @@ namespace ScourgeBringer
             _pixel.SetData(new[] { Color.White });
             TextureManager.Instance.Initialize(Services, Content.RootDirectory, GraphicsDevice);
             SoundManager.Initialize(Content.RootDirectory);
+            InputManager.Instance.LoadMapping();
         }
 
         protected override void UnloadContent()
@@ -168,6 +169,10 @@ namespace ScourgeBringer
             UpdateTransition(dt);
             SoundManager.Update();
             bool anyPress = AnyNewPress();
+            InputManager.Instance.CheckGamepad();
+            if (InputManager.Instance.IsTouch)
+                VirtualGamePadManager.Instance.UpdateOverlay(dt);
+            InputManager.Instance.PlayerDevice.Update(dt);
             switch (_currentScreen)
             {
                 case ScreenType.FirstFrame:
@@ -187,6 +192,10 @@ namespace ScourgeBringer
                     if (DisclaimerManager.Instance.HasFinished)
                         RequestScreen(ScreenType.Title);
                     break;
+                case ScreenType.Title:
+                    if (_transitionState == TransitionState.None)
+                        InputManager.Instance.PlayerDevice.HandleTitleInputs(IsActive);
+                    break;
             }
             base.Update(gameTime);
         }
@@ -205,6 +214,8 @@ namespace ScourgeBringer
                     DisclaimerManager.Instance.Draw(_spriteBatch);
                     break;
             }
+            if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
+                VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)
             {
                 float fade = _currentTransitionTime / _transitionDuration;

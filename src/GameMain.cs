@@ -73,6 +73,65 @@ namespace ScourgeBringer
             _requestedScreen = screen;
         }
 
+        protected override void Initialize()
+        {
+            UserPreferences.Instance.Load();
+            LanguageManager.Instance.Load(UserPreferences.Instance.Language);
+            ApplyGraphics();
+            SettingsManager.Instance.BuildResolutionCatalogue(GraphicsAdapter.DefaultAdapter);
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Applies the video preferences: resolution, fullscreen and framerate
+        /// </summary>
+        void ApplyGraphics()
+        {
+            var preferences = UserPreferences.Instance;
+            if (preferences.ResolutionWidth > 0 && preferences.ResolutionHeight > 0)
+            {
+                _graphics.PreferredBackBufferWidth = preferences.ResolutionWidth;
+                _graphics.PreferredBackBufferHeight = preferences.ResolutionHeight;
+            }
+            _graphics.IsFullScreen = preferences.Fullscreen != FullscreenType.No;
+            _graphics.HardwareModeSwitch = preferences.Fullscreen == FullscreenType.Yes;
+            _graphics.SynchronizeWithVerticalRetrace = preferences.Framerate == FramerateType.Vsync;
+            IsFixedTimeStep = preferences.Framerate != FramerateType.Vsync && preferences.Framerate != FramerateType.Uncapped;
+            if (IsFixedTimeStep)
+                TargetElapsedTime = TimeSpan.FromSeconds(1.0 / _framerates[(int)preferences.Framerate]);
+            _graphics.ApplyChanges();
+        }
+
+        /// <summary>
+        /// Frames per second of each FramerateType
+        /// </summary>
+        static readonly int[] _framerates = { 60, 60, 75, 144, 165, 240, 60 };
+
+        /// <summary>
+        /// Where the scene is drawn in the window: scaled to fit, by whole steps when pixel perfect
+        /// </summary>
+        Rectangle SceneBounds
+        {
+            get
+            {
+                var viewport = GraphicsDevice.PresentationParameters.Bounds;
+                float scale = Math.Min(viewport.Width / (float)SceneWidth, viewport.Height / (float)SceneHeight);
+                if (UserPreferences.Instance.PixelPerfect && scale >= 1f)
+                    scale = (float)Math.Floor(scale);
+                int width = (int)(SceneWidth * scale), height = (int)(SceneHeight * scale);
+                return new Rectangle((viewport.Width - width) / 2, (viewport.Height - height) / 2, width, height);
+            }
+        }
+
+        /// <summary>
+        /// A window position in scene coordinates
+        /// </summary>
+        public Point ToScenePosition(Point position)
+        {
+            var bounds = SceneBounds;
+            return new Point((position.X - bounds.X) * SceneWidth / Math.Max(1, bounds.Width), (position.Y - bounds.Y) * SceneHeight / Math.Max(1, bounds.Height));
+        }
+
         protected override void LoadContent()
         {
             _spriteBatch = new SpriteBatch(GraphicsDevice);
@@ -166,6 +225,13 @@ namespace ScourgeBringer
             if (_loadingException != null)
                 ExceptionDispatchInfo.Capture(_loadingException).Throw();
 
+            if (UserPreferences.Instance.HasGraphicsChanged)
+            {
+                ApplyGraphics();
+                UserPreferences.Instance.HasGraphicsChanged = false;
+                UserPreferences.Instance.Save();
+            }
+            ScreenShaker.Instance.Update(dt);
             UpdateTransition(dt);
             SoundManager.Update();
             bool anyPress = AnyNewPress();
@@ -227,11 +293,10 @@ namespace ScourgeBringer
             // Scene scaled to the window, keeping its aspect ratio
             GraphicsDevice.SetRenderTarget(null);
             GraphicsDevice.Clear(Color.Black);
-            var viewport = GraphicsDevice.Viewport;
-            float scale = Math.Min(viewport.Width / (float)SceneWidth, viewport.Height / (float)SceneHeight);
-            int width = (int)(SceneWidth * scale), height = (int)(SceneHeight * scale);
+            var bounds = SceneBounds;
+            bounds.Offset(ScreenShaker.Instance.Offset(ScreenShakeType.EntireScreen) * bounds.Width / SceneWidth);
             _spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.PointClamp);
-            _spriteBatch.Draw(_scene, new Rectangle((viewport.Width - width) / 2, (viewport.Height - height) / 2, width, height), Color.White);
+            _spriteBatch.Draw(_scene, bounds, Color.White);
             _spriteBatch.End();
             base.Draw(gameTime);
         }

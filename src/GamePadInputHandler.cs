@@ -226,7 +226,7 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public void Vibrate(float force, float time)
 		{
-			if(!_isConnected)
+			if(!_isConnected || !UserPreferences.Instance.Vibration)
 				return;
 			_currentVibrationForce = force;
 			_currentVibrationTime = time;

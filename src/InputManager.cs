@@ -59,17 +59,58 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// Window position to scene position, the scene being scaled to the window as GameMain
+        /// Window position to scene position, the scene being placed in the window as GameMain
         /// draws it.
         /// </summary>
         internal static Point? ToScene(Vector2 position)
         {
-            if (GameMain.Instance == null)
-                return null;
-            Rectangle window = GameMain.Instance.Window.ClientBounds;
-            float scale = Math.Min(window.Width / (float)GameMain.SceneWidth, window.Height / (float)GameMain.SceneHeight);
-            return new Point((int)((position.X - (window.Width - GameMain.SceneWidth * scale) / 2) / scale),
-                (int)((position.Y - (window.Height - GameMain.SceneHeight * scale) / 2) / scale));
+            return GameMain.Instance?.ToScenePosition(position.ToPoint());
+        }
+
+        /// <summary>
+        /// One binding as the [Controls] section of settings.ini keeps it: a pad button, a key or a
+        /// mouse button
+        /// </summary>
+        public struct Control
+        {
+            public GamePadButton AssignedButton;
+            public bool AssignedKey;
+            public Keys Key;
+            public bool AssignedMouse;
+            public MouseButton MouseButton;
+        }
+
+        /// <summary>
+        /// The bindings of both devices, by the name of their field (UpKey, UpButton...)
+        /// </summary>
+        public System.Collections.Generic.Dictionary<string, Control> Controllers
+        {
+            get
+            {
+                var controls = new System.Collections.Generic.Dictionary<string, Control>();
+                foreach (var member in typeof(InputManager).GetFields())
+                    if (member.GetValue(this) is KeyboardMapping key)
+                        controls[member.Name] = new Control { AssignedButton = GamePadButton.Unknown, AssignedKey = key.Type == KeyboardMappingType.Keyboard, Key = key.Key, AssignedMouse = key.Type == KeyboardMappingType.Mouse, MouseButton = key.MouseButton };
+                    else if (member.GetValue(this) is GamepadMapping button)
+                        controls[member.Name] = new Control { AssignedButton = button.Button };
+                return controls;
+            }
+        }
+
+        public void AssignKey(string control, Keys key) => Assign(control, new KeyboardMapping(key));
+
+        public void AssignMouse(string control, MouseButton mouseButton) => Assign(control, new KeyboardMapping(mouseButton));
+
+        public void AssignButton(string control, GamePadButton button) => Assign(control, new GamepadMapping(button));
+
+        /// <summary>
+        /// Sets a binding of the device the mapping is for; a mapping of the other device is ignored
+        /// </summary>
+        void Assign(string control, object mapping)
+        {
+            var field = typeof(InputManager).GetField(control);
+            if (field != null && field.FieldType == mapping.GetType())
+                field.SetValue(this, mapping);
         }
 
         /// <summary>

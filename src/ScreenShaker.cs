@@ -51,15 +51,20 @@ namespace ScourgeBringer {
         private object _shakedObject;
 
         /// <summary>
+        /// Direction of each type of shakes
+        /// </summary>
+        private Vector2[] _shakeDirection;
+
+        /// <summary>
         /// Creates the singleton instance
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private ScreenShaker() { }
+        private ScreenShaker() { Reset(); }
 
         /// <summary>
         /// Gets the singleton reference
         /// </summary>
-        public static ScreenShaker Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static ScreenShaker Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new ScreenShaker(); } }
 
         /// <summary>
         /// Clears all shakes
@@ -69,11 +74,12 @@ namespace ScourgeBringer {
             // Reset replaces the arrays rather than zeroing them, so any shake in progress is
             // dropped. Update indexes these arrays, so Reset must run before the first Update or
             // it throws a null reference.
-            _shakeTime = new float[(int)ScreenShakeType.SIZE];
-            // All three arrays are sized by ScreenShakeType.SIZE, one slot per shake type, and
+            _shakeTime = new float[(int)ScreenShakeType.Count];
+            // All three arrays are sized by ScreenShakeType.Count, one slot per shake type, and
             // must stay the same length because one index is shared across them.
-            _currentShakeTime = new float[(int)ScreenShakeType.SIZE];
-            _shakeFore = new float[(int)ScreenShakeType.SIZE];
+            _currentShakeTime = new float[(int)ScreenShakeType.Count];
+            _shakeFore = new float[(int)ScreenShakeType.Count];
+            _shakeDirection = new Vector2[(int)ScreenShakeType.Count];
         }
 
         /// <summary>
@@ -82,7 +88,7 @@ namespace ScourgeBringer {
         /// <param name="gameTime">Deltatime in seconds</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime) {
-            for (var i = 0; i < (int)ScreenShakeType.SIZE; i++) {
+            for (var i = 0; i < (int)ScreenShakeType.Count; i++) {
                 // Only types with time left advance, so an ended shake stops here and may stay
                 // slightly negative, e.g. 0.01 left minus a 0.016 step leaves -0.006.
                 if (_shakeTime[i] > 0) {
@@ -104,7 +110,30 @@ namespace ScourgeBringer {
         /// <param name="shakedObject">Which object is generating the shake. Only one shake is allowed per object</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ShakeScreen(ScreenShakeForce shakeForce, ScreenShakeDuration shakeDuration, ScreenShakeType type, Vector2 direction, object shakedObject = null) {
+            var i = (int)type;
+            if (shakedObject != null && shakedObject == _shakedObject && _shakeTime[i] > 0)
+                return;
+            _shakedObject = shakedObject;
+            _shakeFore[i] = shakeForce == ScreenShakeForce.MediumForce ? _mediumForce : shakeForce == ScreenShakeForce.SmallForce ? _smallForce : 0f;
+            _shakeTime[i] = shakeDuration == ScreenShakeDuration.MediumDuration ? _mediumDuration : shakeDuration == ScreenShakeDuration.ShortDuration ? _shortDuration : 0f;
+            _currentShakeTime[i] = 0f;
+            _shakeDirection[i] = direction == Vector2.Zero ? direction : Vector2.Normalize(direction);
+        }
 
+        /// <summary>
+        /// Offset to draw with for a type of shakes, following the screenshake preference
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Vector2 Offset(ScreenShakeType type) {
+            var i = (int)type;
+            var setting = UserPreferences.Instance.Screenshake;
+            if (_shakeTime[i] <= 0 || setting == ScreenShakeSettingType.Disabled)
+                return Vector2.Zero;
+            // The force fades out as the time left runs down; Vlambeer doubles it
+            var t = _currentShakeTime[i];
+            var force = _shakeFore[i] * _shakeTime[i] / (_shakeTime[i] + t) * (setting == ScreenShakeSettingType.Vlambeer ? 2f : 1f);
+            var direction = _shakeDirection[i] == Vector2.Zero ? new Vector2((float)System.Math.Cos(t * 50f), (float)System.Math.Sin(t * 70f)) : _shakeDirection[i];
+            return direction * force * (float)System.Math.Cos(t * 60f);
         }
 
     }

@@ -41,11 +41,10 @@ namespace ScourgeBringer
         static SettingsManager _instance;
 
         /// <summary>
-        /// Starts on the General tab with Master selected. These initializers run only once, when
-        /// Instance first builds the manager, not on each Reset call.
+        /// Starts on the Game tab with Language selected.
         /// </summary>
-        OptionTab _selectedTab = OptionTab.General;
-        OptionEntry _selectedOption = OptionEntry.Master;
+        OptionTab _selectedTab = OptionTab.Game;
+        OptionEntry _selectedOption = OptionEntry.Language;
         /// <summary>
         /// Selection from the previous frame. Comparing it with _selectedOption tells whether the
         /// selection moved this frame, so it has to be refreshed after that comparison.
@@ -141,6 +140,199 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         SettingsManager()
         {
+            _notSelectedColor = new Color(150, 150, 160);
+            _selectedColor = Color.White;
+            _highlightColor = new Color(255, 110, 170);
+            _errorColor = Color.Red;
+        }
+
+        /// <summary>
+        /// First entry of each tab; a tab ends where the next one starts
+        /// </summary>
+        static readonly OptionEntry[] _firstEntries = { OptionEntry.None, OptionEntry.Language, OptionEntry.Resolution, OptionEntry.Music, OptionEntry.HoldMap, OptionEntry.GameSpeed, OptionEntry.DashInvulnerability + 1 };
+
+        /// <summary>
+        /// Layout of the screen
+        /// </summary>
+        const int _startX = 60;
+        const int _width = 360;
+        const int _tabY = 24;
+        const int _startY = 52;
+        const int _optionHeight = 24;
+
+        /// <summary>
+        /// Visible entries of the selected tab
+        /// </summary>
+        List<OptionEntry> Entries
+        {
+            get
+            {
+                var entries = new List<OptionEntry>();
+                for (var entry = _firstEntries[(int)_selectedTab]; entry < _firstEntries[(int)_selectedTab + 1]; entry++)
+                    if ((entry != OptionEntry.Vibration || _canVibrate) && (entry != OptionEntry.Analytics || CanAnalytics))
+                        entries.Add(entry);
+                return entries;
+            }
+        }
+
+        static bool IsMapping(OptionEntry option) => option >= OptionEntry.Up && option <= OptionEntry.Map;
+
+        /// <summary>
+        /// The twelve bindings are InputManager's fields named after their entry
+        /// </summary>
+        static System.Reflection.FieldInfo MappingField(OptionEntry option, string device) => typeof(InputManager).GetField(option + device);
+
+        /// <summary>
+        /// Text of the current value of an entry
+        /// </summary>
+        string ValueText(OptionEntry option)
+        {
+            var preferences = UserPreferences.Instance;
+            var language = LanguageManager.Instance;
+            string OnOff(bool value) => language.Get(value ? SettingsString.ON : SettingsString.OFF);
+            switch (option)
+            {
+                case OptionEntry.Language: return language.Get(SettingsString.LANGUAGE_NAME);
+                case OptionEntry.Screenshake: return preferences.Screenshake == ScreenShakeSettingType.Vlambeer ? preferences.Screenshake.ToString() : OnOff(preferences.Screenshake == ScreenShakeSettingType.Enabled);
+                case OptionEntry.Vibration: return OnOff(preferences.Vibration);
+                case OptionEntry.GameoverStats: return OnOff(preferences.GameoverStats);
+                case OptionEntry.ReplayIntro: return language.Get(SettingsString.REPLAY_ALWAYS + (int)preferences.ReplayIntro);
+                case OptionEntry.Timer: return OnOff(preferences.IngameTimer);
+                case OptionEntry.Analytics: return OnOff(preferences.Analytics);
+                case OptionEntry.ChallengeToast: return OnOff(preferences.ChallengeNotification);
+                case OptionEntry.Resolution: return preferences.ResolutionWidth + "x" + preferences.ResolutionHeight;
+                case OptionEntry.Fullscreen: return language.Get(preferences.Fullscreen == FullscreenType.Yes ? SettingsString.FULLSCREEN_YES : preferences.Fullscreen == FullscreenType.No ? SettingsString.FULLSCREEN_NO : SettingsString.FULLSCREEN_BORDERLESS);
+                case OptionEntry.Framerate: return language.Get(SettingsString.FRAMERATE_VSYNC + (int)preferences.Framerate);
+                case OptionEntry.PixelPerfect: return OnOff(preferences.PixelPerfect);
+                case OptionEntry.Music: return preferences.MusicVolume.ToString();
+                case OptionEntry.Sfx: return preferences.SfxVolume.ToString();
+                case OptionEntry.MusicStyle: return language.Get(SettingsString.MUSIC_STYLE_DYNAMIC + (int)preferences.MusicStyle);
+                case OptionEntry.HoldMap: return language.Get(preferences.HoldMap ? SettingsString.HOLD_MAP_ON : SettingsString.HOLD_MAP_OFF);
+                case OptionEntry.RightStick: return language.Get(SettingsString.RIGHT_STICK_AIM_OFF + (int)preferences.RightStick);
+                case OptionEntry.ButtonPrompts: return preferences.ButtonPrompts.ToString();
+                case OptionEntry.MouseAiming: return preferences.MouseAiming == MouseAimType.Off ? OnOff(false) : language.Get(SettingsString.MOUSE_AIM_FIREONLY + (int)preferences.MouseAiming - 1);
+                case OptionEntry.AutoButton: return OnOff(preferences.AutoRepeat);
+                case OptionEntry.GameSpeed: return preferences.GameSpeed * 10 + "%";
+                case OptionEntry.BulletsSpeed: return preferences.BulletsSpeed * 10 + "%";
+                case OptionEntry.LowHealth: return OnOff(preferences.LowHealth);
+                case OptionEntry.HDFont: return language.Get(preferences.HDFont ? SettingsString.FONTTYPE_HD : SettingsString.FONTTYPE_PIXEL);
+                case OptionEntry.HPAssist: return language.Get(SettingsString.HP_REGEN_NONE + (int)preferences.HPAssist);
+                case OptionEntry.AdaptiveDifficulty: return OnOff(preferences.AdaptiveDifficulty);
+                case OptionEntry.ReduceFlashes: return OnOff(preferences.ReduceFlashes);
+                case OptionEntry.DashInvulnerability: return OnOff(preferences.DashInvulnerability);
+            }
+            return ((KeyboardMapping)MappingField(option, "Key").GetValue(InputManager.Instance)).Name + " / " +
+                ((GamepadMapping)MappingField(option, "Button").GetValue(InputManager.Instance)).Button;
+        }
+
+        /// <summary>
+        /// Label of an entry
+        /// </summary>
+        static string Label(OptionEntry option)
+        {
+            var language = LanguageManager.Instance;
+            switch (option)
+            {
+                case OptionEntry.ReplayIntro: return language.Get(SettingsString.REPLAY_INTRO);
+                case OptionEntry.ChallengeToast: return language.Get(SettingsString.CHALLENGE_TOAST);
+                case OptionEntry.MusicStyle: return language.Get(SettingsString.MUSIC_STYLE);
+                case OptionEntry.HoldMap: return language.Get(SettingsString.HOLD_MAP);
+                case OptionEntry.RightStick: return language.Get(SettingsString.RIGHT_STICK_XBOX);
+                case OptionEntry.ButtonPrompts: return language.Get(SettingsString.PROMPTS);
+                case OptionEntry.MouseAiming: return language.Get(SettingsString.MOUSE_AIM);
+                case OptionEntry.Fire: return language.Get(SettingsString.SHOOT);
+                case OptionEntry.BlockMove: return language.Get(SettingsString.BLOCKMOVE);
+                case OptionEntry.Special: return language.Get(SettingsString.SUPER);
+                case OptionEntry.AutoButton: return language.Get(SettingsString.AUTOMASH);
+                case OptionEntry.GameSpeed: return language.Get(SettingsString.SPEED);
+                case OptionEntry.BulletsSpeed: return language.Get(SettingsString.BULLETS_SPEED);
+                case OptionEntry.HDFont: return language.Get(SettingsString.FONTTYPE);
+                case OptionEntry.HPAssist: return language.Get(SettingsString.HP_REGEN);
+                case OptionEntry.ReduceFlashes: return language.Get(SettingsString.FLASH_REDUCTION);
+                case OptionEntry.AdaptiveDifficulty: return language.Get(SettingsString.ADAPTIVE_DIFFICULTY);
+            }
+            // The other entries share their key's name
+            return System.Enum.TryParse(option.ToString().ToUpperInvariant(), out SettingsString key) ? language.Get(key) : option.ToString();
+        }
+
+        static int Cycle(int value, int direction, int count) => (value + direction + count) % count;
+
+        static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
+
+        /// <summary>
+        /// Changes the value of the selected entry by one step
+        /// </summary>
+        void ChangeValue(int direction)
+        {
+            var preferences = UserPreferences.Instance;
+            switch (_selectedOption)
+            {
+                case OptionEntry.Language:
+                    preferences.Language = (Language)Cycle((int)preferences.Language, direction, (int)Language.Count);
+                    LanguageManager.Instance.Load(preferences.Language);
+                    TextureManager.Instance.LoadFont();
+                    break;
+                case OptionEntry.Screenshake: preferences.Screenshake = (ScreenShakeSettingType)Cycle((int)preferences.Screenshake, direction, 3); break;
+                case OptionEntry.Vibration: preferences.Vibration = !preferences.Vibration; break;
+                case OptionEntry.GameoverStats: preferences.GameoverStats = !preferences.GameoverStats; break;
+                case OptionEntry.ReplayIntro: preferences.ReplayIntro = (ReplayIntroType)Cycle((int)preferences.ReplayIntro, direction, 3); break;
+                case OptionEntry.Timer: preferences.IngameTimer = !preferences.IngameTimer; break;
+                case OptionEntry.Analytics: preferences.Analytics = !preferences.Analytics; break;
+                case OptionEntry.ChallengeToast: preferences.ChallengeNotification = !preferences.ChallengeNotification; break;
+                case OptionEntry.Resolution:
+                    if (_compatibleXResolution.Count == 0)
+                        break;
+                    _selectedResolution = Cycle(_selectedResolution, direction, _compatibleXResolution.Count);
+                    preferences.ResolutionWidth = _compatibleXResolution[_selectedResolution];
+                    preferences.ResolutionHeight = _compatibleYResolution[_selectedResolution];
+                    break;
+                case OptionEntry.Fullscreen: preferences.Fullscreen = (FullscreenType)Cycle((int)preferences.Fullscreen, direction, 3); break;
+                case OptionEntry.Framerate:
+                    preferences.Framerate = (FramerateType)Cycle((int)preferences.Framerate, direction, (int)FramerateType.Uncapped + 1);
+                    preferences.HasGraphicsChanged = true;
+                    break;
+                case OptionEntry.PixelPerfect: preferences.PixelPerfect = !preferences.PixelPerfect; break;
+                case OptionEntry.Music: preferences.MusicVolume = Clamp(preferences.MusicVolume + direction, 0, 10); break;
+                case OptionEntry.Sfx: preferences.SfxVolume = Clamp(preferences.SfxVolume + direction, 0, 10); break;
+                case OptionEntry.MusicStyle: preferences.MusicStyle = (MusicStyleType)Cycle((int)preferences.MusicStyle, direction, 3); break;
+                case OptionEntry.HoldMap: preferences.HoldMap = !preferences.HoldMap; break;
+                case OptionEntry.RightStick: preferences.RightStick = (RightStickType)Cycle((int)preferences.RightStick, direction, 3); break;
+                case OptionEntry.ButtonPrompts: preferences.ButtonPrompts = (ButtonPromptsType)Cycle((int)preferences.ButtonPrompts, direction, 3); break;
+                case OptionEntry.MouseAiming: preferences.MouseAiming = (MouseAimType)Cycle((int)preferences.MouseAiming, direction, 3); break;
+                case OptionEntry.AutoButton: preferences.AutoRepeat = !preferences.AutoRepeat; break;
+                case OptionEntry.GameSpeed: preferences.GameSpeed = Clamp(preferences.GameSpeed + direction, UserPreferences.MinGameSpeed, UserPreferences.MaxGameSpeed); break;
+                case OptionEntry.BulletsSpeed: preferences.BulletsSpeed = Clamp(preferences.BulletsSpeed + direction, UserPreferences.MinBulletsSpeed, UserPreferences.MaxBulletsSpeed); break;
+                case OptionEntry.LowHealth: preferences.LowHealth = !preferences.LowHealth; break;
+                case OptionEntry.HDFont: preferences.HDFont = !preferences.HDFont; break;
+                case OptionEntry.HPAssist: preferences.HPAssist = (HPAssistType)Cycle((int)preferences.HPAssist, direction, 3); break;
+                case OptionEntry.AdaptiveDifficulty: preferences.AdaptiveDifficulty = !preferences.AdaptiveDifficulty; break;
+                case OptionEntry.ReduceFlashes: preferences.ReduceFlashes = !preferences.ReduceFlashes; break;
+                case OptionEntry.DashInvulnerability: preferences.DashInvulnerability = !preferences.DashInvulnerability; break;
+                default: return;
+            }
+            preferences.Save();
+        }
+
+        /// <summary>
+        /// Moves the selection within the tab, scrolling by whole rows
+        /// </summary>
+        void MoveSelection(int direction)
+        {
+            var entries = Entries;
+            var index = Cycle(entries.IndexOf(_selectedOption), direction, entries.Count);
+            _selectedOption = entries[index];
+            if (index < _indexOffset)
+                _indexOffset = index;
+            else if (index >= _indexOffset + _maxItemPerScreen)
+                _indexOffset = index - _maxItemPerScreen + 1;
+        }
+
+        void SelectTab(OptionTab tab)
+        {
+            _selectedTab = tab;
+            _selectedOption = Entries[0];
+            _indexOffset = 0;
+            _isWaitingForRemapInput = false;
         }
 
         /// <summary>
@@ -166,6 +358,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
+            SelectTab(OptionTab.Game);
+            _xBump = 0;
         }
 
         /// <summary>
@@ -175,6 +369,60 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime)
         {
+            _currentTextBlinkTime = (_currentTextBlinkTime + gameTime) % (_textBlinkTime * 2);
+            if (_xBump != 0 && (_currentBumpFrameTime += gameTime) >= _bumpFrameTime)
+            {
+                _currentBumpFrameTime = 0;
+                _xBump -= System.Math.Sign(_xBump);
+            }
+            if ((_currentHighlightFrameTime += gameTime) >= _highlightFrameTime)
+            {
+                _currentHighlightFrameTime = 0;
+                _currentHighlightFrame++;
+            }
+
+            // Mouse highlight of a tab, an arrow or an entry
+            _previousMouseHighlightedTab = _mouseHighlightedTab;
+            _previousMouseDirectionHighlight = _mouseDirectionHighlight;
+            _previousSelectedOption = _selectedOption;
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition ?? new Point(-1, -1);
+            _mouseHighlightedTab = OptionTab.None;
+            _mouseDirectionHighlight = MouseDirectionHighlight.None;
+            if (mouse.Y >= _tabY && mouse.Y < _tabY + 12 && mouse.X >= _startX && mouse.X < _startX + _width)
+                _mouseHighlightedTab = OptionTab.Game + (mouse.X - _startX) * 5 / _width;
+            else if (mouse.X >= _startX && mouse.X < _startX + _width && mouse.Y >= _startY && mouse.Y < _startY + _maxItemPerScreen * _optionHeight)
+            {
+                var entries = Entries;
+                var index = _indexOffset + (mouse.Y - _startY) / _optionHeight;
+                if (index < entries.Count && !_isWaitingForRemapInput)
+                {
+                    _selectedOption = entries[index];
+                    _mouseDirectionHighlight = mouse.X < _startX + _width / 2 ? MouseDirectionHighlight.Left : MouseDirectionHighlight.Right;
+                }
+            }
+            else if (mouse.Y >= _startY - 12 && mouse.Y < _startY && mouse.X >= _startX && mouse.X < _startX + _width)
+                _mouseDirectionHighlight = MouseDirectionHighlight.Up;
+            else if (mouse.Y >= _startY + _maxItemPerScreen * _optionHeight && mouse.Y < _startY + _maxItemPerScreen * _optionHeight + 12 && mouse.X >= _startX && mouse.X < _startX + _width)
+                _mouseDirectionHighlight = MouseDirectionHighlight.Down;
+
+            if (!_isWaitingForRemapInput)
+                return;
+            var device = InputManager.Instance.PlayerDevice;
+            if (device.DetectKeyboardPress(out var key, out var mouseButton, out var type))
+            {
+                MappingField(_selectedOption, "Key").SetValue(InputManager.Instance, type == KeyboardMappingType.Mouse ? new KeyboardMapping(mouseButton) : new KeyboardMapping(key));
+                InputManager.Instance.SetChangedKeyboardMapping();
+            }
+            else if (device.DetectGamepadPress(out var button))
+            {
+                MappingField(_selectedOption, "Button").SetValue(InputManager.Instance, new GamepadMapping(button));
+                InputManager.Instance.SetChangedGamepadMapping();
+            }
+            else
+                return;
+            _isWaitingForRemapInput = false;
+            device.ClearRebindPress();
+            InputManager.Instance.SaveMapping();
         }
 
         /// <summary>
@@ -183,6 +431,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void BumpLeft()
         {
+            _xBump = -2;
+            _currentBumpFrameTime = 0;
         }
 
         /// <summary>
@@ -191,6 +441,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void BumpRight()
         {
+            _xBump = 2;
+            _currentBumpFrameTime = 0;
         }
 
         /// <summary>
@@ -199,6 +451,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputUp()
         {
+            if (!_isWaitingForRemapInput)
+                MoveSelection(-1);
         }
 
         /// <summary>
@@ -207,6 +461,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputDown()
         {
+            if (!_isWaitingForRemapInput)
+                MoveSelection(1);
         }
 
         /// <summary>
@@ -215,6 +471,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputLeft()
         {
+            if (_isWaitingForRemapInput)
+                return;
+            BumpLeft();
+            ChangeValue(-1);
         }
 
         /// <summary>
@@ -224,6 +484,24 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputRight(bool fromTouch = false)
         {
+            if (_isWaitingForRemapInput)
+                return;
+            // A click acts on what the mouse highlights
+            if (fromTouch && _mouseHighlightedTab != OptionTab.None)
+                SelectTab(_mouseHighlightedTab);
+            else if (fromTouch && _mouseDirectionHighlight == MouseDirectionHighlight.Up)
+                MoveSelection(-1);
+            else if (fromTouch && _mouseDirectionHighlight == MouseDirectionHighlight.Down)
+                MoveSelection(1);
+            else if (fromTouch && IsMapping(_selectedOption))
+                InputOption();
+            else if (fromTouch && _mouseDirectionHighlight == MouseDirectionHighlight.Left)
+                InputLeft();
+            else if (!fromTouch || _mouseDirectionHighlight == MouseDirectionHighlight.Right)
+            {
+                BumpRight();
+                ChangeValue(1);
+            }
         }
 
         /// <summary>
@@ -232,6 +510,20 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputOption()
         {
+            // On a binding, waits for the new key or button; elsewhere in the controls tab, restores
+            // the default bindings
+            if (IsMapping(_selectedOption))
+            {
+                InputManager.Instance.PlayerDevice.ClearRebindPress();
+                _isWaitingForRemapInput = true;
+            }
+            else if (_selectedTab == OptionTab.Controls)
+            {
+                InputManager.Instance.RestoreDefaultMapping();
+                InputManager.Instance.SetChangedKeyboardMapping();
+                InputManager.Instance.SetChangedGamepadMapping();
+                InputManager.Instance.SaveMapping();
+            }
         }
 
         /// <summary>
@@ -240,6 +532,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabLeft()
         {
+            SelectTab(_selectedTab == OptionTab.Game ? OptionTab.Accessibility : _selectedTab - 1);
         }
 
         /// <summary>
@@ -248,6 +541,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabRight()
         {
+            SelectTab(_selectedTab == OptionTab.Accessibility ? OptionTab.Game : _selectedTab + 1);
         }
 
         /// <summary>
@@ -257,6 +551,38 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch)
         {
+            var texture = TextureManager.Instance[TextureManager.PauseSettingsTextureId, TextureType.Common];
+            var font = TextureManager.Instance.Font;
+            var language = LanguageManager.Instance;
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), Color.Black * 0.85f);
+
+            for (var tab = OptionTab.Game; tab <= OptionTab.Accessibility; tab++)
+            {
+                var label = language.Get(tab == OptionTab.Game ? SettingsString.GAME : tab == OptionTab.Video ? SettingsString.VIDEO :
+                    tab == OptionTab.Audio ? SettingsString.AUDIO : tab == OptionTab.Controls ? SettingsString.CONTROLS : SettingsString.ACCESSIBILITY);
+                var color = tab == _selectedTab ? _selectedColor : tab == _mouseHighlightedTab ? _highlightColor : _notSelectedColor;
+                font.DrawString(spriteBatch, label, new Vector2(_startX + _width / 10 + (int)(tab - OptionTab.Game) * _width / 5, _tabY), color, TextAlignment.Centered);
+            }
+
+            var entries = Entries;
+            for (var index = 0; index < _maxItemPerScreen && _indexOffset + index < entries.Count; index++)
+            {
+                var option = entries[_indexOffset + index];
+                if (IsMapping(option))
+                    DrawMapping(spriteBatch, texture, _startX, _width, index, _startY, _optionHeight, option, mouse);
+                else
+                    DrawOption(spriteBatch, texture, _startX, _width, index, _startY, _optionHeight, option, mouse);
+            }
+            if (_indexOffset > 0)
+                DrawUpArrow(spriteBatch, texture, _startX, _width, _startY - 12, 8, mouse);
+            if (_indexOffset + _maxItemPerScreen < entries.Count)
+                DrawDownArrow(spriteBatch, texture, _startX, _width, _startY + _maxItemPerScreen * _optionHeight, 8, mouse);
+
+            var prompt = language.Get(SettingsString.BACK);
+            if (_selectedTab == OptionTab.Controls)
+                prompt = language.Get(IsMapping(_selectedOption) ? SettingsString.SELECT : SettingsString.RESET) + "   " + prompt;
+            font.DrawString(spriteBatch, prompt, new Vector2(GameMain.SceneWidth / 2, 250), _notSelectedColor, TextAlignment.Centered);
         }
 
         /// <summary>
@@ -265,6 +591,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawUpArrow(SpriteBatch spriteBatch, Texture2D texture, int startX, int width, int startY, int height, Point? mousePosition)
         {
+            var color = _mouseDirectionHighlight == MouseDirectionHighlight.Up ? _highlightColor : _notSelectedColor;
+            spriteBatch.Draw(texture, new Rectangle(startX + width / 2 - height / 2, startY, height, height), color);
         }
 
         /// <summary>
@@ -273,6 +601,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawDownArrow(SpriteBatch spriteBatch, Texture2D texture, int startX, int width, int startY, int height, Point? mousePosition)
         {
+            var color = _mouseDirectionHighlight == MouseDirectionHighlight.Down ? _highlightColor : _notSelectedColor;
+            spriteBatch.Draw(texture, new Rectangle(startX + width / 2 - height / 2, startY, height, height), color);
         }
 
         /// <summary>
@@ -281,6 +611,13 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawMapping(SpriteBatch spriteBatch, Texture2D texture, int startX, int width, int index, int startY, int optionHeight, OptionEntry option, Point? mousePosition)
         {
+            // While waiting for the new binding, its value blinks
+            if (option == _selectedOption && _isWaitingForRemapInput && _currentTextBlinkTime >= _textBlinkTime)
+            {
+                TextureManager.Instance.Font.DrawString(spriteBatch, Label(option), new Vector2(startX, startY + index * optionHeight), _highlightColor);
+                return;
+            }
+            DrawOption(spriteBatch, texture, startX, width, index, startY, optionHeight, option, mousePosition);
         }
 
         /// <summary>
@@ -289,6 +626,14 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawOption(SpriteBatch spriteBatch, Texture2D texture, int startX, int width, int index, int startY, int optionHeight, OptionEntry option, Point? mousePosition)
         {
+            var font = TextureManager.Instance.Font;
+            var y = startY + index * optionHeight;
+            var selected = option == _selectedOption;
+            if (selected)
+                spriteBatch.Draw(texture, new Rectangle(startX - 4, y - 4, width + 8, optionHeight - 6), (_isWaitingForRemapInput ? _errorColor : _highlightColor) * (0.2f + 0.05f * (_currentHighlightFrame % 4)));
+            var color = selected ? _selectedColor : _notSelectedColor;
+            font.DrawString(spriteBatch, Label(option), new Vector2(startX, y), color);
+            font.DrawString(spriteBatch, ValueText(option), new Vector2(startX + width + (selected ? _xBump : 0), y), color, TextAlignment.Right);
         }
 
         /// <summary>
@@ -298,6 +643,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BuildResolutionCatalogue(GraphicsAdapter adapter)
         {
+            _compatibleXResolution = new List<int>();
+            _compatibleYResolution = new List<int>();
+            _compatibleResolutionName = new List<string>();
+            foreach (var mode in adapter.SupportedDisplayModes)
+            {
+                var name = mode.Width + "x" + mode.Height;
+                if (_compatibleResolutionName.Contains(name))
+                    continue;
+                _compatibleXResolution.Add(mode.Width);
+                _compatibleYResolution.Add(mode.Height);
+                _compatibleResolutionName.Add(name);
+            }
+            _selectedResolution = System.Math.Max(0, _compatibleXResolution.IndexOf(UserPreferences.Instance.ResolutionWidth));
         }
     }
 }

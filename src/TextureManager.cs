@@ -116,10 +116,15 @@ namespace ScourgeBringer
             _bosses = new Texture2D[BossesCount];
         }
 
+        /// <summary>
+        /// Loads the fonts of the current language: Chinese, Japanese and Korean need the Unicode font
+        /// </summary>
         public void LoadFont()
         {
-            _pixelatedFont = new BMFont(_persistantContent, "Fonts/Pixelated");
-            _highdefFont = new BMFont(_persistantContent, "Fonts/HighDefinition");
+            var language = LanguageManager.Instance.Language;
+            bool unicode = language == Language.CN || language == Language.JP || language == Language.KR || language == Language.CHT;
+            _pixelatedFont = new BMFont(_persistantContent, unicode ? "Fonts/Unicode" : "Fonts/Pixelated");
+            _highdefFont = new BMFont(_persistantContent, unicode ? "Fonts/Unicode" : "Fonts/HighDefinition");
         }
 
         public void LoadPersistantTextures()
@@ -172,7 +177,7 @@ namespace ScourgeBringer
 
         public Color[] DropTooltipColors { [MethodImpl(MethodImplOptions.NoInlining)] get { return _dropTooltipColors; } }
 
-        public BMFont Font { [MethodImpl(MethodImplOptions.NoInlining)] get { return _pixelatedFont; } }
+        public BMFont Font { [MethodImpl(MethodImplOptions.NoInlining)] get { return UserPreferences.Instance.HDFont ? _highdefFont : _pixelatedFont; } }
 
         public Color WarningLaserColor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _warningLaserColor; } }
     }

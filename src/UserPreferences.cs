@@ -68,7 +68,7 @@ namespace ScourgeBringer {
       // On Ouya only three languages are offered. Everywhere else every Language enum value is
       // enabled.
       if (Settings.Platform == Platform.Ouya)
-        _enabledLanguages = new[] { Language.English, Language.French, Language.Russian };
+        _enabledLanguages = new[] { Language.EN, Language.FR, Language.RU };
       else _enabledLanguages = (Language[])System.Enum.GetValues(typeof(Language));
 
       // The system language is used only if it is in the enabled list, otherwise English. After
@@ -80,7 +80,7 @@ namespace ScourgeBringer {
           return;
         }
 
-      _language = Language.English;
+      _language = Language.EN;
     }
 
     public static UserPreferences Instance {
@@ -92,9 +92,11 @@ namespace ScourgeBringer {
       }
     }
     /// <summary>
-    /// Write-only. Changing it marks preferences dirty so the next Save writes them.
+    /// Changing it marks preferences dirty so the next Save writes them.
     /// </summary>
     public Language Language {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _language; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_language != value) {
@@ -120,11 +122,10 @@ namespace ScourgeBringer {
 
       // Each binding is written as one string, checked in this order: gamepad button name, then
       // key name, then mouse button. Wheel and X buttons are written by name, other mouse buttons
-      // as their integer value. Load treats any integer string as a mouse button. Unbound controls
-      // are written as "None".
-      foreach (var kvp in PlayerInput.Instance.Controllers)
+      // as their integer value. Load treats any integer string as a mouse button.
+      foreach (var kvp in InputManager.Instance.Controllers)
         controlsSection.SetStringValue(kvp.Key,
-          kvp.Value.AssignedButton != ButtonActionType.None ? kvp.Value.AssignedButton.ToString() :
+          kvp.Value.AssignedButton != GamePadButton.Unknown ? kvp.Value.AssignedButton.ToString() :
           kvp.Value.AssignedKey ? kvp.Value.Key.ToString() :
           kvp.Value.AssignedMouse ?
           (kvp.Value.MouseButton == MouseButton.WheelDown ? "WheelDown" : kvp.Value.MouseButton == MouseButton.WheelUp ? "WheelUp" :
@@ -176,7 +177,7 @@ namespace ScourgeBringer {
 
       // Any IO failure is swallowed, and the settings then live only in memory.
       try {
-        string configPath = StorageSystem.Instance.GetPreferencesFolderPath();
+        string configPath = SaveDirectoryHelper.Instance.Path;
 
         if (!Directory.Exists(configPath))
           Directory.CreateDirectory(configPath);
@@ -195,7 +196,7 @@ namespace ScourgeBringer {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Load(bool leaveMounted = false) {
       try {
-        string configPath = StorageSystem.Instance.GetPreferencesFolderPath();
+        string configPath = SaveDirectoryHelper.Instance.Path;
 
         if (!Directory.Exists(configPath))
           Directory.CreateDirectory(configPath);
@@ -208,8 +209,7 @@ namespace ScourgeBringer {
 
           var config = new IniFile();
 
-          // If the user file can't be read, the storage container is unmounted and the default
-          // preferences file is read instead.
+          // If the user file can't be read, the default preferences file is read instead.
           try {
             var reader = new StreamReader(configPath);
 
@@ -218,10 +218,8 @@ namespace ScourgeBringer {
             reader.Dispose();
 
           } catch {
-            try { StorageSystem.Instance.UnmountStorageContainer(); } catch { }
-
             try {
-              string defaultConfigPath = StorageSystem.Instance.GetDefaultPreferencesFolderPath();
+              string defaultConfigPath = Path.Combine(System.AppContext.BaseDirectory, "Content");
               defaultConfigPath = Path.Combine(defaultConfigPath, _configFile);
 
               var reader = new StreamReader(defaultConfigPath);
@@ -234,38 +232,44 @@ namespace ScourgeBringer {
                 File.Copy(defaultConfigPath, configPath, true);
 
             } catch { ResetLanguage(); }
-
-            // The container is remounted even if reading the default file also failed.
-            if (!leaveMounted)
-              StorageSystem.Instance.MountStorageContainer();
           }
 
           // Bindings are looked up by each known controller key, so unknown keys in the file are
           // ignored and missing ones keep their current binding. Parsing mirrors Save: an integer
-          // means a mouse button, then come the wheel and X names, then ButtonActionType, then
-          // keyboard Keys. "None" parses as ButtonActionType.None and is assigned as a button. A
-          // value matching nothing leaves the binding unchanged.
+          // means a mouse button, then come the wheel and X names, then pad buttons, then
+          // keyboard Keys. A value matching nothing, or a binding of the other device, leaves the
+          // binding unchanged.
           var controlsSection = config.GetSection("Controls");
           if (controlsSection != null)
-            foreach (var input in PlayerInput.Instance.Controllers.Keys) {
+            foreach (var input in InputManager.Instance.Controllers.Keys) {
               var value = controlsSection.GetStringValue(input, null);
               if (value != null) {
                 int intValue;
-                if (int.TryParse(value, out intValue)) PlayerInput.Instance.AssignMouse(input, (MouseButton)intValue);
-                else if (value.Equals("WheelDown")) PlayerInput.Instance.AssignMouse(input, MouseButton.WheelDown);
-                else if (value.Equals("WheelUp")) PlayerInput.Instance.AssignMouse(input, MouseButton.WheelUp);
-                else if (value.Equals("X1")) PlayerInput.Instance.AssignMouse(input, MouseButton.XButton1);
-                else if (value.Equals("X2")) PlayerInput.Instance.AssignMouse(input, MouseButton.XButton2);
+                if (int.TryParse(value, out intValue)) InputManager.Instance.AssignMouse(input, (MouseButton)intValue);
+                else if (value.Equals("WheelDown")) InputManager.Instance.AssignMouse(input, MouseButton.WheelDown);
+                else if (value.Equals("WheelUp")) InputManager.Instance.AssignMouse(input, MouseButton.WheelUp);
+                else if (value.Equals("X1")) InputManager.Instance.AssignMouse(input, MouseButton.XButton1);
+                else if (value.Equals("X2")) InputManager.Instance.AssignMouse(input, MouseButton.XButton2);
                 else {
-                  ButtonActionType buttonActionType;
-                  if (System.Enum.TryParse(value, out buttonActionType)) PlayerInput.Instance.AssignButton(input, buttonActionType);
+                  GamePadButton buttonActionType;
+                  if (System.Enum.TryParse(value, out buttonActionType)) InputManager.Instance.AssignButton(input, buttonActionType);
                   else {
                     Microsoft.Xna.Framework.Input.Keys keyEnum;
-                    if (System.Enum.TryParse(value, out keyEnum)) PlayerInput.Instance.AssignKey(input, keyEnum);
+                    if (System.Enum.TryParse(value, out keyEnum)) InputManager.Instance.AssignKey(input, keyEnum);
                   }
                 }
               }
             }
+
+          // Values written at file level by Save
+          var fileLanguage = (Language)config.GetIntValue("Language", (int)_language);
+          if (System.Array.IndexOf(_enabledLanguages, fileLanguage) >= 0)
+            _language = fileLanguage;
+          _buttonPrompts = (ButtonPromptsType)config.GetIntValue("ButtonPrompts", (int)_buttonPrompts);
+          _screenshake = (ScreenShakeSettingType)config.GetIntValue("Screenshake", (int)_screenshake);
+          _vibration = config.GetBoolValue("Vibration", _vibration);
+          _gameoverStats = config.GetBoolValue("GameoverStats", _gameoverStats);
+          _ingameTimer = config.GetBoolValue("IngameTimer", _ingameTimer);
 
           // Sections are applied in file order, and unknown section names are skipped. Every read
           // falls back to the current field, so a missing key leaves that field unchanged.
@@ -341,6 +345,14 @@ namespace ScourgeBringer {
                 break;
             }
       } catch { ResetLanguage(); }
+      ApplyVolumes();
+    }
+
+    /// <summary>
+    /// Hands the volumes, from 0 to 10, to the sound
+    /// </summary>
+    void ApplyVolumes() {
+      SoundManager.SetVolumes(_musicVolume / 10f, _sfxVolume / 10f);
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -351,7 +363,7 @@ namespace ScourgeBringer {
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Delete() {
       // A failed delete is ignored.
-      try { File.Delete(Path.Combine(StorageSystem.Instance.GetPreferencesFolderPath(), _configFile)); } catch { }
+      try { File.Delete(Path.Combine(SaveDirectoryHelper.Instance.Path, _configFile)); } catch { }
     }
 
     /// <summary>
@@ -364,6 +376,8 @@ namespace ScourgeBringer {
 
     public ButtonPromptsType ButtonPrompts {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _buttonPrompts; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_buttonPrompts != value) {
           _buttonPrompts = value;
@@ -372,6 +386,8 @@ namespace ScourgeBringer {
       }
     }
     public ScreenShakeSettingType Screenshake {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _screenshake; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_screenshake != value) {
@@ -382,6 +398,8 @@ namespace ScourgeBringer {
     }
     public bool Vibration {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _vibration; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_vibration != value) {
           _vibration = value;
@@ -390,6 +408,8 @@ namespace ScourgeBringer {
       }
     }
     public bool GameoverStats {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _gameoverStats; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_gameoverStats != value) {
@@ -400,6 +420,8 @@ namespace ScourgeBringer {
     }
     public bool IngameTimer {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _ingameTimer; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_ingameTimer != value) {
           _ingameTimer = value;
@@ -408,6 +430,8 @@ namespace ScourgeBringer {
       }
     }
     public bool Analytics {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _analytics; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_analytics != value) {
@@ -422,6 +446,8 @@ namespace ScourgeBringer {
     /// </summary>
     public int ResolutionWidth {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _resolutionWidth; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_resolutionWidth != value) {
           _resolutionWidth = value;
@@ -430,6 +456,8 @@ namespace ScourgeBringer {
       }
     }
     public int ResolutionHeight {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _resolutionHeight; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_resolutionHeight != value) {
@@ -440,6 +468,8 @@ namespace ScourgeBringer {
     }
     public FullscreenType Fullscreen {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _fullscreen; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_fullscreen != value) {
           _fullscreen = value;
@@ -449,6 +479,8 @@ namespace ScourgeBringer {
     }
     public FramerateType Framerate {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _framerate; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_framerate != value) {
           _framerate = value;
@@ -457,6 +489,8 @@ namespace ScourgeBringer {
       }
     }
     public ReplayIntroType ReplayIntro {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _replayIntro; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_replayIntro != value) {
@@ -479,6 +513,8 @@ namespace ScourgeBringer {
 
     public bool PixelPerfect {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _pixelPerfect; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_pixelPerfect != value) {
           _pixelPerfect = value;
@@ -488,23 +524,31 @@ namespace ScourgeBringer {
     }
     public int MusicVolume {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _musicVolume; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_musicVolume != value) {
           _musicVolume = value;
           _hasChangedPreferences = true;
+          ApplyVolumes();
         }
       }
     }
     public int SfxVolume {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _sfxVolume; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_sfxVolume != value) {
           _sfxVolume = value;
           _hasChangedPreferences = true;
+          ApplyVolumes();
         }
       }
     }
     public MusicStyleType MusicStyle {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _musicStyle; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_musicStyle != value) {
@@ -514,6 +558,8 @@ namespace ScourgeBringer {
       }
     }
     public MouseAimType MouseAiming {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _mouseAiming; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_mouseAiming != value) {
@@ -525,6 +571,8 @@ namespace ScourgeBringer {
 
     public RightStickType RightStick {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _rightStick; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_rightStick != value) {
           _rightStick = value;
@@ -533,6 +581,8 @@ namespace ScourgeBringer {
       }
     }
     public HPAssistType HPAssist {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _hpAssist; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_hpAssist != value) {
@@ -543,6 +593,8 @@ namespace ScourgeBringer {
     }
     public bool HoldMap {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _holdMap; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_holdMap != value) {
           _holdMap = value;
@@ -551,6 +603,8 @@ namespace ScourgeBringer {
       }
     }
     public bool AutoRepeat {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _autoRepeat; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_autoRepeat != value) {
@@ -564,6 +618,8 @@ namespace ScourgeBringer {
     /// </summary>
     public int GameSpeed {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _gameSpeed; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_gameSpeed != value) {
           _gameSpeed = value;
@@ -572,6 +628,8 @@ namespace ScourgeBringer {
       }
     }
     public int BulletsSpeed {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _bulletsSpeed; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_bulletsSpeed != value) {
@@ -582,6 +640,8 @@ namespace ScourgeBringer {
     }
     public bool LowHealth {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _lowHealth; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_lowHealth != value) {
           _lowHealth = value;
@@ -590,6 +650,8 @@ namespace ScourgeBringer {
       }
     }
     public bool HDFont {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _hdFont; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_hdFont != value) {
@@ -600,6 +662,8 @@ namespace ScourgeBringer {
     }
     public bool AdaptiveDifficulty {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _adaptiveDifficulty; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_adaptiveDifficulty != value) {
           _adaptiveDifficulty = value;
@@ -608,6 +672,8 @@ namespace ScourgeBringer {
       }
     }
     public bool ChallengeNotification {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _challengeNotification; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_challengeNotification != value) {
@@ -618,6 +684,8 @@ namespace ScourgeBringer {
     }
     public bool ReduceFlashes {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _reduceFlashes; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_reduceFlashes != value) {
           _reduceFlashes = value;
@@ -627,6 +695,8 @@ namespace ScourgeBringer {
     }
     public bool EasyRooms {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _easyRooms; }
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_easyRooms != value) {
           _easyRooms = value;
@@ -635,6 +705,8 @@ namespace ScourgeBringer {
       }
     }
     public bool DashInvulnerability {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _dashInvulnerability; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_dashInvulnerability != value) {
@@ -649,6 +721,8 @@ namespace ScourgeBringer {
     /// get saved.
     /// </summary>
     public bool HasGraphicsChanged {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _hasGraphicsChanged; }
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set {
         if (_hasGraphicsChanged != value) {

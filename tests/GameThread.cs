@@ -37,6 +37,13 @@ static class GameThread
     static GameMain _game;
 
     /// <summary>
+    /// Keeps the tests' settings and bindings out of the user's folder
+    /// </summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void UseTemporaryUserFolder() =>
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", System.IO.Directory.CreateTempSubdirectory().FullName);
+
+    /// <summary>
     /// The game, started on the first call
     /// </summary>
     public static GameMain Game

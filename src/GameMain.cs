@@ -66,25 +66,70 @@ namespace ScourgeBringer
         public TransitionState TransitionState => _transitionState;
 
         /// <summary>
-        /// Mouse position in the scene, through the scaling Draw applies to it
-        /// </summary>
-        public Point MouseScenePosition
-        {
-            get
-            {
-                var window = new Vector2(GraphicsDevice.PresentationParameters.BackBufferWidth, GraphicsDevice.PresentationParameters.BackBufferHeight);
-                float scale = Math.Min(window.X / SceneWidth, window.Y / SceneHeight);
-                var border = (window - new Vector2(SceneWidth, SceneHeight) * scale) / 2f;
-                return ((Mouse.GetState().Position.ToVector2() - border) / scale).ToPoint();
-            }
-        }
-
-        /// <summary>
         /// Asks for another screen: the current one fades out, then the new one fades in
         /// </summary>
         public void RequestScreen(ScreenType screen)
         {
             _requestedScreen = screen;
+        }
+
+        protected override void Initialize()
+        {
+            UserPreferences.Instance.Load();
+            LanguageManager.Instance.Load(UserPreferences.Instance.Language);
+            ApplyGraphics();
+            SettingsManager.Instance.BuildResolutionCatalogue(GraphicsAdapter.DefaultAdapter);
+            base.Initialize();
+        }
+
+        /// <summary>
+        /// Applies the video preferences: resolution, fullscreen and framerate
+        /// </summary>
+        void ApplyGraphics()
+        {
+            var preferences = UserPreferences.Instance;
+            if (preferences.ResolutionWidth > 0 && preferences.ResolutionHeight > 0)
+            {
+                _graphics.PreferredBackBufferWidth = preferences.ResolutionWidth;
+                _graphics.PreferredBackBufferHeight = preferences.ResolutionHeight;
+            }
+            _graphics.IsFullScreen = preferences.Fullscreen != FullscreenType.No;
+            _graphics.HardwareModeSwitch = preferences.Fullscreen == FullscreenType.Yes;
+            _graphics.SynchronizeWithVerticalRetrace = preferences.Framerate == FramerateType.Vsync;
+            IsFixedTimeStep = preferences.Framerate != FramerateType.Vsync && preferences.Framerate != FramerateType.Uncapped;
+            if (IsFixedTimeStep)
+                TargetElapsedTime = TimeSpan.FromSeconds(1.0 / _framerates[(int)preferences.Framerate]);
+            _graphics.ApplyChanges();
+        }
+
+        /// <summary>
+        /// Frames per second of each FramerateType
+        /// </summary>
+        static readonly int[] _framerates = { 60, 60, 75, 144, 165, 240, 60 };
+
+        /// <summary>
+        /// Where the scene is drawn in the window: scaled to fit, by whole steps when pixel perfect
+        /// </summary>
+        Rectangle SceneBounds
+        {
+            get
+            {
+                var viewport = GraphicsDevice.PresentationParameters.Bounds;
+                float scale = Math.Min(viewport.Width / (float)SceneWidth, viewport.Height / (float)SceneHeight);
+                if (UserPreferences.Instance.PixelPerfect && scale >= 1f)
+                    scale = (float)Math.Floor(scale);
+                int width = (int)(SceneWidth * scale), height = (int)(SceneHeight * scale);
+                return new Rectangle((viewport.Width - width) / 2, (viewport.Height - height) / 2, width, height);
+            }
+        }
+
+        /// <summary>
+        /// A window position in scene coordinates
+        /// </summary>
+        public Point ToScenePosition(Point position)
+        {
+            var bounds = SceneBounds;
+            return new Point((position.X - bounds.X) * SceneWidth / Math.Max(1, bounds.Width), (position.Y - bounds.Y) * SceneHeight / Math.Max(1, bounds.Height));
         }
 
         protected override void LoadContent()
@@ -95,6 +140,7 @@ namespace ScourgeBringer
             _pixel.SetData(new[] { Color.White });
             TextureManager.Instance.Initialize(Services, Content.RootDirectory, GraphicsDevice);
             SoundManager.Initialize(Content.RootDirectory);
+            InputManager.Instance.LoadMapping();
         }
 
         protected override void UnloadContent()
@@ -187,9 +233,20 @@ namespace ScourgeBringer
             if (_loadingException != null)
                 ExceptionDispatchInfo.Capture(_loadingException).Throw();
 
+            if (UserPreferences.Instance.HasGraphicsChanged)
+            {
+                ApplyGraphics();
+                UserPreferences.Instance.HasGraphicsChanged = false;
+                UserPreferences.Instance.Save();
+            }
+            ScreenShaker.Instance.Update(dt);
             UpdateTransition(dt);
             SoundManager.Update();
             bool anyPress = AnyNewPress();
+            InputManager.Instance.CheckGamepad();
+            if (InputManager.Instance.IsTouch)
+                VirtualGamePadManager.Instance.UpdateOverlay(dt);
+            InputManager.Instance.PlayerDevice.Update(dt);
             switch (_currentScreen)
             {
                 case ScreenType.FirstFrame:
@@ -210,11 +267,15 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Title);
                     break;
                 case ScreenType.Title:
+                    if (_transitionState == TransitionState.None)
+                        InputManager.Instance.PlayerDevice.HandleTitleInputs(IsActive);
                     TitleScreenManager.Instance.Update(dt, IsActive);
                     if (TitleScreenManager.Instance.ResquestNewGame)
                         RequestScreen(ScreenType.Gameplay);
                     break;
                 case ScreenType.Outro:
+                    if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleOutroInputs(IsActive))
+                        OutroManager.Instance.Proceed();
                     OutroManager.Instance.Update(dt, IsActive);
                     if (OutroManager.Instance.HasFinished)
                         RequestScreen(ScreenType.Title);
@@ -238,6 +299,8 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Title:
                     TitleScreenManager.Instance.Draw(_spriteBatch);
+                    if (TitleScreenManager.Instance.InOptions)
+                        SettingsManager.Instance.Draw(_spriteBatch);
                     if (TitleScreenManager.Instance.State == TitleScreenState.Introduction)
                         IntroManager.Instance.Draw(_spriteBatch);
                     break;
@@ -245,6 +308,8 @@ namespace ScourgeBringer
                     OutroManager.Instance.Draw(_spriteBatch);
                     break;
             }
+            if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
+                VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)
             {
                 float fade = _currentTransitionTime / _transitionDuration;
@@ -256,11 +321,10 @@ namespace ScourgeBringer
             // Scene scaled to the window, keeping its aspect ratio
             GraphicsDevice.SetRenderTarget(null);
             GraphicsDevice.Clear(Color.Black);
-            var viewport = GraphicsDevice.Viewport;
-            float scale = Math.Min(viewport.Width / (float)SceneWidth, viewport.Height / (float)SceneHeight);
-            int width = (int)(SceneWidth * scale), height = (int)(SceneHeight * scale);
+            var bounds = SceneBounds;
+            bounds.Offset(ScreenShaker.Instance.Offset(ScreenShakeType.EntireScreen) * bounds.Width / SceneWidth);
             _spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.Opaque, SamplerState.PointClamp);
-            _spriteBatch.Draw(_scene, new Rectangle((viewport.Width - width) / 2, (viewport.Height - height) / 2, width, height), Color.White);
+            _spriteBatch.Draw(_scene, bounds, Color.White);
             _spriteBatch.End();
             base.Draw(gameTime);
         }

@@ -65,7 +65,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Mouse position on the last frame, so that only a moving mouse changes the selection
         /// </summary>
-        Point _previousMousePosition;
+        Point? _previousMousePosition;
 
         /// <summary>
         /// Current state of title screen
@@ -525,6 +525,8 @@ namespace ScourgeBringer
             if (_currentEntryAnimationFrame < _entryFrameCount - 1)
                 Animate(gameTime, _entryAnimationTime, ref _currentEntryAnimationTime, ref _currentEntryAnimationFrame);
 
+            if (_inOptions)
+                SettingsManager.Instance.Update(gameTime);
             if (_inCredits)
                 for (int i = 0; i < _rockOffsets.Length; i++)
                 {
@@ -573,7 +575,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputOption()
         {
-            Engage();
+            if (!Engage() && _inOptions)
+                SettingsManager.Instance.InputOption();
         }
 
         /// <summary>
@@ -600,25 +603,34 @@ namespace ScourgeBringer
                 InputCancel();
             else if (_inExit)
             {
-                if (fromMouseClick && !ExitChoiceBounds(_exitConfirmationSelection).Contains(GameMain.Instance.MouseScenePosition))
+                if (fromMouseClick && !IsMouseOver(ExitChoiceBounds(_exitConfirmationSelection)))
                     return;
                 if (_exitConfirmationSelection)
                     GameMain.Instance.Exit();
                 else
                     InputCancel();
             }
-            else if (!fromMouseClick || MenuEntryBounds(_selectedMenuItem).Contains(GameMain.Instance.MouseScenePosition))
+            else if (_inOptions)
+                SettingsManager.Instance.InputRight(fromMouseClick);
+            else if (!fromMouseClick || IsMouseOver(MenuEntryBounds(_selectedMenuItem)))
             {
                 SoundManager.PlayLevelSound(_selectedMenuItem == MainMenuInput.NewGame ? SoundEvent.UIStartGame : SoundEvent.UISelect);
                 switch (_selectedMenuItem)
                 {
                     case MainMenuInput.NewGame:
-                        // The intro plays before a new game while ReplayIntro is Always, the unset setting
+                        if (UserPreferences.Instance.ReplayIntro == ReplayIntroType.Never)
+                        {
+                            StartGame();
+                            break;
+                        }
+                        UserPreferences.Instance.ResetReplayIntro();
+                        UserPreferences.Instance.Save();
                         _requestedState = TitleScreenState.Introduction;
                         IntroManager.Instance.Reset();
                         break;
                     case MainMenuInput.Settings:
                         _inOptions = true;
+                        SettingsManager.Instance.Reset();
                         break;
                     case MainMenuInput.Credits:
                         _inCredits = true;
@@ -646,7 +658,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabLeft()
         {
-            Engage();
+            if (!Engage() && _inOptions)
+                SettingsManager.Instance.InputTabLeft();
         }
 
         /// <summary>
@@ -655,7 +668,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputTabRight()
         {
-            Engage();
+            if (!Engage() && _inOptions)
+                SettingsManager.Instance.InputTabRight();
         }
 
         /// <summary>
@@ -697,7 +711,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputUp()
         {
-            if (!Engage() && IsInMainMenu)
+            if (Engage())
+                return;
+            if (_inOptions)
+                SettingsManager.Instance.InputUp();
+            else if (IsInMainMenu)
                 _selectedMenuItem = _selectedMenuItem == MainMenuInput.NewGame ? MainMenuInput.None - 1 : _selectedMenuItem - 1;
         }
 
@@ -707,7 +725,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputDown()
         {
-            if (!Engage() && IsInMainMenu)
+            if (Engage())
+                return;
+            if (_inOptions)
+                SettingsManager.Instance.InputDown();
+            else if (IsInMainMenu)
                 _selectedMenuItem = (MainMenuInput)((int)(_selectedMenuItem + 1) % (int)MainMenuInput.None);
         }
 
@@ -717,11 +739,12 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputLeft()
         {
-            if (!Engage() && _inExit)
-            {
-                SoundManager.PlayLevelSound(SoundEvent.UIScroll);
-                _exitConfirmationSelection = !_exitConfirmationSelection;
-            }
+            if (Engage())
+                return;
+            if (_inOptions)
+                SettingsManager.Instance.InputLeft();
+            else if (_inExit)
+                ToggleExitConfirmation();
         }
 
         /// <summary>
@@ -730,7 +753,21 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputRight()
         {
-            InputLeft();
+            if (Engage())
+                return;
+            if (_inOptions)
+                SettingsManager.Instance.InputRight();
+            else if (_inExit)
+                ToggleExitConfirmation();
+        }
+
+        /// <summary>
+        /// Moves the exit confirmation between yes and no
+        /// </summary>
+        void ToggleExitConfirmation()
+        {
+            SoundManager.PlayLevelSound(SoundEvent.UIScroll);
+            _exitConfirmationSelection = !_exitConfirmationSelection;
         }
 
         /// <summary>
@@ -767,7 +804,7 @@ namespace ScourgeBringer
 
             // Only a moving mouse selects: a still one leaves the keys and the pad in charge
             Point? mousePosition = null;
-            var mouse = GameMain.Instance.MouseScenePosition;
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
             if (mouse != _previousMousePosition)
                 mousePosition = _previousMousePosition = mouse;
 
@@ -812,6 +849,15 @@ namespace ScourgeBringer
                 for (var entry = MainMenuInput.NewGame; entry < MainMenuInput.None; entry++)
                     DrawMenuEntry(spriteBatch, texture, _menuY + (int)entry * _menuSpacing, _menuX, entry,
                         entry == MainMenuInput.Discord ? _socialColor : Color.White, mousePosition);
+        }
+
+        /// <summary>
+        /// The mouse points inside an area of the scene
+        /// </summary>
+        static bool IsMouseOver(Rectangle bounds)
+        {
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
+            return mouse.HasValue && bounds.Contains(mouse.Value);
         }
 
         /// <summary>

@@ -51,37 +51,42 @@ public class TitleTests
         });
     }
 
+    static Point _mouseWarp;
+
+    /// <summary>
+    /// Mouse at a scene point, else moved there through the window, as GameMain scales the scene; on the game thread.
+    /// A warp may land off by a constant (the window's old place after a fullscreen switch): the last one measures it.
+    /// </summary>
+    static bool MouseAt(int x, int y)
+    {
+        if (InputManager.Instance.PlayerDevice.MousePosition == new Point(x, y))
+            return true;
+        var window = GameThread.Game.GraphicsDevice.PresentationParameters.Bounds;
+        float scale = System.Math.Min(window.Width / (float)GameMain.SceneWidth, window.Height / (float)GameMain.SceneHeight);
+        var offset = Mouse.GetState().Position - _mouseWarp;
+        _mouseWarp = new Point((int)((window.Width - GameMain.SceneWidth * scale) / 2 + (x + 0.5f) * scale),
+            (int)((window.Height - GameMain.SceneHeight * scale) / 2 + (y + 0.5f) * scale)) - offset;
+        Mouse.SetPosition(_mouseWarp.X, _mouseWarp.Y);
+        return false;
+    }
+
     [Fact]
     public void MouseSelectsTheEntryUnderItAndClicksElsewhereDoNothing()
     {
         GameThread.EnsureTitle();
-        // Scene point to window point, as GameMain scales the scene
-        Point Window(int x, int y) => GameThread.Invoke(() =>
-        {
-            var parameters = GameThread.Game.GraphicsDevice.PresentationParameters;
-            float scale = System.Math.Min(parameters.BackBufferWidth / (float)GameMain.SceneWidth, parameters.BackBufferHeight / (float)GameMain.SceneHeight);
-            return new Point((int)((parameters.BackBufferWidth - GameMain.SceneWidth * scale) / 2 + (x + 0.5f) * scale),
-                (int)((parameters.BackBufferHeight - GameMain.SceneHeight * scale) / 2 + (y + 0.5f) * scale));
-        });
         GameThread.Invoke(() => { EnterMainMenu(); return 0; });
-
-        // Credits is the third entry: 16 pixels apart from y 150, at x 40
-        var credits = Window(45, 150 + 2 * 16 + 2);
-        GameThread.Invoke(() => { Mouse.SetPosition(credits.X, credits.Y); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.MouseScenePosition == new Point(45, 184), 5));
+        // Credits is the third entry: 16 pixels apart from y 150, at x 40; a frame draws the menu under the mouse
+        Assert.True(GameThread.WaitUntil(() => MouseAt(45, 150 + 2 * 16 + 2), 10));
         int frame = 0;
         Assert.True(GameThread.WaitUntil(() => ++frame > 2));
-        var outside = Window(300, 20);
         GameThread.Invoke(() =>
         {
             Title.InputSelect(true);
             Assert.True(Title.InCredits);
             Title.InputCancel();
-            Mouse.SetPosition(outside.X, outside.Y);
             return 0;
         });
-        frame = 0;
-        Assert.True(GameThread.WaitUntil(() => ++frame > 2));
+        Assert.True(GameThread.WaitUntil(() => MouseAt(300, 20), 10));
         GameThread.Invoke(() =>
         {
             Title.InputSelect(true);
@@ -92,15 +97,18 @@ public class TitleTests
     }
 
     [Fact]
-    public void NewGamePlaysTheIntroThenRequestsANewGame()
+    public void NewGamePlaysTheIntroAsReplayIntroSaysThenRequestsANewGame()
     {
         GameThread.EnsureTitle();
         GameThread.Invoke(() =>
         {
+            // Once: the intro plays, and will not the next time
+            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Once;
             EnterMainMenu();
             Title.InputSelect(false);
             Title.Update(0.016f, true);
             Assert.Equal(TitleScreenState.Introduction, Title.State);
+            Assert.Equal(ReplayIntroType.Never, UserPreferences.Instance.ReplayIntro);
             for (int scene = 0; scene < 6; scene++)
             {
                 Assert.False(Title.ResquestNewGame);
@@ -109,8 +117,17 @@ public class TitleTests
                 Title.Update(0.75f, true);
             }
             Assert.True(Title.ResquestNewGame);
+
+            // Never: the game starts at once
+            EnterMainMenu();
+            Title.InputSelect(false);
+            Assert.True(Title.ResquestNewGame);
+            Title.Update(0.016f, true);
+            Assert.Equal(TitleScreenState.MainMenu, Title.State);
             // Left before the game's own update sees the request
             Title.Reset();
+            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Once;
+            UserPreferences.Instance.Save();
             return 0;
         });
     }

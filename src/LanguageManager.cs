@@ -176,9 +176,11 @@ namespace ScourgeBringer
         public void Load(Language language)
         {
             Language = language;
-            _tables = new string[(int)StringType.Count][];
-            for (int i = 0; i < _tables.Length; i++)
-                _tables[i] = System.Enum.GetNames(_keyTypes[i]);
+            // Filled aside, then swapped in whole, so that a frame drawn meanwhile reads a full table
+            var tables = new string[(int)StringType.Count][];
+            for (int i = 0; i < tables.Length; i++)
+                tables[i] = System.Enum.GetNames(_keyTypes[i]);
+            _tables = tables;
         }
 
         public string this[StringType type, int key] => _tables[(int)type][key];

@@ -175,6 +175,8 @@ namespace ScourgeBringer
             }
         }
 
+        public bool IsWaitingForRemapInput => _isWaitingForRemapInput;
+
         static bool IsMapping(OptionEntry option) => option >= OptionEntry.Up && option <= OptionEntry.Map;
 
         /// <summary>

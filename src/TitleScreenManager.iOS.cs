@@ -685,6 +685,9 @@ namespace ScourgeBringer
                 IntroManager.Instance.Proceed();
                 return;
             }
+            // A key pressed while the settings wait for a new binding is that binding
+            if (_inOptions && SettingsManager.Instance.IsWaitingForRemapInput)
+                return;
             SoundManager.PlayLevelSound(SoundEvent.UIGoBack);
             if (_inOptions)
                 _inOptions = false;

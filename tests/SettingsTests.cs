@@ -8,7 +8,7 @@ public class SettingsTests
     static string SettingsFile => Path.Combine(SaveDirectoryHelper.Instance.Path, "settings.ini");
 
     [Fact]
-    public void EveryPreferenceRoundTripsThroughSettingsIni()
+    public void EveryPreferenceRoundTripsThroughSettingsIni() => GameThread.Invoke(() =>
     {
         var preferences = UserPreferences.Instance;
         preferences.Load();
@@ -61,10 +61,11 @@ public class SettingsTests
              preferences.ChallengeNotification, preferences.ReduceFlashes, preferences.AutoRepeat, preferences.GameSpeed, preferences.BulletsSpeed, preferences.EasyRooms, preferences.DashInvulnerability));
         preferences.Delete();
         preferences.Load();
-    }
+        return 0;
+    });
 
     [Fact]
-    public void MissingFileGivesShippedDefaultsAndCopiesThem()
+    public void MissingFileGivesShippedDefaultsAndCopiesThem() => GameThread.Invoke(() =>
     {
         var preferences = UserPreferences.Instance;
         preferences.Delete();
@@ -72,7 +73,8 @@ public class SettingsTests
         Assert.Equal((ScreenShakeSettingType.Enabled, FullscreenType.No, 10, 10, 10, ReplayIntroType.Once),
             (preferences.Screenshake, preferences.Fullscreen, preferences.MusicVolume, preferences.GameSpeed, preferences.BulletsSpeed, preferences.ReplayIntro));
         Assert.True(File.Exists(SettingsFile));
-    }
+        return 0;
+    });
 
     [Fact]
     public void ChangingLanguageInSettingsChangesLanguageManagerAndIsSaved()

@@ -43,9 +43,6 @@ namespace ScourgeBringer
         volatile bool _isLoaded;
         Exception _loadingException;
 
-        KeyboardState _previousKeyboardState;
-        GamePadState _previousGamePadState;
-        MouseState _previousMouseState;
 
         public GameMain()
         {
@@ -168,20 +165,6 @@ namespace ScourgeBringer
             _isLoaded = true;
         }
 
-        bool AnyNewPress()
-        {
-            var keyboard = Keyboard.GetState();
-            var gamePad = GamePad.GetState(PlayerIndex.One);
-            var mouse = Mouse.GetState();
-            bool pressed = keyboard.GetPressedKeyCount() > _previousKeyboardState.GetPressedKeyCount()
-                || Array.Exists(Enum.GetValues<Buttons>(), b => gamePad.IsButtonDown(b) && _previousGamePadState.IsButtonUp(b))
-                || (mouse.LeftButton == ButtonState.Pressed && _previousMouseState.LeftButton == ButtonState.Released);
-            _previousKeyboardState = keyboard;
-            _previousGamePadState = gamePad;
-            _previousMouseState = mouse;
-            return pressed && IsActive;
-        }
-
         void EnterScreen(ScreenType screen)
         {
             var previous = _currentScreen;
@@ -242,7 +225,6 @@ namespace ScourgeBringer
             ScreenShaker.Instance.Update(dt);
             UpdateTransition(dt);
             SoundManager.Update();
-            bool anyPress = AnyNewPress();
             InputManager.Instance.CheckGamepad();
             if (InputManager.Instance.IsTouch)
                 VirtualGamePadManager.Instance.UpdateOverlay(dt);
@@ -261,7 +243,8 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Disclaimer);
                     break;
                 case ScreenType.Disclaimer:
-                    if (anyPress && _transitionState == TransitionState.None)
+                    var device = InputManager.Instance.PlayerDevice;
+                    if (_transitionState == TransitionState.None && IsActive && (device.DetectKeyboardPress(out _, out _, out _) || device.DetectGamepadPress(out _)))
                         DisclaimerManager.Instance.Proceed();
                     if (DisclaimerManager.Instance.HasFinished)
                         RequestScreen(ScreenType.Title);

@@ -18,7 +18,7 @@ namespace ScourgeBringer
         private SaveDirectoryHelper()
         {
             // The user's application data folder, in a folder named after the game's namespace
-            _saveDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), typeof(SaveDirectoryHelper).Namespace);
+            _saveDirectory = System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData, System.Environment.SpecialFolderOption.Create), typeof(SaveDirectoryHelper).Namespace);
         }
     }
 }

@@ -92,6 +92,11 @@ namespace ScourgeBringer
         MouseDirectionHighlight _previousMouseDirectionHighlight;
 
         /// <summary>
+        /// Mouse position last frame
+        /// </summary>
+        Point _previousMousePosition;
+
+        /// <summary>
         /// The UI is waiting for a remap input
         /// </summary>
         bool _isWaitingForRemapInput;
@@ -398,7 +403,9 @@ namespace ScourgeBringer
                 var index = _indexOffset + (mouse.Y - _startY) / _optionHeight;
                 if (index < entries.Count && !_isWaitingForRemapInput)
                 {
-                    _selectedOption = entries[index];
+                    // The mouse selects only when it moves, so that keys keep the selection they give
+                    if (mouse != _previousMousePosition)
+                        _selectedOption = entries[index];
                     _mouseDirectionHighlight = mouse.X < _startX + _width / 2 ? MouseDirectionHighlight.Left : MouseDirectionHighlight.Right;
                 }
             }
@@ -406,6 +413,8 @@ namespace ScourgeBringer
                 _mouseDirectionHighlight = MouseDirectionHighlight.Up;
             else if (mouse.Y >= _startY + _maxItemPerScreen * _optionHeight && mouse.Y < _startY + _maxItemPerScreen * _optionHeight + 12 && mouse.X >= _startX && mouse.X < _startX + _width)
                 _mouseDirectionHighlight = MouseDirectionHighlight.Down;
+
+            _previousMousePosition = mouse;
 
             if (!_isWaitingForRemapInput)
                 return;

@@ -503,6 +503,11 @@ namespace ScourgeBringer
             _state = _requestedState;
             UpdateMusicTransition(gameTime);
 
+            // Any key, button or click leaves the prompt
+            var device = InputManager.Instance.PlayerDevice;
+            if (_state == TitleScreenState.Engagement && isGameActive && (device.DetectKeyboardPress(out _, out _, out _) || device.DetectGamepadPress(out _)))
+                Engage();
+
             _currentEngagementTickTime += gameTime;
             if (_currentEngagementTickTime >= _engagementTickTime)
             {

@@ -21,6 +21,6 @@ namespace ScourgeBringer
         /// <summary>
         /// Static and read-only; callers cannot set it.
         /// </summary>
-        public static string FilesLocation { get; }
+        public static string FilesLocation => SaveDirectoryHelper.Instance.Path;
     }
 }

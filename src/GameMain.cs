@@ -3,7 +3,6 @@ using System.Runtime.ExceptionServices;
 using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 
 namespace ScourgeBringer
 {
@@ -42,7 +41,6 @@ namespace ScourgeBringer
 
         volatile bool _isLoaded;
         Exception _loadingException;
-
 
         public GameMain()
         {

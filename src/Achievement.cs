@@ -1,7 +1,7 @@
 namespace ScourgeBringer;
 
 /// <summary>
-/// COUNT is 42, one per achievement. Keep it last and add new entries just before it, so existing
+/// COUNT is 68, one per achievement. Keep it last and add new entries just before it, so existing
 /// members keep their numbers.
 /// </summary>
 internal enum Achievement
@@ -48,5 +48,30 @@ internal enum Achievement
 	SB_ACHIEVEMENT_40,
 	SB_ACHIEVEMENT_41,
 	SB_ACHIEVEMENT_42,
+	AhriTheDog,
+	AllAchievements,
+	BestiaryCollector,
+	BinarySouls,
+	Bit,
+	BrianJohn,
+	Cheapiest,
+	ClearFragile,
+	Collector,
+	Continue,
+	CoucouBetty,
+	DivineIntervention,
+	Exedore,
+	FullRandom,
+	FullSkillTree,
+	Gavroche,
+	Handicap,
+	LogCollector,
+	PlayerStyle,
+	RealGamers,
+	Secret,
+	Shambair,
+	WakeWakeAndAi,
+	WasteBasket,
+	WorldPerfection,
 	COUNT
 }

@@ -22,7 +22,7 @@ namespace ScourgeBringer
 		private string _name;
 		public bool IsBoss { [MethodImpl(MethodImplOptions.NoInlining)] get { return true; } }
 		public EnemySize Size { [MethodImpl(MethodImplOptions.NoInlining)] get { return EnemySize.Boss; } }
-		public HitSource HitSource { [MethodImpl(MethodImplOptions.NoInlining)] get { return HitSource.Normal; } }
+		public HitKind HitSource { [MethodImpl(MethodImplOptions.NoInlining)] get { return HitKind.Normal; } }
 		public float ExtremeTorqueDamage { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hp; } }
 		public float ExtremeTorqueProgress { [MethodImpl(MethodImplOptions.NoInlining)] get { return _extrmeTorqueProgress; } }
 		public string Name { [MethodImpl(MethodImplOptions.NoInlining)] get { return _name; } }
@@ -427,15 +427,15 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void InitGameplay(bool alive, Room room, bool fromSpawner)
 		{
-			// HP scales with GameplayManager.HPModifier and is truncated. With a modifier of 1.5
+			// HP scales with GameSettings.Instance.HPModifier and is truncated. With a modifier of 1.5
 			// this gives 3750, and 7500 for the alt phase.
-			_initialHP = (int)(2500 * GameplayManager.HPModifier);
-			_altInitialHP = (int)((2500 + 2500) * GameplayManager.HPModifier);
+			_initialHP = (int)(2500 * GameSettings.Instance.HPModifier);
+			_altInitialHP = (int)((2500 + 2500) * GameSettings.Instance.HPModifier);
 			// A boss loaded as not alive starts at 0 HP and already counts as exploded.
 			_hp = alive ? _initialHP : 0;
 			_hasExploded = !alive;
-			_family = alive ? EnemyFamily.None : EnemyFamily.Extremus;
-			_money = GameplayManager.TryDropMoney(55, 225);
+			_family = alive ? EnemyFamily.None : EnemyFamily.Devil;
+			_money = MoneyManager.Instance.TryDropMoney(55, 225);
 
 			_smashResist = true;
 
@@ -470,7 +470,7 @@ namespace ScourgeBringer
 
 			_forcedHitTimeSmash = 0.0f;
 			_forcedHitSpeedSmash = 0.0f;
-			_forceHitEasingSmash = null;
+			_forceHitEasingSmash = EasingHelper.Easing.None;
 			_forceHitEasingTypeSmash = default(EasingHelper.EasingType);
 			_forceHitReboundFactorSmash = 0.0f;
 
@@ -826,7 +826,7 @@ namespace ScourgeBringer
 					{
 						int extremeTorqueDamage = (int)_extrmeTorqueProgress;
 						_hp -= extremeTorqueDamage;
-						GameplayManager.AddBossDamage((uint)extremeTorqueDamage);
+						GameStates.Instance.DealDamage((uint)extremeTorqueDamage);
 						_extrmeTorqueProgress = _extrmeTorqueProgress - extremeTorqueDamage;
 						if ((int)_extrmeTorqueProgress == 0)
 							_extrmeTorqueProgress = 0;
@@ -859,7 +859,7 @@ namespace ScourgeBringer
 					}
 
 					uint dmgVar = (uint)dmg;
-					GameplayManager.AddBossDamage(dmgVar);
+					GameStates.Instance.DealDamage(dmgVar);
 					if (!_hasExploded)
 					{
 						_hp -= dmg;
@@ -871,7 +871,7 @@ namespace ScourgeBringer
 							damage = 0.0f;
 					}
 					_hp -= (int)damage;
-					GameplayManager.AddBossDamage((uint)damage);
+					GameStates.Instance.DealDamage((uint)damage);
 				}
 			}
 
@@ -959,8 +959,7 @@ namespace ScourgeBringer
 		public void ForceAppear()
 		{
 			_hasFirstAttacked = false;
-			GUI.ShowBossUI();
-			GUI.Instance.EnableInput();
+			UIManager.Instance.InitBossLife();
 			if (!_hasExploded)
 			{
 				foreach (BossPart part in _parts)
@@ -1033,8 +1032,8 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DropMoney(Vector2 direction, int moneyAmount = 0)
 		{
-			LevelObjectGroup.NotifyBossDefeated();
-			Game.ResetEnemyCount();
+			Level.NotifyBossDefeated();
+			Level.ResetEnemyCount();
 		}
 
 		public float DrawingRotation { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingRotation; } }

@@ -7,5 +7,11 @@ internal enum BossSequenceItemType
 {
 	SingleFrame,
 	Start,
-	Stop
+	Stop,
+	Fire,
+	Particle,
+	Sound,
+	WeakspotCollider,
+	AttackCollider,
+	WallCollider
 }

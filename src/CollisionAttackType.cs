@@ -11,5 +11,6 @@ internal enum CollisionAttackType
 	Bullet,
 	Laser,
 	None,
-	NoneEnemy
+	NoneEnemy,
+	Charge
 }

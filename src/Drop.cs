@@ -1,5 +1,4 @@
 #pragma warning disable CC0091 // Use static method
-using ScourgeBringer.EntityEvent;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using System;

@@ -5,7 +5,7 @@ namespace ScourgeBringer
 {
 	/// <summary>
 	/// Members come in families of four up to DoubleHeavyRocket, then in a group of two and a group
-	/// of three, giving Count the value 21.
+	/// of three, then Shield, giving Count the value 22; Uninitialized comes after Count.
 	/// </summary>
 	enum DropWeaponType : int
 	{
@@ -36,7 +36,9 @@ namespace ScourgeBringer
 		AssaultRifle,
 		PizzaGun,
 
+		Shield,
 		Count,
+		Uninitialized
 	}
 
 	/// <summary>

@@ -8,6 +8,7 @@ namespace ScourgeBringer
 		A,
 		B,
 		C,
-		None
+		None,
+		Secret
 	}
 }

@@ -1113,12 +1113,12 @@ namespace ScourgeBringer
         /// Whether the enemy dies when smashed, bonks of the wall or nothing at all. Does not protect from
         /// bullets
         /// </summary>
-        public HitSource HitSource { [MethodImpl(MethodImplOptions.NoInlining)]get; }
+        public HitKind HitSource { [MethodImpl(MethodImplOptions.NoInlining)]get; }
 
         /// <summary>
         /// The position of the enemy on the screen (used only in case of boss)
         /// </summary>
-        public Vector2 Position { [MethodImpl(MethodImplOptions.NoInlining)]set { } }
+        public Vector2 Position { [MethodImpl(MethodImplOptions.NoInlining)]get { return _moveCollider.Position; } [MethodImpl(MethodImplOptions.NoInlining)]set { _moveCollider.Position = value; _hitCollider.Position = value; } }
 
         /// <summary>
         /// Load the assets for the enemy and its weapon

@@ -10,6 +10,7 @@ namespace ScourgeBringer
 	{
 		Construct,
 		Creature,
-		Devil
+		Devil,
+		None
 	}
 }

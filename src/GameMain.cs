@@ -29,6 +29,11 @@ namespace ScourgeBringer
 
         public static GameMain Instance { get; private set; }
 
+        /// <summary>
+        /// HP a second that destructible tiles regain
+        /// </summary>
+        public float AssistStrength => 1f;
+
         readonly GraphicsDeviceManager _graphics;
         SpriteBatch _spriteBatch;
         RenderTarget2D _scene;

@@ -593,6 +593,11 @@ namespace ScourgeBringer
 
 		public SoundEvent[] TilesetWorldTitle { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _tilesetWorldTitle; } }
 
+		/// <summary>
+		/// Boss and enemy HP scale
+		/// </summary>
+		public float HPModifier { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return 1f; } }
+
 		public RichPresence[] TilesetRichPresence { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 		#region Special Chance
 		public float ComputerLogChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }

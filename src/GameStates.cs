@@ -46,7 +46,7 @@ namespace ScourgeBringer {
         /// <summary>
         /// -1 marks an empty slot. The three slots hold the order in which upgrades were picked.
         /// </summary>
-        private int[] _upgradesOrder = new int[3] { -1, -1, -1 };
+        private long[] _upgradesOrder = new long[3] { -1, -1, -1 };
         private int _upgradeJugglerCount = 0;
         private int _crystallizedSkillPoints;
         private int _vampireMoney;
@@ -200,7 +200,7 @@ namespace ScourgeBringer {
         private bool _hasMobileReviewed = false;
 
         private bool _gameover = false;
-        private HubNPCState _hubNPCState = HubNPCState.Normal;
+        private HubNPCState _hubNPCState = HubNPCState.Awake;
 
         private EndingType _currentEnding = EndingType.None;
 
@@ -346,7 +346,7 @@ namespace ScourgeBringer {
             // per call. Example: a total of 2000 against a play time of 5000 adds 3000, unless the
             // cap is lower.
             this._currentStatsTotalRooms++;
-            this._statsTotalTime += (double)Math.Min(Player.SPEED_RUN_TIME + 1, ProgressionManager.Instance.CurrentPlayTime - this._statsTotalTime);
+            this._statsTotalTime += (double)Math.Min(Player.SPEED_RUN_TIME + 1, this._currentGameTime - this._statsTotalTime);
         }
 
         public void SetEnding(EndingType ending) {
@@ -363,7 +363,7 @@ namespace ScourgeBringer {
             // Full Random can be granted here only after the game has been beaten, and only while
             // not yet acquired.
             var step = AchievementCatalog.GetAchievement(Achievement.FullRandom);
-            if (step != null && !step.Acquired && PersistenceManager.HasBeatenGame) {
+            if (step != null && !step.Acquired && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.FullRandom);
             }
         }
@@ -421,7 +421,7 @@ namespace ScourgeBringer {
 
             // The slot is roomID minus four times the value of World1. It must land in 0 to 4, the
             // history length.
-            this._statsDealtDamageHistory[roomID - (4 * (int)GameAreaType.World1)] = (float)hitRate;
+            this._statsDealtDamageHistory[roomID - (4 * GameSettings.FirstTileset)] = (float)hitRate;
             this.RecalculateDynamicHitWindow(true);
         }
 
@@ -440,7 +440,7 @@ namespace ScourgeBringer {
             this._currentDamageDealt = 0;
 
             var step = AchievementCatalog.GetAchievement(Achievement.FullRandom);
-            if (step != null && !step.Acquired && PersistenceManager.HasBeatenGame) {
+            if (step != null && !step.Acquired && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.FullRandom);
             }
         }
@@ -475,7 +475,7 @@ namespace ScourgeBringer {
 
             // The backup goes to a separate file with a "backup-" prefix. LoadStates only ever
             // reads the main file.
-            var path = backup ? FileManager.GetInvariantUserDirectoryPath("backup-" + GameStates._statesFile) : FileManager.GetInvariantUserDirectoryPath(GameStates._statesFile);
+            var path = backup ? SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath("backup-" + GameStates._statesFile) : SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile);
             // A true result from the encryption layer marks the save as outdated. The progress is
             // then wiped and the next start is treated as a first run.
             this._isOutdated = WEncryptionManager.Save(path, byteStates, GameStates._fileFormatVersion, leaveMounted);
@@ -491,8 +491,8 @@ namespace ScourgeBringer {
             // load or a missing file, this object and GameStates.Instance are different objects. A
             // missing file gives a fresh default instance. A null payload or any deserialization
             // exception counts as outdated and wipes the progress.
-            if (WEncryptionManager.Exists(FileManager.GetInvariantUserDirectoryPath(GameStates._statesFile))) {
-                var byteStates = WEncryptionManager.Load(FileManager.GetInvariantUserDirectoryPath(GameStates._statesFile), GameStates._fileFormatVersion, leaveMounted);
+            if (WEncryptionManager.Exists(SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile))) {
+                var byteStates = WEncryptionManager.Load(SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile), GameStates._fileFormatVersion, leaveMounted);
 
                 var isOutdated = true;
                 // Deserialize
@@ -573,11 +573,11 @@ namespace ScourgeBringer {
                 this.SetAchievement(Achievement.WasteBasket);
             }
 
-            if (this._world1difficulty == 1 && PersistenceManager.HasBeatenGame) {
+            if (this._world1difficulty == 1 && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.WorldPerfection);
             }
 
-            if (PersistenceManager.HasBeatenGame) {
+            if (this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.BinarySouls);
             }
 
@@ -600,11 +600,11 @@ namespace ScourgeBringer {
                 this.SetAchievement(Achievement.DivineIntervention);
             }
 
-            if ((this._hasUsedUpgrade || this._playerSkillPoints >= 4) && PersistenceManager.HasBeatenGame) {
+            if ((this._hasUsedUpgrade || this._playerSkillPoints >= 4) && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.Handicap);
             }
 
-            if (this._hasBeenHitLevel == false && this._hasUsedHPItem && PersistenceManager.HasBeatenGame) {
+            if (this._hasBeenHitLevel == false && this._hasUsedHPItem && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.ClearFragile);
             }
 
@@ -616,7 +616,7 @@ namespace ScourgeBringer {
                 this.SetAchievement(Achievement.Secret);
             }
 
-            if (!this._hasBeenHitBoss && PersistenceManager.HasBeatenGame) {
+            if (!this._hasBeenHitBoss && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.RealGamers);
             }
 
@@ -649,7 +649,7 @@ namespace ScourgeBringer {
         /// </summary>
         public void InitBestiary() {
             AchievementCatalog.Bestiary = new Bestiary();
-            for (int i = 0; i < (int)Achievement.MaxAchievement; i++) {
+            for (int i = 0; i < (int)Achievement.COUNT; i++) {
                 AchievementCatalog.Bestiary.AddStep((Achievement)i);
             }
             // The bonus goes through the pending counters so that the combo multiplier applies.
@@ -697,48 +697,48 @@ namespace ScourgeBringer {
         /// </summary>
         public void SetStelaFound(MessageUIType stela) {
             switch (stela) {
-                case MessageUIType.StelaBreach:
+                case MessageUIType.Stella1:
                     if (this._stela1Found == false && this._stela2Found && this._stela3Found && this._stela4Found == false) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(3, 3).TileToPosition(9, 7);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele1, position);
+                        Vector2 position = Level.GetBestRoomFrom(3, 3).TileToPosition(9, 7);
+                        Level.CreatePickable(PickableType.GreedBossStele1, position);
                     }
                     if (this._stela1Found == false && this._stela2Found && this._stela3Found && this._stela4Found) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(3, 3).TileToPosition(9, 7);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele1, position);
+                        Vector2 position = Level.GetBestRoomFrom(3, 3).TileToPosition(9, 7);
+                        Level.CreatePickable(PickableType.GreedBossStele1, position);
                     }
                     this._stela1Found = true;
                     break;
-                case MessageUIType.StelaDestruction:
+                case MessageUIType.Stella2:
                     if (this._stela2Found == false && this._stela1Found && this._stela3Found && this._stela4Found == false) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(7, 3).TileToPosition(8, 5);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele2, position);
+                        Vector2 position = Level.GetBestRoomFrom(7, 3).TileToPosition(8, 5);
+                        Level.CreatePickable(PickableType.GreedBossStele2, position);
                     }
                     if (this._stela2Found == false && this._stela1Found && this._stela3Found && this._stela4Found) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(7, 3).TileToPosition(8, 5);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele2, position);
+                        Vector2 position = Level.GetBestRoomFrom(7, 3).TileToPosition(8, 5);
+                        Level.CreatePickable(PickableType.GreedBossStele2, position);
                     }
                     this._stela2Found = true;
                     break;
-                case MessageUIType.StelaBetrayal:
+                case MessageUIType.Stella3:
                     if (this._stela3Found == false && this._stela1Found && this._stela2Found && this._stela4Found == false) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(7, 6).TileToPosition(8, 5);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele3, position);
+                        Vector2 position = Level.GetBestRoomFrom(7, 6).TileToPosition(8, 5);
+                        Level.CreatePickable(PickableType.GreedBossStele3, position);
                     }
                     if (this._stela3Found == false && this._stela1Found && this._stela2Found && this._stela4Found) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(7, 6).TileToPosition(8, 5);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele3, position);
+                        Vector2 position = Level.GetBestRoomFrom(7, 6).TileToPosition(8, 5);
+                        Level.CreatePickable(PickableType.GreedBossStele3, position);
                     }
                     this._stela3Found = true;
                     break;
-                case MessageUIType.StelaDeceit:
+                case MessageUIType.Stella4:
                     if (this._stela4Found == false && this._stela1Found && this._stela2Found && this._stela3Found) {
-                        Vector2 position = ProceduratedLevelManager.Instance.GetBestRoomFrom(3, 6).TileToPosition(4, 8);
-                        ProceduratedLevelManager.Instance.CreatePickable(PickableType.GreedBossStele4, position);
+                        Vector2 position = Level.GetBestRoomFrom(3, 6).TileToPosition(4, 8);
+                        Level.CreatePickable(PickableType.GreedBossStele4, position);
                     }
                     this._stela4Found = true;
                     break;
                 // The fifth stela only records its flag and spawns nothing.
-                case MessageUIType.StelaDerision:
+                case MessageUIType.Stella5:
                     this._stela5Found = true;
                     break;
             }
@@ -753,7 +753,7 @@ namespace ScourgeBringer {
                 if (this._stela4Found) { value++; }
                 // The fifth stela counts only while no touch input is connected, so the total runs
                 // 0 to 4 with touch and 0 to 5 without.
-                if (this._stela5Found && GestureManager.Instance.IsTouchConnected == false) { value++; }
+                if (this._stela5Found && InputManager.Instance.IsTouch == false) { value++; }
                 return value;
             }
         }
@@ -880,6 +880,7 @@ namespace ScourgeBringer {
         public int Tileset => this._currentTileset;
 
         public bool IsPostGame {
+            get => this._isPostGame;
             set => this._isPostGame = value;
         }
 
@@ -897,7 +898,7 @@ namespace ScourgeBringer {
         public int PostGameBestScore => this._postGameBestScore;
         public void SetPostGameScore() {
             // Keeps the higher of the new judge score and the best so far, then saves.
-            this._postGameBestScore = Math.Max(StatsScene.GetJudgeScore(), this.PostGameBestScore);
+            this._postGameBestScore = Math.Max(this.CurrentStatsJudges, this.PostGameBestScore);
             this.SaveStates(false, DataManager.Instance.CanBackupGameState);
         }
 
@@ -940,7 +941,7 @@ namespace ScourgeBringer {
             // After the game is beaten, ordinary moves wrap at 12 and hub moves do not wrap.
             // Before that, every move wraps at 24. Example: after the game is beaten, an ordinary
             // move from 11 gives 0, while a hub move from 11 gives 13.
-            if (PersistenceManager.HasBeatenGame) {
+            if (this.HasBeatSixthBoss) {
                 if (!toHub) {
                     this._currentTileset %= 12;
                 }
@@ -1087,7 +1088,7 @@ namespace ScourgeBringer {
             var step = AchievementCatalog.GetAchievement(Achievement.Collector);
             if (step != null && !step.Acquired) {
                 bool hasReadAllMod = true;
-                for (int i = 0; i < (int)PlayerWeaponMod.MaxOption; i++) {
+                for (int i = 0; i < (int)PlayerWeaponMod.Count; i++) {
                     if (GameStates.Instance._readWeaponMods[i] == false) {
                         hasReadAllMod = false;
                     }
@@ -1123,7 +1124,7 @@ namespace ScourgeBringer {
                 // Counts mod types ever read, not mods fitted on this weapon. Example: four read
                 // types give a bonus of 20.
                 int maxModsWithValue = 0;
-                for (int i = 0; i < (int)PlayerWeaponMod.MaxOption; i++) {
+                for (int i = 0; i < (int)PlayerWeaponMod.Count; i++) {
                     if (GameStates.Instance._readWeaponMods[i] == true) {
                         maxModsWithValue++;
                     }
@@ -1269,7 +1270,7 @@ namespace ScourgeBringer {
         public int PlayerSpecialCooldownBonus { set => this._playerSpecialCooldownBonus = value; } // Added Modulo 3 on both appearance location
 
         public void ResetUpgrades() {
-            this._upgradesOrder = new int[3] { -1, -1, -1 };
+            this._upgradesOrder = new long[3] { -1, -1, -1 };
             this._upgrades = UpgradeType.None;
         }
 
@@ -1282,13 +1283,13 @@ namespace ScourgeBringer {
                 while (this._upgradesOrder[this._upgradeJugglerCount] != -1) {
                     this._upgradeJugglerCount++;
                 }
-                this._upgradesOrder[this._upgradeJugglerCount] = (int)upgrade;
+                this._upgradesOrder[this._upgradeJugglerCount] = (long)upgrade;
             }
 
             this._upgrades |= upgrade;
 
             switch (upgrade) {
-                case UpgradeType.DeterminationScroll:
+                case UpgradeType.Determinaton:
                     // Heals the new point only at full HP, so a full bar stays full and a damaged
                     // bar stays short by the same amount.
                     if (this._playerHP == this._playerMaxHP) this._playerHP++;
@@ -1299,7 +1300,7 @@ namespace ScourgeBringer {
                     this._playerMaxHP++;
                     this._hasUsedUpgrade = true;
                     break;
-                case UpgradeType.NumbedDroneModule:
+                case UpgradeType.NumbingField:
                     // Halves the current fury.
                     this._playerFury -= this._playerFury * 0.5f;
                     this._hasUsedUpgrade = true;
@@ -1360,7 +1361,7 @@ namespace ScourgeBringer {
                         state.RoomType = RoomType.Normal;
                     }
                     break;
-                case UpgradeType.Ascension:
+                case UpgradeType.Vampire:
                     // The money is kept as vampire money before the wallet is zeroed below.
                     this._vampireMoney = this._playerMoney;
                     this._cursedUpgradeTileset = 24;
@@ -1446,7 +1447,7 @@ namespace ScourgeBringer {
                 case UpgradeType.DoubleEdge: {
                         // Replaces every earlier upgrade and the recorded order with Double Edge
                         // alone. It then grants one of six upgrades chosen at random.
-                        this._upgradesOrder = new int[3] { (int)UpgradeType.DoubleEdge, -1, -1 };
+                        this._upgradesOrder = new long[3] { (long)UpgradeType.DoubleEdge, -1, -1 };
                         this._upgrades = UpgradeType.DoubleEdge;
                         this._playerMaxHP -= 2;
                         this._hasUsedUpgrade = true;
@@ -1455,14 +1456,14 @@ namespace ScourgeBringer {
                         // Because the upgrades were just reset to Double Edge, the first roll
                         // inside that range always succeeds.
                         while (hasUpgraded == false) {
-                            switch (PseudoRandom.Array(SeedType.Controlled)) {
+                            switch (Randomizer.Instance.Main.Next(6)) {
                                 case 0:
                                     hasUpgraded = GameStates.Instance.HasDeterminaton == false;
                                     if (hasUpgraded) {
                                         // The nested call passes through the order-recording step,
                                         // so while the counter is 0 the granted upgrade goes into
                                         // the slot after Double Edge.
-                                        this.GiveUpgrade(UpgradeType.DeterminationScroll, level, map, player, false);
+                                        this.GiveUpgrade(UpgradeType.Determinaton, level, map, player, false);
                                     }
 
                                     break;
@@ -1476,7 +1477,7 @@ namespace ScourgeBringer {
                                 case 2:
                                     hasUpgraded = GameStates.Instance.HasNumbingField == false;
                                     if (hasUpgraded) {
-                                        this.GiveUpgrade(UpgradeType.NumbedDroneModule, level, map, player, false);
+                                        this.GiveUpgrade(UpgradeType.NumbingField, level, map, player, false);
                                     }
 
                                     break;
@@ -1509,26 +1510,26 @@ namespace ScourgeBringer {
         }
 
         public UpgradeType Upgrades => this._upgrades;
-        public int[] UpgradesOrder => this._upgradesOrder;
+        public long[] UpgradesOrder => this._upgradesOrder;
 
         public bool HasDodgeRoll => this._upgrades.HasFlag(UpgradeType.DodgeRoll);
         public bool HasFusionCore => this._upgrades.HasFlag(UpgradeType.FusionCore);
-        public bool HasTurboLoot => this._upgrades.HasFlag(UpgradeType.TurboLooter);
+        public bool HasTurboLoot => this._upgrades.HasFlag(UpgradeType.TurboLoot);
         public bool HasInstantGift => this._upgrades.HasFlag(UpgradeType.InstantGift);
         public bool HasStunLocker => this._upgrades.HasFlag(UpgradeType.StunLocker);
-        public bool HasBitingHarder => this._upgrades.HasFlag(UpgradeType.BiteHarder);
+        public bool HasBitingHarder => this._upgrades.HasFlag(UpgradeType.BitingHarder);
         public bool HasHeavyHitter => this._upgrades.HasFlag(UpgradeType.HeavyHitter);
         public bool HasKeenEye => this._upgrades.HasFlag(UpgradeType.KeenEye);
         public bool HasUltraCombo => this._upgrades.HasFlag(UpgradeType.UltraCombo);
         public bool HasThreatDampener => this._upgrades.HasFlag(UpgradeType.ThreatDampener);
-        public bool HasMercifulShop => this._upgrades.HasFlag(UpgradeType.MercifulShopping);
+        public bool HasMercifulShop => this._upgrades.HasFlag(UpgradeType.MercifulShop);
         public bool HasSuperHot => this._upgrades.HasFlag(UpgradeType.SuperHot);
         public bool HasLaidDownArms => this._upgrades.HasFlag(UpgradeType.LaidDownArms);
         public bool HasFreeHit => this._upgrades.HasFlag(UpgradeType.FreeHit);
         public bool HasLuckyCharm => this._upgrades.HasFlag(UpgradeType.LuckyCharm);
         public bool HasHardSkin => this._upgrades.HasFlag(UpgradeType.HardSkin);
-        public bool HasDeterminaton => this._upgrades.HasFlag(UpgradeType.DeterminationScroll);
-        public bool HasNumbingField => this._upgrades.HasFlag(UpgradeType.NumbedDroneModule);
+        public bool HasDeterminaton => this._upgrades.HasFlag(UpgradeType.Determinaton);
+        public bool HasNumbingField => this._upgrades.HasFlag(UpgradeType.NumbingField);
         public bool HasDoubleBleeding => this._upgrades.HasFlag(UpgradeType.DoubleBleeding);
         public bool HasBearSpirit => this._upgrades.HasFlag(UpgradeType.BearSpirit);
         public bool HasFloorIsLava => this._upgrades.HasFlag(UpgradeType.FloorIsLava);
@@ -1547,11 +1548,11 @@ namespace ScourgeBringer {
         public bool HasLargerSmash => this._upgrades.HasFlag(UpgradeType.LargerSmash);
         public bool HasSuperDragonPunch => this._upgrades.HasFlag(UpgradeType.SuperDragonPunch);
         public bool HasSecondWind => this._upgrades.HasFlag(UpgradeType.SecondWind);
-        public bool HasGlassCannnon => this._upgrades.HasFlag(UpgradeType.GlassCannon);
+        public bool HasGlassCannnon => this._upgrades.HasFlag(UpgradeType.GlassCannnon);
         public bool HasAbsorbingSmash => this._upgrades.HasFlag(UpgradeType.AbsorbingSmash);
         public bool HasGamble => this._upgrades.HasFlag(UpgradeType.Gamble);
         public bool HasTransmute => this._upgrades.HasFlag(UpgradeType.Transmute);
-        public bool HasVampire => this._upgrades.HasFlag(UpgradeType.Ascension);
+        public bool HasVampire => this._upgrades.HasFlag(UpgradeType.Vampire);
         public bool HasTradeOff => this._upgrades.HasFlag(UpgradeType.TradeOff);
         public bool HasInstantUpgrade => this._upgrades.HasFlag(UpgradeType.InstantUpgrade);
         public bool HasDoubleEdge => this._upgrades.HasFlag(UpgradeType.DoubleEdge);
@@ -1677,7 +1678,7 @@ namespace ScourgeBringer {
         public bool HasLetsRoll => this._skills.HasFlag(SkillType.LetsRoll);
 
         public bool HasAccursed => this._upgrades.HasFlag(UpgradeType.Accursed);
-        public bool HasAscension => this._upgrades.HasFlag(UpgradeType.Ascension);
+        public bool HasAscension => this._upgrades.HasFlag(UpgradeType.Vampire);
 
         public bool HasDeepUnderstanding => false; // Disabled for this update
 
@@ -1687,10 +1688,10 @@ namespace ScourgeBringer {
         /// Bonuses are stored as percentages. Example: a sword bonus of 20 gives 0.2, plus 0.25
         /// times _fury outside combat when Lethal Club is owned.
         /// </summary>
-        public float SlashDamageModifier => this._playerSwordDmgBonus / 100.0f + (this.HasLethalClub && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._fury : 0.0f);
+        public float SlashDamageModifier => this._playerSwordDmgBonus / 100.0f + (this.HasLethalClub && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
         public float StunDamageModifier => this._playerStunDmgBonus / 100.0f;
-        public float DroneDamageModifier => this._playerDroneDmgBonus / 100.0f + (this.HasRainingBlood && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._fury : 0.0f);
-        public float SpecialCooldownModifier => this._playerSpecialCooldownBonus / 100.0f + (this.HasCrystallization && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._fury : 0.0f);
+        public float DroneDamageModifier => this._playerDroneDmgBonus / 100.0f + (this.HasRainingBlood && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
+        public float SpecialCooldownModifier => this._playerSpecialCooldownBonus / 100.0f + (this.HasCrystallization && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
         public int MaxCombo => this._maxCombo;
         /// <summary>
         /// With Merciful Shopping, the factor falls by 0.25 for each point of HP plus shield below
@@ -1751,22 +1752,22 @@ namespace ScourgeBringer {
             switch (size) {
                 case EnemySize.Small:
                     // Kill is final: once recorded, a later state never replaces it.
-                    if (this._bestiarySmallEnemies[catalogId] != BestiaryState.Kill) {
+                    if (this._bestiarySmallEnemies[catalogId] != BestiaryState.Full) {
                         this._bestiarySmallEnemies[catalogId] = state;
                     }
                     break;
                 case EnemySize.Medium:
-                    if (this._bestiaryMediumEnemies[catalogId] != BestiaryState.Kill) {
+                    if (this._bestiaryMediumEnemies[catalogId] != BestiaryState.Full) {
                         this._bestiaryMediumEnemies[catalogId] = state;
                     }
                     break;
-                case EnemySize.Huge:
-                    if (this._bestiaryLargeEnemies[catalogId] != BestiaryState.Kill) {
+                case EnemySize.Large:
+                    if (this._bestiaryLargeEnemies[catalogId] != BestiaryState.Full) {
                         this._bestiaryLargeEnemies[catalogId] = state;
                     }
                     break;
                 case EnemySize.Boss:
-                    if (this._bestiaryBosses[catalogId] != BestiaryState.Kill) {
+                    if (this._bestiaryBosses[catalogId] != BestiaryState.Full) {
                         this._bestiaryBosses[catalogId] = state;
                     }
                     break;
@@ -1774,22 +1775,22 @@ namespace ScourgeBringer {
             // Counts every entry that is not Unknown, against a fixed total of 33.
             int readCount = 0;
             for (int i = 0; i < (int)SmallEnemyType.MaxEnemy; i++) {
-                if (this._bestiarySmallEnemies[i] != BestiaryState.Unknown) {
+                if (this._bestiarySmallEnemies[i] != BestiaryState.None) {
                     readCount++;
                 }
             }
             for (int i = 0; i < (int)MediumEnemyType.MaxEnemy; i++) {
-                if (this._bestiaryMediumEnemies[i] != BestiaryState.Unknown) {
+                if (this._bestiaryMediumEnemies[i] != BestiaryState.None) {
                     readCount++;
                 }
             }
             for (int i = 0; i < (int)LargeEnemyType.MaxEnemy; i++) {
-                if (this._bestiaryLargeEnemies[i] != BestiaryState.Unknown) {
+                if (this._bestiaryLargeEnemies[i] != BestiaryState.None) {
                     readCount++;
                 }
             }
             for (int i = 0; i < (int)BossEnemyType.MaxEnemy; i++) {
-                if (this._bestiaryBosses[i] != BestiaryState.Unknown) {
+                if (this._bestiaryBosses[i] != BestiaryState.None) {
                     readCount++;
                 }
             }
@@ -1839,7 +1840,7 @@ namespace ScourgeBringer {
         public bool CanMerchant2NPCTalk => this._currentTileset >= 17;
         public bool CanMerchant3NPCTalk => this._currentTileset >= 20;
         public bool CanHelpNPCTalk => this._playerMoney >= 250 && DataManager.Instance.GameMode != GameModeType.PostGame;
-        public bool CanHubNPCTalk => this._hubNPCState != HubNPCState.None;
+        public bool CanHubNPCTalk => this._hubNPCState != HubNPCState.Sleeping;
 
         public int SinkRequirement => this._sinkRequirement;
         public int CurrentSinkValue => this._currentSinkValue;
@@ -1900,7 +1901,7 @@ namespace ScourgeBringer {
             }
 
             // Each post-game option is applied here once and then reset to None.
-            if (this.PostGameWorld6 != PostGameOptionType.None) {
+            if (this.PostGameWorld6 != PostGameOptionType.Disabled) {
                 this._world1difficulty = 0;
                 this._world2difficulty = 0;
                 this._world3difficulty = 0;
@@ -1908,10 +1909,10 @@ namespace ScourgeBringer {
                 this._world5difficulty = 0;
                 this._world6Beaten = true;
             }
-            this._postGameWorld6 = PostGameOptionType.None;
+            this._postGameWorld6 = PostGameOptionType.Disabled;
             // Runs after the world 6 option, so when both are set every world ends at difficulty 1
             // rather than 0.
-            if (this.PostGameDifficulty != PostGameOptionType.None) {
+            if (this.PostGameDifficulty != PostGameOptionType.Disabled) {
                 this._world1difficulty = 1;
                 this._world2difficulty = 1;
                 this._world3difficulty = 1;
@@ -1919,15 +1920,16 @@ namespace ScourgeBringer {
                 this._world5difficulty = 1;
             }
 
-            if (this.PostGameEnemy != PostGameOptionType.None) {
-                foreach (MessageUI mui in MessageFeedManager.MessagesOverlayScreen._mui) {
-                    if (mui != null) {
+            if (this.PostGameEnemy != PostGameOptionType.Disabled) {
+                {
+                    var mui = UIManager.Instance;
+                    if (mui.IsMessageVisible) {
                         switch (mui.MessageUIType) {
-                            case MessageUIType.StelaBreach:
-                            case MessageUIType.StelaDestruction:
-                            case MessageUIType.StelaBetrayal:
-                            case MessageUIType.StelaDeceit:
-                            case MessageUIType.StelaDerision: {
+                            case MessageUIType.Stella1:
+                            case MessageUIType.Stella2:
+                            case MessageUIType.Stella3:
+                            case MessageUIType.Stella4:
+                            case MessageUIType.Stella5: {
                                     mui.ForceUnavailable();
                                     break;
                                 }
@@ -1936,23 +1938,23 @@ namespace ScourgeBringer {
                 }
             }
 
-            if (this.PostGameMaxHP != PostGameOptionType.None) {
+            if (this.PostGameMaxHP != PostGameOptionType.Disabled) {
                 this._playerMaxHP = DataManager.ComputeMaxHP(0);
             }
 
-            if (this.PostGameHP != PostGameOptionType.None) {
+            if (this.PostGameHP != PostGameOptionType.Disabled) {
                 // With the max HP option, HP matches the max just set. Otherwise HP takes the same
                 // base value directly.
-                this._playerHP = this.PostGameMaxHP != PostGameOptionType.None ? this._playerMaxHP : DataManager.ComputeMaxHP(0);
+                this._playerHP = this.PostGameMaxHP != PostGameOptionType.Disabled ? this._playerMaxHP : DataManager.ComputeMaxHP(0);
             }
 
-            this._postGameDifficulty = PostGameOptionType.None;
+            this._postGameDifficulty = PostGameOptionType.Disabled;
             // The money and rooms options are cleared here without any effect in this method.
-            this._postGameMoney = PostGameOptionType.None;
-            this._postGameEnemy = PostGameOptionType.None;
-            this._postGameRooms = PostGameOptionType.None;
-            this._postGameMaxHP = PostGameOptionType.None;
-            this._postGameHP = PostGameOptionType.None;
+            this._postGameMoney = PostGameOptionType.Disabled;
+            this._postGameEnemy = PostGameOptionType.Disabled;
+            this._postGameRooms = PostGameOptionType.Disabled;
+            this._postGameMaxHP = PostGameOptionType.Disabled;
+            this._postGameHP = PostGameOptionType.Disabled;
         }
 
         public void RestoreRunState() {

@@ -66,7 +66,7 @@ namespace ScourgeBringer {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get;
         } 
-        HitSource HitSource {
+        HitKind HitSource {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get;
         }

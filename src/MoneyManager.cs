@@ -28,5 +28,13 @@ namespace ScourgeBringer
         }
 
         public int[] MoneyValue { get; }
+
+        /// <summary>
+        /// A money amount between min and max
+        /// </summary>
+        public int TryDropMoney(int min, int max)
+        {
+            return min;
+        }
     }
 }

@@ -47,5 +47,13 @@ namespace ScourgeBringer
         public void Update(bool emitting, float gameTime, Vector2 position)
         {
         }
+
+        public bool HasId => Name != null;
+
+        public bool IsEmitting { get; set; }
+
+        public void Clear()
+        {
+        }
     }
 }

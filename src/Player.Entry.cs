@@ -11,7 +11,7 @@ namespace ScourgeBringer {
 			this.ResetInvulnerability();
 
 			// Actual entrance check
-			if (entrance == DoorType.Back) {
+			if (entrance == DoorType.West) {
 				// Position compensation
 				position.Y -= 8;
 				// Force direction
@@ -21,7 +21,7 @@ namespace ScourgeBringer {
 				_orientation = SpriteEffects.FlipHorizontally;
 				this.StartUpgrade();
 			}
-			else if (entrance == DoorType.Front) {
+			else if (entrance == DoorType.East) {
 				position.Y -= 8;
 				// Force direction
 				this.Collider.MoveX(position.X - this.Collider.Position.X);
@@ -29,7 +29,7 @@ namespace ScourgeBringer {
 				_jumpingDirection = -1;
 				_orientation = SpriteEffects.None;
 			}
-			else if (entrance == DoorType.Bottom) {
+			else if (entrance == DoorType.South) {
 				// Bottom entrances snap X up to the next multiple of 16. For example, 35 % 16 = 3,
 				// so X moves 13 to 48.
 				var x = 16 - (int) position.X % 16;
@@ -37,7 +37,7 @@ namespace ScourgeBringer {
 				this.Collider.MoveX(position.X - this.Collider.Position.X);
 				this.Collider.MoveY(position.Y - this.Collider.Position.Y);
 			}
-			else if (entrance == DoorType.Top) {
+			else if (entrance == DoorType.North) {
 				// Top entrances snap X to the middle of its 16 px column. For example, 35 % 16 - 8
 				// = -5, so X becomes 40.
 				var x = (int)position.X % 16 - 8;

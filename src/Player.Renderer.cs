@@ -15,7 +15,7 @@ namespace ScourgeBringer {
 				var totalPart = 0.16f * 2;
 				var currParticlePath = _currentBubbleParticleTime / totalPart;
 				var size = 64 * currParticlePath;
-				spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -9) - scenePosition, size, Palette.MaskWhite);
+				spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -9) - scenePosition, size, Color.White);
 			}
 		}
 
@@ -24,12 +24,12 @@ namespace ScourgeBringer {
 				return;
 			}
 			var time = _currentSpecialAimBumpTime / 0.2f;
-			var curve = Ease.CubeInOut(1.4f * time);
+			var curve = EasingHelper.Cubic.InOut(1.4f * time);
 			// Curve values past 1 fold back, so 1.2 becomes 0.8. The radius peaks at 32 and then
 			// shrinks.
 			if (curve > 1f) curve = 1 - (curve - 1);
 			var size = 32 * curve;
-			spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -12) - scenePosition, size, Palette.Red);
+			spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -12) - scenePosition, size, Color.Red);
 		}
 	}
 }

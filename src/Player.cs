@@ -1,6 +1,3 @@
-using Gemini.Framework;
-using Gemini.Engine;
-using Gemini.Engine.Graphics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 namespace ScourgeBringer {
@@ -29,6 +26,8 @@ namespace ScourgeBringer {
 		private float _currentReloadCooldownTime;
 
 		private RectangleCollider _collider;
+		public RectangleCollider Collider { get { return _collider; } }
+		public Vector2 Position { get { return _collider.Position; } }
 		#endregion
 
 		#region Slash Properties

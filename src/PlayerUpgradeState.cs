@@ -8,6 +8,10 @@ namespace ScourgeBringer
         None,
         SpinningToTarget,
         Spinning,
-        Upgrading
+        Upgrading,
+        /// <summary>
+        /// The drone is fitted: set apart from the animation states above
+        /// </summary>
+        Drone = 8
     }
 }

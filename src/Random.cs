@@ -112,6 +112,12 @@ namespace ScourgeBringer {
         }
 
         /// <summary>
+        /// Next number of the sequence, from 0 to max - 1
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public int Next(int max) { return 0; }
+
+        /// <summary>
         /// Traverses the random number sequence
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -28,6 +28,11 @@ namespace ScourgeBringer {
         /// <summary>
         /// Gets the singleton reference
         /// </summary>
-        public static Randomizer Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static Randomizer Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new Randomizer(); } }
+
+        /// <summary>
+        /// The player's random sequence
+        /// </summary>
+        public Random Main { [MethodImpl(MethodImplOptions.NoInlining)] get { return _main; } }
     }
 }

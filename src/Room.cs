@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 
 namespace ScourgeBringer
@@ -24,15 +23,13 @@ namespace ScourgeBringer
         public const int RoomTileHeight = 15;
         public const int ColliderSize = 8;
         /// <summary>
-        /// Multiplication happens first: 21 * 8 = 168, then 168 / 2 = 84. Written as RoomTileWidth
-        /// / 2 * ColliderSize, integer division would truncate to 10 * 8 = 80, so the order
-        /// matters.
+        /// One collider cell every ColliderSize pixels: 336 / 8 = 42 cells a row.
         /// </summary>
-        public const int RoomColliderWidth = RoomTileWidth * ColliderSize / 2;
+        public const int RoomColliderWidth = RoomTileWidth * TileSize / ColliderSize;
         /// <summary>
-        /// Same order rule: 15 * 8 = 120, then 120 / 2 = 60; dividing first would give 7 * 8 = 56.
+        /// 240 / 8 = 30 rows.
         /// </summary>
-        public const int RoomColliderHeight = RoomTileHeight * ColliderSize / 2;
+        public const int RoomColliderHeight = RoomTileHeight * TileSize / ColliderSize;
         public const int MaxEnemyCountPerWave = 15;
         public const float MaxRoomTraversalLength = 355f;
         #endregion
@@ -252,10 +249,17 @@ namespace ScourgeBringer
 
         #region Specs
         private bool HasUnfinishedEnenmies { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        /// <summary>
+        /// Centre of a tile of the room, in pixels
+        /// </summary>
+        public Vector2 TileToPosition(int tileX, int tileY) => new Vector2(tileX * TileSize + TileSize / 2, tileY * TileSize + TileSize / 2);
+
         public RoomType Type
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            get { return _type; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { _type = value; }
         }
         public ShopType ShopType
         {

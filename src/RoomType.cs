@@ -26,6 +26,11 @@ namespace ScourgeBringer
         /// </summary>
         ShopWeapon,
         ShopCursed,
+        McGuffin,
+        ItemRandomGift,
+        ItemLargeRandomGift,
+        ItemSmallRandomGift,
+        DroneGift,
         /// <summary>
         /// /!\ keep at end
         /// </summary>

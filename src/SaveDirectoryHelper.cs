@@ -15,6 +15,11 @@ namespace ScourgeBringer
 
         private string _saveDirectory;
 
+        /// <summary>
+        /// A file's path in the user folder
+        /// </summary>
+        public string GetInvariantUserDirectoryPath(string fileName) => System.IO.Path.Combine(_saveDirectory, fileName);
+
         private SaveDirectoryHelper()
         {
             // The user's application data folder, in a folder named after the game's namespace

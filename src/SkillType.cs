@@ -6,7 +6,7 @@ namespace ScourgeBringer
     /// /!\ change SkillIconConverter to update /!\
     /// </summary>
     [Flags]
-    enum SkillType : uint
+    enum SkillType : ulong
     {
         /// <summary>
         /// Each skill is one bit, and the trailing number n means 1 &lt;&lt; (n-1); for example, 13
@@ -57,8 +57,20 @@ namespace ScourgeBringer
         Count               = 536870912, //30
 
         /// <summary>
-        /// Set to 1 &lt;&lt; 30, above Count; the uint backing leaves bit 32 unused.
+        /// Set to 1 &lt;&lt; 30, above Count.
         /// </summary>
         RainingBlood        = 1073741824, //31
+        /// <summary>
+        /// The combo branch's skills, above the 32 bits the tree's icons use
+        /// </summary>
+        Fury                = 1UL << 32,
+        LivingBoomerang     = 1UL << 33,
+        Blast               = 1UL << 34,
+        LongBlast           = 1UL << 35,
+        LethalBlast         = 1UL << 36,
+        /// <summary>
+        /// Lowest bit of a three-bit field (bits 38 to 40) that holds a length, not a skill
+        /// </summary>
+        MaxLength           = 1UL << 37,
     }
 }

@@ -95,6 +95,13 @@ namespace ScourgeBringer {
     const float _rampSpeed = .3f;
 
     bool _updateTickTock;
+    int _tickTockBits;
+    float _currentCPBlinkTime;
+    float _currentCPShakeTime;
+    float _currentRampSoundTime;
+    int _objectX, _objectY;
+
+    float HP { get { return _hp; } }
 
     static readonly System.Random _random = new System.Random();
 
@@ -102,6 +109,7 @@ namespace ScourgeBringer {
     public void Load(BinaryReader reader) {
       int range;
       uint weaponParams = 0;
+      int objSizeParams, firingSoundMask = 0, firingSoundId;
       // First word layout: bits 0-7 are the id, bits 8-11 the trap range, and the bits above 12
       // are touch flags.
       int flags = reader.ReadInt32();
@@ -251,11 +259,11 @@ namespace ScourgeBringer {
         // Some cases fill the attack sound only when none was chosen earlier; a handle of 0 means
         // none. Masks not listed get the default trio.
         switch (firingSoundMask) {
-          case 0x80: _chargeSound = SoundEvents.weapon_window_chargeUp_43; if (_attackSound.Reference.handle == 0) _attackSound = SoundEvents.platform_cockpit_shoot_01; _destroySound = SoundEvents.weapon_window_impact_cph_1; break;
+          case 0x80: _chargeSound = SoundEvents.weapon_window_chargeUp_43; if (_attackSound == SoundEvent.None) _attackSound = SoundEvents.platform_cockpit_shoot_01; _destroySound = SoundEvents.weapon_window_impact_cph_1; break;
           case 0xc0: _chargeSound = SoundEvents.weapon_window_chargeUp_44; _destroySound = SoundEvents.weapon_window_impact_lso_1; break;
           case 0x100: _chargeSound = SoundEvents.weapon_window_chargeUp_45; _destroySound = SoundEvents.weapon_window_impact_lso_1; break;
-          case 0x140: _chargeSound = SoundEvents.weapon_window_chargeUp_60; if (_attackSound.Reference.handle == 0) _attackSound = SoundEvents.platform_link_shoot_01; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
-          case 0x200: _chargeSound = SoundEvents.weapon_window_chargeUp_61; if (_attackSound.Reference.handle == 0) _attackSound = SoundEvents.weapon_window_canopy_shot_02; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
+          case 0x140: _chargeSound = SoundEvents.weapon_window_chargeUp_60; if (_attackSound == SoundEvent.None) _attackSound = SoundEvents.platform_link_shoot_01; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
+          case 0x200: _chargeSound = SoundEvents.weapon_window_chargeUp_61; if (_attackSound == SoundEvent.None) _attackSound = SoundEvents.weapon_window_canopy_shot_02; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
           case 0x240: _chargeSound = SoundEvents.weapon_window_chargeUp_62; _attackSound = SoundEvents.weapon_window_canopy_shot_01; _destroySound = SoundEvents.weapon_window_impact_hpe_1; break;
           case 0x400: _chargeSound = SoundEvents.weapon_window_chargeUp_63; _destroySound = SoundEvents.weapon_window_impact_hpe_1; break;
           case 0x440: _chargeSound = SoundEvents.weapon_window_chargeUp_64; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
@@ -264,7 +272,7 @@ namespace ScourgeBringer {
           case 0xc00: _chargeSound = SoundEvents.weapon_window_chargeUp_67; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
           case 0xc40: _chargeSound = SoundEvents.weapon_window_chargeUp_41; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
           case 0x1000: _chargeSound = SoundEvents.weapon_window_chargeUp_47; _destroySound = SoundEvents.weapon_window_impact_ftl_1; break;
-          case 0x1100: _chargeSound = SoundEvents.weapon_window_chargeUp_46; if (_attackSound.Reference.handle == 0) _attackSound = SoundEvents.weapon_window_charge_shot_shield_weak_01; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
+          case 0x1100: _chargeSound = SoundEvents.weapon_window_chargeUp_46; if (_attackSound == SoundEvent.None) _attackSound = SoundEvents.weapon_window_charge_shot_shield_weak_01; _destroySound = SoundEvents.weapon_window_impact_others_1; break;
           case 0x1400: _chargeSound = SoundEvents.weapon_window_chargeUp_71; _attackSound = SoundEvents.weapon_window_canopy_shot_04; _cooldownSound = SoundEvents.weapon_window_charge_survival_vulcanon_01; _cooldownSoundFrame = _weaponCooldownFrames; _destroySound = SoundEvents.weapon_window_impact_ftl_1; break;
           case 0x1500: _chargeSound = SoundEvents.weapon_window_chargeUp_10; _attackSound = SoundEvents.weapon_window_canopy_shot_05; _destroySound = SoundEvents.weapon_window_impact_s11_1; break;
           case 0x1540: _chargeSound = SoundEvents.weapon_window_chargeUp_11; _attackSound = SoundEvents.weapon_window_canopy_shot_06; _destroySound = SoundEvents.weapon_window_impact_s11_1; break;
@@ -360,9 +368,9 @@ namespace ScourgeBringer {
     /// <summary>
     /// Override tiles hit as enemy bullets, and all other tiles as the player.
     /// </summary>
-    public HitSource HitSource {
+    public HitKind HitSource {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      get { return _overrideTiles ? HitSource.EnemyBullets : HitSource.Player; }
+      get { return _overrideTiles ? HitKind.EnemyBullets : HitKind.Player; }
     }
 
     /// <summary>
@@ -395,7 +403,7 @@ namespace ScourgeBringer {
 
 
         if (_touchParticle != SpecialTile.NoParticleId)
-          Map.Instance.SpawnParticle(_touchParticle, objectCenter, _touchParticleRotation);
+          Level.SpawnParticle(_touchParticle, objectCenter, _touchParticleRotation);
 
         // Static tiles step two frames at a time modulo the touch frame count. With 3 frames that
         // goes 0, 2, 1.
@@ -436,7 +444,7 @@ namespace ScourgeBringer {
     void Blink() {
       _currentCPBlinkTime = .4f;
 
-      Game.Instance.DoCPBlink();
+      Level.CurrentRoom.BlinkBackground();
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -479,7 +487,7 @@ namespace ScourgeBringer {
       if (HP > 0f) {
         if (isRoomCleared)
           _hp = 0f;
-        else _hp += gameTime * Game.Instance.AssistStrength;
+        else _hp += gameTime * GameMain.Instance.AssistStrength;
         if (_hp > _baseHP) _hp = _baseHP;
       }
 
@@ -500,7 +508,7 @@ namespace ScourgeBringer {
           // while bit 4 of the counter is set.
           _tickTockBits += 2;
           if ((_idleParticle != SpecialTile.NoParticleId) && ((_tickTockBits & 16) != 0))
-            Map.Instance.SpawnParticle(_idleParticle, objectCenter, _idleParticleRotation);
+            Level.SpawnParticle(_idleParticle, objectCenter, _idleParticleRotation);
 
         } else {
           _currentWaitTime -= remainingTime;
@@ -584,7 +592,7 @@ namespace ScourgeBringer {
             _currentAutoBlinkTime = _autoBlinkTime;
             remainingTime = delta;
             _currentCPShakeTime = .133333f;
-            Game.Instance.DoCPShake();
+            ScreenShaker.Instance.ShakeScreen(ScreenShakeForce.SmallForce, ScreenShakeDuration.ShortDuration, ScreenShakeType.GameplayScene, Microsoft.Xna.Framework.Vector2.Zero);
           } else {
             _currentAutoBlinkTime -= remainingTime;
             remainingTime = 0f;
@@ -597,7 +605,7 @@ namespace ScourgeBringer {
             // One destroy particle spawns for every 0.25 s of elapsed time.
             while (_currentRampSoundTime <= 0f) {
               _currentRampSoundTime += .25f;
-              Map.Instance.SpawnParticle(_destroyParticle, objectCenter);
+              Level.SpawnParticle(_destroyParticle, objectCenter);
             }
           }
 
@@ -614,14 +622,14 @@ namespace ScourgeBringer {
               } else if (_weaponAttackTime > 0f && _currentWeaponAttackTime <= gameTime) {
                 _currentWeaponMaintainTime = _weaponMaintainTime;
                 _weapon.Fire(objectCenter, _weaponRotation);
-                if (_attackSound.Reference.handle != 0)
-                  Game.Instance.PlaySfx3DAtFixedVolume(_attackSound, objectCenter);
+                if (_attackSound != SoundEvent.None)
+                  SoundManager.PlayLevelSound(_attackSound);
               }
           } else if (_currentRampSoundTime == 0f && _weaponAttackTime > 0f && _currentWeaponAttackTime <= gameTime) {
             _currentWeaponMaintainTime = _weaponMaintainTime;
-            Map.Instance.SpawnBullet(BulletPatternType.DummyHostile, -1, objectCenter, _weaponRotation, this);
-            if (_attackSound.Reference.handle != 0)
-              Game.Instance.PlaySfx3DAtFixedVolume(_attackSound, objectCenter);
+            Level.SpawnBullet(BulletPatternType.DummyHostile, -1, objectCenter, _weaponRotation, this);
+            if (_attackSound != SoundEvent.None)
+              SoundManager.PlayLevelSound(_attackSound);
           }
 
           // Both the caller flag and the tile flag are needed. The tile flag is consumed, so these
@@ -631,10 +639,10 @@ namespace ScourgeBringer {
             if ((_tickTockBits & 0xc) == 0) {
               if ((_tickTockBits & 0x1e) == 0xc || ((_tickTockBits & 17) == 0 && ((_tickTockBits / 2) & 0x7) == 0)) {
                 if (_idleParticle != SpecialTile.NoParticleId)
-                  Map.Instance.SpawnParticle(_idleParticle, objectCenter, _idleParticleRotation);
+                  Level.SpawnParticle(_idleParticle, objectCenter, _idleParticleRotation);
               }
             } else if (_chargeParticle != SpecialTile.NoParticleId && ((_tickTockBits & 3) == 1))
-              Map.Instance.SpawnParticle(_chargeParticle, objectCenter, _chargeParticleRotation);
+              Level.SpawnParticle(_chargeParticle, objectCenter, _chargeParticleRotation);
           }
 
           // The laser-hit cooldown counts down only on live traps. Every other tile holds it at 1
@@ -643,7 +651,7 @@ namespace ScourgeBringer {
         } else _currentLaserHitCooldown = 1f;
 
         // The collider cell is the pixel position divided by TileSize.
-        if (_destroyColliders && _hp <= 0f) Map.Instance.RemoveColliderAt(_objectX / Map.TileSize, _objectY / Map.TileSize);
+        if (_destroyColliders && _hp <= 0f) Level.RemoveColliderAt(_objectX / Room.TileSize, _objectY / Room.TileSize);
       }
 
       if (remainingTime > 0f) _currentCPShakeTime -= gameTime;

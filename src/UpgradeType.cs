@@ -50,8 +50,15 @@ enum UpgradeType : ulong {
     DoubleEdge = 8796093022208,
     BloodBullet = 17592186044416,
     /// <summary>
-    /// Count is 1&lt;&lt;45, one bit past BloodBullet at 1&lt;&lt;44, so Count - 1 masks all 45
+    UpgradeJuggler = 1UL << 45,
+    PotatoTransfusion = 1UL << 46,
+    GreedyAltar = 1UL << 47,
+    MinibossTracer = 1UL << 48,
+    Blessing = 1UL << 49,
+    PermaSkillBranch = 1UL << 50,
+    Accursed = 1UL << 51,
+    /// Count is 1&lt;&lt;52, one bit past Accursed at 1&lt;&lt;51, so Count - 1 masks all 52
     /// upgrades. A new upgrade goes before it, and Count moves up one bit.
     /// </summary>
-    Count = 35184372088832,
+    Count = 1UL << 52,
 }

@@ -12,6 +12,16 @@ namespace ScourgeBringer.EasingHelper {
         static Expo() { }
     }
 
+    internal static class Cubic {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static Cubic() { }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static float InOut(float t) {
+            return t < 0.5f ? 4f * t * t * t : 1f - (-2f * t + 2f) * (-2f * t + 2f) * (-2f * t + 2f) / 2f;
+        }
+    }
+
     internal static class Linear {
         [MethodImpl(MethodImplOptions.NoInlining)]
         static Linear() { }

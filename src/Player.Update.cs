@@ -1,0 +1,28 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+namespace ScourgeBringer {
+	internal sealed partial class Player {
+		public static Player Instance { get; private set; }
+
+		/// <summary>
+		/// Walking speed, which a boss hit by the player takes as its knock-back speed
+		/// </summary>
+		public static float Speed = 150f;
+
+		/// <summary>
+		/// Longest run, in milliseconds, a speed run counts
+		/// </summary>
+		public const int SPEED_RUN_TIME = 30 * 60 * 1000;
+
+		public float CalculateRecoilTime(float speed) {
+			return 0f;
+		}
+
+		public void ResetInvulnerability() {
+			_currentInvulnerabilityTime = 0f;
+		}
+
+		public void StartUpgrade() {
+		}
+	}
+}

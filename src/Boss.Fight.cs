@@ -14,6 +14,12 @@ namespace ScourgeBringer
 
 	internal sealed partial class Boss
 	{
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		public SmashResult HitByPlayer(PlayerAttackType attack, float damage, Vector2 hitDirection, uint attackId)
+		{
+			return SmashResult.NoHit;
+		}
+
 		private float DeltaTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return BossConsts.BOSS_DT; } }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

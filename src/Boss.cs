@@ -70,12 +70,15 @@ namespace ScourgeBringer
 		public float MusicStartTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return _musicStartTime; } }
 		public int OutroSprayFrames { [MethodImpl(MethodImplOptions.NoInlining)] get { return _outroSprayFrames; } }
 
+		private Vector2 _position;
 		public Vector2 Position
 		{
 			[MethodImpl(MethodImplOptions.NoInlining)]
+			get { return _position; }
+			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-
+				_position = value;
 			}
 		}
 

@@ -1307,6 +1307,12 @@ namespace ScourgeBringer
         /// frames. _timeBeforeNextBlink puts 0.4 s between blinks.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
+        public SmashResult HitByPlayer(PlayerAttackType attack, float damage, Vector2 hitDirection, uint attackId)
+        {
+            return SmashResult.NoHit;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Blink()
         {
         }

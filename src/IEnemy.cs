@@ -211,5 +211,28 @@ namespace ScourgeBringer {
         void ReactToExplosion();
         [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateGameover(float gameTime);
+        Microsoft.Xna.Framework.Vector2 Position {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get;
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void HitByBullet(float damage, float recoil, float recoilTime, Microsoft.Xna.Framework.Vector2 hitDirection, bool isExplosion, bool smashed, float smashForce, uint fireID);
+        /// <summary>
+        /// A hit of the player's slash, dash, smash or pound slash, once for each attack id
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        SmashResult HitByPlayer(PlayerAttackType attack, float damage, Microsoft.Xna.Framework.Vector2 hitDirection, uint attackId);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void Blink();
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void DrawWarning(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void DrawSpecialTarget(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition, Microsoft.Xna.Framework.Vector2 playerAiming, Microsoft.Xna.Framework.Vector2 playerPosition);
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void DrawGameover(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 position);
     }
 }

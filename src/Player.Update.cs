@@ -24,5 +24,27 @@ namespace ScourgeBringer {
 
 		public void StartUpgrade() {
 		}
+
+		public Player() {
+			Instance = this;
+		}
+
+		public void LoadAssets() {
+		}
+
+		/// <summary>
+		/// True once HP reached 0
+		/// </summary>
+		public bool IsDead { get { return false; } }
+
+		/// <summary>
+		/// A hit from an enemy, a bullet or a trap: takes HP unless invulnerable; true when it did
+		/// </summary>
+		public bool Hit(HitSource source, Vector2 hitDirection) {
+			return false;
+		}
+
+		public void Update(float gameTime, Room room) {
+		}
 	}
 }

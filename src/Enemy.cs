@@ -1306,6 +1306,15 @@ namespace ScourgeBringer
         /// A blink of _hitBlinkTime 0.2 s, cut into frames of _hitBlinkFrameTime 0.1 s, gives two
         /// frames. _timeBeforeNextBlink puts 0.4 s between blinks.
         /// </summary>
+        /// <summary>
+        /// A new enemy of this catalogue template, for a spawn
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Enemy Copy()
+        {
+            return (Enemy)MemberwiseClone();
+        }
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public SmashResult HitByPlayer(PlayerAttackType attack, float damage, Vector2 hitDirection, uint attackId)
         {

@@ -23,7 +23,8 @@ namespace ScourgeBringer
         const float _transitionDuration = 0.25f;
 
         /// <summary>
-        /// Duration of the last frame in milliseconds
+        /// Duration of the last frame in milliseconds, of gameplay time: scaled by the game speed
+        /// preference
         /// </summary>
         public static float ElapsedTimeInMilliseconds { get; private set; }
 
@@ -160,6 +161,7 @@ namespace ScourgeBringer
                 TitleScreenManager.Instance.Load();
                 IntroManager.Instance.Load();
                 OutroManager.Instance.Load();
+                Level.Load();
             }
             catch (Exception exception)
             {
@@ -185,6 +187,9 @@ namespace ScourgeBringer
                     else
                         TitleScreenManager.Instance.Reset();
                     SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
+                    break;
+                case ScreenType.Gameplay:
+                    Level.NewRun();
                     break;
             }
         }
@@ -214,7 +219,8 @@ namespace ScourgeBringer
 
         protected override void Update(GameTime gameTime)
         {
-            ElapsedTimeInMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            // A game speed of 10 is the normal speed.
+            ElapsedTimeInMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds * UserPreferences.Instance.GameSpeed / 10f;
             float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (_loadingException != null)
                 ExceptionDispatchInfo.Capture(_loadingException).Throw();
@@ -259,6 +265,9 @@ namespace ScourgeBringer
                     if (TitleScreenManager.Instance.ResquestNewGame)
                         RequestScreen(ScreenType.Gameplay);
                     break;
+                case ScreenType.Gameplay:
+                    Level.Update(ElapsedTimeInMilliseconds / 1000f);
+                    break;
                 case ScreenType.Outro:
                     if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleOutroInputs(IsActive))
                         OutroManager.Instance.Proceed();
@@ -289,6 +298,9 @@ namespace ScourgeBringer
                         SettingsManager.Instance.Draw(_spriteBatch);
                     if (TitleScreenManager.Instance.State == TitleScreenState.Introduction)
                         IntroManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Gameplay:
+                    Level.Draw(_spriteBatch);
                     break;
                 case ScreenType.Outro:
                     OutroManager.Instance.Draw(_spriteBatch);

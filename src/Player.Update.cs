@@ -27,6 +27,7 @@ namespace ScourgeBringer {
 
 		public Player() {
 			Instance = this;
+			_collider = new RectangleCollider(12, 16, CollisionType.Player);
 		}
 
 		public void LoadAssets() {

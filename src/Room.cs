@@ -61,6 +61,24 @@ namespace ScourgeBringer
 
         private Drop[] _drops;
 
+        // Doors, one a side, indexed by the side's bit: West, East, North, South
+        private Point[] _doorPositions = new Point[4];
+        private DoorType _doorType;
+        private DoorType _bossDoorType;
+        private Door[] _doors = new Door[0];
+
+        // Spawns by group, the groups of the enemy arrays above: timed, wave, boss phase,
+        // reinforcement
+        private SpawnSequence[][] _spawnSequences = new SpawnSequence[4][];
+        private Spawner[][] _spawners;
+        private int _currentWave;
+        private int _waveCount;
+        private float _currentWaveTime;
+        private float _currentRoomTime;
+        private bool _isFighting;
+        private bool _isCleared;
+        private BackgroundBlinkType _blinkType;
+
         // Background and forgeground
         private const float _backgroundFrameTime = 0.05f;
         private float _currentBackgroundFrameTime;
@@ -94,7 +112,7 @@ namespace ScourgeBringer
         // Hub portal
         public const int HubPortalX = 167;
         private int _hubPortalY;
-        public int HubPortalY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int HubPortalY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hubPortalY; } }
         public const int HubPortalSize = 14;
 
         // Hub skillstone
@@ -147,7 +165,8 @@ namespace ScourgeBringer
         public const int ShopNPCXPrompt = 8;
         public const int ShopNPCYPrompt = -24;
         public const int ShopNPCX = 240;
-        public int ShopNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        private int _shopNPCY;
+        public int ShopNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _shopNPCY; } }
         public const int ShopNPCSize = 32;
         // Boss npc
         public const int BossNPCXPrompt = 16;
@@ -156,13 +175,16 @@ namespace ScourgeBringer
         /// Same check for the boss NPC: 152 + 32 / 2 = 168, the room's horizontal middle.
         /// </summary>
         public const int BossNPCX = 152;
-        public int BossNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        private int _bossNPCY;
+        public int BossNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _bossNPCY; } }
         public const int BossNPCSize = 32;
         // Help npc
         public const int SpawnHelpNPCXPrompt = 16;
         public const int SpawnHelpNPCYPrompt = -4;
-        public int SpawnHelpNPCX { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-        public int SpawnHelpNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        private int _spawnHelpNPCX;
+        private int _spawnHelpNPCY;
+        public int SpawnHelpNPCX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _spawnHelpNPCX; } }
+        public int SpawnHelpNPCY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _spawnHelpNPCY; } }
         public const int SpawnHelpNPCSize = 32;
         private bool _hasHelpNPC;
 
@@ -232,7 +254,7 @@ namespace ScourgeBringer
         public const int BossPortalHeight = 128;
         public const int BossPortalX = 120;
         private int _bossPortalY;
-        public int BossPortalY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int BossPortalY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _bossPortalY; } }
 
         // Separated flags
         private bool _dontExport;
@@ -243,12 +265,27 @@ namespace ScourgeBringer
         public bool DontExport
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _dontExport = value; }
         }
         #endregion
 
         #region Specs
-        private bool HasUnfinishedEnenmies { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        /// <summary>
+        /// An enemy still alive or still to come: a timed spawn not yet due, an alive enemy of any
+        /// group, or a wave left
+        /// </summary>
+        private bool HasUnfinishedEnenmies
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                if (_isCleared)
+                    return false;
+                bool unfinished = Array.Exists(_timedSpawnEnemies, enemy => enemy == null) || _currentWave < _waveCount;
+                ForEachEnemy((enemy, spawner) => unfinished = true, true);
+                return unfinished;
+            }
+        }
         /// <summary>
         /// Centre of a tile of the room, in pixels
         /// </summary>
@@ -264,11 +301,11 @@ namespace ScourgeBringer
         public ShopType ShopType
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _shopType = value; }
         }
-        public int Id { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-        public RoomDifficulty Difficulty { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-        public UpgradeTowerState UpgradeState { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int Id { [MethodImpl(MethodImplOptions.NoInlining)] get { return _roomId; } }
+        public RoomDifficulty Difficulty { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty; } }
+        public UpgradeTowerState UpgradeState { [MethodImpl(MethodImplOptions.NoInlining)] get { return _upgradeTowerState; } }
         #endregion
 
         #region Upgrading
@@ -277,13 +314,14 @@ namespace ScourgeBringer
         {
         }
 
-        public bool HasHarderWaves { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-        public bool HasHarderEnemies { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-        public bool HasEasierWaves { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasHarderWaves { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.Harder || _difficulty == RoomDifficulty.All; } }
+        public bool HasHarderEnemies { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.All; } }
+        public bool HasEasierWaves { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.Easier; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitEnemyDifficulty(RoomDifficulty difficulty)
         {
+            _difficulty = difficulty;
         }
         #endregion
 
@@ -347,59 +385,144 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Room(int textureId = 0, int backgroundId = 0, ColliderType defaultCollider = ColliderType.Empty)
         {
+            _textureId = textureId;
+            _backgroundId = backgroundId;
+            _tiles = new short[RoomTileWidth * RoomTileHeight];
+            _collisions = new ColliderType[RoomColliderWidth * RoomColliderHeight];
+            Array.Fill(_collisions, defaultCollider);
+            _specialTiles = new SpecialTileObject[0];
+            _drops = new Drop[0];
+            _spawners = new Spawner[_spawnSequences.Length][];
+            for (int i = 0; i < _spawnSequences.Length; i++)
+            {
+                _spawnSequences[i] = new SpawnSequence[0];
+                _spawners[i] = new Spawner[0];
+            }
+            _timedSpawnEnemies = _waveSpawnEnemies = _bossPhaseEnemies = _reinforcementEnemies = new IEnemy[0];
         }
+
+        /// <summary>
+        /// A room of its own for one map cell, from this catalogue template: the doors the map
+        /// gives it (those the template has), sealed where sealedDoors says
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Room Copy(DoorType doors, DoorType sealedDoors)
+        {
+            var room = (Room)MemberwiseClone();
+            room._tiles = (short[])_tiles.Clone();
+            room._collisions = (ColliderType[])_collisions.Clone();
+            room._doorType = doors & _doorType;
+            room._doors = new Door[System.Numerics.BitOperations.PopCount((uint)room._doorType)];
+            for (int i = 0, count = 0; i < _doorPositions.Length; i++)
+            {
+                var side = (DoorType)(1 << i);
+                if ((room._doorType & side) == 0)
+                    continue;
+                room._doors[count] = new Door(side, _doorPositions[i]);
+                if ((sealedDoors & side) != 0)
+                    room._doors[count].Seal();
+                else
+                    room.ClearDoorTiles(room._doors[count]);
+                count++;
+            }
+            room._specialTiles = SpecialTileObject.Copy(_specialTiles);
+            room._spawners = new Spawner[_spawnSequences.Length][];
+            for (int i = 0; i < _spawnSequences.Length; i++)
+            {
+                room._spawners[i] = new Spawner[_spawnSequences[i].Length];
+                for (int j = 0; j < room._spawners[i].Length; j++)
+                    room._spawners[i][j] = new Spawner();
+            }
+            room._timedSpawnEnemies = new IEnemy[_spawnSequences[0].Length];
+            room._waveSpawnEnemies = new IEnemy[_spawnSequences[1].Length];
+            room._bossPhaseEnemies = new IEnemy[_spawnSequences[2].Length];
+            room._reinforcementEnemies = new IEnemy[_spawnSequences[3].Length];
+            return room;
+        }
+
+        /// <summary>
+        /// The wall tiles under an open-able door go, so the door shows in their place
+        /// </summary>
+        void ClearDoorTiles(Door door)
+        {
+            bool across = door.Type == DoorType.North || door.Type == DoorType.South;
+            for (int i = 0; i < Door.Length; i++)
+                _tiles[(door.Position.Y + (across ? 0 : i)) * RoomTileWidth + door.Position.X + (across ? i : 0)] = -1;
+        }
+
+        static int Side(DoorType side) => System.Numerics.BitOperations.Log2((uint)side);
         #endregion
 
         #region Properties
         public Point NorthDoorPosition
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _doorPositions[Side(DoorType.North)] = value; _doorType |= DoorType.North; }
         }
 
         public Point SouthDoorPosition
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _doorPositions[Side(DoorType.South)] = value; _doorType |= DoorType.South; }
         }
 
         public Point EastDoorPosition
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _doorPositions[Side(DoorType.East)] = value; _doorType |= DoorType.East; }
         }
 
         public Point WestDoorPosition
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _doorPositions[Side(DoorType.West)] = value; _doorType |= DoorType.West; }
         }
 
-        public int TextureId { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int TextureId { [MethodImpl(MethodImplOptions.NoInlining)] get { return _textureId; } }
 
         public int BackgroundId
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            set { }
+            set { _backgroundId = value; }
         }
 
-        public DoorType DoorType { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public DoorType DoorType { [MethodImpl(MethodImplOptions.NoInlining)] get { return _doorType; } }
 
-        public BossPortalState PortalState { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        /// <summary>
+        /// Where the player stands on entering through a door: inside it, on the floor of a side
+        /// door, on the floor door it jumped through, or under the ceiling door it dropped through
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Vector2 GetEntryPosition(DoorType side)
+        {
+            var door = new Vector2(_doorPositions[Side(side)].X, _doorPositions[Side(side)].Y) * TileSize;
+            switch (side)
+            {
+                case DoorType.West: return door + new Vector2(2 * TileSize, Door.Length * TileSize);
+                case DoorType.East: return door + new Vector2(-TileSize, Door.Length * TileSize);
+                case DoorType.North: return door + new Vector2(Door.Length * TileSize / 2, 2 * TileSize);
+                default: return door + new Vector2(Door.Length * TileSize / 2, -TileSize / 2);
+            }
+        }
 
-        public ColliderType[] Collisions { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public BossPortalState PortalState { [MethodImpl(MethodImplOptions.NoInlining)] get { return _portalState; } }
 
-        public SpecialTileObject[] SpecialTiles { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public ColliderType[] Collisions { [MethodImpl(MethodImplOptions.NoInlining)] get { return _collisions; } }
 
-        public Drop[] Drops { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public SpecialTileObject[] SpecialTiles { [MethodImpl(MethodImplOptions.NoInlining)] get { return _specialTiles; } }
 
-        public bool HasDrops { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public Drop[] Drops { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drops; } }
+
+        public bool HasDrops { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_drops, drop => drop != null && drop.IsAlive); } }
         #endregion
 
         #region Loading
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadAssets()
         {
+            TextureManager.Instance.LoadTexture(_textureId, TextureType.Tileset);
+            TextureManager.Instance.LoadTexture(_backgroundId, TextureType.Background);
+            TextureManager.Instance.LoadTexture(_textureId, TextureType.Doors);
         }
 
         /// <summary>
@@ -409,6 +532,18 @@ namespace ScourgeBringer
         public void Update(float gameTime, float nonFreezedGameTime,
             int miniBossCount = 1, int beatenMiniBoss = 0)
         {
+            _currentBackgroundFrameTime += nonFreezedGameTime;
+            for (; _currentBackgroundFrameTime >= _backgroundFrameTime; _currentBackgroundFrameTime -= _backgroundFrameTime)
+                _currentBackgroundFrame = (_currentBackgroundFrame + 1) % _backgroundFrameCount;
+            _currentHitBlinkFrameTime += nonFreezedGameTime;
+            for (; _currentHitBlinkFrame > 0 && _currentHitBlinkFrameTime >= _hitBlinkFrameTime; _currentHitBlinkFrameTime -= _hitBlinkFrameTime)
+                _currentHitBlinkFrame--;
+
+            for (int i = 0; i < _doors.Length; i++)
+                _doors[i].Update(gameTime, _collisions, miniBossCount, beatenMiniBoss, this);
+            foreach (var tile in _specialTiles)
+                tile.Properties.Update(gameTime, IsRoomCleared, tile.Center, _updateTickTock);
+            UpdateSpawns(gameTime);
         }
         #endregion
 
@@ -435,16 +570,27 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void BlinkBackground(BackgroundBlinkType blink = BackgroundBlinkType.Hit)
         {
+            _blinkType = blink;
+            _currentHitBlinkFrame = 2;
+            _currentHitBlinkFrameTime = 0f;
         }
 
+        /// <summary>
+        /// What shows over the level's actors: the spawners about to bring enemies in
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DrawLevelOverlay(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            foreach (var group in _spawners)
+                foreach (var spawner in group)
+                    spawner.Draw(spriteBatch, scenePosition);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DrawOverlay(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            for (int i = 0; i < _doors.Length; i++)
+                _doors[i].DrawOverlay(spriteBatch, scenePosition, _textureId);
         }
 
         public bool ShouldDrawUpgradeBloodIdle
@@ -467,6 +613,34 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition, bool drawTiles, bool drawDoors = true)
         {
+            // The background sheet holds its frames side by side, each stretched over the room.
+            var background = TextureManager.Instance[_backgroundId, TextureType.Background];
+            int frameWidth = background.Width / _backgroundFrameCount;
+            var blink = _blinkType == BackgroundBlinkType.Hit ? Color.LightGray : _blinkType == BackgroundBlinkType.LowHP ? Color.Red : Color.Gold;
+            spriteBatch.Draw(background, new Rectangle((int)-scenePosition.X, (int)-scenePosition.Y, RoomTileWidth * TileSize, RoomTileHeight * TileSize),
+                new Rectangle(_currentBackgroundFrame * frameWidth, 0, frameWidth, background.Height), _currentHitBlinkFrame > 0 ? blink : Color.White);
+            if (drawTiles)
+            {
+                for (int i = 0; i < _tiles.Length; i++)
+                    DrawTile(spriteBatch, _tiles[i], new Vector2(i % RoomTileWidth, i / RoomTileWidth) * TileSize - scenePosition);
+                foreach (var tile in _specialTiles)
+                    DrawTile(spriteBatch, tile.StartTile + tile.Frame, new Vector2(tile.X, tile.Y) - scenePosition);
+            }
+            if (drawDoors)
+                for (int i = 0; i < _doors.Length; i++)
+                    _doors[i].Draw(spriteBatch, scenePosition, _textureId);
+            ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
+        }
+
+        /// <summary>
+        /// A tile of the room's tileset, whose sheet holds 16 x 16 tiles row by row; below 0, none
+        /// </summary>
+        void DrawTile(SpriteBatch spriteBatch, int tile, Vector2 position)
+        {
+            var tileset = TextureManager.Instance[_textureId, TextureType.Tileset];
+            int columns = tileset.Width / TileSize;
+            if (tile >= 0)
+                spriteBatch.Draw(tileset, position, new Rectangle(tile % columns * TileSize, tile / columns * TileSize, TileSize, TileSize), Color.White);
         }
         #endregion
 
@@ -478,6 +652,74 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load(System.IO.BinaryReader reader, int id)
         {
+            // Layout (little-endian): u8 RoomType, u8 ShopType, i32 texture id, i32 background id;
+            // 4 x (i16 x, i16 y) door tiles West, East, North, South (x -1: no door there);
+            // RoomTileWidth x RoomTileHeight i16 tiles, row by row (-1: none); RoomColliderWidth x
+            // RoomColliderHeight i8 ColliderType, row by row; u8 special tile properties count, each
+            // as SpecialTileProperties.Load reads; u8 special tile count, each u8 properties index,
+            // i16 start tile, then as SpecialTileObject.Load reads; for each group (timed, wave,
+            // boss phase, reinforcement) u8 count, each u8 EnemySize, u8 id, i16 x, i16 y px, u8
+            // wave, f32 seconds before spawn; i16 hub portal Y, shop NPC Y, boss NPC Y, help NPC X,
+            // help NPC Y, computer X, computer Y, stela X, stela Y, chest X, chest Y, boss portal Y
+            // (px; -1: none); u8 flags: 1 help NPC, 2 don't export, 4 tick-tock.
+            _roomId = id;
+            _type = (RoomType)reader.ReadByte();
+            _shopType = (ShopType)reader.ReadByte();
+            _textureId = reader.ReadInt32();
+            _backgroundId = reader.ReadInt32();
+            for (int i = 0; i < _doorPositions.Length; i++)
+            {
+                var position = new Point(reader.ReadInt16(), reader.ReadInt16());
+                if (position.X >= 0)
+                {
+                    _doorPositions[i] = position;
+                    _doorType |= (DoorType)(1 << i);
+                }
+            }
+            for (int i = 0; i < _tiles.Length; i++)
+                _tiles[i] = reader.ReadInt16();
+            for (int i = 0; i < _collisions.Length; i++)
+                _collisions[i] = (ColliderType)reader.ReadSByte();
+            var properties = new SpecialTileProperties[reader.ReadByte()];
+            for (int i = 0; i < properties.Length; i++)
+            {
+                properties[i] = new SpecialTileProperties();
+                properties[i].Load(reader);
+            }
+            _specialTiles = new SpecialTileObject[reader.ReadByte()];
+            for (int i = 0; i < _specialTiles.Length; i++)
+            {
+                var shared = properties[reader.ReadByte()];
+                _specialTiles[i] = new SpecialTileObject { StartTile = reader.ReadInt16() };
+                _specialTiles[i].Load(reader, shared);
+            }
+            for (int i = 0; i < _spawnSequences.Length; i++)
+            {
+                _spawnSequences[i] = new SpawnSequence[reader.ReadByte()];
+                for (int j = 0; j < _spawnSequences[i].Length; j++)
+                {
+                    _spawnSequences[i][j] = new SpawnSequence((EnemySize)reader.ReadByte(), reader.ReadByte(),
+                        new Vector2(reader.ReadInt16(), reader.ReadInt16()), reader.ReadByte(), reader.ReadSingle());
+                    if (i == 1)
+                        _waveCount = Math.Max(_waveCount, _spawnSequences[i][j].Wave + 1);
+                }
+            }
+            _hubPortalY = reader.ReadInt16();
+            _shopNPCY = reader.ReadInt16();
+            _bossNPCY = reader.ReadInt16();
+            _spawnHelpNPCX = reader.ReadInt16();
+            _spawnHelpNPCY = reader.ReadInt16();
+            _computerX = reader.ReadInt16();
+            _computerY = reader.ReadInt16();
+            _stelaX = reader.ReadInt16();
+            _stelaY = reader.ReadInt16();
+            _chestX = reader.ReadInt16();
+            _chestY = reader.ReadInt16();
+            _bossPortalY = reader.ReadInt16();
+            int flags = reader.ReadByte();
+            _hasHelpNPC = (flags & 1) != 0;
+            _dontExport = (flags & 2) != 0;
+            _updateTickTock = (flags & 4) != 0;
         }
 
         /// <summary>
@@ -487,38 +729,155 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GetStats(ref int slash, ref float fury, ref int money)
         {
+            // What the room's enemies give: one slash, their fury and their money each
+            foreach (var group in _spawnSequences)
+                foreach (var sequence in group)
+                {
+                    var enemy = EnemyCatalog.Instance[sequence.Size, sequence.Id];
+                    slash++;
+                    fury += enemy.Fury;
+                    money += enemy.Money;
+                }
         }
         #endregion
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitReinforcementsWave(int wave, Vector2 playerPosition)
         {
+            Spawn(3, wave, float.MaxValue, playerPosition);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ClearRoom()
         {
+            StopSounds();
+            _isCleared = true;
         }
 
-        public bool IsRoomCleared { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool IsRoomCleared { [MethodImpl(MethodImplOptions.NoInlining)] get { return !HasUnfinishedEnenmies; } }
 
-        public bool AreReinforcementsCleared { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool AreReinforcementsCleared
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _isCleared || !Array.Exists(_reinforcementEnemies, enemy => enemy != null && enemy.IsAlive); }
+        }
+
+        /// <summary>
+        /// Brings in, through their spawners, the group's enemies of the wave (any wave below 0)
+        /// whose time has come
+        /// </summary>
+        void Spawn(int group, int wave, float time, Vector2 playerPosition)
+        {
+            var enemies = Enemies(group);
+            for (int i = 0; i < enemies.Length; i++)
+            {
+                var sequence = _spawnSequences[group][i];
+                if (enemies[i] != null || (wave >= 0 && sequence.Wave != wave) || time < sequence.TimeBeforeSpawn)
+                    continue;
+                enemies[i] = EnemyCatalog.Instance[sequence.Size, sequence.Id].Copy();
+                enemies[i].Position = sequence.Position;
+                enemies[i].InitGameplay(true, this, true);
+                _spawners[group][i].Init(enemies[i], playerPosition);
+            }
+        }
+
+        IEnemy[] Enemies(int group) => group == 0 ? _timedSpawnEnemies : group == 1 ? _waveSpawnEnemies : group == 2 ? _bossPhaseEnemies : _reinforcementEnemies;
+
+        /// <summary>
+        /// Each enemy brought in and alive, with its spawner; those still in their spawner too
+        /// when withSpawning
+        /// </summary>
+        void ForEachEnemy(Action<IEnemy, Spawner> action, bool withSpawning = false)
+        {
+            for (int group = 0; group < _spawnSequences.Length; group++)
+            {
+                var enemies = Enemies(group);
+                for (int i = 0; i < enemies.Length; i++)
+                    if (enemies[i] != null && enemies[i].IsAlive && (withSpawning || !_spawners[group][i].IsAlive))
+                        action(enemies[i], _spawners[group][i]);
+            }
+        }
+
+        /// <summary>
+        /// Timed spawns come with the time in the room; each wave comes once the one before is
+        /// beaten; the doors open once all are
+        /// </summary>
+        void UpdateSpawns(float gameTime)
+        {
+            if (!_isFighting)
+                return;
+            if (IsRoomCleared)
+            {
+                _isFighting = false;
+                UnlockDoors();
+                GameStates.Instance.VisitRoom();
+                return;
+            }
+            var playerPosition = Player.Instance.Position;
+            _currentRoomTime += gameTime;
+            _currentWaveTime += gameTime;
+            Spawn(0, -1, _currentRoomTime, playerPosition);
+            Spawn(1, _currentWave, _currentWaveTime, playerPosition);
+            foreach (var group in _spawners)
+                foreach (var spawner in group)
+                    spawner.Update(gameTime, playerPosition);
+            ForEachEnemy((enemy, spawner) => enemy.Update(gameTime, Player.Instance, this));
+            bool waveBeaten = _currentWave < _waveCount;
+            for (int i = 0; i < _waveSpawnEnemies.Length; i++)
+                if (_spawnSequences[1][i].Wave == _currentWave && (_waveSpawnEnemies[i] == null || _waveSpawnEnemies[i].IsAlive))
+                    waveBeaten = false;
+            if (waveBeaten)
+            {
+                _currentWave++;
+                _currentWaveTime = 0f;
+            }
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitBossDoor(int miniBossCount)
         {
+            for (int i = 0; i < _doors.Length; i++)
+                if (_doors[i].Type == _bossDoorType)
+                    _doors[i].SetBossLock(miniBossCount, _collisions);
         }
 
-        public DoorType BossDoorType { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        /// <summary>
+        /// The door to the boss room; the level sets it on the room before the boss
+        /// </summary>
+        public DoorType BossDoorType
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return _bossDoorType; }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set { _bossDoorType = value; }
+        }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         void CloseDoors(DoorType entrance, bool locked)
         {
+            // The door the player came through closes behind them; the others are shut already.
+            for (int i = 0; i < _doors.Length; i++)
+                if (!_doors[i].IsSealed)
+                    _doors[i].Close(locked, _doors[i].Type != entrance, _collisions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Init(DoorType entrance, DoorType unsealedDoors, bool hasClearedLevel)
         {
+            for (int i = 0; i < _doors.Length; i++)
+                if (_doors[i].IsSealed && (unsealedDoors & _doors[i].Type) != 0)
+                {
+                    _doors[i].Unseal();
+                    ClearDoorTiles(_doors[i]);
+                }
+            foreach (var tile in _specialTiles)
+                tile.Properties.ResetAnimation();
+            _isFighting = !hasClearedLevel && !IsRoomCleared;
+            if (_isFighting)
+                CloseDoors(entrance, true);
+            else
+                for (int i = 0; i < _doors.Length; i++)
+                    _doors[i].Open(true);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -594,11 +953,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopSounds()
         {
+            foreach (var group in _spawners)
+                foreach (var spawner in group)
+                    spawner.StopSounds();
+            ForEachEnemy((enemy, spawner) => enemy.StopSounds(), true);
+            foreach (var tile in _specialTiles)
+                tile.Properties.StopSounds();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void UnlockDoors()
         {
+            for (int i = 0; i < _doors.Length; i++)
+                _doors[i].Open(false);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -606,21 +973,41 @@ namespace ScourgeBringer
         {
         }
 
-        public bool IsLocked { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool IsLocked { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_doors, door => door.State == DoorState.ClosedRed || door.State == DoorState.ClosingBlinkingRed); } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ShakeDoorSeal()
         {
+            for (int i = 0; i < _doors.Length; i++)
+                if (_doors[i].IsSealed)
+                    _doors[i].ShakeSeal();
         }
 
+        /// <summary>
+        /// A player attack reaching a sealed or locked door hits it
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CheckDoorCollision(Vector2 position, float radius, PlayerAttackType attack, float damage)
         {
+            for (int i = 0; i < _doors.Length; i++)
+            {
+                bool across = _doors[i].Type == DoorType.North || _doors[i].Type == DoorType.South;
+                var size = new Vector2(across ? Door.Length : 1, across ? 1 : Door.Length) * TileSize;
+                var door = new Vector2(_doors[i].Position.X, _doors[i].Position.Y) * TileSize;
+                if (Vector2.Distance(position, Vector2.Clamp(position, door, door + size)) > radius)
+                    continue;
+                bool wasSealed = _doors[i].IsSealed;
+                _doors[i].Hit();
+                if (wasSealed)
+                    ClearDoorTiles(_doors[i]);
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void TouchAllSpecialTiles()
         {
+            foreach (var tile in _specialTiles)
+                tile.Properties.Touch(tile.Center);
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace ScourgeBringer
         #region Singleton
         [MethodImpl(MethodImplOptions.NoInlining)]
         RoomCatalog() { }
-        public static RoomCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static RoomCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new RoomCatalog(); } }
         #endregion
 
         public int this[int tileset]
@@ -44,6 +44,18 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load(System.IO.BinaryReader reader)
         {
+            // Layout: u8 tileset count; per tileset, u8 room count, then each room as Room.Load
+            // reads it.
+            _catalog = new Room[reader.ReadByte()][];
+            for (int tileset = 0; tileset < _catalog.Length; tileset++)
+            {
+                _catalog[tileset] = new Room[reader.ReadByte()];
+                for (int id = 0; id < _catalog[tileset].Length; id++)
+                {
+                    _catalog[tileset][id] = new Room();
+                    _catalog[tileset][id].Load(reader, id);
+                }
+            }
         }
 
         /// <summary>
@@ -53,6 +65,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
+            using (var reader = new BinaryReader(TitleContainer.OpenStream("Content/" + FileName + ".bin")))
+                Load(reader);
         }
     }
 }

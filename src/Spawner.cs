@@ -45,6 +45,10 @@ namespace ScourgeBringer
 
         // The sound to play before spawning
         private FMOD.Studio.EventInstance _spawnLoopSound;
+        // The player position, which fades the spawner out with distance
+        private Vector2 _playerPosition;
+        // Size of an animation frame in the spawner texture, frames side by side
+        private const int _frameSize = 32;
 
         #endregion
 
@@ -70,11 +74,38 @@ namespace ScourgeBringer
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Init(IEnemy enemy, Vector2 playerPosition)
         {
+            _enemy = enemy;
+            _playerPosition = playerPosition;
+            _currentTimeBeforeSpawn = 0f;
+            _currentFrameTime = 0f;
+            _currentFrame = 0;
+            _spawnLoopSound = SoundManager.PlayLevelSoundInstance(SoundEvent.SpawnLoop);
+            SoundManager.PlayLevelSound(SoundEvent.SpawnSwirl);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Interupt()
         {
+            StopSounds();
+            _enemy = null;
+        }
+
+        /// <summary>
+        /// Blinks and turns until the spawn time, then lets the enemy in
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void Update(float gameTime, Vector2 playerPosition)
+        {
+            if (!IsAlive)
+                return;
+            _playerPosition = playerPosition;
+            _currentTimeBeforeSpawn += gameTime;
+            for (_currentFrameTime += gameTime; _currentFrameTime >= _frameTime; _currentFrameTime -= _frameTime)
+                _currentFrame++;
+            if (IsAlive)
+                return;
+            StopSounds();
+            SoundManager.PlayLevelSound(SoundEvent.Spawn);
         }
 
         /// <summary>
@@ -84,17 +115,25 @@ namespace ScourgeBringer
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void StopSounds()
         {
+            if (_spawnLoopSound.isValid())
+            {
+                _spawnLoopSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                _spawnLoopSound.release();
+            }
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void CheckSoundInstance()
         {
+            // The loop sound lasts only while the spawner does
+            if (!IsAlive)
+                StopSounds();
         }
 
         /// <summary>
         /// True if the spawner has still an enemy to spawn. False otherwise
         /// </summary>
-        public bool IsAlive { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]get; }
+        public bool IsAlive { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]get { return _enemy != null && _currentTimeBeforeSpawn < _timeBeforeSpawn; } }
 
         /// <summary>
         /// Draw the spawner on screen
@@ -104,6 +143,15 @@ namespace ScourgeBringer
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            if (!IsAlive)
+                return;
+            // The turning frames loop until the charge frames, which end on the spawn.
+            int loopFrames = TextureManager.SpawnerFramesCount - TextureManager.SpawnerChargeFramesCount;
+            int chargeFrame = (int)((_currentTimeBeforeSpawn - _timeBeforeSpawn) / _frameTime) + TextureManager.SpawnerChargeFramesCount;
+            int frame = chargeFrame >= 0 ? loopFrames + chargeFrame : _currentFrame % loopFrames;
+            float alpha = 1f - System.Math.Min(1f, Vector2.DistanceSquared(_enemy.Position, _playerPosition) / _distanceTimeSq);
+            spriteBatch.Draw(TextureManager.Instance[TextureManager.SpawnerTextureId, TextureType.Common], _enemy.Position - scenePosition,
+                new Rectangle(frame * _frameSize, 0, _frameSize, _frameSize), Color.White * alpha, 0f, new Vector2(_frameSize / 2), 1f, SpriteEffects.None, 0f);
         }
 
         #endregion

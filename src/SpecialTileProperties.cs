@@ -360,6 +360,11 @@ namespace ScourgeBringer {
 
     }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public SpecialTileProperties Copy() {
+      return (SpecialTileProperties)MemberwiseClone();
+    }
+
     public int ID {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get { return _id; }

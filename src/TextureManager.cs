@@ -49,6 +49,13 @@ namespace ScourgeBringer
         private const int _openedFrames = 1;
         private const int _singleBlinkingFrames = 3;
         public const int DoorArrawFrames = 5;
+        /// <summary>
+        /// A door frame is an upright door, one tile wide and Door.Length tiles tall; a sheet row,
+        /// _doorsSpaceWidth wide, holds the opening, closing, closed red, closed green, opened,
+        /// blinking and arrow frames in that order.
+        /// </summary>
+        public const int DoorWidth = Room.TileSize;
+        public const int DoorHeight = Room.TileSize * Door.Length;
 
         // Spawner
         public const int SpawnerTextureId = 0;
@@ -168,6 +175,37 @@ namespace ScourgeBringer
             if (all)
                 _persistantContent.Unload();
         }
+
+        public static int DoorFrameCount(DoorState state)
+        {
+            switch (state)
+            {
+                case DoorState.Opening: return _openingFrames;
+                case DoorState.ClosingBlinkingRed:
+                case DoorState.ClosingBlinkingGreen: return _closingFrames;
+                case DoorState.ClosedBlinkingGreen: return _singleBlinkingFrames;
+                case DoorState.Opened: return _openedFrames;
+                default: return _closedFrames;
+            }
+        }
+
+        public static Rectangle DoorSource(DoorState state, int frame)
+        {
+            int first = 0;
+            switch (state)
+            {
+                case DoorState.ClosingBlinkingRed:
+                case DoorState.ClosingBlinkingGreen: first = _openingFrames; break;
+                case DoorState.ClosedRed: first = _openingFrames + _closingFrames; break;
+                case DoorState.ClosedGreen: first = _openingFrames + _closingFrames + _closedFrames; break;
+                case DoorState.Opened: first = _openingFrames + _closingFrames + 2 * _closedFrames; break;
+                case DoorState.ClosedBlinkingGreen: first = _openingFrames + _closingFrames + 2 * _closedFrames + _openedFrames; break;
+            }
+            return new Rectangle(_doorsBeginX + (first + frame) * DoorWidth, _doorsBeginY, DoorWidth, DoorHeight);
+        }
+
+        public static Rectangle DoorArrowSource(int frame) =>
+            new Rectangle(_doorsBeginX + _doorsSpaceWidth - (DoorArrawFrames - frame) * DoorWidth, _doorsBeginY, DoorWidth, DoorHeight);
 
         public Color BackgroundColor { [MethodImpl(MethodImplOptions.NoInlining)] get { return _backgroundColor; } }
 

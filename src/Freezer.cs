@@ -55,12 +55,15 @@ namespace ScourgeBringer {
             // lifetime.
             _stopValues = new float[4];
             _slowValues = new float[4];
+            // Seconds by FreezerParam: None, VeryLong, Long, Short
+            _stopValues[1] = .2f; _stopValues[2] = .1f; _stopValues[3] = .05f;
+            _slowValues[1] = 1f; _slowValues[2] = .5f; _slowValues[3] = .25f;
         }
 
         /// <summary>
         /// Gets the singleton reference
         /// </summary>
-        public static Freezer Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static Freezer Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instace ??= new Freezer(); } }
 
         /// <summary>
         /// Requires a time freeze
@@ -70,7 +73,28 @@ namespace ScourgeBringer {
         /// <param name="forced">Should force the event?</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Freeze(FreezerParam stopTime, FreezerParam slowTime, bool forced = false) {
+            // A freeze under way stays unless this one is forced.
+            if (!forced && (_stopTime > 0f || _slowTime > 0f)) return;
+            _stopTime = _stopValues[(int)stopTime];
+            _slowTime = _slowValues[(int)slowTime];
+        }
 
+        /// <summary>
+        /// Gameplay time of a frame: none while stopped, then slowed by _slowFactor, given out in
+        /// whole frames
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public float Update(float gameTime) {
+            if (_stopTime > 0f) {
+                _stopTime -= gameTime;
+                return 0f;
+            }
+            if (_slowTime <= 0f) return gameTime;
+            _slowTime -= gameTime;
+            _totalTime += gameTime * _slowFactor;
+            if (_totalTime < _frameTime) return 0f;
+            _totalTime -= _frameTime;
+            return _frameTime;
         }
     }
 }

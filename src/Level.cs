@@ -89,6 +89,7 @@ namespace ScourgeBringer
         public static void Load()
         {
             RoomCatalog.Instance.Load();
+            ParticleCatalog.Instance.Load();
             using (var reader = new System.IO.BinaryReader(TitleContainer.OpenStream("Content/" + MapGenerator.FileName + ".bin")))
                 MapGenerator.Instance.Load(reader);
         }
@@ -232,6 +233,8 @@ namespace ScourgeBringer
                 if ((room.DoorType & (DoorType)(1 << i)) != 0 && (Map[next.X, next.Y].State & (RoomState.Visited | RoomState.Secret)) == RoomState.Hidden)
                     Map[next.X, next.Y].State = Map[next.X, next.Y].State & ~RoomState.Visited | RoomState.Visible;
             }
+            ParticleManager.Instance.Clean();
+            PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
         }
 
@@ -248,6 +251,7 @@ namespace ScourgeBringer
 
         public static void SpawnParticle(int id, Vector2 position, float rotation = 0f)
         {
+            ParticleManager.Instance.CommonPool.Spawn(ParticleCatalog.Instance[id], position, rotation, Vector2.Zero);
         }
 
         public static void SpawnBullet(BulletPatternType pattern, int id, Vector2 position, float rotation, SpecialTileProperties owner)
@@ -314,8 +318,11 @@ namespace ScourgeBringer
             _time += gameTime;
             GameStates.Instance.UpdateTime(_time * 1000f, false);
             var room = CurrentRoom;
-            Player.Update(gameTime, room);
-            room.Update(gameTime, gameTime, _miniBossCount, BeatenMiniBosses());
+            float frozenTime = Freezer.Instance.Update(gameTime);
+            Player.Update(frozenTime, room);
+            room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
+            ParticleManager.Instance.Update(frozenTime, room);
+            PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
             {
@@ -332,6 +339,7 @@ namespace ScourgeBringer
             var room = CurrentRoom;
             room.Draw(spriteBatch, scenePosition, true);
             Player.Draw(spriteBatch, scenePosition);
+            ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);
         }

@@ -21,10 +21,20 @@ namespace ScourgeBringer
         /// </summary>
         public void Load()
         {
+            using (var reader = new BinaryReader(Microsoft.Xna.Framework.TitleContainer.OpenStream("Content/" + FileName + ".bin")))
+                Load(reader);
         }
 
         public void Load(BinaryReader reader)
         {
+            // Layout: f32 model count (one per ParticleType id, in id order), then each model as
+            // ParticleModel.Load reads it.
+            _catalog = new ParticleModel[(int)reader.ReadSingle()];
+            for (int i = 0; i < _catalog.Length; i++)
+            {
+                _catalog[i] = new ParticleModel();
+                _catalog[i].Load(reader);
+            }
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace ScourgeBringer {
         /// <summary>
         /// Gets the singleton reference
         /// </summary>
-        public static ParticleManager Instance { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public static ParticleManager Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new ParticleManager(); } }
 
         /// <summary>
         /// Clears all particles pools
@@ -60,6 +60,22 @@ namespace ScourgeBringer {
             CommonPool.Clean();
             EnvironmentPool.Clean();
             WeaponPool.Clean();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Update(float gameTime, Room room) {
+            HairPool.Update(gameTime, room);
+            CommonPool.Update(gameTime, room);
+            EnvironmentPool.Update(gameTime, room);
+            WeaponPool.Update(gameTime, room);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition) {
+            EnvironmentPool.Draw(spriteBatch, scenePosition);
+            CommonPool.Draw(spriteBatch, scenePosition);
+            WeaponPool.Draw(spriteBatch, scenePosition);
+            HairPool.Draw(spriteBatch, scenePosition);
         }
     }
 }

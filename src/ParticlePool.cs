@@ -128,9 +128,25 @@ namespace ScourgeBringer {
         }
 
         /// <summary>
+        /// Frames of the animation: the texture holds a row of square frames per variant
+        /// </summary>
+        public int FrameCount {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get {
+                var texture = TextureManager.Instance[TextureId, TextureType.Common];
+                return texture.Width / FrameSize;
+            }
+        }
+
+        public int FrameSize {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get { return TextureManager.Instance[TextureId, TextureType.Common].Height / System.Math.Max(1, Variants); }
+        }
+
+        /// <summary>
         /// Gets the planned TTL
         /// </summary>
-        public float PlannedTTL { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public float PlannedTTL { [MethodImpl(MethodImplOptions.NoInlining)] get { return FrameCount * FrameTime; } }
     }
 
     /// <summary>
@@ -203,6 +219,12 @@ namespace ScourgeBringer {
         public float Scale;
 
         /// <summary>
+        /// Position in the room, and the motion per second
+        /// </summary>
+        public Vector2 Position;
+        public Vector2 Velocity;
+
+        /// <summary>
         /// Current position hook
         /// </summary>
         public IAttachable Hook;
@@ -240,7 +262,9 @@ namespace ScourgeBringer {
         /// <param name="rightLimit">Where the right world starts</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void CropSides(int leftLimit, int rightLimit) {
-
+            float half = Model.FrameSize * Scale / 2f;
+            LeftCrop = (int)System.Math.Max(0f, leftLimit - (Position.X - half));
+            RightCrop = (int)System.Math.Max(0f, Position.X + half - rightLimit);
         }
     }
 
@@ -287,6 +311,7 @@ namespace ScourgeBringer {
                 // null.
                 _particles[i] = new Particle();
             }
+            _smashedColor = Color.Red;
         }
 
         /// <summary>
@@ -306,8 +331,67 @@ namespace ScourgeBringer {
         /// <param name="room">Room where the pool is located</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime, Room room) {
-
+            for (var i = 0; i < _activeParticles; i++) {
+                var particle = _particles[i];
+                if (particle.Delay > 0f) {
+                    particle.Delay -= gameTime;
+                    continue;
+                }
+                var model = particle.Model;
+                if (particle.Hook != null) particle.Position = particle.Hook.Position;
+                particle.Position += particle.Velocity * gameTime;
+                // The animation runs to its last frame, then loops back to LoopFrame if it has one.
+                for (particle.CurrentFrameTime += gameTime; particle.CurrentFrameTime >= model.FrameTime && model.FrameTime > 0f; particle.CurrentFrameTime -= model.FrameTime)
+                    particle.CurrentFrame = particle.CurrentFrame + 1 < model.FrameCount ? particle.CurrentFrame + 1 : model.LoopFrame > 0 ? model.LoopFrame : particle.CurrentFrame;
+                if (!particle.ShouldFinish) particle.CurrentTTL -= gameTime;
+                particle.Scale = System.Math.Min(Ramp(particle.StartingTTL - particle.CurrentTTL, model.ScaleInTime), Ramp(particle.CurrentTTL, model.ScaleOffTime));
+                if (model.IsColliding && RectangleCollider.Cell(room?.Collisions, (int)System.Math.Floor(particle.Position.X / Room.ColliderSize), (int)System.Math.Floor(particle.Position.Y / Room.ColliderSize)) >= ColliderType.Platform) {
+                    particle.ShouldDestroy = true;
+                    if (model.DestroyParticle > 0) Level.SpawnParticle(model.DestroyParticle, particle.Position);
+                    if (model.DestroySound != SoundEvent.None) SoundManager.PlayLevelSound(model.DestroySound);
+                }
+                particle.CropSides(0, Room.RoomTileWidth * Room.TileSize);
+                if (particle.CurrentTTL > 0f && !particle.ShouldDestroy) continue;
+                // The last active particle takes the free slot.
+                _particles[i] = _particles[--_activeParticles];
+                _particles[_activeParticles] = particle;
+                i--;
+            }
         }
+
+        /// <summary>
+        /// 0 to 1 over a fade or scale time; 1 with none
+        /// </summary>
+        static float Ramp(float time, float duration) => duration > 0f ? Microsoft.Xna.Framework.MathHelper.Clamp(time / duration, 0f, 1f) : 1f;
+
+        /// <summary>
+        /// A particle of the model, unless the pool is full: it lives its planned TTL (or lifetime
+        /// when given), after a delay between the model's bounds
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public Particle Spawn(ParticleModel model, Vector2 position, float rotation, Vector2 velocity, float lifetime = 0f) {
+            if (_activeParticles == _maxParticles) return null;
+            var particle = _particles[_activeParticles++];
+            particle.Model = model;
+            particle.Position = position;
+            particle.Velocity = velocity;
+            particle.StartingTTL = particle.CurrentTTL = model.AutoTTL || lifetime <= 0f ? model.PlannedTTL : lifetime;
+            particle.CurrentFrame = 0;
+            particle.CurrentFrameTime = 0f;
+            particle.CurrentVariant = _random.Next(System.Math.Max(1, model.Variants));
+            particle.CurrentRotation = model.RotationType == RotationType.Ignore ? 0f : model.RotationType == RotationType.Random ? (float)_random.NextDouble() * MathHelper.TwoPi : rotation + ((float)_random.NextDouble() - .5f) * model.RotationRandomness;
+            particle.Delay = MathHelper.Lerp(model.MinDelay, model.MaxDelay, (float)_random.NextDouble());
+            particle.Scale = 1f;
+            particle.Hook = null;
+            particle.ShouldDestroy = particle.ShouldFinish = particle.Smashed = false;
+            particle.SpriteEffects = SpriteEffects.None;
+            particle.LeftCrop = particle.RightCrop = 0;
+            return particle;
+        }
+
+        static readonly System.Random _random = new System.Random();
+
+        public int ActiveCount { get { return _activeParticles; } }
 
         /// <summary>
         /// Draw routine
@@ -316,7 +400,17 @@ namespace ScourgeBringer {
         /// <param name="scenePosition">World offset camera position</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition) {
-
+            for (var i = 0; i < _activeParticles; i++) {
+                var particle = _particles[i];
+                var model = particle.Model;
+                if (particle.Delay > 0f) continue;
+                int size = model.FrameSize;
+                var source = new Rectangle(particle.CurrentFrame * size + particle.LeftCrop, particle.CurrentVariant * size, size - particle.LeftCrop - particle.RightCrop, size);
+                if (source.Width <= 0) continue;
+                float alpha = System.Math.Min(Ramp(particle.StartingTTL - particle.CurrentTTL, model.FadeInTime), Ramp(particle.CurrentTTL, model.FadeOffTime));
+                spriteBatch.Draw(TextureManager.Instance[model.TextureId, TextureType.Common], particle.Position - scenePosition, source, (particle.Smashed ? _smashedColor : Color.White) * alpha,
+                    particle.CurrentRotation, new Vector2(size / 2f - particle.LeftCrop, size / 2f), particle.Scale, particle.SpriteEffects, 0f);
+            }
         }
     }
 }

@@ -514,6 +514,20 @@ namespace ScourgeBringer
         public Drop[] Drops { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drops; } }
 
         public bool HasDrops { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_drops, drop => drop != null && drop.IsAlive); } }
+
+        /// <summary>
+        /// The room's enemies in play: out of their spawners and alive
+        /// </summary>
+        public System.Collections.Generic.List<IEnemy> Enemies
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                var enemies = new System.Collections.Generic.List<IEnemy>();
+                ForEachEnemy((enemy, spawner) => enemies.Add(enemy));
+                return enemies;
+            }
+        }
         #endregion
 
         #region Loading
@@ -543,7 +557,26 @@ namespace ScourgeBringer
                 _doors[i].Update(gameTime, _collisions, miniBossCount, beatenMiniBoss, this);
             foreach (var tile in _specialTiles)
                 tile.Properties.Update(gameTime, IsRoomCleared, tile.Center, _updateTickTock);
+            if (Player.Instance != null)
+                TouchSpecialTiles(Player.Instance);
             UpdateSpawns(gameTime);
+        }
+
+        /// <summary>
+        /// The tiles the player's collider is on react, and traps hurt
+        /// </summary>
+        void TouchSpecialTiles(Player player)
+        {
+            foreach (var tile in _specialTiles)
+            {
+                var properties = tile.Properties;
+                if (!new Rectangle(tile.X, tile.Y, properties.ObjectWidth, properties.ObjectHeight).Intersects(player.Collider.Bounds))
+                    continue;
+                if (properties.IsTouchable)
+                    properties.Touch(tile.Center);
+                if (properties.IsTrap)
+                    player.Hit(new HitSource(HitSourceType.SpecialTile, properties.ID, null), Vector2.Normalize(player.Position - tile.Center));
+            }
         }
         #endregion
 
@@ -624,7 +657,7 @@ namespace ScourgeBringer
                 for (int i = 0; i < _tiles.Length; i++)
                     DrawTile(spriteBatch, _tiles[i], new Vector2(i % RoomTileWidth, i / RoomTileWidth) * TileSize - scenePosition);
                 foreach (var tile in _specialTiles)
-                    DrawTile(spriteBatch, tile.StartTile + tile.Frame, new Vector2(tile.X, tile.Y) - scenePosition);
+                    DrawTile(spriteBatch, tile.StartTile + tile.Frame, new Vector2(tile.X + (tile.Properties.IsShaking ? 1 : 0), tile.Y) - scenePosition);
             }
             if (drawDoors)
                 for (int i = 0; i < _doors.Length; i++)
@@ -768,7 +801,7 @@ namespace ScourgeBringer
         /// </summary>
         void Spawn(int group, int wave, float time, Vector2 playerPosition)
         {
-            var enemies = Enemies(group);
+            var enemies = GroupEnemies(group);
             for (int i = 0; i < enemies.Length; i++)
             {
                 var sequence = _spawnSequences[group][i];
@@ -781,7 +814,7 @@ namespace ScourgeBringer
             }
         }
 
-        IEnemy[] Enemies(int group) => group == 0 ? _timedSpawnEnemies : group == 1 ? _waveSpawnEnemies : group == 2 ? _bossPhaseEnemies : _reinforcementEnemies;
+        IEnemy[] GroupEnemies(int group) => group == 0 ? _timedSpawnEnemies : group == 1 ? _waveSpawnEnemies : group == 2 ? _bossPhaseEnemies : _reinforcementEnemies;
 
         /// <summary>
         /// Each enemy brought in and alive, with its spawner; those still in their spawner too
@@ -791,7 +824,7 @@ namespace ScourgeBringer
         {
             for (int group = 0; group < _spawnSequences.Length; group++)
             {
-                var enemies = Enemies(group);
+                var enemies = GroupEnemies(group);
                 for (int i = 0; i < enemies.Length; i++)
                     if (enemies[i] != null && enemies[i].IsAlive && (withSpawning || !_spawners[group][i].IsAlive))
                         action(enemies[i], _spawners[group][i]);

@@ -99,7 +99,6 @@ namespace ScourgeBringer {
     float _currentCPBlinkTime;
     float _currentCPShakeTime;
     float _currentRampSoundTime;
-    int _objectX, _objectY;
 
     float HP { get { return _hp; } }
 
@@ -109,7 +108,7 @@ namespace ScourgeBringer {
     public void Load(BinaryReader reader) {
       int range;
       uint weaponParams = 0;
-      int objSizeParams, firingSoundMask = 0, firingSoundId;
+      int objSizeParams, firingSoundMask = 0, firingSoundId, timing;
       // First word layout: bits 0-7 are the id, bits 8-11 the trap range, and the bits above 12
       // are touch flags.
       int flags = reader.ReadInt32();
@@ -148,7 +147,8 @@ namespace ScourgeBringer {
         _touchParticle = attackSoundId;
         _weaponId = -1;
 
-        flags = reader.ReadInt32() & 0xff;
+        timing = reader.ReadInt32();
+        flags = timing & 0xff;
 
         // Bit 7 gives the flip direction as the sign of FlippableTrapTime.
         if (_flippableTrap) _flippableTime = ((flags >> 7) & 0x1) != 0 ? SpecialTile.FlippableTrapTime : -SpecialTile.FlippableTrapTime;
@@ -215,7 +215,7 @@ namespace ScourgeBringer {
         // The firing time is in 1/50 s units: 50 gives 1 s, 25 gives 0.5 s, 12.5 gives 0.25 s.
         _weaponMaintainTime = firingTime * (1f / 50f);
 
-        flags = (int)reader.ReadUInt32();
+        timing = (int)reader.ReadUInt32();
         weaponParams = reader.ReadUInt32();
         objSizeParams = reader.ReadInt32();
         firingSoundId = 0xff;
@@ -353,11 +353,23 @@ namespace ScourgeBringer {
       // The top byte of the weapon word becomes the top byte of objSizeParams. In the particle
       // layout weaponParams is 0, so this adds nothing.
       objSizeParams |= (int)((weaponParams >> 24 & 0xff) << 24);
+
+      // Word 3's upper bytes: the react frame time in hundredths of a second, less one (so never
+      // 0), then the wait between animations, min and max, in tenths. objSizeParams: object width
+      // and height in pixels, HP, and flags (1 override tiles, 2 destroy colliders).
+      _reactFrameTime = ((timing >> 8 & 0xff) + 1) * .01f;
+      _minWaitTime = (timing >> 16 & 0xff) * .1f;
+      _maxWaitTime = (timing >> 24 & 0xff) * .1f;
+      _objectWidth = objSizeParams & 0xff;
+      _objectHeight = objSizeParams >> 8 & 0xff;
+      _hp = _baseHP = objSizeParams >> 16 & 0xff;
+      _overrideTiles = (objSizeParams >> 24 & 1) != 0;
+      _destroyColliders = (objSizeParams >> 24 & 2) != 0;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public SpecialTileProperties() {
-
+      _destroyParticle = SpecialTile.NoParticleId;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -597,7 +609,6 @@ namespace ScourgeBringer {
             _currentAutoBlinkTime = _autoBlinkTime;
             remainingTime = delta;
             _currentCPShakeTime = .133333f;
-            ScreenShaker.Instance.ShakeScreen(ScreenShakeForce.SmallForce, ScreenShakeDuration.ShortDuration, ScreenShakeType.GameplayScene, Microsoft.Xna.Framework.Vector2.Zero);
           } else {
             _currentAutoBlinkTime -= remainingTime;
             remainingTime = 0f;
@@ -626,16 +637,21 @@ namespace ScourgeBringer {
                 }
               } else if (_weaponAttackTime > 0f && _currentWeaponAttackTime <= gameTime) {
                 _currentWeaponMaintainTime = _weaponMaintainTime;
+                _currentWeaponAttackTime = _weaponAttackTime;
                 _weapon.Fire(objectCenter, _weaponRotation);
                 if (_attackSound != SoundEvent.None)
                   SoundManager.PlayLevelSound(_attackSound);
               }
           } else if (_currentRampSoundTime == 0f && _weaponAttackTime > 0f && _currentWeaponAttackTime <= gameTime) {
             _currentWeaponMaintainTime = _weaponMaintainTime;
+            _currentWeaponAttackTime = _weaponAttackTime;
             Level.SpawnBullet(BulletPatternType.DummyHostile, -1, objectCenter, _weaponRotation, this);
             if (_attackSound != SoundEvent.None)
               SoundManager.PlayLevelSound(_attackSound);
           }
+
+          // The attack timer runs down to the next shot.
+          _currentWeaponAttackTime -= gameTime;
 
           // Both the caller flag and the tile flag are needed. The tile flag is consumed, so these
           // particles spawn at most once until it is set again.
@@ -656,10 +672,17 @@ namespace ScourgeBringer {
         } else _currentLaserHitCooldown = 1f;
 
         // The collider cell is the pixel position divided by TileSize.
-        if (_destroyColliders && _hp <= 0f) Level.RemoveColliderAt(_objectX / Room.TileSize, _objectY / Room.TileSize);
+        if (_destroyColliders && _hp <= 0f) Level.RemoveColliderAt((int)objectCenter.X / Room.TileSize, (int)objectCenter.Y / Room.TileSize);
       }
 
       if (remainingTime > 0f) _currentCPShakeTime -= gameTime;
+    }
+
+    /// <summary>
+    /// A tile without animation shakes a moment, now and then
+    /// </summary>
+    public bool IsShaking {
+      get { return _currentCPShakeTime > 0f; }
     }
 
     public int Frame {

@@ -158,4 +158,19 @@ public class WorldTests
         Assert.True(collider.MoveX(400f));
         Assert.Equal(320f - 6f, collider.Position.X);
     }
+
+    [Fact]
+    public void ASpawnedParticleMovesAndExpiresAtTheEndOfItsFrames()
+    {
+        GameThread.EnsureLoaded();
+        var pool = new ParticlePool();
+        var model = ParticleCatalog.Instance[(int)ParticleType.RobbleSmoke];
+        var particle = pool.Spawn(model, new Vector2(100f, 50f), 0f, new Vector2(40f, 0f));
+        Assert.Equal(model.FrameCount * model.FrameTime, particle.CurrentTTL);
+        pool.Update(0.1f, null);
+        Assert.Equal(new Vector2(104f, 50f), particle.Position);
+        Assert.Equal(1, pool.ActiveCount);
+        pool.Update(model.PlannedTTL, null);
+        Assert.Equal(0, pool.ActiveCount);
+    }
 }

@@ -291,10 +291,15 @@ namespace ScourgeBringer
 
         public static void NotifyBossDefeated()
         {
+            IsFinishing = true;
         }
 
+        /// <summary>
+        /// The boss beaten, the enemies left in its room go
+        /// </summary>
         public static void ResetEnemyCount()
         {
+            CurrentRoom.ClearRoom();
         }
 
         /// <summary>

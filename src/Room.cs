@@ -940,15 +940,15 @@ namespace ScourgeBringer
 
         public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get; }
 
-        public int StelaX { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int StelaX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _stelaX; } }
 
-        public int StelaY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int StelaY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _stelaY; } }
 
-        public bool HasComputer { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasComputer { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isComputerAlive; } }
 
-        public int ComputerX { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int ComputerX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _computerX; } }
 
-        public int ComputerY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int ComputerY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _computerY; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ForceDestoryComputer()
@@ -960,11 +960,11 @@ namespace ScourgeBringer
         {
         }
 
-        public int ChestX { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int ChestX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestX; } }
 
-        public int ChestY { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public int ChestY { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestY; } }
 
-        public bool HasActivableChest { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasActivableChest { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestX >= 0 && _chestState == ChestState.Idle; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartChallenge()
@@ -981,7 +981,7 @@ namespace ScourgeBringer
         {
         }
 
-        public bool HasHelpNPC { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasHelpNPC { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasHelpNPC; } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StopSounds()

@@ -102,7 +102,7 @@ public class WorldTests
             Level.Update(0.016f);
             Assert.Equal((x0 + side.Dx, y0 + side.Dy), (Level.RoomX, Level.RoomY));
             Assert.True(Vector2.Distance(Level.CurrentRoom.GetEntryPosition(side.Back), Level.Player.Position) < Room.TileSize);
-            Assert.Equal(Level.CurrentRoom.Type != RoomType.Normal, !Level.CurrentRoom.IsLocked);
+            Assert.Equal(!Level.CurrentRoom.IsRoomCleared, Level.CurrentRoom.IsLocked);
             Assert.Equal(RoomState.Visited, Level.Map[Level.RoomX, Level.RoomY].State & RoomState.Visited);
             Level.CurrentRoom.ClearRoom();
             GameThread.Game.RequestScreen(ScreenType.Title);

@@ -266,6 +266,9 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Gameplay);
                     break;
                 case ScreenType.Gameplay:
+                    // The gameplay waits while a dialog, a hub screen or a message asks
+                    if (HubManager.Instance.Update(dt))
+                        break;
                     Level.Update(ElapsedTimeInMilliseconds / 1000f);
                     break;
                 case ScreenType.Outro:
@@ -301,6 +304,7 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Gameplay:
                     Level.Draw(_spriteBatch);
+                    HubManager.Instance.Draw(_spriteBatch);
                     break;
                 case ScreenType.Outro:
                     OutroManager.Instance.Draw(_spriteBatch);

@@ -19,6 +19,31 @@ namespace ScourgeBringer {
 
         public int World6Difficulty => this._world6difficulty;
 
+        /// <summary>
+        /// A root's post-game option, which StoreRunState applies to the next run
+        /// </summary>
+        public PostGameOptionType GetPostGameOption(RootElementType root) => new[] { this._postGameWorld6, this._postGameDifficulty, this._postGameMoney,
+            this._postGameEnemy, this._postGameRooms, this._postGameMaxHP, this._postGameHP, this._postGameDamageChallenge, this._postGameWaveChallenge,
+            this._postGameTrapChallenge, this._postGameFloorChallenge }[(int)root];
+
+        public void SetPostGameOption(RootElementType root, PostGameOptionType option) {
+            switch (root) {
+                case RootElementType.World6: this._postGameWorld6 = option; break;
+                case RootElementType.Difficulty: this._postGameDifficulty = option; break;
+                case RootElementType.Money: this._postGameMoney = option; break;
+                case RootElementType.Enemy: this._postGameEnemy = option; break;
+                case RootElementType.Rooms: this._postGameRooms = option; break;
+                case RootElementType.MaxHP: this._postGameMaxHP = option; break;
+                case RootElementType.HP: this._postGameHP = option; break;
+                case RootElementType.DamageChallenge: this._postGameDamageChallenge = option; break;
+                case RootElementType.WaveChallenge: this._postGameWaveChallenge = option; break;
+                case RootElementType.TrapChallenge: this._postGameTrapChallenge = option; break;
+                default: this._postGameFloorChallenge = option; break;
+            }
+        }
+
+        public bool IsStelaFound(MessageUIType stela) => new[] { this._stela1Found, this._stela2Found, this._stela3Found, this._stela4Found, this._stela5Found }[stela - MessageUIType.Stella1];
+
         public bool HasPotatoTransfusion => this._upgrades.HasFlag(UpgradeType.PotatoTransfusion);
 
         public EquipmentStateType EquipmentState => Level.CurrentRoom != null && !Level.CurrentRoom.IsRoomCleared ? EquipmentStateType.Combat : EquipmentStateType.Peace;

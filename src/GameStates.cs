@@ -1044,13 +1044,13 @@ namespace ScourgeBringer {
 
         public int CrystallizedSkillPoints { set => this._crystallizedSkillPoints = value; }
 
-        public int PlayerHP { set => this._playerHP = value; }
-        public int PlayerMaxHP { set => this._playerMaxHP = value; }
+        public int PlayerHP { get => this._playerHP; set => this._playerHP = value; }
+        public int PlayerMaxHP { get => this._playerMaxHP; set => this._playerMaxHP = value; }
         public int PlayerShield { set => this._playerShield = value; }
         public int PlayerMaxShield => this._playerMaxShield;
         public float PlayerGamebleChance => this._gambleChance;
         public int CursedUpgradeTileset => this._cursedUpgradeTileset;
-        public int PlayerAmmo { set => this._playerAmmo = value; }
+        public int PlayerAmmo { get => this._playerAmmo; set => this._playerAmmo = value; }
 
         /// <summary>
         /// Allocates a new array, so arrays obtained earlier from PlayerUnsettlingStates keep their
@@ -1206,7 +1206,7 @@ namespace ScourgeBringer {
         public bool HasTranquilizing => this._playerWeaponMod1 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod2 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod3 == PlayerWeaponMod.Tranquilizing;
         public bool HasUnsettling => this._playerWeaponMod1 == PlayerWeaponMod.Unsettling || this._playerWeaponMod2 == PlayerWeaponMod.Unsettling || this._playerWeaponMod3 == PlayerWeaponMod.Unsettling;
 
-        public int PlayerMoney { set => this._playerMoney = value; }
+        public int PlayerMoney { get => this._playerMoney; set => this._playerMoney = value; }
         public int PlayerPendingMoney { set => this._playerPendingMoney = value; }
         public int VampireMoney => this._vampireMoney;
 

@@ -37,7 +37,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The catalogue row of the level: the one place a run's stage turns into a tileset
         /// </summary>
-        public static int TilesetOf(int stage) => _worldTilesets[stage / StagesPerWorld];
+        public static int TilesetOf(int stage) => stage < 0 ? (GameStates.Instance.HasStartedGame ? GameSettings.HubTileset : GameSettings.TutorialTileset) : _worldTilesets[stage / StagesPerWorld];
 
         /// <summary>
         /// The catalogue row the level's rooms come from
@@ -113,6 +113,8 @@ namespace ScourgeBringer
             int stage = GameStates.Instance.Tileset;
             Number = stage + 1;
             Build(TilesetOf(stage));
+            if (Tileset == GameSettings.TutorialTileset)
+                TutorialManager.Instance.Reset();
             GameStates.Instance.EntersLevel();
             Enter(RoomX, RoomY, DoorType.None);
         }
@@ -236,6 +238,13 @@ namespace ScourgeBringer
             ParticleManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
+            if (Tileset == GameSettings.TutorialTileset)
+                TutorialManager.Instance.EnterRoom(x, y);
+            if (room.Type == RoomType.Hub)
+            {
+                GameStates.Instance.SetHasReachedTheHub();
+                room.InitHubBells();
+            }
         }
 
         /// <summary>
@@ -328,6 +337,16 @@ namespace ScourgeBringer
             room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
             ParticleManager.Instance.Update(frozenTime, room);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
+            TutorialManager.Instance.Update(gameTime);
+            // Through the open portal to the next level; the tutorial's starts the game
+            if (room.IsPortalTaken)
+            {
+                if (Tileset == GameSettings.TutorialTileset)
+                    GameStates.Instance.SetHasStartedGame();
+                GameStates.Instance.ToNextLevel(false);
+                EnterLevel();
+                return;
+            }
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
             {
@@ -343,10 +362,12 @@ namespace ScourgeBringer
             var scenePosition = ScenePosition - ScreenShaker.Instance.Offset(ScreenShakeType.GameplayScene);
             var room = CurrentRoom;
             room.Draw(spriteBatch, scenePosition, true);
+            TutorialManager.Instance.DrawUnderlay(spriteBatch, scenePosition);
             Player.Draw(spriteBatch, scenePosition);
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);
+            TutorialManager.Instance.Draw(spriteBatch, scenePosition);
         }
     }
 }

@@ -210,6 +210,7 @@ namespace ScourgeBringer
         public const int StelaHeight = 6;
         private int _stelaX;
         private int _stelaY;
+        private bool _hasStela;
         private const float _stelaFrameTime = 0.08f;
         private float _currentStelaFrameTime;
         private int _currentStelaFrame;
@@ -560,6 +561,7 @@ namespace ScourgeBringer
             if (Player.Instance != null)
                 TouchSpecialTiles(Player.Instance);
             UpdateSpawns(gameTime);
+            UpdateProps(gameTime);
         }
 
         /// <summary>
@@ -593,9 +595,199 @@ namespace ScourgeBringer
         #endregion
 
         #region Hub
+        // Sink, in a sink room
+        public const int SinkX = 152;
+        public const int SinkY = 192;
+        public const int SinkSize = 32;
+        public const int SinkMeterWidth = 8;
+
+        /// <summary>
+        /// Common texture of the props, each a row of _propFrames frames: NPC 32 x 32 at y 0, 32 and
+        /// 64 (the NPCPartType rows: body, drone, asleep), computer 48 x 32 at y 96, stela 48 x 48 at
+        /// y 128, sink 32 x 32 at y 176 with the skill stone at x 64; at y 208 the sink meter 8 x 32,
+        /// the hub portal 16 x 16 at x 16 and the boss portal 24 x 32 at x 48, drawn 4 times its size
+        /// </summary>
+        public const int HubTextureId = 7;
+        private const int _propFrames = 2;
+        private const int _npcPromptFrames = 8;
+        private const int _portalAppearFrames = 8;
+        private static readonly Color[] _npcColors = { Color.Gold, Color.LightGreen, Color.Pink, Color.Orange, Color.Violet };
+        private static readonly System.Random _random = new System.Random();
+
+        /// <summary>
+        /// The sound each special tile rings, None where it is no bell; the bells the player is in
+        /// </summary>
+        private SoundEvent[] _hubBells = new SoundEvent[0];
+        private int _touchedBells;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitHubBells()
         {
+            // The hub's bells ring HubBell1 to HubBell26 in order, any bell beyond the blood bell
+            _hubBells = new SoundEvent[_specialTiles.Length];
+            for (int i = 0, bell = 0; i < _specialTiles.Length; i++)
+                _hubBells[i] = !_specialTiles[i].Properties.IsBell ? SoundEvent.None : bell < 26 ? SoundEvent.HubBell1 + bell++ : SoundEvent.HubBloodBell;
+            _touchedBells = 0;
+        }
+
+        /// <summary>
+        /// The room's NPC and the area the player talks to it in: the hub's, the shop's merchant,
+        /// the one before the boss, the one helping in a spawn room; None when it has none
+        /// </summary>
+        public NPCType GetNPC(out Rectangle area)
+        {
+            var states = GameStates.Instance;
+            area = Rectangle.Empty;
+            if (_type == RoomType.Hub)
+                area = new Rectangle(HubNPCX, HubNPCY, HubNPCSize, HubNPCSize);
+            else if (_type == RoomType.Shop && _shopNPCY >= 0)
+                area = new Rectangle(ShopNPCX, _shopNPCY, ShopNPCSize, ShopNPCSize);
+            else if (_type == RoomType.PreBoss && _bossNPCY >= 0)
+                area = new Rectangle(BossNPCX, _bossNPCY, BossNPCSize, BossNPCSize);
+            else if (_hasHelpNPC && states.ShouldHelpPlayer)
+                area = new Rectangle(_spawnHelpNPCX, _spawnHelpNPCY, SpawnHelpNPCSize, SpawnHelpNPCSize);
+            else
+                return NPCType.None;
+            if (_type != RoomType.Shop)
+                return _type == RoomType.Spawn ? NPCType.Help : NPCType.Hub;
+            return states.CanMerchant3NPCTalk ? NPCType.Merchant3 : states.CanMerchant2NPCTalk ? NPCType.Merchant2 : NPCType.Merchant;
+        }
+
+        /// <summary>
+        /// Where the computer, the stela and the sink stand, in pixels
+        /// </summary>
+        public Rectangle ComputerArea => new Rectangle(_computerX * TileSize, _computerY * TileSize, ComputerWidth * ColliderSize, ComputerHeight * ColliderSize);
+        public Rectangle StelaArea => new Rectangle(_stelaX * TileSize, _stelaY * TileSize, StelaWidth * ColliderSize, StelaHeight * ColliderSize);
+        public Rectangle SinkArea => new Rectangle(SinkX, SinkY, SinkSize, SinkSize);
+
+        /// <summary>
+        /// The stela of the room: one for each world, the fifth for the last ones
+        /// </summary>
+        public MessageUIType StelaType => MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4);
+
+        /// <summary>
+        /// The player steps into the hub portal, or into the boss portal once it is open and the
+        /// way out is taught
+        /// </summary>
+        public bool IsPortalTaken
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                var player = Player.Instance?.Collider.Bounds ?? Rectangle.Empty;
+                if (_type == RoomType.Hub)
+                    return _hubPortalY >= 0 && player.Intersects(new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize));
+                return _portalState == BossPortalState.Idle && TutorialManager.Instance.CanExit && player.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight));
+            }
+        }
+
+        private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = _propFrames)
+        {
+            for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
+                currentFrame = (currentFrame + 1) % frames;
+        }
+
+        /// <summary>
+        /// The props' animations, the computer's glitches, the sink's boiling, the bells the player
+        /// walks into and the boss portal appearing
+        /// </summary>
+        private void UpdateProps(float gameTime)
+        {
+            var states = GameStates.Instance;
+            Animate(gameTime, _NPCFrameTime, ref _currentNPCFrameTime, ref _currentNPCFrame);
+            Animate(gameTime, _NPCFrameTime, ref _currentNPCDroneFrameTime, ref _currentNPCDroneFrame);
+            Animate(gameTime, _currentNPCPromptFrame == 0 ? _npcPromptFirstFrameTime : _npcPromptFrameTime, ref _currentNPCPromptFrameTime, ref _currentNPCPromptFrame, _npcPromptFrames);
+            Animate(gameTime, _stelaFrameTime, ref _currentStelaFrameTime, ref _currentStelaFrame);
+            Animate(gameTime, _waterFrameTime, ref _currentWaterFrameTime, ref _currentWaterFrame);
+            Animate(gameTime, _sinkWaterFrameTime, ref _currentSinkWaterFrameTime, ref _currentSinkWaterFrame);
+            Animate(gameTime, _sinkMeterFrameTime, ref _currentSinkMeterFrameTime, ref _currentSinkMeterFrame);
+            // The hub's computer is there once installed
+            if (_type == RoomType.Hub)
+                _isComputerAlive = _computerX >= 0 && states.HasInstalledComputer;
+            if ((_currentComputerTimeBeforeGlitch -= gameTime) <= 0f)
+            {
+                Animate(gameTime, _computerFrameTime, ref _currentComputerFrameTime, ref _currentComputerFrame, _propFrames + 1);
+                if (_currentComputerFrame == _propFrames)
+                {
+                    _currentComputerFrame = 0;
+                    _currentComputerTimeBeforeGlitch = MathHelper.Lerp(_minComputerTimeBeforeGlitch, _maxComputerTimeBeforeGlitch, (float)_random.NextDouble());
+                }
+            }
+            // The fuller the sink, the more it boils
+            if (_type == RoomType.Sink)
+                for (_currentSinkBoilParitlceTime += gameTime; _currentSinkBoilParitlceTime >= _sinkBoilParticleTime; _currentSinkBoilParitlceTime -= _sinkBoilParticleTime)
+                    if (_random.NextDouble() * states.SinkRequirement < states.CurrentSinkValue)
+                        Level.SpawnParticle((int)ParticleType.Blood, new Vector2(SinkX + (float)_random.NextDouble() * SinkSize, SinkY), -MathHelper.PiOver2);
+            var player = Player.Instance;
+            for (int i = 0; i < _hubBells.Length && player != null; i++)
+            {
+                var tile = _specialTiles[i];
+                bool touching = _hubBells[i] != SoundEvent.None && new Rectangle(tile.X, tile.Y, tile.Properties.ObjectWidth, tile.Properties.ObjectHeight).Intersects(player.Collider.Bounds);
+                if (touching && (_touchedBells & 1 << i) == 0)
+                    SoundManager.PlayLevelSound(_hubBells[i]);
+                _touchedBells = touching ? _touchedBells | 1 << i : _touchedBells & ~(1 << i);
+            }
+            // The boss portal waits, appears frame by frame, then idles
+            if (_portalState == BossPortalState.PreAppearing && (_currentPortalFrameTime += gameTime) >= _portalTimeBeforeAppearing)
+            {
+                _portalState = BossPortalState.Appearing;
+                _currentPortalFrameTime = 0f;
+                SoundManager.PlayLevelSound(SoundEvent.HubPortalOpen);
+            }
+            else if (_portalState == BossPortalState.Appearing)
+                for (_currentPortalFrameTime += gameTime; _currentPortalFrameTime >= _portalFrameTime && _portalState == BossPortalState.Appearing; _currentPortalFrameTime -= _portalFrameTime)
+                    if (++_currentPortalFrame == _portalAppearFrames)
+                        _portalState = BossPortalState.Idle;
+        }
+
+        private static void DrawProp(SpriteBatch spriteBatch, Texture2D texture, Rectangle area, Rectangle source, int frame, Vector2 scenePosition, Color color)
+        {
+            source.X += frame * source.Width;
+            spriteBatch.Draw(texture, new Rectangle(area.X - (int)scenePosition.X, area.Y - (int)scenePosition.Y, area.Width, area.Height), source, color);
+        }
+
+        /// <summary>
+        /// The NPC with its drone and, while the player stands by, its prompt; the computer, the
+        /// stela (golden once found), the sink with its meter, the skill stone and the portals
+        /// </summary>
+        private void DrawProps(SpriteBatch spriteBatch, Vector2 scenePosition)
+        {
+            var texture = TextureManager.Instance[HubTextureId, TextureType.Common];
+            var states = GameStates.Instance;
+            var npc = GetNPC(out var area);
+            if (npc != NPCType.None)
+            {
+                var part = npc == NPCType.Hub && !states.CanHubNPCTalk ? NPCPartType.Sleeping : NPCPartType.NPC;
+                DrawProp(spriteBatch, texture, area, new Rectangle(0, (int)part * 32, 32, 32), _currentNPCFrame, scenePosition, _npcColors[(int)npc]);
+                area.Offset(-16, -24);
+                DrawProp(spriteBatch, texture, area, new Rectangle(0, (int)NPCPartType.Drone * 32, 32, 32), _currentNPCDroneFrame, scenePosition, Color.White);
+                area.Offset(16, 24);
+                if (Player.Instance != null && area.Intersects(Player.Instance.Collider.Bounds))
+                {
+                    var prompt = npc == NPCType.Hub ? new Point(HubNPCXPrompt, HubNPCYPrompt) : npc == NPCType.Help ? new Point(SpawnHelpNPCXPrompt, SpawnHelpNPCYPrompt)
+                        : _type == RoomType.PreBoss ? new Point(BossNPCXPrompt, BossNPCYPrompt) : new Point(ShopNPCXPrompt, ShopNPCYPrompt);
+                    UIManager.Instance.DrawControlPrompt(spriteBatch, OptionEntry.Up, area.X + prompt.X - (int)scenePosition.X, area.Y + prompt.Y - (_currentNPCPromptFrame % 4 == 1 ? 1 : 0) - (int)scenePosition.Y,
+                        TextureManager.Instance.PromptColor, Color.White);
+                }
+            }
+            if (_isComputerAlive)
+                DrawProp(spriteBatch, texture, ComputerArea, new Rectangle(0, 96, 48, 32), _currentComputerFrame % _propFrames, scenePosition, Color.LightSkyBlue);
+            if (_hasStela)
+                DrawProp(spriteBatch, texture, StelaArea, new Rectangle(0, 128, 48, 48), _currentStelaFrame, scenePosition, states.IsStelaFound(StelaType) ? Color.Gold : Color.LightGray);
+            if (_type == RoomType.Sink)
+            {
+                DrawProp(spriteBatch, texture, SinkArea, new Rectangle(0, 176, 32, 32), _currentSinkWaterFrame, scenePosition, Color.IndianRed);
+                int fill = SinkSize * Math.Min(states.CurrentSinkValue, states.SinkRequirement) / Math.Max(1, states.SinkRequirement);
+                DrawProp(spriteBatch, texture, new Rectangle(SinkX + SinkSize + 4, SinkY + SinkSize - fill, SinkMeterWidth, fill), new Rectangle(0, 208, SinkMeterWidth, fill), 0, scenePosition, Color.Red);
+            }
+            if (_type == RoomType.Hub)
+            {
+                DrawProp(spriteBatch, texture, new Rectangle(HubSkillStoneX, HubSkillStoneY, HubSkillStoneSize, HubSkillStoneSize), new Rectangle(64, 176, 32, 32), 0, scenePosition, Color.MediumPurple);
+                DrawProp(spriteBatch, texture, new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize), new Rectangle(16, 208, 16, 16), _currentWaterFrame, scenePosition, Color.Cyan);
+            }
+            if (_portalState >= BossPortalState.Appearing)
+                DrawProp(spriteBatch, texture, new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight), new Rectangle(48, 208, 24, 32), 0, scenePosition,
+                    Color.Cyan * Math.Min(1f, (float)_currentPortalFrame / _portalAppearFrames));
         }
         #endregion
 
@@ -662,6 +854,7 @@ namespace ScourgeBringer
             if (drawDoors)
                 for (int i = 0; i < _doors.Length; i++)
                     _doors[i].Draw(spriteBatch, scenePosition, _textureId);
+            DrawProps(spriteBatch, scenePosition);
             ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
         }
 
@@ -749,6 +942,8 @@ namespace ScourgeBringer
             _chestX = reader.ReadInt16();
             _chestY = reader.ReadInt16();
             _bossPortalY = reader.ReadInt16();
+            _isComputerAlive = _computerX >= 0;
+            _hasStela = _stelaX >= 0;
             int flags = reader.ReadByte();
             _hasHelpNPC = (flags & 1) != 0;
             _dontExport = (flags & 2) != 0;
@@ -861,6 +1056,7 @@ namespace ScourgeBringer
                     waveBeaten = false;
             if (waveBeaten)
             {
+                TutorialManager.Instance.FinishWave(_currentWave);
                 _currentWave++;
                 _currentWaveTime = 0f;
             }
@@ -921,24 +1117,32 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetComputerPosition(int x, int y)
         {
+            _computerX = x;
+            _computerY = y;
+            _isComputerAlive = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveComputer()
         {
+            _isComputerAlive = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetStelaPosition(int x, int y)
         {
+            _stelaX = x;
+            _stelaY = y;
+            _hasStela = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveStela()
         {
+            _hasStela = false;
         }
 
-        public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasStela; } }
 
         public int StelaX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _stelaX; } }
 
@@ -953,11 +1157,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ForceDestoryComputer()
         {
+            _isComputerAlive = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DestroyComputer(Vector2 attackDirection)
         {
+            // The screen bursts in pieces along the attack
+            if (!_isComputerAlive)
+                return;
+            _isComputerAlive = false;
+            SoundManager.PlayLevelSound(SoundEvent.ComputerError);
+            var center = new Vector2(_computerX * TileSize + ComputerWidth * ColliderSize / 2, _computerY * TileSize + ComputerHeight * ColliderSize / 2);
+            Level.SpawnParticle((int)ParticleType.SmashThrough, center, (float)Math.Atan2(attackDirection.Y, attackDirection.X));
         }
 
         public int ChestX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestX; } }
@@ -1004,6 +1216,9 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OpenPortal()
         {
+            if (_portalState == BossPortalState.Hidden)
+                _portalState = BossPortalState.PreAppearing;
+            _currentPortalFrameTime = 0f;
         }
 
         public bool IsLocked { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_doors, door => door.State == DoorState.ClosedRed || door.State == DoorState.ClosingBlinkingRed); } }

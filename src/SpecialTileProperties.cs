@@ -447,6 +447,11 @@ namespace ScourgeBringer {
        get { return _hp > 0f; }
     }
 
+    public bool IsBell {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _isBellEnabled; }
+    }
+
     public bool IsTouchable {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
        get { return _touchFrameCount > 1 && _reactToTouch;}

@@ -590,6 +590,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void StartGame()
         {
+            GameStates.Instance.SetNewGame(false);
             _requestNewGame = true;
         }
 

@@ -153,6 +153,20 @@ namespace ScourgeBringer
         /// </summary>
         bool _isInJumpingRoom;
 
+        /// <summary>
+        /// The first step of each room, in TutorialRoom order
+        /// </summary>
+        static readonly TutorialState[] _roomStates = { TutorialState.ArrivalWaiting, TutorialState.JumpingDoubleJump, TutorialState.WallRunning,
+            TutorialState.SlashingWaiting, TutorialState.DashingWaiting, TutorialState.SmashingWaiting, TutorialState.BlastingWaiting,
+            TutorialState.AltarPickingUp, TutorialState.PortalCombat };
+
+        /// <summary>
+        /// Where the panels are in the dialog texture
+        /// </summary>
+        const int _panelY = 80;
+        const int _panelWidth = 96;
+        const int _panelHeight = 32;
+
         #region arrival animation
 
         /// <summary>
@@ -197,6 +211,11 @@ namespace ScourgeBringer
         /// Time the first frame show until the animation start playing
         /// </summary>
         const float _firstTouchDashFrameTime = 1.0f;
+
+        /// <summary>
+        /// Frames of the swipe across the panel
+        /// </summary>
+        const int _touchDashFrameCount = 8;
         #endregion
 
         /// <summary>
@@ -215,6 +234,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         TutorialManager()
         {
+            // Outside the tutorial every gate is open
+            _state = TutorialState.PortalFinished;
+            _panelPrompts = new[] { new[] { OptionEntry.Jump }, new[] { OptionEntry.Down, OptionEntry.Jump }, new[] { OptionEntry.Slash },
+                new[] { OptionEntry.Up, OptionEntry.Jump }, new[] { OptionEntry.Dash }, new[] { OptionEntry.Dash, OptionEntry.Jump },
+                new[] { OptionEntry.Smash }, new[] { OptionEntry.Fire }, new[] { OptionEntry.Slash } };
         }
 
         /// <summary>
@@ -240,17 +264,53 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Reset()
         {
+            SetState(TutorialState.ArrivalWaiting);
+            _panel = TutorialPanel.None;
+            _panelState = _reloadPanelState = TutorialPanelState.Hidden;
+            _isInJumpingRoom = false;
+            _arrivalFrame = _touchDashFrame = 0;
+            _currentArrivalFrameTime = _currentTouchDashFrameTime = 0f;
         }
+
+        /// <summary>
+        /// Goes to a state: its time starts, and the room is finished once its last state comes
+        /// </summary>
+        void SetState(TutorialState state)
+        {
+            _state = state;
+            _currentStateTime = 0f;
+            _roomFinished = state == TutorialState.EntranceFinished || state == TutorialState.JumpingFinished || state == TutorialState.SlashingFinished
+                || state == TutorialState.DashingFinished || state == TutorialState.SmashingFinish || state == TutorialState.BlastingFinished
+                || state == TutorialState.AltarFinished || state == TutorialState.PortalFinished;
+        }
+
+        /// <summary>
+        /// A dialog state opens its conversation; the state after it comes once the dialog is closed
+        /// </summary>
+        void Talk(TutorialState state, DialogConversation conversation)
+        {
+            SetState(state);
+            DialogManager.Instance.Open(conversation);
+        }
+
+        /// <summary>
+        /// The step is reached, or the player is not in the tutorial
+        /// </summary>
+        bool Reached(TutorialState state) => Level.Tileset != GameSettings.TutorialTileset || _state >= state;
+
+        /// <summary>
+        /// The blue panel up, and the actions whose keys or buttons it shows
+        /// </summary>
+        public TutorialPanel Panel => _panelState == TutorialPanelState.Hidden ? TutorialPanel.None : _panel;
+        public OptionEntry[] PanelPrompts => Panel == TutorialPanel.None ? new OptionEntry[0] : _panelPrompts[(int)_panel];
 
         /// <summary>
         /// The player has finished the room
         /// </summary>
         public bool RoomFinished
         {
-            // Get-only auto-property with its own hidden backing field. Writing _roomFinished does
-            // not change what this returns.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _roomFinished; }
         }
 
         /// <summary>
@@ -258,10 +318,8 @@ namespace ScourgeBringer
         /// </summary>
         public bool CanMove
         {
-            // Get-only auto-property: it can only be assigned in the constructor or in an
-            // initializer. The same holds for every Can property below.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.EntranceWaiting); }
         }
 
         /// <summary>
@@ -270,7 +328,7 @@ namespace ScourgeBringer
         public bool CanSlash
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.SlashingDialog); }
         }
 
         /// <summary>
@@ -279,7 +337,7 @@ namespace ScourgeBringer
         public bool CanSmash
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.SmashingDialog); }
         }
 
         /// <summary>
@@ -288,7 +346,7 @@ namespace ScourgeBringer
         public bool CanDash
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.DashingDialog); }
         }
 
         /// <summary>
@@ -297,7 +355,7 @@ namespace ScourgeBringer
         public bool CanHairParticle
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.EntranceWaiting); }
         }
 
         /// <summary>
@@ -306,7 +364,7 @@ namespace ScourgeBringer
         public bool CanDisplayMap
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.AltarPickingUp); }
         }
 
         /// <summary>
@@ -315,7 +373,7 @@ namespace ScourgeBringer
         public bool CanDisplayMoney
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.SlashingFinished); }
         }
 
         /// <summary>
@@ -324,7 +382,7 @@ namespace ScourgeBringer
         public bool CanDisplayHP
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.SlashingWaiting); }
         }
 
         /// <summary>
@@ -333,7 +391,7 @@ namespace ScourgeBringer
         public bool CanDisplayWeapon
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.BlastingDialog); }
         }
 
         /// <summary>
@@ -342,7 +400,7 @@ namespace ScourgeBringer
         public bool CanExit
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return Reached(TutorialState.PortalFinished); }
         }
 
         /// <summary>
@@ -350,10 +408,13 @@ namespace ScourgeBringer
         /// </summary>
         public bool CanEnemiesMove
         {
-            // Unlike the Can properties above, this one concerns enemies rather than the player or
-            // the interface.
+            // Only in the tutorial's fights
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get
+            {
+                return Level.Tileset != GameSettings.TutorialTileset || _state == TutorialState.DashingCombat || _state == TutorialState.SmashingDialog
+                    || _state == TutorialState.BlastingCombat || _state == TutorialState.PortalCombat;
+            }
         }
 
         /// <summary>
@@ -361,10 +422,8 @@ namespace ScourgeBringer
         /// </summary>
         public TutorialState State
         {
-            // Backed by its own hidden field, separate from _state. TitleScreenManager.State, by
-            // contrast, returns _state directly.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _state; }
         }
 
         /// <summary>
@@ -373,6 +432,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterUpperRoom()
         {
+            if (_state != TutorialState.JumpingDoubleJump)
+                return;
+            SetState(TutorialState.JumpingTransition);
+            HidePanel();
         }
 
         /// <summary>
@@ -381,6 +444,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterRightRoom()
         {
+            if (_state != TutorialState.WallRunning || _roomFinished)
+                return;
+            _roomFinished = true;
+            HidePanel();
         }
 
         /// <summary>
@@ -389,6 +456,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterLowerRightRoom()
         {
+            if (_state != TutorialState.JumpingTransition && _state != TutorialState.JumpingJumpDown)
+                return;
+            SetState(TutorialState.JumpingFinished);
+            HidePanel();
         }
 
         /// <summary>
@@ -399,6 +470,18 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterRoom(int roomX, int roomY)
         {
+            // The rooms lie west to east in TutorialRoom order; a room not reached yet starts its steps
+            var room = (TutorialRoom)roomX;
+            _isInJumpingRoom = room == TutorialRoom.Jumping;
+            HideReloadPanel();
+            if (_roomStates[roomX] <= _state)
+                return;
+            SetState(_roomStates[roomX]);
+            HidePanel();
+            if (room == TutorialRoom.Jumping)
+                ShowPanel(TutorialPanel.Jump);
+            else if (room == TutorialRoom.WallJumping)
+                ShowPanel(TutorialPanel.WallRun);
         }
 
         /// <summary>
@@ -408,6 +491,32 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void FinishWave(int wave)
         {
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                return;
+            switch (_state)
+            {
+                case TutorialState.SlashingDialog:
+                    SetState(TutorialState.SlashingFinished);
+                    HidePanel();
+                    break;
+                case TutorialState.DashingCombat:
+                    SetState(TutorialState.DashingWaitingMore);
+                    HidePanel();
+                    break;
+                case TutorialState.SmashingDialog:
+                    SetState(TutorialState.SmashingFinish);
+                    HidePanel();
+                    break;
+                case TutorialState.BlastingCombat:
+                    HidePanel();
+                    HideReloadPanel();
+                    Talk(TutorialState.BlastingDialogMore, DialogConversation.TutorialBlastingReload);
+                    break;
+                case TutorialState.PortalCombat:
+                    SetState(TutorialState.PortalOpening);
+                    Level.CurrentRoom.OpenPortal();
+                    break;
+            }
         }
 
         /// <summary>
@@ -417,6 +526,11 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void ShowPanel(TutorialPanel panel)
         {
+            if (_panel == panel && _panelState != TutorialPanelState.Disappearing)
+                return;
+            _panel = panel;
+            _panelState = TutorialPanelState.Appearing;
+            _currentPanelTime = _currentPanelPromptBlinkTime = 0f;
         }
 
         /// <summary>
@@ -425,6 +539,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void HidePanel()
         {
+            if (_panelState == TutorialPanelState.Hidden || _panelState == TutorialPanelState.Disappearing)
+                return;
+            _panelState = TutorialPanelState.Disappearing;
+            _currentPanelTime = 0f;
         }
 
         /// <summary>
@@ -433,6 +551,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void HideReloadPanel()
         {
+            if (_reloadPanelState == TutorialPanelState.Hidden || _reloadPanelState == TutorialPanelState.Disappearing)
+                return;
+            _reloadPanelState = TutorialPanelState.Disappearing;
+            _currentReloadPanelTime = 0f;
         }
 
         /// <summary>
@@ -442,6 +564,13 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void TouchDashAnimation(float gameTime)
         {
+            // The first frame holds, then the finger swipes across the panel
+            _currentTouchDashFrameTime += gameTime;
+            float frameTime = _touchDashFrame == 0 ? _firstTouchDashFrameTime : _touchDashFrameTime;
+            if (_currentTouchDashFrameTime < frameTime)
+                return;
+            _currentTouchDashFrameTime -= frameTime;
+            _touchDashFrame = (_touchDashFrame + 1) % _touchDashFrameCount;
         }
 
         /// <summary>
@@ -451,6 +580,173 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime)
         {
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                return;
+            _currentStateTime += gameTime;
+            UpdatePanel(gameTime, ref _panelState, ref _currentPanelTime);
+            UpdatePanel(gameTime, ref _reloadPanelState, ref _currentReloadPanelTime);
+            if (_panelState == TutorialPanelState.Hidden)
+                _panel = TutorialPanel.None;
+            // The prompts blink one after the other, then wait
+            int prompts = _panel == TutorialPanel.None ? 0 : _panelPrompts[(int)_panel].Length;
+            if ((_currentPanelPromptBlinkTime += gameTime) >= _panelPromptBlinkWaitTime + prompts * _panelPromptBetweenBlinkTime)
+                _currentPanelPromptBlinkTime = 0f;
+            float blink = _currentPanelPromptBlinkTime - _panelPromptBlinkWaitTime;
+            _currentPanelPromptBlink = blink >= 0f && blink % _panelPromptBetweenBlinkTime < _panelPromptBlinkTime ? (int)(blink / _panelPromptBetweenBlinkTime) : -1;
+            for (_currentSmashWarningTime += gameTime; _currentSmashWarningTime >= _smashWarningTime; _currentSmashWarningTime -= _smashWarningTime)
+                _currentSmashWarning = (_currentSmashWarning + 1) % 8;
+            if (_panel == TutorialPanel.Dash && InputManager.Instance.IsTouch)
+                TouchDashAnimation(gameTime);
+
+            bool talking = DialogManager.Instance.IsOpen;
+            switch (_state)
+            {
+                case TutorialState.ArrivalWaiting:
+                    if (_currentStateTime < _arrivalWaitingTime)
+                        break;
+                    SetState(TutorialState.Arrival);
+                    SoundManager.PlayLevelSound(SoundEvent.TutorialArrival);
+                    break;
+                case TutorialState.Arrival:
+                    for (_currentArrivalFrameTime += gameTime; _currentArrivalFrameTime >= _arrivalFrameTime; _currentArrivalFrameTime -= _arrivalFrameTime)
+                        _arrivalFrame++;
+                    if (_arrivalFrame <= _arrivalFlashFrame)
+                        break;
+                    SetState(TutorialState.EntranceWaiting);
+                    Level.PlayMusic(SoundEvent.MusicTutorial);
+                    break;
+                case TutorialState.EntranceWaiting:
+                    if (_currentStateTime >= _entranceWaitingTime)
+                        Talk(TutorialState.EntranceDialog, DialogConversation.TutorialEntrance);
+                    break;
+                case TutorialState.EntranceDialog:
+                    if (talking)
+                        break;
+                    SetState(TutorialState.EntranceFinished);
+                    ShowPanel(TutorialPanel.Jump);
+                    break;
+                case TutorialState.JumpingTransition:
+                    if (_panelState != TutorialPanelState.Hidden)
+                        break;
+                    SetState(TutorialState.JumpingJumpDown);
+                    ShowPanel(TutorialPanel.JumpDown);
+                    break;
+                case TutorialState.SlashingWaiting:
+                    if (_currentStateTime >= _slashingWaitingTime)
+                        Talk(TutorialState.SlashingDialog, DialogConversation.TutorialSlashing);
+                    break;
+                case TutorialState.SlashingDialog:
+                    if (!talking)
+                        ShowPanel(TutorialPanel.Slash);
+                    break;
+                case TutorialState.DashingWaiting:
+                    if (_currentStateTime >= _dashingWaitingTime)
+                        Talk(TutorialState.DashingDialog, DialogConversation.TutorialDashing);
+                    break;
+                case TutorialState.DashingDialog:
+                    if (talking)
+                        break;
+                    SetState(TutorialState.DashingCombat);
+                    ShowPanel(TutorialPanel.Dash);
+                    break;
+                case TutorialState.DashingWaitingMore:
+                    if (_currentStateTime >= _dashingWaitingMoreTime)
+                        Talk(TutorialState.DashingDialogMore, DialogConversation.TutorialDashingMore);
+                    break;
+                case TutorialState.DashingDialogMore:
+                    if (talking)
+                        break;
+                    SetState(TutorialState.DashingFinished);
+                    ShowPanel(TutorialPanel.DashJump);
+                    break;
+                case TutorialState.SmashingWaiting:
+                    if (_currentStateTime >= _smashingWaitingTime)
+                        Talk(TutorialState.SmashingDialog, DialogConversation.TutorialSmashing);
+                    break;
+                case TutorialState.SmashingDialog:
+                    if (!talking)
+                        ShowPanel(TutorialPanel.Smash);
+                    break;
+                case TutorialState.BlastingWaiting:
+                    if (_currentStateTime >= _blastingWaitingTime)
+                        Talk(TutorialState.BlastingDialog, DialogConversation.TutorialBlasting);
+                    break;
+                case TutorialState.BlastingDialog:
+                    if (talking)
+                        break;
+                    SetState(TutorialState.BlastingCombat);
+                    ShowPanel(TutorialPanel.Blast);
+                    break;
+                case TutorialState.BlastingCombat:
+                    // The red panel shows how to reload while the drone is empty
+                    if (GameStates.Instance.PlayerAmmo > 0)
+                        HideReloadPanel();
+                    else if (_reloadPanelState == TutorialPanelState.Hidden)
+                    {
+                        _reloadPanelState = TutorialPanelState.Appearing;
+                        _currentReloadPanelTime = 0f;
+                    }
+                    break;
+                case TutorialState.BlastingDialogMore:
+                    if (!talking)
+                        SetState(TutorialState.BlastingFinished);
+                    break;
+                case TutorialState.AltarPickingUp:
+                    var upgrade = Level.CurrentRoom.UpgradeState;
+                    if (upgrade >= UpgradeTowerState.Activated && upgrade <= UpgradeTowerState.Deactivated)
+                        SetState(TutorialState.AltarFinished);
+                    break;
+                case TutorialState.PortalOpening:
+                    if (Level.CurrentRoom.PortalState == BossPortalState.Idle)
+                        Talk(TutorialState.PortalDialog, DialogConversation.TutorialPortal);
+                    break;
+                case TutorialState.PortalDialog:
+                    if (!talking)
+                        SetState(TutorialState.PortalFinished);
+                    break;
+            }
+
+            // The parts of the jumping and wall jumping rooms the player reaches
+            var player = Player.Instance;
+            if (player == null)
+                return;
+            var position = player.Position;
+            if (_isInJumpingRoom && position.Y < 5 * Room.TileSize)
+                EnterUpperRoom();
+            if (_isInJumpingRoom && position.X > 16 * Room.TileSize && position.Y > 10 * Room.TileSize)
+                EnterLowerRightRoom();
+            if ((TutorialRoom)Level.RoomX == TutorialRoom.WallJumping && position.X > 16 * Room.TileSize)
+                EnterRightRoom();
+        }
+
+        /// <summary>
+        /// A panel appears, then shows, or disappears, then hides
+        /// </summary>
+        static void UpdatePanel(float gameTime, ref TutorialPanelState state, ref float time)
+        {
+            time += gameTime;
+            if (state == TutorialPanelState.Appearing && time >= _panelAppearTime)
+                state = TutorialPanelState.Showing;
+            else if (state == TutorialPanelState.Disappearing && time >= _panelDisappearTime)
+                state = TutorialPanelState.Hidden;
+        }
+
+        /// <summary>
+        /// Draws a panel on the room's wall with its prompts, the blinking one in white
+        /// </summary>
+        void DrawPanel(SpriteBatch spriteBatch, Vector2 position, TutorialPanel panel, TutorialPanelState state, float time, Color color)
+        {
+            if (state == TutorialPanelState.Hidden || panel == TutorialPanel.None)
+                return;
+            float alpha = state == TutorialPanelState.Appearing ? time / _panelAppearTime : state == TutorialPanelState.Disappearing ? 1f - time / _panelDisappearTime : 1f;
+            spriteBatch.Draw(TextureManager.Instance[DialogManager.TextureId, TextureType.Common], position, new Rectangle(0, _panelY, _panelWidth, _panelHeight), color * alpha);
+            var prompts = _panelPrompts[(int)panel];
+            for (int i = 0; i < prompts.Length; i++)
+                UIManager.Instance.DrawControlPrompt(spriteBatch, prompts[i], (int)position.X + 8 + i * _panelWidth / 2, (int)position.Y + 12, color,
+                    (i == _currentPanelPromptBlink ? Color.White : TextureManager.Instance.PromptColor) * alpha);
+            if (panel == TutorialPanel.Dash && InputManager.Instance.IsTouch)
+                spriteBatch.Draw(TextureManager.Instance[DialogManager.TextureId, TextureType.Common], new Rectangle((int)position.X + 8 + _touchDashFrame * 10, (int)position.Y + 24, 4, 4),
+                    new Rectangle(0, 0, 1, 1), Color.White * alpha);
         }
 
         /// <summary>
@@ -461,6 +757,12 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DrawUnderlay(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            // The blue panel in the middle of the room's upper wall, the red one beside it
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                return;
+            DrawPanel(spriteBatch, new Vector2(Room.RoomTileWidth * Room.TileSize / 2 - _panelWidth / 2, 24) - scenePosition, _panel, _panelState, _currentPanelTime, Color.CornflowerBlue);
+            DrawPanel(spriteBatch, new Vector2(Room.RoomTileWidth * Room.TileSize / 2 + _panelWidth / 2 + 8, 24) - scenePosition, TutorialPanel.BlastReload, _reloadPanelState,
+                _currentReloadPanelTime, Color.IndianRed);
         }
 
         /// <summary>
@@ -468,10 +770,8 @@ namespace ScourgeBringer
         /// </summary>
         public float FlashAmount
         {
-            // Get-only auto-property: it can only be assigned in the constructor or in an
-            // initializer.
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _state == TutorialState.Arrival && _arrivalFrame == _arrivalFlashFrame ? 1f - _currentArrivalFrameTime / _arrivalFrameTime : 0f; }
         }
 
         /// <summary>
@@ -482,6 +782,23 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                return;
+            var texture = TextureManager.Instance[DialogManager.TextureId, TextureType.Common];
+            var pixel = new Rectangle(0, 0, 1, 1);
+            // The player hatches out of a shell that thins out frame after frame
+            var player = Player.Instance;
+            if (_state <= TutorialState.Arrival && player != null)
+            {
+                var center = player.Position - scenePosition;
+                spriteBatch.Draw(texture, new Rectangle((int)center.X - 12, (int)center.Y - 12, 24, 24), pixel, Color.Wheat * (1f - (float)_arrivalFrame / (_arrivalFlashFrame + 1)));
+            }
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), pixel, Color.White * FlashAmount);
+            // The warning turning over the enemies whose bullets the smash sends back
+            if (_state == TutorialState.SmashingDialog && _panel == TutorialPanel.Smash)
+                foreach (var enemy in Level.CurrentRoom.Enemies)
+                    spriteBatch.Draw(texture, enemy.Position - scenePosition - new Vector2(0, 16), pixel, Color.OrangeRed, _currentSmashWarning * MathHelper.PiOver2 / 2,
+                        new Vector2(0.5f), 6f, SpriteEffects.None, 0f);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace ScourgeBringer
         /// NoInlining stops the JIT from inlining this getter, so every read of Instance is a real
         /// call. The same attribute is used on the other members of this class.
         /// </summary>
-        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance; } }
+        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ??= new UIManager(); } }
 
         private string _computerVersion;
 
@@ -490,6 +490,115 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawHubUI(SpriteBatch spriteBatch)
         {
+            // The open hub screen over a dark veil, and its input: the directions and jump as they
+            // go down, dash to go back; none while a dialog the computer opened is up
+            var hub = HubManager.Instance;
+            var input = InputManager.Instance.PlayerDevice;
+            var texture = TextureManager.Instance[DialogManager.TextureId, TextureType.Common];
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), new Rectangle(0, 0, 1, 1), Color.Black * 0.85f);
+            bool talking = DialogManager.Instance.IsOpen;
+            bool Pressed(OptionEntry action, ref bool previous)
+            {
+                bool down = input.IsActionDown(action), pressed = down && !previous && !talking;
+                previous = down;
+                return pressed;
+            }
+            bool up = Pressed(OptionEntry.Up, ref _prevHubUIUp), down = Pressed(OptionEntry.Down, ref _preHubUIDown);
+            bool left = Pressed(OptionEntry.Left, ref _prevHubUILeft), right = Pressed(OptionEntry.Right, ref _prevHubUIRight);
+            bool select = Pressed(OptionEntry.Jump, ref _prevHubUISelect), back = !talking && input.IsActionPressed(OptionEntry.Dash);
+            DrawControlPrompt(spriteBatch, OptionEntry.Dash, GameMain.SceneWidth - 80, GameMain.SceneHeight - 20, TextureManager.Instance.PromptColor, Color.White);
+            if (hub.Screen == StaticTextType.Skilltree)
+            {
+                if (back)
+                    hub.Close();
+                DrawSkillUI(spriteBatch);
+                return;
+            }
+            if (hub.Screen == StaticTextType.Roots)
+            {
+                _currentRootUnlockCooldown -= GameMain.ElapsedTimeInMilliseconds / 1000f;
+                if (back)
+                    hub.Close();
+                else if (up || down)
+                    SetSelectedRoot(_selectedRoot + (up ? -1 : 1));
+                else if ((select || left || right) && _currentRootUnlockCooldown <= 0f)
+                {
+                    // Each root's option goes round Disabled, Enabled, EvenMoreEnabled; only after the game is beaten
+                    var states = GameStates.Instance;
+                    var root = (RootElementType)_selectedRoot;
+                    _currentRootUnlockCooldown = _rootUnlockCooldown;
+                    if (!states.IsPostGame)
+                    {
+                        _currentRootCantFrame = 1;
+                        SoundManager.PlayLevelSound(SoundEvent.SkillTreeRootDenied);
+                    }
+                    else
+                    {
+                        var option = (PostGameOptionType)(((int)states.GetPostGameOption(root) + (left ? 2 : 1)) % 3);
+                        states.SetPostGameOption(root, option);
+                        _acquiredRoot = _selectedRoot;
+                        _currentRootAcquisitionFrame = 1;
+                        SoundManager.PlayLevelSound(option == PostGameOptionType.Disabled ? SoundEvent.SkillTreeRootDeSelect : SoundEvent.SkillTreeRootSelect);
+                    }
+                }
+                DrawRootUI(spriteBatch);
+                return;
+            }
+            // The computer: its menu, then a page of rows; select reads a log or an enemy's details
+            var rows = HubManager.ComputerRows(_logsUIState);
+            ref int offset = ref _logsUIState == LogsUIState.Achievements ? ref _achievementsOffset : ref _indexOffset;
+            if (back)
+            {
+                SoundManager.PlayLevelSound(SoundEvent.ComputerGoBack);
+                if (_logsEnemyDetails)
+                    _logsEnemyDetails = false;
+                else if (_logsUIState != LogsUIState.None)
+                {
+                    _logsUISelectedEntry = _logsUISelectedPage;
+                    _logsUIState = LogsUIState.None;
+                    _logsUIPageTime = 0f;
+                }
+                else
+                    hub.Close();
+            }
+            else if ((up || down || left || right) && !_logsEnemyDetails)
+            {
+                // Up and down go a row, left and right a screen
+                int step = (up || down ? 1 : _maxLogsPerScreen) * (up || left ? -1 : 1);
+                _prevLogsUISelectedEntry = _logsUISelectedEntry;
+                _logsUISelectedEntry = Math.Clamp(_logsUISelectedEntry + step, 0, rows.Length - 1);
+                if (_logsUISelectedEntry != _prevLogsUISelectedEntry)
+                    SoundManager.PlayLevelSound(step < 0 ? SoundEvent.ComputerScrollUp : SoundEvent.ComputerScrollDown);
+                if (left || right)
+                {
+                    _xBump = step < 0 ? -1 : 1;
+                    _currentBumpFrameTime = 0f;
+                }
+            }
+            else if (select)
+            {
+                var states = GameStates.Instance;
+                if (_logsUIState == LogsUIState.None)
+                {
+                    SoundManager.PlayLevelSound(SoundEvent.ComputerSelect);
+                    _logsUISelectedPage = _logsUISelectedEntry;
+                    _logsUIState = (LogsUIState)(_logsUISelectedEntry + 1);
+                    _logsUISelectedEntry = offset = 0;
+                    _logsUIPageTime = 0f;
+                }
+                else if (_logsUIState == LogsUIState.ExpeditionLogs && states.Logs.HasFlag((LogEntry)(1u << _logsUISelectedEntry)))
+                    DialogManager.Instance.Open(DialogConversation.ExpeditionLog1 + _logsUISelectedEntry);
+                else if (_logsUIState == LogsUIState.Bestiary && new BestiaryPageEntry(_logsUISelectedEntry).State != BestiaryState.None)
+                {
+                    SoundManager.PlayLevelSound(SoundEvent.ComputerNextPage);
+                    _logsEnemyDetails = !_logsEnemyDetails;
+                    _logsUIPageTime = 0f;
+                }
+                else if (_logsUIState <= LogsUIState.Bestiary)
+                    SoundManager.PlayLevelSound(SoundEvent.ComputerError);
+            }
+            offset = Math.Clamp(offset, _logsUISelectedEntry - _maxLogsPerScreen + 1, _logsUISelectedEntry);
+            DrawLogsUI(spriteBatch);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -634,6 +743,15 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ResetLogsUI()
         {
+            _logsUIState = LogsUIState.None;
+            _logsUISelectedEntry = _prevLogsUISelectedEntry = _logsUISelectedPage = 0;
+            _indexOffset = _achievementsOffset = _xBump = 0;
+            _logsEnemyDetails = false;
+            _logsUIPageTime = _currentLogSoundCharTime = 0f;
+            // The keys held while opening act once released and pressed again
+            var input = InputManager.Instance.PlayerDevice;
+            ResetRootUI(input.IsActionDown(OptionEntry.Up), input.IsActionDown(OptionEntry.Down), input.IsActionDown(OptionEntry.Left),
+                input.IsActionDown(OptionEntry.Right), input.IsActionDown(OptionEntry.Jump), false);
         }
 
         // Skill UI
@@ -641,6 +759,16 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ResetRootUI(bool up, bool down, bool left, bool right, bool select, bool selectFromMouse)
         {
+            _prevHubUIUp = up;
+            _preHubUIDown = down;
+            _prevHubUILeft = left;
+            _prevHubUIRight = right;
+            _prevHubUISelect = select;
+            _prevHubUISelectFromMouse = selectFromMouse;
+            _selectedRoot = _previousSelectedRoot = _selectedRootFrame = 0;
+            _currentRootUnlockCooldown = _currentSelectedRootFrameTime = 0f;
+            _currentRootAcquisitionFrame = _currentRootCantFrame = 0;
+            _acquiredRoot = -1;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -651,6 +779,11 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetSelectedRoot(int root)
         {
+            _previousSelectedRoot = _selectedRoot;
+            _selectedRoot = (root + (int)RootElementType.Count) % (int)RootElementType.Count;
+            _selectedRootFrame = 0;
+            _currentSelectedRootFrameTime = 0f;
+            SoundManager.PlayLevelSound(SoundEvent.SkillTreeRootScroll);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -661,6 +794,34 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawRootUI(SpriteBatch spriteBatch)
 		{
+            // The roots with their options, the selected one's description, the best score
+            float dt = GameMain.ElapsedTimeInMilliseconds / 1000f;
+            if ((_currentSelectedRootFrameTime += dt) >= _selectedRootFrameTime)
+            {
+                _currentSelectedRootFrameTime = 0f;
+                _selectedRootFrame = (_selectedRootFrame + 1) % 4;
+                // The flash of a switched root, the shake of a denied one
+                _currentRootAcquisitionFrame = _currentRootAcquisitionFrame > 0 ? (_currentRootAcquisitionFrame + 1) % 8 : 0;
+                _currentRootCantFrame = _currentRootCantFrame > 0 ? (_currentRootCantFrame + 1) % 8 : 0;
+            }
+            var states = GameStates.Instance;
+            var language = LanguageManager.Instance;
+            var font = TextureManager.Instance.Font;
+            font.DrawString(spriteBatch, language.Get(GameplayString.Root_BEST) + " " + states.PostGameBestScore, new Vector2(GameMain.SceneWidth / 2, 12), TextureManager.Instance.PromptColor, TextAlignment.Centered);
+            for (int i = 0; i < (int)RootElementType.Count; i++)
+            {
+                var root = (RootElementType)i;
+                var option = states.GetPostGameOption(root);
+                bool selected = i == _selectedRoot;
+                int shake = selected && _currentRootCantFrame > 0 ? (_currentRootCantFrame % 2 * 2 - 1) : 0;
+                var color = i == _acquiredRoot && _currentRootAcquisitionFrame % 2 == 1 ? Color.White : option != PostGameOptionType.Disabled ? Color.LightGreen : Color.Gray;
+                font.DrawString(spriteBatch, (selected ? ">" : " ") + language.Get(SkillsString.PostGameWorld6_NAME + 4 * i), new Vector2(96 + shake + (selected ? _selectedRootFrame / 2 : 0), 32 + i * 16), color);
+                font.DrawString(spriteBatch, option.ToString(), new Vector2(320, 32 + i * 16), color);
+            }
+            var description = SkillsString.PostGameWorld6_NAME + 4 * _selectedRoot + 1 + (int)states.GetPostGameOption((RootElementType)_selectedRoot);
+            font.DrawString(spriteBatch, language.Get(description), new Vector2(GameMain.SceneWidth / 2, 216), Color.White, TextAlignment.Centered);
+            DrawControlPrompt(spriteBatch, OptionEntry.Jump, 80, GameMain.SceneHeight - 20, TextureManager.Instance.PromptColor, Color.White);
+            font.DrawString(spriteBatch, language.Get(GameplayString.Root_SWITCH), new Vector2(100, GameMain.SceneHeight - 20), TextureManager.Instance.PromptColor);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -671,11 +832,62 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawLogsUI(SpriteBatch spriteBatch)
 		{
+            // The page's title and rows typed out, six at a time, each character with its sound
+            float dt = GameMain.ElapsedTimeInMilliseconds / 1000f;
+            var rows = HubManager.ComputerRows(_logsUIState);
+            int chars = (int)((_logsUIPageTime += dt) / _logSoundCharTime);
+            if (chars < 24 * _maxLogsPerScreen)
+                for (_currentLogSoundCharTime += dt; _currentLogSoundCharTime >= _logSoundCharTime; _currentLogSoundCharTime -= _logSoundCharTime)
+                    SoundManager.PlayLevelSound(SoundEvent.ComputerTextAppear);
+            if ((_currentHighlightFrameTime += dt) >= _highlightFrameTime)
+            {
+                _currentHighlightFrameTime = 0f;
+                _currentHighlightFrame = (_currentHighlightFrame + 1) % 4;
+            }
+            if (_xBump != 0 && (_currentBumpFrameTime += dt) >= _bumpFrameTime)
+                _xBump = 0;
+            var language = LanguageManager.Instance;
+            var font = TextureManager.Instance.Font;
+            var texture = TextureManager.Instance[DialogManager.TextureId, TextureType.Common];
+            var titles = new[] { GameplayString.Computer_ROOT, GameplayString.Computer_EXPEDITIONLOGS_UPPER, GameplayString.Computer_BESTIARY,
+                GameplayString.Computer_ACHIEVEMENTS_UPPER, GameplayString.Computer_STATS_UPPER };
+            font.DrawString(spriteBatch, language.Get(titles[(int)_logsUIState]), new Vector2(96, 24), Color.LightGreen);
+            if (_logsEnemyDetails)
+            {
+                // The enemy's picture, name and description
+                var entry = new BestiaryPageEntry(_logsUISelectedEntry);
+                spriteBatch.Draw(TextureManager.Instance[TextureManager.BestiaryTextureId, TextureType.Common], new Vector2(96, 48), Color.LightGreen);
+                font.DrawString(spriteBatch, language.Get(entry.Name), new Vector2(176, 48), Color.LightGreen);
+                string description = language.Get(entry.Description);
+                font.DrawString(spriteBatch, description.Substring(0, Math.Min(description.Length, chars)), new Vector2(176, 64), Color.LightGreen);
+                return;
+            }
+            int offset = _logsUIState == LogsUIState.Achievements ? _achievementsOffset : _indexOffset;
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
+            for (int i = 0; i < _maxLogsPerScreen && offset + i < rows.Length; i++)
+                DrawLogOption(spriteBatch, texture, 96 + _xBump * 2, 288, i, offset + i, mouse);
+            int pages = (rows.Length + _maxLogsPerScreen - 1) / _maxLogsPerScreen;
+            if (pages > 1)
+                font.DrawString(spriteBatch, language.Get(GameplayString.Computer_PAGE) + " " + (offset / _maxLogsPerScreen + 1) + "/" + pages, new Vector2(96, 200), Color.LightGreen);
+            if (offset + _maxLogsPerScreen < rows.Length)
+                font.DrawString(spriteBatch, language.Get(GameplayString.Computer_MORE), new Vector2(384, 200), Color.LightGreen, TextAlignment.Right);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawLogOption(SpriteBatch spriteBatch, Texture2D texture, int startX, int width, int index, int entry, Point? mousePosition)
 		{
+            // One row, typed out after the rows above it; the selected one on a lit band, the mouse
+            // selecting the row it moves over
+            var bounds = new Rectangle(startX, 48 + index * 24, width, 20);
+            if (mousePosition.HasValue && bounds.Contains(mousePosition.Value) && !DialogManager.Instance.IsOpen)
+                _logsUISelectedEntry = entry;
+            bool selected = entry == _logsUISelectedEntry;
+            if (selected)
+                spriteBatch.Draw(texture, bounds, new Rectangle(0, 0, 1, 1), Color.DarkGreen);
+            string text = HubManager.ComputerRows(_logsUIState)[entry];
+            int chars = (int)(_logsUIPageTime / _logSoundCharTime) - index * 4;
+            TextureManager.Instance.Font.DrawString(spriteBatch, (selected ? ">" : " ") + text.Substring(0, Math.Clamp(chars, 0, text.Length)),
+                new Vector2(startX + 4 + (selected ? _currentHighlightFrame / 2 : 0), bounds.Y + 6), selected ? Color.White : Color.LightGreen);
 		}
 
         // Timer

@@ -111,37 +111,37 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Check if the A Button can be used for context actions.
 		/// </summary>
-		private bool _canUseContextual { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _canUseContextual { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _canRead || _canTake || _canBuy || _canTalk || _isInDialog || _isInHubRoot; } }
 
 		/// <summary>
 		/// Check if the player can read.
 		/// </summary>
-		private bool _canRead { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _canRead { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return Player.Instance?.CanRead == true; } }
 
 		/// <summary>
 		/// Check if the player can take an item.
 		/// </summary>
-		private bool _canTake { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _canTake { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return Player.Instance?.CanTake == true; } }
 
 		/// <summary>
 		/// Check if the player can take an item.
 		/// </summary>
-		private bool _canBuy { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _canBuy { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return Player.Instance?.CanBuy == true; } }
 
 		/// <summary>
 		/// Check if the player can talk.
 		/// </summary>
-		private bool _canTalk { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _canTalk { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return Player.Instance?.CanTalk == true; } }
 
 		/// <summary>
 		/// Check if the player is in dialog.
 		/// </summary>
-		private bool _isInDialog { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _isInDialog { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return DialogManager.Instance.IsOpen; } }
 
 		/// <summary>
 		/// Check if the player is in hub root.
 		/// </summary>
-		private bool _isInHubRoot { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		private bool _isInHubRoot { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return HubManager.Instance.Screen == StaticTextType.Roots; } }
 
 		#endregion
 
@@ -208,6 +208,7 @@ namespace ScourgeBringer
 				case OptionEntry.Special: return ActionButton.Special;
 				case OptionEntry.Dash: return ActionButton.Dash;
 				case OptionEntry.Map: return ActionButton.Map;
+				case OptionEntry.Up: return Instance._canUseContextual ? ActionButton.Contextual : ActionButton.Unknown;
 				default: return ActionButton.Unknown;
 			}
 		}
@@ -269,8 +270,9 @@ namespace ScourgeBringer
 			spriteBatch.Draw(texture, Square(_thumbStickCenter, _thumbStickBackgroundSize), source, Color.White * 0.25f);
 			spriteBatch.Draw(texture, Square(_thumbStickCenter + _thumbStick * _thumbStickBackgroundSize / 2, _thumbStickSize), source, Color.White * 0.5f);
 			for(ActionButton button = ActionButton.Smash; button < ActionButton.Unknown; button++)
-				spriteBatch.Draw(texture, Square(_buttonPositions[(int)button], button == ActionButton.Menu ? _pauseButtonSize : _actionButtonSize), source,
-					Color.White * (_activeTouches.ContainsKey(button) ? 0.6f : 0.3f));
+				if(button != ActionButton.Contextual || _canUseContextual)
+					spriteBatch.Draw(texture, Square(_buttonPositions[(int)button], button == ActionButton.Menu ? _pauseButtonSize : _actionButtonSize), source,
+						Color.White * (_activeTouches.ContainsKey(button) ? 0.6f : 0.3f));
 			// Dash trail of the last 0.2 s
 			for(int i = 0; i < _currentDashPositionCount; i++)
 				if(_currentDashTime - _dashTimes[i] < 0.2f)

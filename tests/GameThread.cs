@@ -113,6 +113,24 @@ static class GameThread
         return result;
     }
 
+    /// <summary>
+    /// New game on the title, as the player chooses it, into the gameplay
+    /// </summary>
+    public static void NewGame()
+    {
+        EnsureTitle();
+        Invoke(() =>
+        {
+            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Never;
+            TitleScreenManager.Instance.Reset();
+            TitleScreenManager.Instance.InputSelect(false);
+            TitleScreenManager.Instance.Update(0.016f, true);
+            TitleScreenManager.Instance.InputSelect(false);
+            return 0;
+        });
+        Assert.True(WaitUntil(() => Game.CurrentScreen == ScreenType.Gameplay && Game.TransitionState == TransitionState.None));
+    }
+
     public static void EnsureLoaded() => Assert.True(WaitUntil(() => Game.CurrentScreen >= ScreenType.Disclaimer));
 
     /// <summary>

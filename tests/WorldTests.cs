@@ -64,19 +64,12 @@ public class WorldTests
     [Fact]
     public void NewGameEntersTheSpawnRoomOfALevelWhereEachCellHasARoomOfItsOwn()
     {
-        GameThread.EnsureTitle();
+        GameThread.NewGame();
         GameThread.Invoke(() =>
         {
-            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Never;
-            TitleScreenManager.Instance.Reset();
-            TitleScreenManager.Instance.InputSelect(false);
-            TitleScreenManager.Instance.Update(0.016f, true);
-            TitleScreenManager.Instance.InputSelect(false);
-            return 0;
-        });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
-        GameThread.Invoke(() =>
-        {
+            // A new run starts before world 1 (tutorial or hub): on to the first level
+            GameStates.Instance.ToNextLevel(false);
+            Level.EnterLevel();
             var generator = MapGenerator.Instance;
             Assert.Equal(RoomType.Spawn, Level.CurrentRoom.Type);
             Assert.Equal(Level.TilesetOf(GameStates.Instance.Tileset), Level.Tileset);

@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using ScourgeBringer;
+using Xunit;
+
+public class HubTests
+{
+    /// <summary>
+    /// Runs the tutorial on for a while, each dialog read to its end
+    /// </summary>
+    static void Run(TutorialManager tutorial, List<(TutorialState, bool[])> seen)
+    {
+        for (int i = 0; i < 40; i++)
+        {
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
+            tutorial.Update(0.25f);
+            Level.CurrentRoom.Update(0.25f, 0.25f);
+            seen.Add((tutorial.State, new[] { tutorial.CanMove, tutorial.CanSlash, tutorial.CanDash, tutorial.CanSmash, tutorial.CanDisplayWeapon, tutorial.CanExit }));
+        }
+    }
+
+    [Fact]
+    public void TheTutorialsGatesOpenInTheOrderOfItsStates()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var tutorial = TutorialManager.Instance;
+            var music = SoundManager.CurrentMusic;
+            var seen = new List<(TutorialState State, bool[] Gates)>();
+            Level.Build(GameSettings.TutorialTileset);
+            tutorial.Reset();
+            Run(tutorial, seen);
+            Action Enter(int x) => () => { Level.RoomX = x; tutorial.EnterRoom(x, 0); };
+            Action wave = () => tutorial.FinishWave(0);
+            foreach (var hook in new[] { Enter(1), tutorial.EnterUpperRoom, tutorial.EnterLowerRightRoom, Enter(2), tutorial.EnterRightRoom, Enter(3), wave,
+                Enter(4), wave, Enter(5), wave, Enter(6), wave, Enter(7), Enter(8), wave })
+            {
+                hook();
+                Run(tutorial, seen);
+            }
+            Assert.Equal(TutorialState.PortalFinished, tutorial.State);
+            // Each gate opens once, at its step, in order: move, slash, dash, smash, weapon, exit
+            var opening = new[] { TutorialState.EntranceWaiting, TutorialState.SlashingDialog, TutorialState.DashingDialog, TutorialState.SmashingDialog,
+                TutorialState.BlastingDialog, TutorialState.PortalFinished };
+            foreach (var (state, gates) in seen)
+                for (int gate = 0; gate < gates.Length; gate++)
+                    Assert.Equal(state >= opening[gate], gates[gate]);
+            Assert.Contains(seen, step => step.State == TutorialState.SlashingWaiting);
+            SoundManager.PlayMusic(music);
+            return 0;
+        });
+    }
+}
+
+public class HubFlowTests
+{
+    /// <summary>
+    /// New game on the title, on a new save, its first game or not
+    /// </summary>
+    static void NewGame(bool started)
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            GameStates.Instance.Reset(true);
+            if (started)
+                GameStates.Instance.SetHasStartedGame();
+            return 0;
+        });
+        GameThread.NewGame();
+    }
+
+    static void BackToTitle()
+    {
+        GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+    }
+
+    [Fact]
+    public void AFirstNewGameStartsTheTutorialWhoseFirstPanelShowsTheJumpKey()
+    {
+        NewGame(false);
+        GameThread.Invoke(() =>
+        {
+            var tutorial = TutorialManager.Instance;
+            Assert.Equal(GameSettings.TutorialTileset, Level.Tileset);
+            // The arrival, then the drone's first words read to their end
+            for (int i = 0; i < 40 && !DialogManager.Instance.IsOpen; i++)
+                tutorial.Update(0.25f);
+            Assert.Equal(DialogConversation.TutorialEntrance, DialogManager.Instance.Conversation);
+            Assert.True(tutorial.CanMove);
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => TutorialManager.Instance.Panel == TutorialPanel.Jump));
+        GameThread.Invoke(() =>
+        {
+            Assert.Equal(new[] { OptionEntry.Jump }, TutorialManager.Instance.PanelPrompts);
+            Assert.False(TutorialManager.Instance.CanSlash);
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
+    public void InTheHubUpAtTheNPCOpensItsDialogWhoseEndSetsItsFlag()
+    {
+        NewGame(true);
+        GameThread.Invoke(() =>
+        {
+            var states = GameStates.Instance;
+            var dialog = DialogManager.Instance;
+            Assert.Equal(RoomType.Hub, Level.CurrentRoom.Type);
+            Level.Player.Collider.Position = new Vector2(Room.HubNPCX + 16, Room.HubNPCY + 16);
+            var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
+                .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.Instance.PlayerDevice);
+            keyboard.UpdateMapping();
+            keyboard.Update(new KeyboardState(), new MouseState());
+            keyboard.Update(new KeyboardState(InputManager.Instance.UpKey.Key), new MouseState());
+            Level.Player.Update(0.016f, Level.CurrentRoom);
+            keyboard.Update(new KeyboardState(), new MouseState());
+            Assert.True(dialog.IsOpen);
+            Assert.Equal(DialogConversation.HubFirstMeeting, dialog.Conversation);
+            var lines = new List<int>();
+            while (dialog.IsOpen)
+            {
+                Assert.False(states.HasFirstTalkedToHub);
+                if (lines.Count == 0 || lines[^1] != dialog.Line)
+                    lines.Add(dialog.Line);
+                dialog.Proceed();
+            }
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, lines);
+            Assert.True(states.HasFirstTalkedToHub);
+            Assert.NotEqual(DialogConversation.HubFirstMeeting, HubManager.Conversation(NPCType.Hub));
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
+    public void TheComputersPagesListTheLogsAndTheEnemiesGameStatesHolds()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var states = GameStates.Instance;
+            var language = LanguageManager.Instance;
+            // A save holding a small enemy killed, a boss met and the second log
+            states.Reset(false);
+            states.BestiarySmallEnemies[1] = BestiaryState.Full;
+            states.BestiaryBosses[0] = BestiaryState.Partial;
+            typeof(GameStates).GetField("_logs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(states, LogEntry.Expedition2);
+            var bestiary = HubManager.ComputerRows(LogsUIState.Bestiary);
+            Assert.Equal(31, bestiary.Length);
+            Assert.Equal(language.Get(GameplayString.Computer_NOTFOUND_TITLE), bestiary[0]);
+            Assert.Equal(language.Get(GameplayString.SmallEnemy2_NAME), bestiary[1]);
+            Assert.StartsWith(language.Get(GameplayString.Boss_NAME1), bestiary[24]);
+            var logs = HubManager.ComputerRows(LogsUIState.ExpeditionLogs);
+            Assert.Equal(language.Get(DialogsString.Expedition_Locked_Title), logs[0]);
+            Assert.Equal(language.Get(DialogsString.Expedition_2_Title), logs[1]);
+            return 0;
+        });
+    }
+}

@@ -604,10 +604,11 @@ namespace ScourgeBringer
         /// <summary>
         /// Common texture of the props, each a row of _propFrames frames: NPC 32 x 32 at y 0, 32 and
         /// 64 (the NPCPartType rows: body, drone, asleep), computer 48 x 32 at y 96, stela 48 x 48 at
-        /// y 128, sink 32 x 32 at y 176 with the skill stone at x 64; at y 208 the sink meter 8 x 32,
-        /// the hub portal 16 x 16 at x 16 and the boss portal 24 x 32 at x 48, drawn 4 times its size
+        /// y 128, sink 32 x 32 at y 176 with the skill stone at x 64; at y 208 the sink meter 8 x 32
+        /// and the hub portal 16 x 16 at x 16. The boss portal is Common 7: its appearing frames,
+        /// 16 x 32, drawn over the portal's size
         /// </summary>
-        public const int HubTextureId = 7;
+        public const int HubTextureId = 8;
         private const int _propFrames = 2;
         private const int _npcPromptFrames = 8;
         private const int _portalAppearFrames = 8;
@@ -786,7 +787,7 @@ namespace ScourgeBringer
                 DrawProp(spriteBatch, texture, new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize), new Rectangle(16, 208, 16, 16), _currentWaterFrame, scenePosition, Color.Cyan);
             }
             if (_portalState >= BossPortalState.Appearing)
-                DrawProp(spriteBatch, texture, new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight), new Rectangle(48, 208, 24, 32), 0, scenePosition,
+                DrawProp(spriteBatch, TextureManager.Instance[7, TextureType.Common], new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight), new Rectangle(0, 0, 16, 32), 0, scenePosition,
                     Color.Cyan * Math.Min(1f, (float)_currentPortalFrame / _portalAppearFrames));
         }
         #endregion

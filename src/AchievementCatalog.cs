@@ -16,7 +16,7 @@ namespace ScourgeBringer
     {
         readonly AchievementStep[] _steps = new AchievementStep[(int)Achievement.COUNT];
 
-        public void AddStep(Achievement id) => _steps[(int)id] = new AchievementStep { Id = id };
+        public void AddStep(Achievement id) => _steps[(int)id] = new AchievementStep { Id = id, Acquired = GameStates.Instance.AcquiredAchievements[(int)id] };
 
         public AchievementStep this[Achievement id] => _steps[(int)id];
 

@@ -35,24 +35,66 @@ namespace ScourgeBringer
 
 		private Achievement[] _displayOrder;
 
-		public static AchievementHelper Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
-		
+		public static AchievementHelper Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ??= new AchievementHelper(); } }
+
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		private AchievementHelper() { }
+		private AchievementHelper()
+		{
+			_achievementUnlocked = new bool[(int)Achievement.COUNT];
+			_hiddenAchievements = new bool[(int)Achievement.COUNT];
+			_queuedAchievements = new bool[(int)Achievement.COUNT];
+			_currentAchievement = -1;
+			_toastTitleColor = new Color(255, 90, 160);
+			_toastDescColor = Color.White;
+		}
 
-		public bool[] HiddenAchievements { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public bool[] HiddenAchievements { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _hiddenAchievements; } }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void InitAchivement(Achievement id) { }
+		public void InitAchivement(Achievement id) { _achievementUnlocked[(int)id] = true; }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void Update(float gameTime) { }
+		public void Update(float gameTime)
+		{
+			if (_currentAchievement < 0)
+			{
+				_currentAchievement = System.Array.IndexOf(_queuedAchievements, true);
+				_currentAchievementTime = 0f;
+				if (_currentAchievement >= 0)
+					_queuedAchievements[_currentAchievement] = false;
+				return;
+			}
+			_currentAchievementTime += gameTime;
+			if (_currentAchievementTime >= _achievementAppearTime + _achievementTime + _achievementDisappearTime)
+				_currentAchievement = -1;
+		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void Draw(SpriteBatch spriteBatch) { }
+		public void Draw(SpriteBatch spriteBatch)
+		{
+			if (_currentAchievement < 0)
+				return;
+			// Slides down from above the scene, stays, then slides back up
+			float shown = System.Math.Clamp(System.Math.Min(_currentAchievementTime / _achievementAppearTime,
+				(_achievementAppearTime + _achievementTime + _achievementDisappearTime - _currentAchievementTime) / _achievementDisappearTime), 0f, 1f);
+			var font = TextureManager.Instance.Font;
+			var position = new Vector2(GameMain.SceneWidth - 8, 4 - (1f - shown) * 3 * font.LineHeight);
+			// Named achievements beyond the platform's 42 have no text key: their name stands in
+			var id = (Achievement)_currentAchievement;
+			bool hasText = id <= Achievement.SB_ACHIEVEMENT_42;
+			font.DrawString(spriteBatch, hasText ? LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * _currentAchievement) : id.ToString(), position, _toastTitleColor, TextAlignment.Right);
+			position.Y += font.LineHeight;
+			font.DrawString(spriteBatch, hasText ? LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_DESC_1 + 2 * _currentAchievement) : string.Empty, position, _toastDescColor, TextAlignment.Right);
+		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void UnlockAchievement(Achievement id) { }
+		public void UnlockAchievement(Achievement id)
+		{
+			if (_achievementUnlocked[(int)id])
+				return;
+			_achievementUnlocked[(int)id] = true;
+			_queuedAchievements[(int)id] = true;
+		}
 	}
 }

@@ -24,9 +24,9 @@ namespace ScourgeBringer
         public bool DEBUG_MODE => false;
 
         /// <summary>
-        /// Saves also write a backup copy
+        /// Saves also write a backup copy, once progress was read from a file
         /// </summary>
-        public bool CanBackupGameState => false;
+        public bool CanBackupGameState => !IsFirstRun;
 
         /// <summary>
         /// Set when no readable progress was found

@@ -157,6 +157,7 @@ namespace ScourgeBringer
             try
             {
                 TextureManager.Instance.LoadPersistantTextures();
+                GameStates.Instance.LoadStates(false);
                 TitleScreenManager.Instance.Load();
                 IntroManager.Instance.Load();
                 OutroManager.Instance.Load();
@@ -267,7 +268,21 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Title);
                     break;
             }
+            AchievementHelper.Instance.Update(dt);
             base.Update(gameTime);
+        }
+
+        /// <summary>
+        /// A run left by closing the game is stored, to continue from the title
+        /// </summary>
+        protected override void OnExiting(object sender, ExitingEventArgs args)
+        {
+            if (_currentScreen == ScreenType.Gameplay)
+            {
+                GameStates.Instance.StoreRunState();
+                GameStates.Instance.SaveStates(true, DataManager.Instance.CanBackupGameState);
+            }
+            base.OnExiting(sender, args);
         }
 
         protected override void Draw(GameTime gameTime)
@@ -294,6 +309,7 @@ namespace ScourgeBringer
                     OutroManager.Instance.Draw(_spriteBatch);
                     break;
             }
+            AchievementHelper.Instance.Draw(_spriteBatch);
             if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
                 VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)

@@ -16,6 +16,10 @@ namespace ScourgeBringer {
         private bool _investgatedLogs;
         private int _maxCombo = 2;
         private int _world6difficulty;
+        /// <summary>
+        /// A stored run's random sequences, as RunState writes them
+        /// </summary>
+        private byte[] _runState;
 
         public int World6Difficulty => this._world6difficulty;
 
@@ -27,6 +31,44 @@ namespace ScourgeBringer {
         /// The hit window follows the hit rates kept for the last beaten bosses
         /// </summary>
         public void RecalculateDynamicHitWindow(bool save) {
+            // With adaptive difficulty, help is due once the kept rates average half the threshold
+            float total = 0;
+            foreach (float rate in this._statsDealtDamageHistory) {
+                total += rate;
+            }
+            this._shouldHelpPlayer = UserPreferences.Instance.AdaptiveDifficulty && total / _statsHistoryCount >= _statsProgressThreshold / 2;
+            if (save) {
+                this.SaveStates(false, DataManager.Instance.CanBackupGameState);
+            }
+        }
+
+        /// <summary>
+        /// The run's own values start over for a new run; progress, skills and skill points stay
+        /// </summary>
+        private void ResetRun() {
+            this._playerMaxHP = this._playerHP = DataManager.ComputeMaxHP(0);
+            this._playerShield = this._playerMaxShield = this._playerAmmo = 0;
+            this._playerMoney = this._playerPendingMoney = this._playerPendingSkillPoints = this._playerHighCombo = this._playerLowCombo = 0;
+            this._playerFury = this._playerSpecialProgress = this._gambleChance = 0;
+            this._playerWeapon = DropWeaponType.Uninitialized;
+            this._playerWeaponMod1 = this._playerWeaponMod2 = this._playerWeaponMod3 = PlayerWeaponMod.None;
+            this._playerMaxAmmoBonus = this._playerReloadBonus = this._playerSwordDmgBonus = this._playerDroneDmgBonus = this._playerStunDmgBonus = this._playerSpecialCooldownBonus = 0;
+            this._upgradeJugglerCount = this._crystallizedSkillPoints = this._vampireMoney = 0;
+            this._cursedUpgradeTileset = -1;
+            this._generatedMiniBoss = new bool[4];
+            this._currentGameTime = this._currentPausedGameTime = 0;
+            this._currentStatsJudges = this._currentStatsMoney = this._currentStatsSkillPoints = this._currentStatsTotalRooms = 0;
+            this._hasUsedHPItem = this._hasUsedUpgrade = this._hasBeenHitBoss = false;
+            this.ResetUnsettling();
+            this.ResetUpgrades();
+        }
+
+        /// <summary>
+        /// What is not saved takes its starting value on a loaded object
+        /// </summary>
+        [ProtoBuf.ProtoAfterDeserialization]
+        private void AfterLoad() {
+            this._persistantUpgrade = UpgradeType.PermaSkillBranch;
         }
     }
 

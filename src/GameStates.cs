@@ -3,8 +3,13 @@ using System.IO;
 using Microsoft.Xna.Framework;
 
 namespace ScourgeBringer {
+    /// <summary>
+    /// Saved whole by protobuf: every field but those marked ProtoIgnore, numbered in the order of their names, so a field
+    /// added or renamed asks for a new _fileFormatVersion. A loaded object skips the constructor: fields at zero stay zero.
+    /// </summary>
+    [ProtoBuf.ProtoContract(SkipConstructor = true, ImplicitFields = ProtoBuf.ImplicitFields.AllFields)]
     internal sealed partial class GameStates {
-        public static int DebugStartingTileset = -1;
+        public static int DebugStartingTileset = 0;
         private static GameStates _instance = null;
         private const string _statesFile = "0.sav"; // Doesn't look it, but this is an arbitrary obfuscation on top of using protobuf to prevent easy tampering.
         private const byte _fileFormatVersion = 29; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
@@ -80,6 +85,7 @@ namespace ScourgeBringer {
         private int _unlockedSkillBranches = 0;
         private int _playerSkillPoints;
         private SkillType _enabledSkills;
+        [ProtoBuf.ProtoIgnore]
         private UpgradeType _persistantUpgrade = UpgradeType.PermaSkillBranch; // Is permantent, is not saved in local file.
         private bool _hasReachedTheHub = false;
         private bool _hasFreeSkillPoint = false;
@@ -175,9 +181,9 @@ namespace ScourgeBringer {
         // Dynamic Conf related
         private const float _statsProgressThreshold = 0.2f; // Threshold of progress
         /// <summary>
-        /// One damage-history slot per boss; BeatBoss writes indexes 0 to 4.
+        /// One damage-history slot per boss; BeatBoss writes indexes 0 to 5.
         /// </summary>
-        private const int _statsHistoryCount = 5;
+        private const int _statsHistoryCount = 6;
         private float[] _statsDealtDamageHistory;
 
         /// <summary>
@@ -206,6 +212,7 @@ namespace ScourgeBringer {
 
         private bool _hasPizzaCode = false;
         private int _pizzaCodeState = 0;
+        [ProtoBuf.ProtoIgnore]
         private HitSource _lastHit = new HitSource();
 
         private bool _isBackFromGameover = false;
@@ -218,9 +225,7 @@ namespace ScourgeBringer {
         private string _computerProgressStr;
 
         /// <summary>
-        /// Only the damage history is allocated here. The achievement and weapon-mod flag arrays
-        /// and the bestiary arrays start null. They must be assigned before SetAchievement,
-        /// SetReadWeaponMod, CheckAchievements or RegisterToBestiary run.
+        /// Allocates the damage history, the achievement and weapon-mod flag arrays and the bestiary arrays.
         /// </summary>
         private GameStates() {
             // Generate Dynamic Hit Catalog
@@ -228,6 +233,9 @@ namespace ScourgeBringer {
             for (int i = 0; i < GameStates._statsHistoryCount; i++) {
                 this._statsDealtDamageHistory[i] = 0;
             }
+            this._acquiredAchievements = new bool[(int)Achievement.COUNT];
+            this._readWeaponMods = new bool[(int)PlayerWeaponMod.Count];
+            this.Reset(false);
     }
 
     /// <summary>
@@ -258,8 +266,7 @@ namespace ScourgeBringer {
 
         /// <summary>
         /// With newGame set, only the static instance is replaced and this object is left as it
-        /// was. Without it, this object's bestiary and logs are cleared, while the damage history
-        /// is cleared on GameStates.Instance.
+        /// was. Without it, this object's bestiary, logs and damage history are cleared.
         /// </summary>
         public void Reset(bool newGame) {
             if (newGame) {
@@ -271,9 +278,9 @@ namespace ScourgeBringer {
                 this._bestiaryBosses = new BestiaryState[(int)BossEnemyType.MaxEnemy];
                 this._logs = new LogEntry();
                 // Generate Dynamic Hit Catalog
-                GameStates.Instance._statsDealtDamageHistory = new float[GameStates._statsHistoryCount];
+                this._statsDealtDamageHistory = new float[GameStates._statsHistoryCount];
                 for (int i = 0; i < GameStates._statsHistoryCount; i++) {
-                    GameStates.Instance._statsDealtDamageHistory[i] = 0;
+                    this._statsDealtDamageHistory[i] = 0;
                 }
             }
         }
@@ -461,9 +468,15 @@ namespace ScourgeBringer {
             // of the bytes written.
             GameStates.Instance.CheckAchievements();
 
-            // Counts every save call, not every run, so autosaves from the bestiary, logs and
-            // difficulty changes all raise the attempt total.
-            this._statsAttempts++;
+            // A stored run keeps its random sequences with it.
+            if (saveRunState) {
+                using (var ms = new MemoryStream()) {
+                    using (var writer = new BinaryWriter(ms)) {
+                        new RunState().Save(writer);
+                    }
+                    this._runState = ms.ToArray();
+                }
+            }
 
             // Serialize
             using (var ms = new MemoryStream()) {
@@ -473,9 +486,12 @@ namespace ScourgeBringer {
                 byteStates = ms.ToArray();
             }
 
-            // The backup goes to a separate file with a "backup-" prefix. LoadStates only ever
+            // The backup is a copy in a separate file with a "backup-" prefix. LoadStates only ever
             // reads the main file.
-            var path = backup ? SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath("backup-" + GameStates._statesFile) : SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile);
+            if (backup) {
+                WEncryptionManager.Save(SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath("backup-" + GameStates._statesFile), byteStates, GameStates._fileFormatVersion, leaveMounted);
+            }
+            var path = SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile);
             // A true result from the encryption layer marks the save as outdated. The progress is
             // then wiped and the next start is treated as a first run.
             this._isOutdated = WEncryptionManager.Save(path, byteStates, GameStates._fileFormatVersion, leaveMounted);
@@ -489,8 +505,9 @@ namespace ScourgeBringer {
         public void LoadStates(bool leaveMounted) {
             // Replaces the static instance rather than filling this object, so after a successful
             // load or a missing file, this object and GameStates.Instance are different objects. A
-            // missing file gives a fresh default instance. A null payload or any deserialization
-            // exception counts as outdated and wipes the progress.
+            // missing file gives a fresh default instance. A file of another format version or any
+            // deserialization exception counts as outdated: the progress starts fresh, marked
+            // outdated, and writes nothing until the title's prompt replaces the file.
             if (WEncryptionManager.Exists(SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile))) {
                 var byteStates = WEncryptionManager.Load(SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath(GameStates._statesFile), GameStates._fileFormatVersion, leaveMounted);
 
@@ -512,15 +529,17 @@ namespace ScourgeBringer {
 
                 if (isOutdated) {
                     this.WipeSave();
+                    GameStates.Instance._isOutdated = true;
                     DataManager.Instance.IsFirstRun = true;
                 }
             } else {
                 GameStates._instance = new GameStates();
+                DataManager.Instance.IsFirstRun = true;
             }
 
-            // Writes a file straight after loading, so a missing or unreadable save is replaced on
-            // disk within the same call.
-            this.SaveStates(false, DataManager.Instance.CanBackupGameState);
+            // Writes a file straight after loading, so a missing save is written within the same
+            // call.
+            GameStates.Instance.SaveStates(false, DataManager.Instance.CanBackupGameState);
         }
 
         /// <summary>
@@ -534,6 +553,9 @@ namespace ScourgeBringer {
                 var step = AchievementCatalog.GetAchievement((Achievement)i);
                 if (step != null) {
                     step.Acquired = this._acquiredAchievements[i];
+                }
+                if (this._acquiredAchievements[i]) {
+                    AchievementHelper.Instance.InitAchivement((Achievement)i);
                 }
             }
 
@@ -867,7 +889,7 @@ namespace ScourgeBringer {
         public void SetHasClearedALevel() { this._hasClearedALevel = true; }
         public bool HasEnteredAChallenge => this._hasEnteredAChallenge;
         public void SetHasEnteredAChallenge() { this._hasEnteredAChallenge = true; }
-        public HubNPCState HubNPCState { set => this._hubNPCState = value; }
+        public HubNPCState HubNPCState { get => this._hubNPCState; set => this._hubNPCState = value; }
         public bool HasAcquiredCucumber => this._hasAcquiredCucumber;
         public void SetAcquiredCucumber() { this._hasAcquiredCucumber = true; }
         public void SetGameover() { this._gameover = true; }
@@ -907,15 +929,20 @@ namespace ScourgeBringer {
         public bool HasRunStateWithoutOption => this._hasRunState && this.Tileset <= 2;
         public void SetRunStateRestored() { this._hasRunState = false; }
         public void SetNewGame(bool restart) {
-            // Set one below the start tileset, since ToNextLevel increments first. With
-            // DebugStartingTileset at -1, the run starts on tileset -1.
+            // Set one below the start tileset, since ToNextLevel increments first.
             this._currentTileset = GameStates.DebugStartingTileset - 1;
             this._hasRunState = false;
+            this._isBackFromGameover = this._gameover;
             this._gameover = false;
+            this._statsAttempts++;
+            this._seed = new Random().Next(Random.MaxRand);
+            new RunState().Reset();
+            this.ResetRun();
             if (restart) {
                 this._world1difficulty = 0;
                 this._isPostGame = false;
             }
+            this.InitBestiary();
             this.ToNextLevel(false);
         }
 
@@ -1031,7 +1058,7 @@ namespace ScourgeBringer {
         /// Fury is capped at 100.
         /// </summary>
         public void AddFury(float fury) { this._playerFury = MathHelper.Min(100.0f, this._playerFury + fury); }
-        public float PlayerFury { set => this._playerFury = value; }
+        public float PlayerFury { get => this._playerFury; set => this._playerFury = value; }
         public float PlayerFuryThreshold {
             get {
                 float treshold = 80.0f; // 4 Percent last notch
@@ -1042,15 +1069,15 @@ namespace ScourgeBringer {
             }
         }
 
-        public int CrystallizedSkillPoints { set => this._crystallizedSkillPoints = value; }
+        public int CrystallizedSkillPoints { get => this._crystallizedSkillPoints; set => this._crystallizedSkillPoints = value; }
 
-        public int PlayerHP { set => this._playerHP = value; }
-        public int PlayerMaxHP { set => this._playerMaxHP = value; }
-        public int PlayerShield { set => this._playerShield = value; }
+        public int PlayerHP { get => this._playerHP; set => this._playerHP = value; }
+        public int PlayerMaxHP { get => this._playerMaxHP; set => this._playerMaxHP = value; }
+        public int PlayerShield { get => this._playerShield; set => this._playerShield = value; }
         public int PlayerMaxShield => this._playerMaxShield;
         public float PlayerGamebleChance => this._gambleChance;
         public int CursedUpgradeTileset => this._cursedUpgradeTileset;
-        public int PlayerAmmo { set => this._playerAmmo = value; }
+        public int PlayerAmmo { get => this._playerAmmo; set => this._playerAmmo = value; }
 
         /// <summary>
         /// Allocates a new array, so arrays obtained earlier from PlayerUnsettlingStates keep their
@@ -1206,14 +1233,17 @@ namespace ScourgeBringer {
         public bool HasTranquilizing => this._playerWeaponMod1 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod2 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod3 == PlayerWeaponMod.Tranquilizing;
         public bool HasUnsettling => this._playerWeaponMod1 == PlayerWeaponMod.Unsettling || this._playerWeaponMod2 == PlayerWeaponMod.Unsettling || this._playerWeaponMod3 == PlayerWeaponMod.Unsettling;
 
-        public int PlayerMoney { set => this._playerMoney = value; }
-        public int PlayerPendingMoney { set => this._playerPendingMoney = value; }
+        public int PlayerMoney { get => this._playerMoney; set => this._playerMoney = value; }
+        public int PlayerPendingMoney { get => this._playerPendingMoney; set => this._playerPendingMoney = value; }
         public int VampireMoney => this._vampireMoney;
 
         /// <summary>
         /// Sets the saved flag only. The catalog picks it up on the next CheckAchievements.
         /// </summary>
         public void SetAchievement(Achievement achievement) {
+            if (!this._acquiredAchievements[(int)achievement]) {
+                AchievementHelper.Instance.UnlockAchievement(achievement);
+            }
             this._acquiredAchievements[(int)achievement] = true;
         }
 
@@ -1223,11 +1253,11 @@ namespace ScourgeBringer {
             this._readWeaponMods[(int)mod] = true;
         }
 
-        public int PlayerSkillPoints { set => this._playerSkillPoints = value; }
-        public int PlayerPendingSkillPoints { set => this._playerPendingSkillPoints = value; }
+        public int PlayerSkillPoints { get => this._playerSkillPoints; set => this._playerSkillPoints = value; }
+        public int PlayerPendingSkillPoints { get => this._playerPendingSkillPoints; set => this._playerPendingSkillPoints = value; }
 
-        public int PlayerHighCombo { set => this._playerHighCombo = value; }
-        public int PlayerLowCombo { set => this._playerLowCombo = value; }
+        public int PlayerHighCombo { get => this._playerHighCombo; set => this._playerHighCombo = value; }
+        public int PlayerLowCombo { get => this._playerLowCombo; set => this._playerLowCombo = value; }
         /// <summary>
         /// Example: a high combo of 1 and a low combo of 2 give a multiplier of 6, and both at 0
         /// give 1.
@@ -1254,20 +1284,20 @@ namespace ScourgeBringer {
             }
         }
 
-        public float PlayerSpecialProgress { set => this._playerSpecialProgress = value; }
+        public float PlayerSpecialProgress { get => this._playerSpecialProgress; set => this._playerSpecialProgress = value; }
         /// <summary>
         /// Second Wind halves the bar to 50, matching PlayerSpecialFull.
         /// </summary>
         public bool IsPlayerSpecialFull => this._playerSpecialProgress >= (GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull);
         public float PlayerSpecialFull => GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull;
-        public int PlayerSpecialSlash { set => this._playerSpecialSlash = value; }
+        public int PlayerSpecialSlash { get => this._playerSpecialSlash; set => this._playerSpecialSlash = value; }
 
-        public int PlayerMaxAmmoBonus { set => this._playerMaxAmmoBonus = value; }
-        public int PlayerReloadBonus { set => this._playerReloadBonus = value; }
-        public int PlayerStunDmgBonus { set => this._playerStunDmgBonus = value; }
-        public int PlayerSwordDmgBonus { set => this._playerSwordDmgBonus = value; }
-        public int PlayerDroneDmgBonus { set => this._playerDroneDmgBonus = value; }
-        public int PlayerSpecialCooldownBonus { set => this._playerSpecialCooldownBonus = value; } // Added Modulo 3 on both appearance location
+        public int PlayerMaxAmmoBonus { get => this._playerMaxAmmoBonus; set => this._playerMaxAmmoBonus = value; }
+        public int PlayerReloadBonus { get => this._playerReloadBonus; set => this._playerReloadBonus = value; }
+        public int PlayerStunDmgBonus { get => this._playerStunDmgBonus; set => this._playerStunDmgBonus = value; }
+        public int PlayerSwordDmgBonus { get => this._playerSwordDmgBonus; set => this._playerSwordDmgBonus = value; }
+        public int PlayerDroneDmgBonus { get => this._playerDroneDmgBonus; set => this._playerDroneDmgBonus = value; }
+        public int PlayerSpecialCooldownBonus { get => this._playerSpecialCooldownBonus; set => this._playerSpecialCooldownBonus = value; } // Added Modulo 3 on both appearance location
 
         public void ResetUpgrades() {
             this._upgradesOrder = new long[3] { -1, -1, -1 };
@@ -1682,7 +1712,7 @@ namespace ScourgeBringer {
 
         public bool HasDeepUnderstanding => false; // Disabled for this update
 
-        public int UpgradeJugglerCount { set => this._upgradeJugglerCount = value; }
+        public int UpgradeJugglerCount { get => this._upgradeJugglerCount; set => this._upgradeJugglerCount = value; }
 
         /// <summary>
         /// Bonuses are stored as percentages. Example: a sword bonus of 20 gives 0.2, plus 0.25
@@ -1959,6 +1989,12 @@ namespace ScourgeBringer {
 
         public void RestoreRunState() {
             this._hasRunState = false;
+            // The random sequences go on from where the stored run left them.
+            if (this._runState != null) {
+                using (var reader = new BinaryReader(new MemoryStream(this._runState))) {
+                    new RunState().Load(reader, GameStates._fileFormatVersion);
+                }
+            }
             // Records the tileset the restored run resumes on. StoreRunState sets it back to -1.
             this._lastTilesetVisited = this._currentTileset;
         }

@@ -65,33 +65,47 @@ namespace ScourgeBringer {
         /// </summary>
         /// <param name="seed">The seed for the PRG, -1 for random seed</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public Random(int seed = -1) { }
+        public Random(int seed = -1) {
+            _seed = seed == -1 ? System.Random.Shared.Next() : seed;
+            Reset(0);
+        }
 
         /// <summary>
         /// Resets the position of the PRG
         /// </summary>
         /// <param name="position">Absolute position of the PRG</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Reset(int position) { }
+        public void Reset(int position) {
+            _state = new int[] { _seed, _mat1, _mat2, _tmat };
+            for (int i = 1; i < 8; i++) {
+                _state[i & 3] ^= i + 1812433253 * (_state[(i - 1) & 3] ^ (int)((uint)_state[(i - 1) & 3] >> 30));
+            }
+            // The first states only mix the seed
+            Skip(8 + position);
+        }
 
         /// <summary>
         /// Moves the PRG forward
         /// </summary>
         /// <param name="count">How much to skip</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Skip(int count) { }
+        public void Skip(int count) {
+            for (int i = 0; i < count; i++) {
+                NextState();
+            }
+        }
 
         /// <summary>
         /// Saves the current state
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Store() { }
+        public void Store() { _savedState = (int[])_state.Clone(); }
 
         /// <summary>
         /// Loads the last state
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public void Restore() { }
+        public void Restore() { _state = (int[])_savedState.Clone(); }
 
         /// <summary>
         /// Saves all states of the PRG
@@ -99,7 +113,17 @@ namespace ScourgeBringer {
         /// <param name="writer">A buffer to write in</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SaveStates(System.IO.BinaryWriter writer) {
-
+            // Seed, state, then whether a saved state follows and that state
+            writer.Write(_seed);
+            foreach (int value in _state) {
+                writer.Write(value);
+            }
+            writer.Write(_savedState != null);
+            if (_savedState != null) {
+                foreach (int value in _savedState) {
+                    writer.Write(value);
+                }
+            }
         }
 
         /// <summary>
@@ -108,19 +132,49 @@ namespace ScourgeBringer {
         /// <param name="reader">A buffer to read from</param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void LoadStates(System.IO.BinaryReader reader) {
-
+            _seed = reader.ReadInt32();
+            for (int i = 0; i < _state.Length; i++) {
+                _state[i] = reader.ReadInt32();
+            }
+            _savedState = reader.ReadBoolean() ? new int[_state.Length] : null;
+            for (int i = 0; _savedState != null && i < _savedState.Length; i++) {
+                _savedState[i] = reader.ReadInt32();
+            }
         }
 
         /// <summary>
         /// Next number of the sequence, from 0 to max - 1
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        public int Next(int max) { return 0; }
+        public int Next(int max) {
+            NextState();
+            // Tempering of the state, cut to 0..MaxRand
+            int t0 = _state[3];
+            int t1 = _state[0] + (int)((uint)_state[2] >> _tinySh8);
+            t0 ^= t1;
+            if ((t1 & 1) != 0) {
+                t0 ^= _tmat;
+            }
+            return (int)(((uint)t0 >> 2) % (MaxRand + 1)) % max;
+        }
 
         /// <summary>
         /// Traverses the random number sequence
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void NextState() { }
+        private void NextState() {
+            int y = _state[3];
+            int x = (_state[0] & _tinyMask) ^ _state[1] ^ _state[2];
+            x ^= x << _tinySh0;
+            y ^= (int)((uint)y >> _tinySh0) ^ x;
+            _state[0] = _state[1];
+            _state[1] = _state[2];
+            _state[2] = x ^ (y << _tinySh1);
+            _state[3] = y;
+            if ((y & 1) != 0) {
+                _state[1] ^= _mat1;
+                _state[2] ^= _mat2;
+            }
+        }
     }
 }

@@ -31,8 +31,8 @@ namespace ScourgeBringer {
         public static Randomizer Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ??= new Randomizer(); } }
 
         /// <summary>
-        /// The player's random sequence
+        /// The player's random sequence; a new run sets its own
         /// </summary>
-        public Random Main { [MethodImpl(MethodImplOptions.NoInlining)] get { return _main; } }
+        public Random Main { [MethodImpl(MethodImplOptions.NoInlining)] get { return _main; } [MethodImpl(MethodImplOptions.NoInlining)] set { _main = value; } }
     }
 }

@@ -378,8 +378,12 @@ namespace ScourgeBringer
         {
             _state = _requestedState = TitleScreenState.Engagement;
             _selectedMenuItem = _previousSelectedMenuItem = MainMenuInput.NewGame;
-            _inOptions = _inCredits = _inExit = false;
+            _inOptions = _inCredits = _inExit = _isDifficult = false;
             _requestNewGame = false;
+            // A save of another format asks before it is replaced
+            _isOutdated = GameStates.Instance.IsOutdated;
+            _isOutdatedSelectHighlighted = true;
+            _isOutdatedCancelHighlighted = false;
             SetMusicMenu(0f);
             SetMusicExit(0f);
             SetMusicCredits(0f);
@@ -542,7 +546,7 @@ namespace ScourgeBringer
             if (_state == TitleScreenState.Introduction)
             {
                 IntroManager.Instance.Update(gameTime);
-                if (IntroManager.Instance.HasFinished)
+                if (IntroManager.Instance.HasFinished && !_requestNewGame)
                     StartGame();
             }
         }
@@ -590,7 +594,49 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         void StartGame()
         {
+            // Continue resumes the stored run; New game starts one
+            var states = GameStates.Instance;
+            if (states.HasRunState)
+                states.RestoreRunState();
+            else
+                states.SetNewGame(false);
+            states.SetHasStartedGame();
             _requestNewGame = true;
+        }
+
+        /// <summary>
+        /// The first entry chosen: the difficulty notice until read, then the intro as ReplayIntro
+        /// says before a new game, or the game at once
+        /// </summary>
+        void NewGame()
+        {
+            if (!GameStates.Instance.HasReadDifficultyNotice)
+            {
+                _isDifficult = true;
+                return;
+            }
+            if (UserPreferences.Instance.ReplayIntro == ReplayIntroType.Never || GameStates.Instance.HasRunState)
+            {
+                StartGame();
+                return;
+            }
+            UserPreferences.Instance.ResetReplayIntro();
+            UserPreferences.Instance.Save();
+            _requestedState = TitleScreenState.Introduction;
+            IntroManager.Instance.Reset();
+        }
+
+        /// <summary>
+        /// Closes the outdated-save prompt: a new save replaces the file, or the old file stays and
+        /// this session writes none
+        /// </summary>
+        void AnswerOutdated(bool newSave)
+        {
+            _isOutdated = false;
+            if (!newSave)
+                return;
+            GameStates.Instance.WipeSave();
+            GameStates.Instance.SaveStates(false, DataManager.Instance.CanBackupGameState);
         }
 
         /// <summary>
@@ -617,21 +663,27 @@ namespace ScourgeBringer
             }
             else if (_inOptions)
                 SettingsManager.Instance.InputRight(fromMouseClick);
+            else if (_isOutdated)
+            {
+                if (!fromMouseClick || IsMouseOver(OutdatedChoiceBounds(_isOutdatedSelectHighlighted)))
+                    AnswerOutdated(_isOutdatedSelectHighlighted);
+            }
+            else if (_isDifficult)
+            {
+                if (fromMouseClick && !IsMouseOver(DifficultyChoiceBounds))
+                    return;
+                _isDifficult = false;
+                GameStates.Instance.SetHasReadDifficultyNotice();
+                GameStates.Instance.SaveStates(false, DataManager.Instance.CanBackupGameState);
+                NewGame();
+            }
             else if (!fromMouseClick || IsMouseOver(MenuEntryBounds(_selectedMenuItem)))
             {
                 SoundManager.PlayLevelSound(_selectedMenuItem == MainMenuInput.NewGame ? SoundEvent.UIStartGame : SoundEvent.UISelect);
                 switch (_selectedMenuItem)
                 {
                     case MainMenuInput.NewGame:
-                        if (UserPreferences.Instance.ReplayIntro == ReplayIntroType.Never)
-                        {
-                            StartGame();
-                            break;
-                        }
-                        UserPreferences.Instance.ResetReplayIntro();
-                        UserPreferences.Instance.Save();
-                        _requestedState = TitleScreenState.Introduction;
-                        IntroManager.Instance.Reset();
+                        NewGame();
                         break;
                     case MainMenuInput.Settings:
                         _inOptions = true;
@@ -696,6 +748,10 @@ namespace ScourgeBringer
             SoundManager.PlayLevelSound(SoundEvent.UIGoBack);
             if (_inOptions)
                 _inOptions = false;
+            else if (_isOutdated)
+                AnswerOutdated(false);
+            else if (_isDifficult)
+                _isDifficult = false;
             else if (_inCredits)
             {
                 _inCredits = false;
@@ -753,6 +809,8 @@ namespace ScourgeBringer
                 SettingsManager.Instance.InputLeft();
             else if (_inExit)
                 ToggleExitConfirmation();
+            else if (_isOutdated)
+                SelectOutdatedChoice(!_isOutdatedSelectHighlighted);
         }
 
         /// <summary>
@@ -767,6 +825,8 @@ namespace ScourgeBringer
                 SettingsManager.Instance.InputRight();
             else if (_inExit)
                 ToggleExitConfirmation();
+            else if (_isOutdated)
+                SelectOutdatedChoice(!_isOutdatedSelectHighlighted);
         }
 
         /// <summary>
@@ -779,11 +839,22 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// The main menu has the focus: no sub-menu is open
+        /// Highlights the new save (true) or the cancel (false) choice of the outdated-save prompt
+        /// </summary>
+        void SelectOutdatedChoice(bool newSave)
+        {
+            if (newSave != _isOutdatedSelectHighlighted)
+                SoundManager.PlayLevelSound(SoundEvent.UIScroll);
+            _isOutdatedSelectHighlighted = newSave;
+            _isOutdatedCancelHighlighted = !newSave;
+        }
+
+        /// <summary>
+        /// The main menu has the focus: no sub-menu or prompt is open
         /// </summary>
         bool IsInMainMenu
         {
-            get { return _requestedState == TitleScreenState.MainMenu && !_inOptions && !_inCredits && !_inExit && !_requestNewGame; }
+            get { return _requestedState == TitleScreenState.MainMenu && !_inOptions && !_inCredits && !_inExit && !_isOutdated && !_isDifficult && !_requestNewGame; }
         }
 
         /// <summary>
@@ -853,6 +924,24 @@ namespace ScourgeBringer
                         bounds.Location.ToVector2(), choice == _exitConfirmationSelection ? _highlightColor : Color.White);
                 }
             }
+            else if (_isOutdated)
+            {
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(PlatformsString.NEW_SAVE), new Vector2(center.X, 120), Color.White, TextAlignment.Centered);
+                foreach (bool choice in new[] { true, false })
+                {
+                    var bounds = OutdatedChoiceBounds(choice);
+                    if (mousePosition.HasValue && bounds.Contains(mousePosition.Value))
+                        SelectOutdatedChoice(choice);
+                    font.DrawString(spriteBatch, LanguageManager.Instance.Get(choice ? PlatformsString.NEW_SAVE_YES : PlatformsString.NEW_SAVE_NO),
+                        bounds.Location.ToVector2(), (choice ? _isOutdatedSelectHighlighted : _isOutdatedCancelHighlighted) ? _highlightColor : Color.White);
+                }
+            }
+            else if (_isDifficult)
+            {
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(DataManager.Instance.IsFirstRun ? PlatformsString.DIFFICULTY_NEW : PlatformsString.DIFFICULTY_EXISTING),
+                    new Vector2(center.X, 120), Color.White, TextAlignment.Centered);
+                font.DrawString(spriteBatch, LanguageManager.Instance.Get(PlatformsString.DIFFICULTY_YES), DifficultyChoiceBounds.Location.ToVector2(), _highlightColor);
+            }
             else if (!_inOptions)
                 for (var entry = MainMenuInput.NewGame; entry < MainMenuInput.None; entry++)
                     DrawMenuEntry(spriteBatch, texture, _menuY + (int)entry * _menuSpacing, _menuX, entry,
@@ -881,10 +970,25 @@ namespace ScourgeBringer
         /// <summary>
         /// Area of the yes (true) or no (false) choice of the exit confirmation
         /// </summary>
-        Rectangle ExitChoiceBounds(bool choice)
+        Rectangle ExitChoiceBounds(bool choice) => ChoiceBounds(choice ? -40 : 40, LanguageManager.Instance.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO));
+
+        /// <summary>
+        /// Area of the new save (true) or cancel (false) choice of the outdated-save prompt
+        /// </summary>
+        Rectangle OutdatedChoiceBounds(bool newSave) => ChoiceBounds(newSave ? -40 : 40, LanguageManager.Instance.Get(newSave ? PlatformsString.NEW_SAVE_YES : PlatformsString.NEW_SAVE_NO));
+
+        /// <summary>
+        /// Area of the one choice of the difficulty notice
+        /// </summary>
+        Rectangle DifficultyChoiceBounds => ChoiceBounds(0, LanguageManager.Instance.Get(PlatformsString.DIFFICULTY_YES));
+
+        /// <summary>
+        /// Area of a prompt's choice showing a text, centred that far from the scene's middle
+        /// </summary>
+        static Rectangle ChoiceBounds(int offset, string text)
         {
-            var size = TextureManager.Instance.Font.MeasureString(LanguageManager.Instance.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO));
-            return new Rectangle(GameMain.SceneWidth / 2 + (choice ? -40 : 40) - (int)size.X / 2, 140, (int)size.X, (int)size.Y);
+            var size = TextureManager.Instance.Font.MeasureString(text);
+            return new Rectangle(GameMain.SceneWidth / 2 + offset - (int)size.X / 2, 140, (int)size.X, (int)size.Y);
         }
 
         /// <summary>
@@ -908,8 +1012,8 @@ namespace ScourgeBringer
                 TextureManager.Instance.Font.DrawString(spriteBatch, LanguageManager.Instance.Get(StaticString.Title_DISCORD), new Vector2(x, y), color);
             else
             {
-                // New game, then the StaticTextType words from Settings on, which follow the menu order
-                var word = entry == MainMenuInput.NewGame ? StaticTextType.Newgame : (StaticTextType)entry + 1;
+                // New game, or Continue with a stored run, then the StaticTextType words from Settings on, which follow the menu order
+                var word = entry == MainMenuInput.NewGame ? (GameStates.Instance.HasRunState ? StaticTextType.Continue : StaticTextType.Newgame) : (StaticTextType)entry + 1;
                 spriteBatch.Draw(texture, new Vector2(x, y), new Rectangle(_staticTextX, (int)word * _staticTextHeight, _staticTextWidth, _staticTextHeight), color);
             }
         }

@@ -12,6 +12,7 @@ public class TitleTests
     /// </summary>
     static void EnterMainMenu()
     {
+        GameStates.Instance.SetHasReadDifficultyNotice();
         Title.Reset();
         Title.InputSelect(false);
         Title.Update(0.016f, true);

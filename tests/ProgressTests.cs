@@ -1,0 +1,180 @@
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using ScourgeBringer;
+using Xunit;
+
+public class ProgressTests
+{
+    static GameStates States => GameStates.Instance;
+
+    static string SavePath => SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath("0.sav");
+
+    static object Field(object target, string name) =>
+        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+
+    /// <summary>
+    /// The title past its prompt, on the main menu
+    /// </summary>
+    static void EnterMainMenu()
+    {
+        TitleScreenManager.Instance.Reset();
+        TitleScreenManager.Instance.InputSelect(false);
+        TitleScreenManager.Instance.Update(0.016f, true);
+    }
+
+    [Fact]
+    public void FirstStartWritesProgressThatLoadsBackEqualFieldsAtZeroIncluded()
+    {
+        GameThread.EnsureLoaded();
+        Assert.True(File.Exists(SavePath));
+        GameThread.Invoke(() =>
+        {
+            var saved = States;
+            saved.PlayerHP = 5;
+            saved.PlayerMoney = 77;
+            saved.SetHasReachedTheHub();
+            // Fields whose starting value is not zero, set to zero
+            foreach (var name in new[] { "_seed", "_highConfidenceCombo", "_cursedUpgradeTileset", "_gamesSinceLastHelp", "_currentEnding" })
+                typeof(GameStates).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(saved, 0);
+            saved.SaveStates(false, false);
+            saved.LoadStates(false);
+            Assert.NotSame(saved, States);
+            foreach (var field in typeof(GameStates).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
+                if (field.GetCustomAttribute<ProtoBuf.ProtoIgnoreAttribute>() == null)
+                    Assert.True(StructuralComparisons.StructuralEqualityComparer.Equals(field.GetValue(saved), field.GetValue(States)), field.Name);
+            Assert.True(States.HasPersistantBlessing == false);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void AFileOfAnotherFormatVersionReadsAsOutdatedAndTheTitleAsks()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            File.WriteAllBytes(SavePath, new byte[] { 28, 1, 2, 3 });
+            States.LoadStates(false);
+            Assert.True(States.IsOutdated);
+            // Nothing is written over it until the title's prompt is answered
+            States.SaveStates(false, false);
+            Assert.Equal(28, File.ReadAllBytes(SavePath)[0]);
+            EnterMainMenu();
+            TitleScreenManager.Instance.InputSelect(false);
+            Assert.False(TitleScreenManager.Instance.ResquestNewGame);
+            Assert.False(States.IsOutdated);
+            Assert.Equal(29, File.ReadAllBytes(SavePath)[0]);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void AStoredRunContinuesFromTheTitleWithItsStateAndRandomSequence()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            States.SetHasReadDifficultyNotice();
+            States.SetNewGame(false);
+            States.ToNextLevel(false);
+            States.PlayerHP = 3;
+            States.PlayerMoney = 120;
+            Randomizer.Instance.Main.Next(10);
+            States.StoreRunState();
+            States.SaveStates(true, false);
+            var expected = new[] { Randomizer.Instance.Main.Next(1000), Randomizer.Instance.Main.Next(1000) };
+
+            // As at the next start: progress read from the file, then Continue on the title
+            States.LoadStates(false);
+            Assert.True(States.HasRunState);
+            EnterMainMenu();
+            TitleScreenManager.Instance.InputSelect(false);
+            Assert.True(TitleScreenManager.Instance.ResquestNewGame);
+            TitleScreenManager.Instance.Reset();
+            Assert.Equal((1, 3, 120, false), (States.Tileset, States.PlayerHP, States.PlayerMoney, States.HasRunState));
+            Assert.Equal(expected, new[] { Randomizer.Instance.Main.Next(1000), Randomizer.Instance.Main.Next(1000) });
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ANewGameAsksTheDifficultyNoticeOnceThenStartsOnTheFirstTileset()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            EnterMainMenu();
+            TitleScreenManager.Instance.InputSelect(false);
+            Assert.False(TitleScreenManager.Instance.ResquestNewGame);
+            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Never;
+            TitleScreenManager.Instance.InputSelect(false);
+            Assert.True(States.HasReadDifficultyNotice);
+            Assert.True(TitleScreenManager.Instance.ResquestNewGame);
+            TitleScreenManager.Instance.Reset();
+            UserPreferences.Instance.ReplayIntro = ReplayIntroType.Once;
+            Assert.Equal((0, DataManager.ComputeMaxHP(0)), (States.Tileset, States.PlayerHP));
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ToNextLevelWalksTheTilesetsInOrderAndWrapsAfterTheLast()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            States.SetNewGame(false);
+            var walk = new System.Collections.Generic.List<int> { States.Tileset };
+            foreach (bool toHub in new[] { false, false, false, false, true, true, false })
+            {
+                States.ToNextLevel(toHub);
+                walk.Add(States.Tileset);
+            }
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 8, 10, 11 }, walk);
+            while (States.Tileset != 23)
+                States.ToNextLevel(false);
+            States.ToNextLevel(false);
+            Assert.Equal(0, States.Tileset);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void AnAchievementsConditionMetUnlocksItOnce()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            var queued = (bool[])Field(AchievementHelper.Instance, "_queuedAchievements");
+            States.DealDamage(100f);
+            Assert.True(States.AcquiredAchievements[(int)Achievement.Continue]);
+            Assert.True(queued[(int)Achievement.Continue]);
+            // The toast takes it; the condition met again queues nothing more
+            AchievementHelper.Instance.Update(0.016f);
+            Assert.False(queued[(int)Achievement.Continue]);
+            States.DealDamage(100f);
+            Assert.False(queued[(int)Achievement.Continue]);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ABestiaryKillStaysAKill()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            States.RegisterToBestiary(EnemySize.Medium, 2, BestiaryState.Full);
+            States.RegisterToBestiary(EnemySize.Medium, 2, BestiaryState.Partial);
+            Assert.Equal(BestiaryState.Full, States.BestiaryMediumEnemies[2]);
+            Assert.Equal("1/33", States.BestiaryProgressStr);
+            return 0;
+        });
+    }
+}

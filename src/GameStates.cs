@@ -384,6 +384,7 @@ namespace ScourgeBringer {
         /// </summary>
         public void BeatEnemy() {
             this._currentEnemyKO++;
+            this._statsEnemyKO++;
         }
 
         /// <summary>
@@ -563,6 +564,7 @@ namespace ScourgeBringer {
                 this.SetAchievement(Achievement.Cheapiest);
             }
 
+            this._achievementsProgressStr = Array.FindAll(this._acquiredAchievements, acquired => acquired).Length + "/" + (int)Achievement.COUNT;
             if (AchievementCatalog.AchievementAcquired >= 10) {
                 this.SetAchievement(Achievement.AllAchievements);
             }
@@ -1115,7 +1117,7 @@ namespace ScourgeBringer {
             var step = AchievementCatalog.GetAchievement(Achievement.Collector);
             if (step != null && !step.Acquired) {
                 bool hasReadAllMod = true;
-                for (int i = 0; i < (int)PlayerWeaponMod.Count; i++) {
+                for (int i = (int)PlayerWeaponMod.Bleeding; i < (int)PlayerWeaponMod.Count; i++) {
                     if (GameStates.Instance._readWeaponMods[i] == false) {
                         hasReadAllMod = false;
                     }
@@ -1267,8 +1269,9 @@ namespace ScourgeBringer {
         public void ApplyMoneyCombo() {
             // Example: 50 pending money with a multiplier of 6 adds 300 to both the wallet and the
             // lifetime total.
-            this._playerMoney += this._playerPendingMoney * this.PlayerIndexedCombo;
+            this._playerMoney = Math.Min(GameSettings.MaxMoney, this._playerMoney + this._playerPendingMoney * this.PlayerIndexedCombo);
             this._statsMoney += (uint)(this._playerPendingMoney * this.PlayerIndexedCombo);
+            this._currentStatsMoney += this._playerPendingMoney * this.PlayerIndexedCombo;
             this._playerPendingMoney = 0;
         }
 
@@ -1276,6 +1279,7 @@ namespace ScourgeBringer {
             this._playerSkillPoints += this._playerPendingSkillPoints * this.PlayerIndexedCombo;
 
             this._statsSkillPoints += (uint)(this._playerPendingSkillPoints * this.PlayerIndexedCombo);
+            this._currentStatsSkillPoints += this._playerPendingSkillPoints * this.PlayerIndexedCombo;
             this._playerPendingSkillPoints = 0;
 
             // Only the held points are capped at 7; the lifetime total keeps the full amount.
@@ -1305,15 +1309,14 @@ namespace ScourgeBringer {
         }
 
         public void GiveUpgrade(UpgradeType upgrade, Room[,] level, MapRoomState[,] map, Player player, bool isUpgradeRoom) {
-            // Records the pick order only while the counter is 0, and never records Upgrade
-            // Juggler or Double Edge. The loop moves the counter to the first free slot. Once it
-            // has moved, the counter stays above 0, and later upgrades go unrecorded until
-            // UpgradeJugglerCount sets it back.
+            // Records the pick order in the first free slot, only while the juggler counter is 0,
+            // and never records Upgrade Juggler or Double Edge. Picks past the three slots go
+            // unrecorded.
             if (this._upgradeJugglerCount == 0 && upgrade != UpgradeType.UpgradeJuggler && upgrade != UpgradeType.DoubleEdge) {
-                while (this._upgradesOrder[this._upgradeJugglerCount] != -1) {
-                    this._upgradeJugglerCount++;
+                int slot = Array.IndexOf(this._upgradesOrder, -1L);
+                if (slot >= 0) {
+                    this._upgradesOrder[slot] = (long)upgrade;
                 }
-                this._upgradesOrder[this._upgradeJugglerCount] = (long)upgrade;
             }
 
             this._upgrades |= upgrade;
@@ -1665,6 +1668,7 @@ namespace ScourgeBringer {
                     break;
                 case SkillType.DyingHard:
                     this._playerMaxHP -= 2;
+                    this._playerHP = Math.Min(this._playerHP, this._playerMaxHP);
                     break;
                 case SkillType.ChargingFury:
                     this._skills &= ~SkillType.LethalClub;
@@ -1716,12 +1720,12 @@ namespace ScourgeBringer {
 
         /// <summary>
         /// Bonuses are stored as percentages. Example: a sword bonus of 20 gives 0.2, plus 0.25
-        /// times _fury outside combat when Lethal Club is owned.
+        /// times the fury fraction (fury / 100) outside combat when Lethal Club is owned.
         /// </summary>
-        public float SlashDamageModifier => this._playerSwordDmgBonus / 100.0f + (this.HasLethalClub && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
+        public float SlashDamageModifier => this._playerSwordDmgBonus / 100.0f + (this.HasLethalClub && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury / 100.0f : 0.0f);
         public float StunDamageModifier => this._playerStunDmgBonus / 100.0f;
-        public float DroneDamageModifier => this._playerDroneDmgBonus / 100.0f + (this.HasRainingBlood && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
-        public float SpecialCooldownModifier => this._playerSpecialCooldownBonus / 100.0f + (this.HasCrystallization && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury : 0.0f);
+        public float DroneDamageModifier => this._playerDroneDmgBonus / 100.0f + (this.HasRainingBlood && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury / 100.0f : 0.0f);
+        public float SpecialCooldownModifier => this._playerSpecialCooldownBonus / 100.0f + (this.HasCrystallization && GameStates.Instance.EquipmentState != EquipmentStateType.Combat ? 0.25f * this._playerFury / 100.0f : 0.0f);
         public int MaxCombo => this._maxCombo;
         /// <summary>
         /// With Merciful Shopping, the factor falls by 0.25 for each point of HP plus shield below
@@ -1797,6 +1801,11 @@ namespace ScourgeBringer {
                     }
                     break;
                 case EnemySize.Boss:
+                    // A judge (boss) killed counts in the stats.
+                    if (state == BestiaryState.Full) {
+                        this._statsJudges++;
+                        this._currentStatsJudges++;
+                    }
                     if (this._bestiaryBosses[catalogId] != BestiaryState.Full) {
                         this._bestiaryBosses[catalogId] = state;
                     }

@@ -23,6 +23,12 @@ namespace ScourgeBringer {
 
         public int World6Difficulty => this._world6difficulty;
 
+        /// <summary>
+        /// The run's clock in seconds, where the level's own clock starts: 0 on a new run, the
+        /// stored time on a continued one
+        /// </summary>
+        public float RunTime => this._currentGameTime / 1000f;
+
         public bool HasPotatoTransfusion => this._upgrades.HasFlag(UpgradeType.PotatoTransfusion);
 
         public EquipmentStateType EquipmentState => Level.CurrentRoom != null && !Level.CurrentRoom.IsRoomCleared ? EquipmentStateType.Combat : EquipmentStateType.Peace;

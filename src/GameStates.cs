@@ -9,7 +9,7 @@ namespace ScourgeBringer {
     /// </summary>
     [ProtoBuf.ProtoContract(SkipConstructor = true, ImplicitFields = ProtoBuf.ImplicitFields.AllFields)]
     internal sealed partial class GameStates {
-        public static int DebugStartingTileset = 0;
+        public static int DebugStartingTileset = -1;
         private static GameStates _instance = null;
         private const string _statesFile = "0.sav"; // Doesn't look it, but this is an arbitrary obfuscation on top of using protobuf to prevent easy tampering.
         private const byte _fileFormatVersion = 29; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
@@ -931,7 +931,9 @@ namespace ScourgeBringer {
         public bool HasRunStateWithoutOption => this._hasRunState && this.Tileset <= 2;
         public void SetRunStateRestored() { this._hasRunState = false; }
         public void SetNewGame(bool restart) {
-            // Set one below the start tileset, since ToNextLevel increments first.
+            // Set one below the start tileset, since ToNextLevel increments first. With
+            // DebugStartingTileset at -1, the run starts on stage -1, before world 1: Level maps it
+            // to the tutorial on a first game and to the hub after.
             this._currentTileset = GameStates.DebugStartingTileset - 1;
             this._hasRunState = false;
             this._isBackFromGameover = this._gameover;

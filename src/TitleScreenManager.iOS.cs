@@ -595,12 +595,10 @@ namespace ScourgeBringer
         void StartGame()
         {
             // Continue resumes the stored run; New game starts one
-            var states = GameStates.Instance;
-            if (states.HasRunState)
-                states.RestoreRunState();
+            if (GameStates.Instance.HasRunState)
+                GameStates.Instance.RestoreRunState();
             else
-                states.SetNewGame(false);
-            states.SetHasStartedGame();
+                GameStates.Instance.SetNewGame(false);
             _requestNewGame = true;
         }
 

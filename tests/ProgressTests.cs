@@ -79,6 +79,7 @@ public class ProgressTests
             States.SetHasReadDifficultyNotice();
             States.SetNewGame(false);
             States.ToNextLevel(false);
+            States.ToNextLevel(false);
             States.PlayerHP = 3;
             States.PlayerMoney = 120;
             Randomizer.Instance.Main.Next(10);
@@ -100,7 +101,7 @@ public class ProgressTests
     }
 
     [Fact]
-    public void ANewGameAsksTheDifficultyNoticeOnceThenStartsOnTheFirstTileset()
+    public void ANewGameAsksTheDifficultyNoticeOnceThenStartsBeforeTheFirstWorld()
     {
         GameThread.EnsureTitle();
         GameThread.Invoke(() =>
@@ -115,7 +116,7 @@ public class ProgressTests
             Assert.True(TitleScreenManager.Instance.ResquestNewGame);
             TitleScreenManager.Instance.Reset();
             UserPreferences.Instance.ReplayIntro = ReplayIntroType.Once;
-            Assert.Equal((0, DataManager.ComputeMaxHP(0)), (States.Tileset, States.PlayerHP));
+            Assert.Equal((-1, DataManager.ComputeMaxHP(0)), (States.Tileset, States.PlayerHP));
             return 0;
         });
     }
@@ -129,12 +130,12 @@ public class ProgressTests
             States.WipeSave();
             States.SetNewGame(false);
             var walk = new System.Collections.Generic.List<int> { States.Tileset };
-            foreach (bool toHub in new[] { false, false, false, false, true, true, false })
+            foreach (bool toHub in new[] { false, false, false, false, false, true, true, false })
             {
                 States.ToNextLevel(toHub);
                 walk.Add(States.Tileset);
             }
-            Assert.Equal(new[] { 0, 1, 2, 3, 4, 8, 10, 11 }, walk);
+            Assert.Equal(new[] { -1, 0, 1, 2, 3, 4, 8, 10, 11 }, walk);
             while (States.Tileset != 23)
                 States.ToNextLevel(false);
             States.ToNextLevel(false);

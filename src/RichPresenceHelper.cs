@@ -21,6 +21,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetPresence(RichPresence presence)
         {
+            // No presence service on this platform: nothing to tell
         }
     }
 }

@@ -152,14 +152,15 @@ public class ProgressTests
         {
             States.WipeSave();
             var queued = (bool[])Field(AchievementHelper.Instance, "_queuedAchievements");
-            States.DealDamage(100f);
-            Assert.True(States.AcquiredAchievements[(int)Achievement.Continue]);
-            Assert.True(queued[(int)Achievement.Continue]);
-            // The toast takes it; the condition met again queues nothing more
-            AchievementHelper.Instance.Update(0.016f);
-            Assert.False(queued[(int)Achievement.Continue]);
-            States.DealDamage(100f);
-            Assert.False(queued[(int)Achievement.Continue]);
+            States.SetEnding(EndingType.Secret);
+            States.SaveStates(false, false);
+            Assert.True(States.AcquiredAchievements[(int)Achievement.Secret]);
+            Assert.True(queued[(int)Achievement.Secret]);
+            // Toasts shown in turn take it; the condition checked again queues nothing more
+            for (int i = 0; queued[(int)Achievement.Secret] && i < 2 * (int)Achievement.COUNT; i++)
+                AchievementHelper.Instance.Update(3.1f);
+            States.SaveStates(false, false);
+            Assert.False(queued[(int)Achievement.Secret]);
             return 0;
         });
     }

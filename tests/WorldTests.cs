@@ -68,6 +68,7 @@ public class WorldTests
         GameThread.Invoke(() =>
         {
             UserPreferences.Instance.ReplayIntro = ReplayIntroType.Never;
+            GameStates.Instance.SetHasReadDifficultyNotice();
             TitleScreenManager.Instance.Reset();
             TitleScreenManager.Instance.InputSelect(false);
             TitleScreenManager.Instance.Update(0.016f, true);

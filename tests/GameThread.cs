@@ -122,6 +122,7 @@ static class GameThread
         Invoke(() =>
         {
             UserPreferences.Instance.ReplayIntro = ReplayIntroType.Never;
+            GameStates.Instance.SetHasReadDifficultyNotice();
             TitleScreenManager.Instance.Reset();
             TitleScreenManager.Instance.InputSelect(false);
             TitleScreenManager.Instance.Update(0.016f, true);

@@ -150,16 +150,17 @@ public class HubFlowTests
         {
             var states = GameStates.Instance;
             var language = LanguageManager.Instance;
-            // A save holding a small enemy killed, a boss met and the second log
+            // A small enemy killed, the first boss met and the second log found on a new save
             states.Reset(false);
-            states.BestiarySmallEnemies[1] = BestiaryState.Full;
-            states.BestiaryBosses[0] = BestiaryState.Partial;
-            typeof(GameStates).GetField("_logs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(states, LogEntry.Expedition2);
+            states.RegisterToBestiary(EnemySize.Small, 1, BestiaryState.Full);
+            states.RegisterToBestiary(EnemySize.Boss, 0, BestiaryState.Partial);
+            states.GiveLog(LogEntry.Expedition2);
             var bestiary = HubManager.ComputerRows(LogsUIState.Bestiary);
-            Assert.Equal(31, bestiary.Length);
+            int firstBoss = states.BestiarySmallEnemies.Length + states.BestiaryMediumEnemies.Length + states.BestiaryLargeEnemies.Length;
+            Assert.Equal(firstBoss + states.BestiaryBosses.Length, bestiary.Length);
             Assert.Equal(language.Get(GameplayString.Computer_NOTFOUND_TITLE), bestiary[0]);
             Assert.Equal(language.Get(GameplayString.SmallEnemy2_NAME), bestiary[1]);
-            Assert.StartsWith(language.Get(GameplayString.Boss_NAME1), bestiary[24]);
+            Assert.StartsWith(language.Get(GameplayString.Boss_NAME1) + " ", bestiary[firstBoss]);
             var logs = HubManager.ComputerRows(LogsUIState.ExpeditionLogs);
             Assert.Equal(language.Get(DialogsString.Expedition_Locked_Title), logs[0]);
             Assert.Equal(language.Get(DialogsString.Expedition_2_Title), logs[1]);

@@ -240,11 +240,7 @@ namespace ScourgeBringer
             GameStates.Instance.EntersRoom();
             if (Tileset == GameSettings.TutorialTileset)
                 TutorialManager.Instance.EnterRoom(x, y);
-            if (room.Type == RoomType.Hub)
-            {
-                GameStates.Instance.SetHasReachedTheHub();
-                room.InitHubBells();
-            }
+            HubManager.Instance.EnterRoom(room);
         }
 
         /// <summary>

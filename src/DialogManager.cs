@@ -159,6 +159,15 @@ namespace ScourgeBringer
         }
 
         /// <summary>
+        /// Closes the conversation unheard: no flag
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Close()
+        {
+            IsOpen = false;
+        }
+
+        /// <summary>
         /// The line's text and how much of it is typed
         /// </summary>
         string Text => LanguageManager.Instance.Get(_lines[(int)_conversation].First + _line);

@@ -190,6 +190,7 @@ namespace ScourgeBringer
                     SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
                     break;
                 case ScreenType.Gameplay:
+                    HubManager.Instance.Reset();
                     Level.NewRun();
                     break;
             }

@@ -79,6 +79,16 @@ namespace ScourgeBringer
         }
 
         /// <summary>
+        /// Closes everything, as a new gameplay screen begins
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Reset()
+        {
+            Screen = null;
+            DialogManager.Instance.Close();
+        }
+
+        /// <summary>
         /// Opens a hub screen: Skilltree, Computer or Roots
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

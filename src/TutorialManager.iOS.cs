@@ -294,9 +294,14 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// The step is reached, or the player is not in the tutorial
+        /// The tutorial is played: its level on the gameplay screen
         /// </summary>
-        bool Reached(TutorialState state) => Level.Tileset != GameSettings.TutorialTileset || _state >= state;
+        static bool IsPlayed => Level.Tileset == GameSettings.TutorialTileset && GameMain.Instance?.CurrentScreen == ScreenType.Gameplay;
+
+        /// <summary>
+        /// The step is reached, or the tutorial is not played
+        /// </summary>
+        bool Reached(TutorialState state) => !IsPlayed || _state >= state;
 
         /// <summary>
         /// The blue panel up, and the actions whose keys or buttons it shows
@@ -412,7 +417,7 @@ namespace ScourgeBringer
             [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
-                return Level.Tileset != GameSettings.TutorialTileset || _state == TutorialState.DashingCombat || _state == TutorialState.SmashingDialog
+                return !IsPlayed || _state == TutorialState.DashingCombat || _state == TutorialState.SmashingDialog
                     || _state == TutorialState.BlastingCombat || _state == TutorialState.PortalCombat;
             }
         }

@@ -22,42 +22,6 @@ public class HubTests
         }
     }
 
-    [Fact]
-    public void TheTutorialsGatesOpenInTheOrderOfItsStates()
-    {
-        GameThread.EnsureLoaded();
-        GameThread.Invoke(() =>
-        {
-            var tutorial = TutorialManager.Instance;
-            var music = SoundManager.CurrentMusic;
-            var seen = new List<(TutorialState State, bool[] Gates)>();
-            Level.Build(GameSettings.TutorialTileset);
-            tutorial.Reset();
-            Run(tutorial, seen);
-            Action Enter(int x) => () => { Level.RoomX = x; tutorial.EnterRoom(x, 0); };
-            Action wave = () => tutorial.FinishWave(0);
-            foreach (var hook in new[] { Enter(1), tutorial.EnterUpperRoom, tutorial.EnterLowerRightRoom, Enter(2), tutorial.EnterRightRoom, Enter(3), wave,
-                Enter(4), wave, Enter(5), wave, Enter(6), wave, Enter(7), Enter(8), wave })
-            {
-                hook();
-                Run(tutorial, seen);
-            }
-            Assert.Equal(TutorialState.PortalFinished, tutorial.State);
-            // Each gate opens once, at its step, in order: move, slash, dash, smash, weapon, exit
-            var opening = new[] { TutorialState.EntranceWaiting, TutorialState.SlashingDialog, TutorialState.DashingDialog, TutorialState.SmashingDialog,
-                TutorialState.BlastingDialog, TutorialState.PortalFinished };
-            foreach (var (state, gates) in seen)
-                for (int gate = 0; gate < gates.Length; gate++)
-                    Assert.Equal(state >= opening[gate], gates[gate]);
-            Assert.Contains(seen, step => step.State == TutorialState.SlashingWaiting);
-            SoundManager.PlayMusic(music);
-            return 0;
-        });
-    }
-}
-
-public class HubFlowTests
-{
     /// <summary>
     /// New game on the title, on a new save, its first game or not
     /// </summary>
@@ -81,29 +45,40 @@ public class HubFlowTests
     }
 
     [Fact]
-    public void AFirstNewGameStartsTheTutorialWhoseFirstPanelShowsTheJumpKey()
+    public void AFirstNewGameStartsTheTutorialWhoseGatesOpenInTheOrderOfItsStatesAndWhosePortalLeadsOn()
     {
         NewGame(false);
         GameThread.Invoke(() =>
         {
             var tutorial = TutorialManager.Instance;
+            var seen = new List<(TutorialState State, bool[] Gates)>();
             Assert.Equal(GameSettings.TutorialTileset, Level.Tileset);
-            // The arrival, then the drone's first words read to their end
-            for (int i = 0; i < 40 && !DialogManager.Instance.IsOpen; i++)
-                tutorial.Update(0.25f);
-            Assert.Equal(DialogConversation.TutorialEntrance, DialogManager.Instance.Conversation);
-            Assert.True(tutorial.CanMove);
-            while (DialogManager.Instance.IsOpen)
-                DialogManager.Instance.Proceed();
+            tutorial.Reset();
+            Run(tutorial, seen);
+            // The drone's first words read, the first panel shows the jump key
+            Assert.Equal(TutorialPanel.Jump, tutorial.Panel);
+            Assert.Equal(new[] { OptionEntry.Jump }, tutorial.PanelPrompts);
+            Action Enter(int x) => () => { Level.RoomX = x; tutorial.EnterRoom(x, 0); };
+            Action wave = () => tutorial.FinishWave(0);
+            foreach (var hook in new[] { Enter(1), tutorial.EnterUpperRoom, tutorial.EnterLowerRightRoom, Enter(2), tutorial.EnterRightRoom, Enter(3), wave,
+                Enter(4), wave, Enter(5), wave, Enter(6), wave, Enter(7), Enter(8), wave })
+            {
+                hook();
+                Run(tutorial, seen);
+            }
+            Assert.Equal(TutorialState.PortalFinished, tutorial.State);
+            // Each gate opens once, at its step, in order: move, slash, dash, smash, weapon, exit
+            var opening = new[] { TutorialState.EntranceWaiting, TutorialState.SlashingDialog, TutorialState.DashingDialog, TutorialState.SmashingDialog,
+                TutorialState.BlastingDialog, TutorialState.PortalFinished };
+            foreach (var (state, gates) in seen)
+                for (int gate = 0; gate < gates.Length; gate++)
+                    Assert.Equal(state >= opening[gate], gates[gate]);
+            Assert.Contains(seen, step => step.State == TutorialState.SlashingWaiting);
+            // Into the open portal
+            Level.Player.Collider.Position = new Vector2(Room.BossPortalX + Room.BossPortalWidth / 2, Level.CurrentRoom.BossPortalY + Room.BossPortalHeight / 2);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => TutorialManager.Instance.Panel == TutorialPanel.Jump));
-        GameThread.Invoke(() =>
-        {
-            Assert.Equal(new[] { OptionEntry.Jump }, TutorialManager.Instance.PanelPrompts);
-            Assert.False(TutorialManager.Instance.CanSlash);
-            return 0;
-        });
+        Assert.True(GameThread.WaitUntil(() => GameStates.Instance.HasStartedGame && GameStates.Instance.Tileset == 0 && Level.Tileset == GameSettings.FirstTileset));
         BackToTitle();
     }
 

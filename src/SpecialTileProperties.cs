@@ -369,7 +369,8 @@ namespace ScourgeBringer {
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public SpecialTileProperties() {
-      _destroyParticle = SpecialTile.NoParticleId;
+      // A tile whose charge byte names a particle (a bell) has no weapon
+      _destroyParticle = _weaponId = SpecialTile.NoParticleId;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

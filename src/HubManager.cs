@@ -184,22 +184,15 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// A room entered: the hub rings its bells; on the first run the drone tells of the first
-        /// level, of its mini-boss room and, once, of the boss door
+        /// A room entered: the hub is reached, its bells ring
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterRoom(Room room)
         {
-            var states = GameStates.Instance;
-            if (room.Type == RoomType.Hub)
-            {
-                states.SetHasReachedTheHub();
-                room.InitHubBells();
-            }
-            else if (room.Type == RoomType.PreBoss && !states.HasReachedBossDoor)
-                DialogManager.Instance.Open(DialogConversation.TutorialBossDoor);
-            else if (states.Tileset == 0 && !states.HasReachedHub && (room.Type == RoomType.Spawn || room.Type == RoomType.MiniBoss && !states.HasBeatMiniBoss))
-                DialogManager.Instance.Open(room.Type == RoomType.Spawn ? DialogConversation.TutorialArriving : DialogConversation.TutorialMiniBoss);
+            if (room.Type != RoomType.Hub)
+                return;
+            GameStates.Instance.SetHasReachedTheHub();
+            room.InitHubBells();
         }
 
         /// <summary>

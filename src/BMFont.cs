@@ -95,7 +95,7 @@ namespace MonoGameLibrary.Font
                 {
                     if (!TryGetGlyph(c, out Glyph glyph))
                         continue;
-                    spriteBatch.Draw(_pages[glyph.Page], new Vector2((int)x, (int)position.Y) + glyph.Offset * scale, glyph.Source, color, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
+                    new CharDrawInfo(_pages[glyph.Page], new Vector2((int)x, (int)position.Y) + glyph.Offset * scale, glyph.Source, color, scale, CharDrawLayer.Gameplay).Draw(spriteBatch);
                     x += glyph.Advance * scale;
                 }
                 position.Y += LineHeight * scale;

@@ -186,6 +186,12 @@ namespace ScourgeBringer
                         TitleScreenManager.Instance.Reset();
                     SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
                     break;
+                case ScreenType.Gameplay:
+                    PauseManager.Instance.Reset();
+                    break;
+                case ScreenType.Gameover:
+                    GameoverManager.Instance.Reset();
+                    break;
             }
         }
 
@@ -259,6 +265,22 @@ namespace ScourgeBringer
                     if (TitleScreenManager.Instance.ResquestNewGame)
                         RequestScreen(ScreenType.Gameplay);
                     break;
+                case ScreenType.Gameplay:
+                    // The clock stops and the gameplay waits while the pause or the map is open
+                    GameStates.Instance.UpdateTime((float)gameTime.TotalGameTime.TotalMilliseconds, PauseManager.Instance.IsPaused);
+                    if (_transitionState == TransitionState.None)
+                        InputManager.Instance.PlayerDevice.HandlePauseInputs(IsActive);
+                    if (PauseManager.Instance.Update(dt))
+                        break;
+                    Level.Update(dt);
+                    UIManager.Instance.UpdateIngameUI(dt);
+                    UIManager.Instance.UpdateMessageUI(dt);
+                    break;
+                case ScreenType.Gameover:
+                    if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleGameoverInputs(IsActive))
+                        GameoverManager.Instance.Proceed();
+                    GameoverManager.Instance.Update(dt);
+                    break;
                 case ScreenType.Outro:
                     if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleOutroInputs(IsActive))
                         OutroManager.Instance.Proceed();
@@ -290,10 +312,21 @@ namespace ScourgeBringer
                     if (TitleScreenManager.Instance.State == TitleScreenState.Introduction)
                         IntroManager.Instance.Draw(_spriteBatch);
                     break;
+                case ScreenType.Gameplay:
+                    Level.Draw(_spriteBatch);
+                    UIManager.Instance.DrawIngameUI(_spriteBatch, Level.Map, Level.Rooms, Level.RoomX, Level.RoomY, Player.Instance);
+                    UIManager.Instance.DrawMessageUI(_spriteBatch);
+                    UIManager.Instance.DrawTimer(_spriteBatch, PauseManager.Instance.IsPaused);
+                    PauseManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Gameover:
+                    GameoverManager.Instance.Draw(_spriteBatch);
+                    break;
                 case ScreenType.Outro:
                     OutroManager.Instance.Draw(_spriteBatch);
                     break;
             }
+            UIManager.Instance.DrawMouseCursor(_spriteBatch, _currentScreen);
             if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
                 VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)

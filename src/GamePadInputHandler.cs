@@ -255,8 +255,23 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		public bool HandlePauseInputs(bool isGameActive)
 		{
-			// True when the pause is to be closed
-			return isGameActive && (Pressed(_pauseButton) || Pressed(_backButton));
+			// The pause menu, its settings and the full map, as the title's inputs go
+			if(!isGameActive)
+				return false;
+			var pause = PauseManager.Instance;
+			if(Pressed(_pauseButton)) pause.InputPause();
+			else if(!pause.IsPaused && Pressed(_mapButton)) pause.InputMap();
+			else if(Pressed(_upButton)) pause.InputUp();
+			else if(Pressed(_downButton)) pause.InputDown();
+			else if(Pressed(_leftButton)) pause.InputLeft();
+			else if(Pressed(_rightButton)) pause.InputRight();
+			else if(Pressed(_selectButton)) pause.InputSelect(false);
+			else if(Pressed(_backButton)) pause.InputCancel();
+			else if(Pressed(_optionButton)) pause.InputOption();
+			else if(Pressed(_tabLeftButton)) pause.InputTabLeft();
+			else if(Pressed(_tabRightButton)) pause.InputTabRight();
+			else return false;
+			return true;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

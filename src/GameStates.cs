@@ -993,6 +993,7 @@ namespace ScourgeBringer {
         /// <param name="gameTime">The gametime, will include paused time. We substract it.</param>
         /// <param name="isPaused">If the game is paused.</param>
         public void UpdateTime(float gameTime, bool isPaused) {
+            gameTime -= GameStates._pausedGameTime;
             // Time counts only when gameTime moves forward, so repeated or older values are
             // ignored. When a pause starts, its gameTime is recorded. On the first unpaused
             // update, the span since that mark is subtracted once and the mark is cleared. Zero
@@ -1007,6 +1008,7 @@ namespace ScourgeBringer {
                         this._currentPausedGameTime = gameTime;
                 } else {
                     if (this._currentPausedGameTime != 0) {
+                        GameStates._pausedGameTime += gameTime - this._currentPausedGameTime;
                         this._currentGameTime -= gameTime - this._currentPausedGameTime;
                         // Takes back the frame just added, so the tileset timer gains nothing on
                         // the resume update.
@@ -1031,7 +1033,7 @@ namespace ScourgeBringer {
         /// Fury is capped at 100.
         /// </summary>
         public void AddFury(float fury) { this._playerFury = MathHelper.Min(100.0f, this._playerFury + fury); }
-        public float PlayerFury { set => this._playerFury = value; }
+        public float PlayerFury { get => this._playerFury; set => this._playerFury = value; }
         public float PlayerFuryThreshold {
             get {
                 float treshold = 80.0f; // 4 Percent last notch
@@ -1044,13 +1046,13 @@ namespace ScourgeBringer {
 
         public int CrystallizedSkillPoints { set => this._crystallizedSkillPoints = value; }
 
-        public int PlayerHP { set => this._playerHP = value; }
-        public int PlayerMaxHP { set => this._playerMaxHP = value; }
-        public int PlayerShield { set => this._playerShield = value; }
+        public int PlayerHP { get => this._playerHP; set => this._playerHP = value; }
+        public int PlayerMaxHP { get => this._playerMaxHP; set => this._playerMaxHP = value; }
+        public int PlayerShield { get => this._playerShield; set => this._playerShield = value; }
         public int PlayerMaxShield => this._playerMaxShield;
         public float PlayerGamebleChance => this._gambleChance;
         public int CursedUpgradeTileset => this._cursedUpgradeTileset;
-        public int PlayerAmmo { set => this._playerAmmo = value; }
+        public int PlayerAmmo { get => this._playerAmmo; set => this._playerAmmo = value; }
 
         /// <summary>
         /// Allocates a new array, so arrays obtained earlier from PlayerUnsettlingStates keep their
@@ -1206,8 +1208,8 @@ namespace ScourgeBringer {
         public bool HasTranquilizing => this._playerWeaponMod1 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod2 == PlayerWeaponMod.Tranquilizing || this._playerWeaponMod3 == PlayerWeaponMod.Tranquilizing;
         public bool HasUnsettling => this._playerWeaponMod1 == PlayerWeaponMod.Unsettling || this._playerWeaponMod2 == PlayerWeaponMod.Unsettling || this._playerWeaponMod3 == PlayerWeaponMod.Unsettling;
 
-        public int PlayerMoney { set => this._playerMoney = value; }
-        public int PlayerPendingMoney { set => this._playerPendingMoney = value; }
+        public int PlayerMoney { get => this._playerMoney; set => this._playerMoney = value; }
+        public int PlayerPendingMoney { get => this._playerPendingMoney; set => this._playerPendingMoney = value; }
         public int VampireMoney => this._vampireMoney;
 
         /// <summary>
@@ -1223,11 +1225,11 @@ namespace ScourgeBringer {
             this._readWeaponMods[(int)mod] = true;
         }
 
-        public int PlayerSkillPoints { set => this._playerSkillPoints = value; }
-        public int PlayerPendingSkillPoints { set => this._playerPendingSkillPoints = value; }
+        public int PlayerSkillPoints { get => this._playerSkillPoints; set => this._playerSkillPoints = value; }
+        public int PlayerPendingSkillPoints { get => this._playerPendingSkillPoints; set => this._playerPendingSkillPoints = value; }
 
-        public int PlayerHighCombo { set => this._playerHighCombo = value; }
-        public int PlayerLowCombo { set => this._playerLowCombo = value; }
+        public int PlayerHighCombo { get => this._playerHighCombo; set => this._playerHighCombo = value; }
+        public int PlayerLowCombo { get => this._playerLowCombo; set => this._playerLowCombo = value; }
         /// <summary>
         /// Example: a high combo of 1 and a low combo of 2 give a multiplier of 6, and both at 0
         /// give 1.
@@ -1254,20 +1256,20 @@ namespace ScourgeBringer {
             }
         }
 
-        public float PlayerSpecialProgress { set => this._playerSpecialProgress = value; }
+        public float PlayerSpecialProgress { get => this._playerSpecialProgress; set => this._playerSpecialProgress = value; }
         /// <summary>
         /// Second Wind halves the bar to 50, matching PlayerSpecialFull.
         /// </summary>
         public bool IsPlayerSpecialFull => this._playerSpecialProgress >= (GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull);
         public float PlayerSpecialFull => GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull;
-        public int PlayerSpecialSlash { set => this._playerSpecialSlash = value; }
+        public int PlayerSpecialSlash { get => this._playerSpecialSlash; set => this._playerSpecialSlash = value; }
 
-        public int PlayerMaxAmmoBonus { set => this._playerMaxAmmoBonus = value; }
-        public int PlayerReloadBonus { set => this._playerReloadBonus = value; }
-        public int PlayerStunDmgBonus { set => this._playerStunDmgBonus = value; }
-        public int PlayerSwordDmgBonus { set => this._playerSwordDmgBonus = value; }
-        public int PlayerDroneDmgBonus { set => this._playerDroneDmgBonus = value; }
-        public int PlayerSpecialCooldownBonus { set => this._playerSpecialCooldownBonus = value; } // Added Modulo 3 on both appearance location
+        public int PlayerMaxAmmoBonus { get => this._playerMaxAmmoBonus; set => this._playerMaxAmmoBonus = value; }
+        public int PlayerReloadBonus { get => this._playerReloadBonus; set => this._playerReloadBonus = value; }
+        public int PlayerStunDmgBonus { get => this._playerStunDmgBonus; set => this._playerStunDmgBonus = value; }
+        public int PlayerSwordDmgBonus { get => this._playerSwordDmgBonus; set => this._playerSwordDmgBonus = value; }
+        public int PlayerDroneDmgBonus { get => this._playerDroneDmgBonus; set => this._playerDroneDmgBonus = value; }
+        public int PlayerSpecialCooldownBonus { get => this._playerSpecialCooldownBonus; set => this._playerSpecialCooldownBonus = value; } // Added Modulo 3 on both appearance location
 
         public void ResetUpgrades() {
             this._upgradesOrder = new long[3] { -1, -1, -1 };

@@ -122,8 +122,25 @@ namespace ScourgeBringer
 
         public bool HandlePauseInputs(bool isGameActive)
         {
-            // True when the pause is to be closed
-            return isGameActive && (Pressed(_pauseKey) || Pressed(_backKey));
+            // The pause menu, its settings and the full map, as the title's inputs go
+            if (!isGameActive)
+                return false;
+            var pause = PauseManager.Instance;
+            bool shift = _previousKeyboardState.IsKeyDown(Keys.LeftShift) || _previousKeyboardState.IsKeyDown(Keys.RightShift);
+            if (Pressed(_pauseKey)) pause.InputPause();
+            else if (!pause.IsPaused && Pressed(_mapKey)) pause.InputMap();
+            else if (Pressed(_upKey) || Pressed(_upFixedKey)) pause.InputUp();
+            else if (Pressed(_downKey) || Pressed(_downFixedKey)) pause.InputDown();
+            else if (Pressed(_leftKey) || Pressed(_leftFixedKey)) pause.InputLeft();
+            else if (Pressed(_rightKey) || Pressed(_rightFixedKey)) pause.InputRight();
+            else if (Pressed(_selectKey)) pause.InputSelect(false);
+            else if (Pressed(new KeyboardMapping(MouseButton.LeftButton))) pause.InputSelect(true);
+            else if (Pressed(_backKey)) pause.InputCancel();
+            else if (Pressed(_optionKey)) pause.InputOption();
+            else if (Pressed(_tabKey) && shift) pause.InputTabLeft();
+            else if (Pressed(_tabKey)) pause.InputTabRight();
+            else return false;
+            return true;
         }
 
         public bool HandleGameoverInputs(bool isGameActive)

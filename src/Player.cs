@@ -356,6 +356,7 @@ namespace ScourgeBringer {
 		private const float _specialAnticipationTime = .1f;
 		private float _currentSpecialAnticipationTime;
 		private int _currentSpecialSlashRemaining;
+		public int SpecialSlashRemaining => _currentSpecialSlashRemaining;
 
 		/// <summary>
 		/// 0.017 s is roughly one frame at 60 fps.

@@ -187,7 +187,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The twelve bindings are InputManager's fields named after their entry
         /// </summary>
-        static System.Reflection.FieldInfo MappingField(OptionEntry option, string device) => typeof(InputManager).GetField(option + device);
+        internal static System.Reflection.FieldInfo MappingField(OptionEntry option, string device) => typeof(InputManager).GetField(option + device);
 
         /// <summary>
         /// Text of the current value of an entry

@@ -12,17 +12,26 @@ namespace ScourgeBringer
     internal sealed class UIManager
     {
         /// <summary>
-        /// Backing field for Instance. It is null until assigned, and Instance returns whatever it
-        /// holds at the moment of the call.
+        /// Backing field for Instance, created on the first read.
         /// </summary>
         private static UIManager _instance;
         /// <summary>
         /// NoInlining stops the JIT from inlining this getter, so every read of Instance is a real
         /// call. The same attribute is used on the other members of this class.
         /// </summary>
-        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance; } }
+        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ??= new UIManager(); } }
 
         private string _computerVersion;
+
+        /// <summary>
+        /// The UI sheet (Common texture UITextureId): a white pixel at (0,0) that fills bars; the weapon-mod icons 8x8 at
+        /// (64,0), 8 a line, by PlayerWeaponMod; the map rooms 17x12 at (0,16): seen, visited, current; the room type icons
+        /// 8x8 at (64,16), 8 a line, by RoomType; the BonusFeedbackType icons 8x8 at (0,40); the pointer and the aim 8x8 at
+        /// (64,40); the special bar frames 16x16 at (0,48); the weapon icons 32x16 at (0,64), 4 a line, by DropWeaponType; the
+        /// traps of the gameover screen 32x32 at (0,160), by GameoverTrapType from W1Spikes
+        /// </summary>
+        private static readonly Rectangle _fillSource = new Rectangle(0, 0, 1, 1);
+        private static readonly Rectangle[] _mapSources = { new Rectangle(0, 16, _mapWidth, _mapHeight), new Rectangle(17, 16, _mapWidth, _mapHeight), new Rectangle(34, 16, _mapWidth, _mapHeight) };
 
 		// map
         private const int _mapX = 413;
@@ -40,6 +49,13 @@ namespace ScourgeBringer
 
         private const int _mapDoorSize = 2;
         private const int _mapWidth = 17;
+        /// <summary>
+        /// A room on the map keeps a room's shape; a cell holds it and its doors
+        /// </summary>
+        private const int _mapHeight = 12;
+        private const int _mapCellWidth = _mapWidth + 2 * _mapDoorSize;
+        private const int _mapCellHeight = _mapHeight + 2 * _mapDoorSize;
+        private Point? _previousMapMouse;
 
 		// teleports
         private const float _mapTeleportFrameTime = 0.05f;
@@ -48,6 +64,8 @@ namespace ScourgeBringer
         private Color _mapPromptColor;
         private Color _mapFrameColor;
         private Color _highlightColor;
+
+        private const int _mapTeleportFrameCount = 8;
 
         private int _mapSelectX;
         private int _mapSelectY;
@@ -75,6 +93,7 @@ namespace ScourgeBringer
         private int _previousHP;
 
         private const float _hpLossFrameTime = 0.08f;
+        private const int _hpLossFrameCount = 6;
         private float _currentHPLossFrameTime;
         private int _currentHPLossFrame;
 
@@ -114,6 +133,7 @@ namespace ScourgeBringer
         private float _currentLifeWarningFrameTime;
 
         private const float _lifeWarningFrameTime = 0.08f;
+        private const int _lifeWarningFrameCount = 6;
 
         private float _currentLifeWarningTime;
 
@@ -130,6 +150,7 @@ namespace ScourgeBringer
         private int[] _ammoHeight;
 
         private const float _ammoStateTime = 0.05f;
+        private const int _ammoEmptyState = 3;
         private float[] _currentAmmoStateTimes;
         private int[] _currentAmmoStates;
 
@@ -322,8 +343,16 @@ namespace ScourgeBringer
 
         private const float _interMessageUIFadeInTime = 0.5f;
 
+        private bool _isMessageVisible;
         private bool _isMessageSelectHighlighted;
         private bool _isMessageCancelHighlighted;
+
+        /// <summary>
+        /// The window: its width, its top and the lines of the coded stela
+        /// </summary>
+        private const int _messageWidth = 288;
+        private const int _messageY = 70;
+        private const int _messageLines = 6;
 
         private float[] _stelaCodedSpeed;
         private float[] _stelaCodedPixels;
@@ -463,6 +492,33 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private UIManager()
 		{
+            _lifeBarColors = new[] { new Color(230, 60, 70), new Color(240, 170, 60), new Color(110, 220, 120) };
+            _lifeBarBgColor = new Color(40, 24, 48);
+            _fontShadowColor = new Color(28, 17, 25);
+            _highlightColor = new Color(255, 90, 160);
+            _mapFrameColor = new Color(110, 130, 240);
+            _mapPromptColor = new Color(190, 190, 210);
+            _mapDoorColor = Color.White;
+            _miniMapDoorColor = new Color(160, 160, 180);
+            _reloadCountColor = new[] { new Color(240, 120, 60), new Color(255, 220, 120) };
+            _reloadThresholdColor = new[] { Color.White, _highlightColor };
+            _comboBarColors = new[] { Color.White, new Color(240, 170, 60), _highlightColor };
+            _hpLossAnimations = new HPLossAnimation[4];
+            _currentAmmoStates = new int[MaxAmmo];
+            _currentAmmoStateTimes = new float[MaxAmmo];
+            _moneyRollingFrames = new[] { new int[MoneyPrintableDigits], new int[MoneyPrintableDigits] };
+            _moneyRollingTimes = new[] { new float[MoneyPrintableDigits], new float[MoneyPrintableDigits] };
+            _previousAnimatedSlots = new int[2];
+            _currentLifeWarningFrame = _lifeWarningFrameCount;
+            // The coded stela: lines of pixels sliding at their own speed
+            var random = new System.Random(0);
+            _stelaCodedSpeed = new float[_messageLines];
+            _stelaCodedPixels = new float[_messageLines];
+            for (int i = 0; i < _messageLines; i++)
+            {
+                _stelaCodedSpeed[i] = 20 + random.Next(60);
+                _stelaCodedPixels[i] = random.Next(_messageWidth);
+            }
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -473,6 +529,121 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void UpdateIngameUI(float gameTime)
         {
+            var states = GameStates.Instance;
+            SetHP(states.PlayerHP, states.PlayerMaxHP);
+            for (int i = 0; i < _hpLossAnimations.Length; i++)
+                if (_hpLossAnimations[i].SourceWidth > 0 && (_hpLossAnimations[i].FrameTime += gameTime) >= _hpLossFrameTime)
+                {
+                    _hpLossAnimations[i].FrameTime = 0;
+                    if (++_hpLossAnimations[i].Frame >= _hpLossFrameCount)
+                        _hpLossAnimations[i].SourceWidth = 0;
+                }
+
+            // The low life warning beats faster as HP falls
+            if (!UserPreferences.Instance.LowHealth || !IsLowLife(states.PlayerHP, states.PlayerMaxHP))
+                _currentLifeWarningTime = 0;
+            else if ((_currentLifeWarningTime -= gameTime) <= 0)
+            {
+                _currentLifeWarningTime = MathHelper.Lerp(_lowLifeWarningMinTime, _lowLifeWarningMaxTime, (states.PlayerHP - 1) / (float)_lowLifeWarningThreshold);
+                _currentLifeWarningFrame = 0;
+                _currentLifeWarningFrameTime = 0;
+            }
+            if (_currentLifeWarningFrame < _lifeWarningFrameCount)
+                Animate(gameTime, _lifeWarningFrameTime, ref _currentLifeWarningFrameTime, ref _currentLifeWarningFrame);
+
+            // Ammo: spent rounds empty one frame after another, a reload fills them all
+            int ammo = Math.Min(states.PlayerAmmo, MaxAmmo);
+            for (int i = Math.Max(ammo, 0); i < _previousAmmo; i++)
+                _currentAmmoStates[i] = 1;
+            if (ammo > _previousAmmo)
+            {
+                _currentAmmoReloadTime = _ammoReloadTime;
+                Array.Clear(_currentAmmoStates, 0, ammo);
+            }
+            _previousAmmo = ammo;
+            for (int i = 0; i < MaxAmmo; i++)
+                if (_currentAmmoStates[i] > 0 && _currentAmmoStates[i] < _ammoEmptyState)
+                    Animate(gameTime, _ammoStateTime, ref _currentAmmoStateTimes[i], ref _currentAmmoStates[i]);
+            _currentAmmoReloadTime = Math.Max(0, _currentAmmoReloadTime - gameTime);
+
+            // Fury: the last gain fades, the threshold blinks once a reload is ready
+            if ((_currentFuryGrainFrameTime += gameTime) >= _furyGainFrameTime)
+            {
+                _currentFuryGrainFrameTime = 0;
+                _furyGain = Math.Max(0, _furyGain - 1f);
+            }
+            if (states.PlayerFury >= states.PlayerFuryThreshold && (_currentReloadThresholdBlinkTime += gameTime) >= _reloadThresholdBlinkTime)
+            {
+                _currentReloadThresholdBlinkTime = 0;
+                _currentReloadThresholdColor = 1 - _currentReloadThresholdColor;
+            }
+            Animate(gameTime, _barStateTime, ref _currentBarStateTime, ref _currentReloadBarState);
+            _currentBarTransferTime = Math.Max(0, _currentBarTransferTime - gameTime);
+
+            Bump(gameTime, ref _currentWeaponMod1BumpTime, ref _currentWeaponMod1Frame);
+            Bump(gameTime, ref _currentWeaponMod2BumpTime, ref _currentWeaponMod2Frame);
+            Bump(gameTime, ref _currentWeaponMod3BumpTime, ref _currentWeaponMod3Frame);
+
+            // Money: the cash in waits, then the counters roll to their new values
+            if (_currentWaitBeforeCashInTime > 0 && (_currentWaitBeforeCashInTime -= gameTime) <= 0)
+                CashIn();
+            if (_currentCashInTime > 0)
+            {
+                _previousCashInTime = _currentCashInTime;
+                _currentCashInTime = Math.Max(0, _currentCashInTime - gameTime);
+                if ((_currentCashInFrameTime += gameTime) >= _cashInFrameTime)
+                {
+                    _currentCashInFrameTime = 0;
+                    _currentCashInFrame++;
+                    if (_moneyToCashIn != 0)
+                        SoundManager.PlayLevelSound(_moneyToCashIn > 0 ? SoundEvent.PlayerBloodCounterUp : SoundEvent.PlayerBloodCounterDown);
+                    if (_skillPointsToCashIn != 0)
+                        SoundManager.PlayLevelSound(_skillPointsToCashIn > 0 ? SoundEvent.PlayerJudgeBloodCounterUp : SoundEvent.PlayerJudgeBloodCounterDown);
+                }
+            }
+            if (_currentMoneyState > 0 && (_currentMoneyStateTime += gameTime) >= _moneyStateTime)
+            {
+                _currentMoneyStateTime = 0;
+                _currentMoneyState--;
+            }
+            for (int type = 0; type < _moneyRollingFrames.Length; type++)
+                for (int slot = 0; slot < MoneyPrintableDigits; slot++)
+                    if (_moneyRollingFrames[type][slot] > 0 && (_moneyRollingTimes[type][slot] += gameTime) >= _moneyRollingTime)
+                    {
+                        _moneyRollingTimes[type][slot] = 0;
+                        _moneyRollingFrames[type][slot]--;
+                    }
+
+            // Special: the full bar shines, a special spent recharges it
+            if (states.PlayerSpecialProgress < _previousSpecialProgress)
+                _currentSpecialRechargeFrame = TextureManager.SpecialBarFrameCount;
+            _previousSpecialProgress = states.PlayerSpecialProgress;
+            if ((_currentSpecialFrameTime += gameTime) >= _specialFrameTime)
+            {
+                _currentSpecialFrameTime = 0;
+                _currentSpecialFrame = (_currentSpecialFrame + 1) % TextureManager.SpecialBarFrameCount;
+                _currentSpecialBloopFrame = Math.Max(0, _currentSpecialBloopFrame - 1);
+                _currentSpecialRechargeFrame = Math.Max(0, _currentSpecialRechargeFrame - 1);
+            }
+
+            // Map: the current room blinks, the selection and the teleport animate
+            if ((_currentMapBlinkTime += gameTime) >= _mapBlinkTime)
+            {
+                _currentMapBlinkTime = 0;
+                _mapBlink = !_mapBlink;
+            }
+            Animate(gameTime, _mapSelectFrameTime, ref _currentMapSelectFrameTime, ref _currentMapSelectFrame);
+            if (_currentMapTeleportFrame > 0 && (_currentMapTeleportFrameTime += gameTime) >= _mapTeleportFrameTime)
+            {
+                _currentMapTeleportFrameTime = 0;
+                if (++_currentMapTeleportFrame == _mapTeleportFrameCount / 2)
+                {
+                    Level.RoomX = _mapSelectX;
+                    Level.RoomY = _mapSelectY;
+                }
+                else if (_currentMapTeleportFrame >= _mapTeleportFrameCount)
+                    _currentMapTeleportFrame = 0;
+            }
         }
 
         public int CurrentModChoice { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return 0; } }
@@ -495,21 +666,83 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawIngameUI(SpriteBatch spriteBatch, MapRoomState[,] map, Room[,] level, int roomX, int roomY, Player player)
         {
+            var texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+            var states = GameStates.Instance;
+            float flashes = UserPreferences.Instance.ReduceFlashes ? 0.3f : 1f;
+            if (_currentLifeWarningFrame < _lifeWarningFrameCount)
+            {
+                var color = _lifeBarColors[0] * (0.8f * flashes * (1f - _currentLifeWarningFrame / (float)_lifeWarningFrameCount));
+                foreach (var side in new[] { new Rectangle(72, 15, 336, 3), new Rectangle(72, 252, 336, 3), new Rectangle(72, 18, 3, 234), new Rectangle(405, 18, 3, 234) })
+                    spriteBatch.Draw(texture, side, _fillSource, color);
+            }
+            if (_currentMapTeleportFrame > 0)
+                spriteBatch.Draw(texture, new Rectangle(72, 15, 336, 240), _fillSource,
+                    Color.White * (flashes * (1f - Math.Abs(_currentMapTeleportFrame - _mapTeleportFrameCount / 2) / (float)(_mapTeleportFrameCount / 2))));
+
+            DrawHealthBar(spriteBatch, texture, _lifeBarX, _lifeBarY, states.PlayerHP, states.PlayerMaxHP);
+            DrawSpecialBar(spriteBatch, texture, player?.SpecialSlashRemaining ?? 0);
+
+            if (states.PlayerWeapon < DropWeaponType.Count)
+            {
+                int weapon = (int)states.PlayerWeapon;
+                spriteBatch.Draw(texture, new Vector2(_weaponX, _weaponY), new Rectangle(weapon % 4 * 32, 64 + weapon / 4 * 16, 32, 16), Color.White);
+                DrawWeaponMod(spriteBatch, texture, 0, states.PlayerWeaponMod1, _currentWeaponMod1Frame);
+                DrawWeaponMod(spriteBatch, texture, 1, states.PlayerWeaponMod2, _currentWeaponMod2Frame);
+                DrawWeaponMod(spriteBatch, texture, 2, states.PlayerWeaponMod3, _currentWeaponMod3Frame);
+                for (int i = 0; i < Math.Min(_ammoCapacity, MaxAmmo); i++)
+                {
+                    int height = 6 - 2 * _currentAmmoStates[i];
+                    spriteBatch.Draw(texture, new Rectangle(_weaponX + i * 2, _weaponY + 29 + 6 - Math.Max(height, 1), 1, Math.Max(height, 1)), _fillSource,
+                        height <= 0 ? _lifeBarBgColor : _currentAmmoReloadTime > 0 ? Color.White : _reloadCountColor[1]);
+                }
+                DrawReloadBar(spriteBatch, texture, _weaponY + 38, _lifeBarWidth, states.PlayerFury, states.PlayerFuryThreshold, _previousReloadCount,
+                    _currentReloadBarState, _furyGain, _currentBarTransferTime / _barTransferTime);
+            }
+
+            if (states.PlayerPendingMoney > 0 || states.PlayerPendingSkillPoints > 0 || states.PlayerIndexedCombo > 1)
+            {
+                DrawComboBar(spriteBatch, texture, _moneyX, _moneyY - 22, _currentCashInFrame);
+                DrawCombo(spriteBatch, texture, _moneyX, _moneyY - 22, states.PlayerHighCombo, states.PlayerLowCombo, states.PlayerLowCombo / 3f, _currentCashInFrame);
+            }
+            DrawMoney(spriteBatch, texture, _moneyX, _moneyY, 0, _currentMoneyState);
+            DrawMoney(spriteBatch, texture, _moneyX, _moneyY + 12, 1, 0);
+
+            if (map != null)
+                DrawMiniMap(spriteBatch, map, level, roomX, roomY);
+            DrawAllBonus(spriteBatch, _mapX, _mapY + 60);
+            DrawSeed(spriteBatch);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawMouseCursor(SpriteBatch spriteBatch, ScreenType currentScene)
         {
+            // A mouse in use only, over the menus and the game: a pointer, or the aim while playing
+            var device = InputManager.Instance.PlayerDevice;
+            var mouse = device?.MousePosition;
+            if (mouse == null || device.HandlerPriority != InputHandlerTypes.MouseKeyboard || currentScene != ScreenType.Title && currentScene != ScreenType.Gameplay)
+                return;
+            bool aim = currentScene == ScreenType.Gameplay && !PauseManager.Instance.IsPaused && !PauseManager.Instance.InMap;
+            spriteBatch.Draw(TextureManager.Instance[TextureManager.UITextureId, TextureType.Common], mouse.Value.ToVector2() - (aim ? new Vector2(4) : Vector2.Zero),
+                new Rectangle(aim ? 72 : 64, 40, 8, 8), Color.White);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawComboBar(SpriteBatch spriteBatch, Texture2D texture, int x, int y, int state)
         {
+            spriteBatch.Draw(texture, new Rectangle(x - 1, y - 1, _lifeBarWidth + 2, 12), _fillSource, _lifeBarBgColor);
+            if (_currentCashInTime > 0)
+                spriteBatch.Draw(texture, new Rectangle(x - 1, y - 1, _lifeBarWidth + 2, 12), _fillSource, Color.White * (0.2f * (state % 2)));
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawCombo(SpriteBatch spriteBatch, Texture2D texture, int x, int y, int high, int low, float progress, int state)
 		{
+            var color = _comboBarColors[Math.Clamp(high, 0, _comboBarColors.Length - 1)];
+            DrawText(spriteBatch, "x" + (high * 3 + low + 1), new Vector2(x, y), color);
+            spriteBatch.Draw(texture, new Rectangle(x + 20, y + 3, (int)((_lifeBarWidth - 20) * progress), 3), _fillSource, color);
+            var states = GameStates.Instance;
+            if (!_shouldIgnoreCombo && states.PlayerPendingMoney > 0)
+                DrawText(spriteBatch, "+" + states.PlayerPendingMoney, new Vector2(x + _lifeBarWidth, y), Color.White, TextAlignment.Right);
 		}
 
 		/// <summary>
@@ -520,37 +753,100 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ApplyPendingCombo(bool ignoreCombo = false)
         {
+            // Cashed in after a short wait, without the combo's multiplier when it is lost
+            _shouldIgnoreCombo = ignoreCombo;
+            _currentWaitBeforeCashInTime = _waitBeforeCashInTime;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void BlinkMoney()
         {
+            _currentMoneyState = 6;
+            _currentMoneyStateTime = 0;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void CashIn()
         {
+            var states = GameStates.Instance;
+            if (_shouldIgnoreCombo)
+                states.PlayerHighCombo = states.PlayerLowCombo = 0;
+            _moneyBeforeCashIn = states.PlayerMoney;
+            _skillPointsBeforeCashIn = states.PlayerSkillPoints;
+            states.ApplyMoneyCombo();
+            states.ApplySkillPointsCombo();
+            _moneyToCashIn = states.PlayerMoney - _moneyBeforeCashIn;
+            _skillPointsToCashIn = states.PlayerSkillPoints - _skillPointsBeforeCashIn;
+            _shouldIgnoreCombo = false;
+            if (_moneyToCashIn != 0 || _skillPointsToCashIn != 0)
+                _currentCashInTime = _cashInRollTime;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawMoney(SpriteBatch spriteBatch, Texture2D texture, int x, int y, int moneyType, int state, bool forSkillTree = false)
 		{
+            // The amount rolls from its value before the cash in, each digit bumping when it changes
+            var states = GameStates.Instance;
+            int value = moneyType == 0 ? states.PlayerMoney : states.PlayerSkillPoints;
+            value -= (int)((moneyType == 0 ? _moneyToCashIn : _skillPointsToCashIn) * _currentCashInTime / _cashInTime);
+            value = Math.Clamp(value, 0, 99999);
+            spriteBatch.Draw(texture, new Rectangle(x, y + 1, 6, 6), _fillSource, moneyType == 0 ? _lifeBarColors[0] : _mapFrameColor);
+            var color = state % 2 == 1 ? _lifeBarColors[0] : Color.White;
+            string digits = value.ToString("D" + MoneyPrintableDigits), previous = _previousAnimatedSlots[moneyType].ToString("D" + MoneyPrintableDigits);
+            for (int slot = 0; slot < MoneyPrintableDigits; slot++)
+            {
+                if (digits[slot] != previous[slot])
+                    _moneyRollingFrames[moneyType][slot] = 2;
+                DrawText(spriteBatch, digits[slot].ToString(), new Vector2(x + 9 + slot * 6, y - _moneyRollingFrames[moneyType][slot]), color);
+            }
+            _previousAnimatedSlots[moneyType] = value;
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetHP(int currentHP, int maxHP)
         {
+            // A loss leaves the lost part of the bar, which breaks up after a delay
+            if (currentHP < _previousHP && maxHP > 0)
+            {
+                int slot = Array.FindIndex(_hpLossAnimations, animation => animation.SourceWidth == 0);
+                int x = _lifeBarWidth * Math.Max(currentHP, 0) / maxHP;
+                if (slot >= 0)
+                    _hpLossAnimations[slot] = new HPLossAnimation { X = x, SourceX = x, SourceWidth = _lifeBarWidth * Math.Min(_previousHP, maxHP) / maxHP - x, FrameTime = -_hpLossDelayTime };
+            }
+            _previousHP = currentHP;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawHealthBar(SpriteBatch spriteBatch, Texture2D texture, int x, int y, int currentHP, int maxHP)
         {
+            if (maxHP <= 0)
+                return;
+            spriteBatch.Draw(texture, new Rectangle(x - 1, y - 1, _lifeBarWidth + 2, 8), _fillSource, _lifeBarBgColor);
+            spriteBatch.Draw(texture, new Rectangle(x, y, _lifeBarWidth * Math.Clamp(currentHP, 0, maxHP) / maxHP, 6), _fillSource,
+                _lifeBarColors[currentHP <= _lowLifeThreshold ? 0 : currentHP <= _midLifeThreshold ? 1 : 2]);
+            foreach (var loss in _hpLossAnimations)
+                if (loss.SourceWidth > 0)
+                    spriteBatch.Draw(texture, new Rectangle(x + loss.X, y + Math.Max(loss.Frame, 0), loss.SourceWidth, 6 - Math.Max(loss.Frame, 0)), _fillSource,
+                        Color.White * (UserPreferences.Instance.ReduceFlashes ? 0.5f : 1f));
+            int shield = GameStates.Instance.PlayerShield;
+            DrawText(spriteBatch, currentHP + "/" + maxHP + (shield > 0 ? " +" + shield : ""), new Vector2(x, y + 8), Color.White);
 		}
 
         // special
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawSpecialBar(SpriteBatch spriteBatch, Texture2D texture, int remainingSlash)
         {
+            var states = GameStates.Instance;
+            float progress = Math.Clamp(states.PlayerSpecialProgress / states.PlayerSpecialFull, 0, 1);
+            int frame = _currentSpecialRechargeFrame > 0 ? TextureManager.SpecialBarFrameCount - _currentSpecialRechargeFrame : states.IsPlayerSpecialFull ? _currentSpecialFrame : 0;
+            spriteBatch.Draw(texture, new Vector2(_lifeBarX, 28), new Rectangle(frame * 16, 48, 16, 16), Color.White);
+            spriteBatch.Draw(texture, new Rectangle(_lifeBarX + 18, 34, _lifeBarWidth - 18, 4), _fillSource, _lifeBarBgColor);
+            spriteBatch.Draw(texture, new Rectangle(_lifeBarX + 18, 34, (int)((_lifeBarWidth - 18) * progress), 4), _fillSource, states.IsPlayerSpecialFull ? _highlightColor : _mapFrameColor);
+            if (remainingSlash < _previousSpecialSlashRemaining)
+                _currentSpecialBloopFrame = 3;
+            _previousSpecialSlashRemaining = remainingSlash;
+            for (int i = 0; i < remainingSlash; i++)
+                spriteBatch.Draw(texture, new Rectangle(_lifeBarX + 18 + i * 3, 40 - (i == remainingSlash - 1 ? _currentSpecialBloopFrame : 0), 2, 2), _fillSource, Color.White);
         }
 
         // Weapon
@@ -558,21 +854,46 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetWeapon(bool reload, int ammoCapacity, int reloadCount, float furyToReload)
         {
+            _ammoCapacity = ammoCapacity;
+            _furyToReload = furyToReload;
+            _previousReloadThreshold = GameStates.Instance.PlayerFuryThreshold;
+            if (reload)
+                _currentBarTransferTime = _barTransferTime;
+            _previousReloadCount = reloadCount;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void BumpWeaponMod(int mod)
         {
+            if (mod == 1) _currentWeaponMod1Frame = _weaponModMaxFrame;
+            else if (mod == 2) _currentWeaponMod2Frame = _weaponModMaxFrame;
+            else if (mod == 3) _currentWeaponMod3Frame = _weaponModMaxFrame;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void GainFury(float fury, bool hitThreshold)
         {
+            _furyGain += fury;
+            if (hitThreshold)
+            {
+                _currentReloadThresholdColor = 1;
+                _currentReloadThresholdBlinkTime = 0;
+            }
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawReloadBar(SpriteBatch spriteBatch, Texture2D texture, int barY, int size, float amount, float threshold, int reloadCount, int state, float gainAmount, float transfer) 
 		{
+            // Fury fills the bar up to 100; past its threshold a reload is ready, spare reloads are the dots below
+            spriteBatch.Draw(texture, new Rectangle(_weaponX, barY, size, 4), _fillSource, _lifeBarBgColor);
+            spriteBatch.Draw(texture, new Rectangle(_weaponX, barY, (int)(size * amount / 100f), 4), _fillSource, _reloadCountColor[0]);
+            float gain = Math.Min(gainAmount, amount);
+            spriteBatch.Draw(texture, new Rectangle(_weaponX + (int)(size * (amount - gain) / 100f), barY, (int)(size * gain / 100f), 4), _fillSource, Color.White);
+            spriteBatch.Draw(texture, new Rectangle(_weaponX + (int)(size * threshold / 100f), barY - 1, 1, 6), _fillSource, _reloadThresholdColor[_currentReloadThresholdColor]);
+            if (transfer > 0)
+                spriteBatch.Draw(texture, new Rectangle(_weaponX, barY, size, 4), _fillSource, Color.White * transfer);
+            for (int i = 0; i < reloadCount; i++)
+                spriteBatch.Draw(texture, new Rectangle(_weaponX + i * 4, barY + 6 - (state % reloadCount == i ? 1 : 0), 3, 2), _fillSource, _reloadCountColor[1]);
 		}
 
 		// Upgrades
@@ -597,36 +918,97 @@ namespace ScourgeBringer
         {
         }
 
-        public bool IsUpgradeRerollHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
-        public bool IsUpgradeSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
+        public bool IsUpgradeRerollHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isUpgradeRerollHighlighted; } }
+        public bool IsUpgradeSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isUpgradeSelectHighlighted; } }
 
         // Message UI
         //-------------------------------------------------------------------------------------------------------------------------------------
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PopMessageUI(MessageUIType type)
         {
+            // Over a window already up, the next one follows once this one has faded
+            if (_isMessageVisible && !IsMessageUIFadingOut)
+            {
+                _nextMessageUIType = type;
+                _currentInterMessageUIFadeOutTime = _interMessageUIFadeOutTime;
+                SoundManager.PlayLevelSound(SoundEvent.SteleNext);
+                return;
+            }
+            _messageUIType = _nextMessageUIType = type;
+            _isMessageVisible = true;
+            _currentMessageUIFadeInTime = 0;
+            _currentMessageUIFadeOutTime = 0;
+            _currentInterMessageUIFadeOutTime = _currentInterMessageUIFadeInTime = 0;
+            SoundManager.PlayLevelSound(SoundEvent.SteleOpen);
         }
 
-        public bool IsMessageUIFadingOut { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
-        public bool IsMessageSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
-        public bool IsMessageCancelHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
+        public bool IsMessageUIFadingOut { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _currentMessageUIFadeOutTime > 0; } }
+        public bool IsMessageSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isMessageSelectHighlighted; } }
+        public bool IsMessageCancelHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isMessageCancelHighlighted; } }
         public MessageUIType MessageUIType { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _messageUIType; } }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ForceUnavailable()
         {
+            if (_isMessageVisible && !IsMessageUIFadingOut)
+            {
+                _currentMessageUIFadeOutTime = _messageUIFadeOutTime;
+                SoundManager.PlayLevelSound(SoundEvent.SteleClose);
+            }
         }
 
-        public bool IsMessageVisible { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
+        public bool IsMessageVisible { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isMessageVisible; } }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void UpdateMessageUI(float gameTime)
         {
+            if (!_isMessageVisible)
+                return;
+            _currentMessageUIFadeInTime += gameTime;
+            if (_currentMessageUIFadeOutTime > 0 && (_currentMessageUIFadeOutTime -= gameTime) <= 0)
+                _isMessageVisible = false;
+            if (_currentInterMessageUIFadeOutTime > 0 && (_currentInterMessageUIFadeOutTime -= gameTime) <= 0)
+            {
+                _messageUIType = _nextMessageUIType;
+                _currentInterMessageUIFadeInTime = _interMessageUIFadeInTime;
+            }
+            else
+                _currentInterMessageUIFadeInTime = Math.Max(0, _currentInterMessageUIFadeInTime - gameTime);
+            for (int i = 0; i < _messageLines; i++)
+                _stelaCodedPixels[i] = (_stelaCodedPixels[i] + _stelaCodedSpeed[i] * gameTime) % _messageWidth;
+
+            // The mouse over a choice highlights it
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition ?? new Point(-1, -1);
+            var texts = MessageTexts(_messageUIType);
+            _isMessageSelectHighlighted = texts.Length > 1 && MessageChoiceBounds(true).Contains(mouse);
+            _isMessageCancelHighlighted = texts.Length > 2 && MessageChoiceBounds(false).Contains(mouse);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawMessageUI(SpriteBatch spriteBatch)
         {
+            if (!_isMessageVisible)
+                return;
+            var texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+            var language = LanguageManager.Instance;
+            float fadeOut = _currentMessageUIFadeOutTime > 0 ? _currentMessageUIFadeOutTime / _messageUIFadeOutTime : 1f;
+            float background = Math.Min(1f, _currentMessageUIFadeInTime / _messageUIBackgroundFadeInTime) * fadeOut;
+            float text = Math.Clamp((_currentMessageUIFadeInTime - _messageUIBackgroundFadeInTime) / _messageUITextFadeInTime, 0, 1) * fadeOut
+                * (_currentInterMessageUIFadeOutTime > 0 ? _currentInterMessageUIFadeOutTime / _interMessageUIFadeOutTime : 1f - _currentInterMessageUIFadeInTime / _interMessageUIFadeInTime);
+            int x = (GameMain.SceneWidth - _messageWidth) / 2;
+            spriteBatch.Draw(texture, new Rectangle(x - 8, _messageY - 8, _messageWidth + 16, _messageLines * 10 + 48), _fillSource, _lifeBarBgColor * (0.9f * background));
+            var texts = MessageTexts(_messageUIType);
+            if (_messageUIType == MessageUIType.StellaCoded)
+                for (int i = 0; i < _messageLines; i++)
+                    spriteBatch.Draw(texture, new Rectangle(x + (int)_stelaCodedPixels[i] / 2, _messageY + i * 10 + 2, _messageWidth / 2, 4), _fillSource, _mapFrameColor * text);
+            else
+                DrawText(spriteBatch, language.Get(texts[0]), new Vector2(GameMain.SceneWidth / 2, _messageY), Color.White * text, TextAlignment.Centered);
+            for (int i = 1; i < texts.Length; i++)
+            {
+                bool select = i == 1, highlighted = select ? _isMessageSelectHighlighted : _isMessageCancelHighlighted;
+                var bounds = MessageChoiceBounds(select);
+                DrawText(spriteBatch, language.Get(texts[i]), bounds.Center.ToVector2() - new Vector2(0, 4), (highlighted ? _highlightColor : _mapPromptColor) * text, TextAlignment.Centered);
+            }
         }
 
         // Logs UI
@@ -683,16 +1065,28 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawTimer(SpriteBatch spriteBatch, bool paused)
 		{
+            // Paused, the clock shows the time the pause began
+            if (!UserPreferences.Instance.IngameTimer)
+                return;
+            var states = GameStates.Instance;
+            var clock = paused ? states.CurrentPausedGameTime : states.CurrentGameTime;
+            var position = new Vector2(GameMain.SceneWidth - 4, GameMain.SceneHeight - 24);
+            if (clock.Hours > 0)
+                DrawTimeHours(TextureManager.Instance.Font, spriteBatch, clock, position, paused ? _mapPromptColor : Color.White);
+            else
+                DrawTime(TextureManager.Instance.Font, spriteBatch, clock, position, paused ? _mapPromptColor : Color.White);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawTime(BMFont font, SpriteBatch spriteBatch, ClockState state, Vector2 position, Color color)
         {
+            DrawText(spriteBatch, state.Minutes.ToString("00") + ":" + state.Seconds.ToString("00") + "." + (state.Milliseconds / 10).ToString("00"), position, color, TextAlignment.Right, font);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawTimeHours(BMFont font, SpriteBatch spriteBatch, ClockState state, Vector2 position, Color color)
         {
+            DrawText(spriteBatch, state.Hours + ":" + state.Minutes.ToString("00") + ":" + state.Seconds.ToString("00"), position, color, TextAlignment.Right, font);
         }
 
         // Map UI
@@ -700,19 +1094,50 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetMapSelection(int x, int y, bool fromAppear)
         {
+            // Any cell of the map; on opening, the room the player is in
+            var map = Level.Map;
+            if (map == null || x < 0 || y < 0 || x >= map.GetLength(0) || y >= map.GetLength(1) || x == _mapSelectX && y == _mapSelectY && !fromAppear)
+                return;
+            if (fromAppear)
+                _previousMapMouse = InputManager.Instance.PlayerDevice.MousePosition;
+            else
+                SoundManager.PlayLevelSound(SoundEvent.MapScroll);
+            _previousMapSelectX = _mapSelectX;
+            _previousMapSelectY = _mapSelectY;
+            _mapSelectX = x;
+            _mapSelectY = y;
+            _currentMapSelectFrame = 0;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void StartTeleport()
         {
+            if (!CanTeleport)
+                return;
+            SoundManager.PlayLevelSound(SoundEvent.MapTeleport);
+            _currentMapTeleportFrame = 1;
+            _currentMapTeleportFrameTime = 0;
         }
 
-        public bool CanTeleport { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
-        public bool IsMapBackHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
+        /// <summary>
+        /// The selection is a visited room other than the player's, and the player's is at peace
+        /// </summary>
+        public bool CanTeleport { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { var map = Level.Map; return map != null && _currentMapTeleportFrame == 0 && (_mapSelectX != Level.RoomX || _mapSelectY != Level.RoomY)
+            && (map[_mapSelectX, _mapSelectY].State & RoomState.Visited) == RoomState.Visited && GameStates.Instance.EquipmentState == EquipmentStateType.Peace; } }
+
+        public Point MapSelection { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return new Point(_mapSelectX, _mapSelectY); } }
+        public bool IsMapBackHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isMapBackHighlighted; } }
 		
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawMiniMap(SpriteBatch spriteBatch, MapRoomState[,] map, Room[,] level, int roomX, int roomY)
         {
+            // The rooms around the one the player is in
+            var texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+            for (int x = roomX - 1; x <= roomX + 1; x++)
+                for (int y = roomY - 1; y <= roomY + 1; y++)
+                    if (x >= 0 && y >= 0 && x < map.GetLength(0) && y < map.GetLength(1))
+                        DrawMapRoom(spriteBatch, texture, _mapSources, map, level, x, y, roomX, roomY,
+                            _mapX + _mapDoorSize + (x - roomX + 1) * _mapCellWidth, _mapY + _mapDoorSize + (y - roomY + 1) * _mapCellHeight, x == roomX && y == roomY);
         }
 
         // Bonus UI
@@ -720,27 +1145,94 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawAllBonus(SpriteBatch spriteBatch, int x, int y)
 		{
+            var states = GameStates.Instance;
+            int[] bonuses = { states.PlayerDroneDmgBonus, states.PlayerMaxAmmoBonus, states.PlayerSwordDmgBonus, states.PlayerReloadBonus, states.PlayerStunDmgBonus };
+            for (int i = 0; i < bonuses.Length; i++)
+                if (bonuses[i] != 0)
+                {
+                    DrawBonus(spriteBatch, x, y, bonuses[i], i);
+                    y += 10;
+                }
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawBonus(SpriteBatch spriteBatch, int x, int y, int bonus, int bonusType, bool skipIcon = false)
         {
+            // bonusType is a BonusFeedbackType: its icon, then the bonus
+            if (!skipIcon)
+                spriteBatch.Draw(TextureManager.Instance[TextureManager.UITextureId, TextureType.Common], new Vector2(x, y), new Rectangle(bonusType * 8, 40, 8, 8), Color.White);
+            DrawText(spriteBatch, (bonus > 0 ? "+" : "") + bonus + "%", new Vector2(x + (skipIcon ? 0 : 10), y), Color.White);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawSeed(SpriteBatch spriteBatch)
         {
+            int seed = GameStates.Instance.Seed;
+            if (seed >= 0)
+                DrawText(spriteBatch, "#" + seed, new Vector2(GameMain.SceneWidth - 4, GameMain.SceneHeight - 12), _mapPromptColor, TextAlignment.Right);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawFullMap(SpriteBatch spriteBatch, MapRoomState[,] map, Room[,] level, int roomX, int roomY, bool canTeleport)
         {
+            // The whole map in the middle of the scene; the mouse selects a room or the back prompt
+            var texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+            var language = LanguageManager.Instance;
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), _fillSource, Color.Black * 0.85f);
+            if (map == null)
+                return;
+            int width = map.GetLength(0), height = map.GetLength(1);
+            int left = (GameMain.SceneWidth - width * _mapCellWidth) / 2, top = (GameMain.SceneHeight - height * _mapCellHeight) / 2;
+            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
+            if (mouse.HasValue && mouse != _previousMapMouse && mouse.Value.X >= left && mouse.Value.Y >= top)
+                SetMapSelection((mouse.Value.X - left) / _mapCellWidth, (mouse.Value.Y - top) / _mapCellHeight, false);
+            _previousMapMouse = mouse;
+            for (int x = 0; x < width; x++)
+                for (int y = 0; y < height; y++)
+                    DrawMapRoom(spriteBatch, texture, _mapSources, map, level, x, y, roomX, roomY, left + _mapDoorSize + x * _mapCellWidth, top + _mapDoorSize + y * _mapCellHeight,
+                        x == roomX && y == roomY);
+            var selection = new Rectangle(left + _mapSelectX * _mapCellWidth, top + _mapSelectY * _mapCellHeight, _mapCellWidth, _mapCellHeight);
+            selection.Inflate(_currentMapSelectFrame % 2, _currentMapSelectFrame % 2);
+            foreach (var side in new[] { new Rectangle(selection.X, selection.Y, selection.Width, 1), new Rectangle(selection.X, selection.Bottom - 1, selection.Width, 1),
+                new Rectangle(selection.X, selection.Y, 1, selection.Height), new Rectangle(selection.Right - 1, selection.Y, 1, selection.Height) })
+                spriteBatch.Draw(texture, side, _fillSource, canTeleport ? _highlightColor : _mapFrameColor);
+
+            // The type of the selected room if it has been seen, the prompts
+            var type = map[_mapSelectX, _mapSelectY];
+            if ((type.State & RoomState.Visible) != 0 && MapLegend(type.RoomType) is GameplayString legend)
+                DrawText(spriteBatch, language.Get(legend), new Vector2(GameMain.SceneWidth / 2, 12), Color.White, TextAlignment.Centered);
+            if (canTeleport)
+                DrawText(spriteBatch, language.Get(GameplayString.Map_TELEPORT), new Vector2(GameMain.SceneWidth / 2, GameMain.SceneHeight - 24), _highlightColor, TextAlignment.Centered);
+            var back = language.Get(SettingsString.BACK);
+            var backBounds = new Rectangle(8, GameMain.SceneHeight - 16, (int)TextureManager.Instance.Font.MeasureString(back).X, 9);
+            _isMapBackHighlighted = mouse.HasValue && backBounds.Contains(mouse.Value);
+            DrawText(spriteBatch, back, backBounds.Location.ToVector2(), _isMapBackHighlighted ? _highlightColor : _mapPromptColor);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawMapRoom(SpriteBatch spriteBatch, Texture2D texture, Rectangle[] sourceRects, MapRoomState[,] map, Room[,] level, int mapX, int mapY, int roomX,
                                  int roomY, int x, int y, bool currentRoom)
         {
+            // A seen room is framed, a visited one filled, the current one blinks; its doors and its type show
+            var state = map[mapX, mapY];
+            var visibility = state.State & RoomState.Visited;
+            if (visibility == RoomState.None || visibility == RoomState.Hidden)
+                return;
+            bool miniMap = x >= _mapX && y < _mapY + 3 * _mapCellHeight;
+            spriteBatch.Draw(texture, new Vector2(x, y), sourceRects[currentRoom ? 2 : visibility == RoomState.Visited ? 1 : 0],
+                currentRoom && _mapBlink ? _highlightColor : visibility == RoomState.Visited ? Color.White : _mapFrameColor);
+            var doors = level?[mapX, mapY]?.DoorType ?? DoorType.None;
+            var doorColor = miniMap ? _miniMapDoorColor : _mapDoorColor;
+            if (doors.HasFlag(DoorType.West))
+                spriteBatch.Draw(texture, new Rectangle(x - _mapDoorSize, y + _mapHeight / 2 - 1, _mapDoorSize, _mapDoorSize), _fillSource, doorColor);
+            if (doors.HasFlag(DoorType.East))
+                spriteBatch.Draw(texture, new Rectangle(x + _mapWidth, y + _mapHeight / 2 - 1, _mapDoorSize, _mapDoorSize), _fillSource, doorColor);
+            if (doors.HasFlag(DoorType.North))
+                spriteBatch.Draw(texture, new Rectangle(x + _mapWidth / 2 - 1, y - _mapDoorSize, _mapDoorSize, _mapDoorSize), _fillSource, doorColor);
+            if (doors.HasFlag(DoorType.South))
+                spriteBatch.Draw(texture, new Rectangle(x + _mapWidth / 2 - 1, y + _mapHeight, _mapDoorSize, _mapDoorSize), _fillSource, doorColor);
+            if (state.RoomType != RoomType.Normal && state.RoomType != RoomType.Empty)
+                spriteBatch.Draw(texture, new Vector2(x + (_mapWidth - 8) / 2, y + (_mapHeight - 8) / 2), new Rectangle(64 + (int)state.RoomType % 8 * 8, 16 + (int)state.RoomType / 8 * 8, 8, 8), Color.White);
         }
 
         // Boss UI
@@ -764,6 +1256,123 @@ namespace ScourgeBringer
         public void DrawControlPrompt(SpriteBatch spriteBatch, OptionEntry option, int x, int y,
                                       Color backgroundColor, Color textColor, bool isMenuPrompt = false)
         {
+            // The pad's button in the glyphs of the ButtonPrompts preference, or the key's name
+            var device = InputManager.Instance.PlayerDevice;
+            if (device.HandlerPriority == InputHandlerTypes.GamePad)
+            {
+                var button = ((GamepadMapping)SettingsManager.MappingField(option, "Button").GetValue(InputManager.Instance)).Button;
+                spriteBatch.Draw(TextureManager.Instance[TextureManager.ButtonPromptTextureId, TextureType.Common], new Vector2(x, y),
+                    new Rectangle((int)button * 8, 96 + (int)UserPreferences.Instance.ButtonPrompts * 8, 8, 8), textColor);
+                return;
+            }
+            var name = ((KeyboardMapping)SettingsManager.MappingField(option, "Key").GetValue(InputManager.Instance)).Name;
+            var size = TextureManager.Instance.Font.MeasureString(name);
+            if (!isMenuPrompt)
+                spriteBatch.Draw(TextureManager.Instance[TextureManager.UITextureId, TextureType.Common], new Rectangle(x - 2, y - 1, (int)size.X + 4, (int)size.Y + 1), _fillSource, backgroundColor);
+            TextureManager.Instance.Font.DrawString(spriteBatch, name, new Vector2(x, y), textColor);
+        }
+
+        /// <summary>
+        /// Text with its drop shadow
+        /// </summary>
+        private void DrawText(SpriteBatch spriteBatch, string text, Vector2 position, Color color, TextAlignment alignment = TextAlignment.Left, BMFont font = null)
+        {
+            font ??= TextureManager.Instance.Font;
+            font.DrawString(spriteBatch, text, position + Vector2.One, _fontShadowColor * (color.A / 255f), alignment);
+            font.DrawString(spriteBatch, text, position, color, alignment);
+        }
+
+        /// <summary>
+        /// Moves an animation on by a frame each time its frame time has passed
+        /// </summary>
+        private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame)
+        {
+            if ((currentTime += gameTime) < frameTime)
+                return;
+            currentTime = 0;
+            currentFrame++;
+        }
+
+        /// <summary>
+        /// A bumped weapon mod falls back a frame each bump time
+        /// </summary>
+        private static void Bump(float gameTime, ref float currentTime, ref int currentFrame)
+        {
+            if (currentFrame > 0 && (currentTime += gameTime) >= _weaponModBumpTime)
+            {
+                currentTime = 0;
+                currentFrame--;
+            }
+        }
+
+        /// <summary>
+        /// The warning shows at few HP left, both in number and against the maximum
+        /// </summary>
+        private static bool IsLowLife(int hp, int maxHP)
+        {
+            return hp > 0 && hp <= _lowLifeWarningThreshold && hp <= maxHP * _lowLifeWarningRatioThreslhold;
+        }
+
+        /// <summary>
+        /// One of the three weapon mods beside the weapon, raised while bumped
+        /// </summary>
+        private void DrawWeaponMod(SpriteBatch spriteBatch, Texture2D texture, int slot, PlayerWeaponMod mod, int frame)
+        {
+            if (mod != PlayerWeaponMod.None)
+                spriteBatch.Draw(texture, new Vector2(_weaponX + 34, _weaponY - 6 + slot * 9 - frame), new Rectangle(64 + (int)mod % 8 * 8, (int)mod / 8 * 8, 8, 8), Color.White);
+        }
+
+        /// <summary>
+        /// A window's text, then its choices: accept and refuse, or one to go on
+        /// </summary>
+        private static DialogsString[] MessageTexts(MessageUIType type)
+        {
+            switch (type)
+            {
+                case MessageUIType.ChallengeRoom: return new[] { DialogsString.Message_Challenge, DialogsString.Message_Challenge_Yes, DialogsString.Message_Challenge_No };
+                case MessageUIType.EndMessage: return new[] { DialogsString.Ending_Choice, DialogsString.Ending_Choice1, DialogsString.Ending_Choice2 };
+                case MessageUIType.EndMessageChoiceA: return new[] { DialogsString.Message_Judgment_ChoiceA };
+                case MessageUIType.EndMessageChoiceB: return new[] { DialogsString.Message_Judgment_ChoiceB };
+                case MessageUIType.End2Message: return new[] { DialogsString.Message_Truth1 };
+                case MessageUIType.End2MessageBis: return new[] { DialogsString.Message_Truth2, DialogsString.Message_Truth_YES, DialogsString.Message_Truth_NO };
+                case MessageUIType.End2MessageChoiceA: return new[] { DialogsString.Message_Truth_ChoiceA };
+                case MessageUIType.End2MessageChoiceB: return new[] { DialogsString.Message_Truth_ChoiceB };
+                case MessageUIType.StellaCoded: return new[] { DialogsString.Messsage_StelaUnderstand, DialogsString.Message_StelaContinue };
+                case MessageUIType.SinkMessage: return new[] { DialogsString.Source_Message, DialogsString.Source_Yes, DialogsString.Source_No };
+                case MessageUIType.SinkMessageChoiceA: return new[] { DialogsString.Source_Enough };
+                case MessageUIType.SinkMessageChoiceB: return new[] { DialogsString.Source_NotEnough };
+                default: return new[] { DialogsString.Message_Stela1 + (type - MessageUIType.Stella1), DialogsString.Message_StelaContinue };
+            }
+        }
+
+        /// <summary>
+        /// Where a choice of the window sits: accept on the left, refuse on the right, a single one in the middle
+        /// </summary>
+        private Rectangle MessageChoiceBounds(bool select)
+        {
+            int x = MessageTexts(_messageUIType).Length == 2 ? GameMain.SceneWidth / 2 : GameMain.SceneWidth / 2 + (select ? -60 : 60);
+            return new Rectangle(x - 40, _messageY + _messageLines * 10 + 20, 80, 12);
+        }
+
+        /// <summary>
+        /// The legend of a room type on the full map
+        /// </summary>
+        private static GameplayString? MapLegend(RoomType type)
+        {
+            switch (type)
+            {
+                case RoomType.Spawn: return GameplayString.Map_SPAWN;
+                case RoomType.Shop: return GameplayString.Map_SHOP;
+                case RoomType.ShopWeapon: return GameplayString.Map_SHOP_WEAPON;
+                case RoomType.ShopCursed: return GameplayString.Map_SHOP_CURSED;
+                case RoomType.MiniBoss: return GameplayString.Map_MINIBOSS;
+                case RoomType.Boss: case RoomType.PreBoss: return GameplayString.Map_BOSS;
+                case RoomType.Normal: return GameplayString.Map_NORMAL;
+                case RoomType.Upgrade: return GameplayString.Map_UPGRADE;
+                case RoomType.Challenge: return GameplayString.Map_CHALLENGE;
+                case RoomType.Secret: return GameplayString.Map_SECRET;
+                default: return null;
+            }
         }
     }
 }

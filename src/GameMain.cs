@@ -266,8 +266,7 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Gameplay);
                     break;
                 case ScreenType.Gameplay:
-                    // The clock stops and the gameplay waits while the pause or the map is open
-                    GameStates.Instance.UpdateTime((float)gameTime.TotalGameTime.TotalMilliseconds, PauseManager.Instance.IsPaused);
+                    // The gameplay and its clock wait while the pause or the map is open
                     if (_transitionState == TransitionState.None)
                         InputManager.Instance.PlayerDevice.HandlePauseInputs(IsActive);
                     if (PauseManager.Instance.Update(dt))

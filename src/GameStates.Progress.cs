@@ -17,11 +17,6 @@ namespace ScourgeBringer {
         private int _maxCombo = 2;
         private int _world6difficulty;
 
-        /// <summary>
-        /// Time paused so far on the clock UpdateTime is given: that clock runs on through pauses
-        /// </summary>
-        private static float _pausedGameTime;
-
         public int World6Difficulty => this._world6difficulty;
 
         public bool HasPotatoTransfusion => this._upgrades.HasFlag(UpgradeType.PotatoTransfusion);

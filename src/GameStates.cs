@@ -993,7 +993,6 @@ namespace ScourgeBringer {
         /// <param name="gameTime">The gametime, will include paused time. We substract it.</param>
         /// <param name="isPaused">If the game is paused.</param>
         public void UpdateTime(float gameTime, bool isPaused) {
-            gameTime -= GameStates._pausedGameTime;
             // Time counts only when gameTime moves forward, so repeated or older values are
             // ignored. When a pause starts, its gameTime is recorded. On the first unpaused
             // update, the span since that mark is subtracted once and the mark is cleared. Zero
@@ -1008,7 +1007,6 @@ namespace ScourgeBringer {
                         this._currentPausedGameTime = gameTime;
                 } else {
                     if (this._currentPausedGameTime != 0) {
-                        GameStates._pausedGameTime += gameTime - this._currentPausedGameTime;
                         this._currentGameTime -= gameTime - this._currentPausedGameTime;
                         // Takes back the frame just added, so the tileset timer gains nothing on
                         // the resume update.

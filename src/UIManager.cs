@@ -1065,11 +1065,10 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawTimer(SpriteBatch spriteBatch, bool paused)
 		{
-            // Paused, the clock shows the time the pause began
+            // The clock stands still while paused
             if (!UserPreferences.Instance.IngameTimer)
                 return;
-            var states = GameStates.Instance;
-            var clock = paused ? states.CurrentPausedGameTime : states.CurrentGameTime;
+            var clock = GameStates.Instance.CurrentGameTime;
             var position = new Vector2(GameMain.SceneWidth - 4, GameMain.SceneHeight - 24);
             if (clock.Hours > 0)
                 DrawTimeHours(TextureManager.Instance.Font, spriteBatch, clock, position, paused ? _mapPromptColor : Color.White);
@@ -1218,11 +1217,10 @@ namespace ScourgeBringer
             var visibility = state.State & RoomState.Visited;
             if (visibility == RoomState.None || visibility == RoomState.Hidden)
                 return;
-            bool miniMap = x >= _mapX && y < _mapY + 3 * _mapCellHeight;
             spriteBatch.Draw(texture, new Vector2(x, y), sourceRects[currentRoom ? 2 : visibility == RoomState.Visited ? 1 : 0],
                 currentRoom && _mapBlink ? _highlightColor : visibility == RoomState.Visited ? Color.White : _mapFrameColor);
             var doors = level?[mapX, mapY]?.DoorType ?? DoorType.None;
-            var doorColor = miniMap ? _miniMapDoorColor : _mapDoorColor;
+            var doorColor = currentRoom ? _mapDoorColor : _miniMapDoorColor;
             if (doors.HasFlag(DoorType.West))
                 spriteBatch.Draw(texture, new Rectangle(x - _mapDoorSize, y + _mapHeight / 2 - 1, _mapDoorSize, _mapDoorSize), _fillSource, doorColor);
             if (doors.HasFlag(DoorType.East))

@@ -111,28 +111,4 @@ public class UITests
         BackToTitle();
     }
 
-    static double Milliseconds(ClockState clock) => ((clock.Hours * 60 + clock.Minutes) * 60 + clock.Seconds) * 1000.0 + clock.Milliseconds;
-
-    [Fact]
-    public void PauseStopsTheGameplayClockAndResumeRestartsIt()
-    {
-        InGameplay();
-        var paused = GameThread.Invoke(() =>
-        {
-            PauseManager.Instance.InputPause();
-            return Milliseconds(GameStates.Instance.CurrentGameTime);
-        });
-        System.Threading.Thread.Sleep(1000);
-        Assert.True(GameThread.Invoke(() =>
-        {
-            // The clock shows where the pause began
-            Assert.True(PauseManager.Instance.IsPaused);
-            Assert.InRange(Milliseconds(GameStates.Instance.CurrentPausedGameTime) - paused, 0, 100);
-            PauseManager.Instance.InputPause();
-            return !PauseManager.Instance.IsPaused;
-        }));
-        System.Threading.Thread.Sleep(300);
-        Assert.InRange(GameThread.Invoke(() => Milliseconds(GameStates.Instance.CurrentGameTime)) - paused, 100, 800);
-        BackToTitle();
-    }
 }

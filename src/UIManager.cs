@@ -559,6 +559,7 @@ namespace ScourgeBringer
             {
                 _currentAmmoReloadTime = _ammoReloadTime;
                 Array.Clear(_currentAmmoStates, 0, ammo);
+                Array.Fill(_currentAmmoStates, _ammoEmptyState, ammo, MaxAmmo - ammo);
             }
             _previousAmmo = ammo;
             for (int i = 0; i < MaxAmmo; i++)

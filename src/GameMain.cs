@@ -23,7 +23,8 @@ namespace ScourgeBringer
         const float _transitionDuration = 0.25f;
 
         /// <summary>
-        /// Duration of the last frame in milliseconds
+        /// Duration of the last frame in milliseconds, of gameplay time: scaled by the game speed
+        /// preference
         /// </summary>
         public static float ElapsedTimeInMilliseconds { get; private set; }
 
@@ -160,6 +161,7 @@ namespace ScourgeBringer
                 TitleScreenManager.Instance.Load();
                 IntroManager.Instance.Load();
                 OutroManager.Instance.Load();
+                Level.Load();
             }
             catch (Exception exception)
             {
@@ -188,6 +190,7 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Gameplay:
                     PauseManager.Instance.Reset();
+                    Level.NewRun();
                     break;
                 case ScreenType.Gameover:
                     GameoverManager.Instance.Reset();
@@ -220,7 +223,8 @@ namespace ScourgeBringer
 
         protected override void Update(GameTime gameTime)
         {
-            ElapsedTimeInMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds;
+            // A game speed of 10 is the normal speed.
+            ElapsedTimeInMilliseconds = (float)gameTime.ElapsedGameTime.TotalMilliseconds * UserPreferences.Instance.GameSpeed / 10f;
             float dt = (float)gameTime.ElapsedGameTime.TotalSeconds;
             if (_loadingException != null)
                 ExceptionDispatchInfo.Capture(_loadingException).Throw();
@@ -271,7 +275,7 @@ namespace ScourgeBringer
                         InputManager.Instance.PlayerDevice.HandlePauseInputs(IsActive);
                     if (PauseManager.Instance.Update(dt))
                         break;
-                    Level.Update(dt);
+                    Level.Update(ElapsedTimeInMilliseconds / 1000f);
                     UIManager.Instance.UpdateIngameUI(dt);
                     UIManager.Instance.UpdateMessageUI(dt);
                     break;
@@ -313,7 +317,7 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Gameplay:
                     Level.Draw(_spriteBatch);
-                    UIManager.Instance.DrawIngameUI(_spriteBatch, Level.Map, Level.Rooms, Level.RoomX, Level.RoomY, Player.Instance);
+                    UIManager.Instance.DrawIngameUI(_spriteBatch, Level.Map, Level.Rooms, Level.RoomX, Level.RoomY, Level.Player);
                     UIManager.Instance.DrawMessageUI(_spriteBatch);
                     UIManager.Instance.DrawTimer(_spriteBatch, PauseManager.Instance.IsPaused);
                     PauseManager.Instance.Draw(_spriteBatch);

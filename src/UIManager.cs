@@ -638,10 +638,7 @@ namespace ScourgeBringer
             {
                 _currentMapTeleportFrameTime = 0;
                 if (++_currentMapTeleportFrame == _mapTeleportFrameCount / 2)
-                {
-                    Level.RoomX = _mapSelectX;
-                    Level.RoomY = _mapSelectY;
-                }
+                    Level.Enter(_mapSelectX, _mapSelectY, DoorType.None);
                 else if (_currentMapTeleportFrame >= _mapTeleportFrameCount)
                     _currentMapTeleportFrame = 0;
             }

@@ -78,36 +78,79 @@ public class UITests
     public void TheMapShowsSeenAndVisitedRoomsAndTeleportsOnlyToAVisitedOne()
     {
         InGameplay();
-        GameThread.Invoke(() =>
+        var target = GameThread.Invoke(() =>
         {
-            // A line of four: the player's room, a seen one, a visited one, a hidden one
-            Level.Map = new MapRoomState[4, 1];
-            Level.Map[0, 0].State = Level.Map[2, 0].State = RoomState.Visited;
-            Level.Map[1, 0].State = RoomState.Visible;
-            Level.Map[3, 0].State = RoomState.Hidden;
-            Level.RoomX = Level.RoomY = 0;
+            // The spawn room is visited, a room beside it seen, most cells hold nothing
+            var map = Level.Map;
+            Point Find(Func<MapRoomState, bool> match)
+            {
+                for (int x = 0; x < map.GetLength(0); x++)
+                    for (int y = 0; y < map.GetLength(1); y++)
+                        if (match(map[x, y]))
+                            return new Point(x, y);
+                throw new InvalidOperationException();
+            }
+            Point spawn = new Point(Level.RoomX, Level.RoomY), seen = Find(room => room.State == RoomState.Visible), none = Find(room => room.State == RoomState.None);
             var pause = PauseManager.Instance;
             pause.InputMap();
             Assert.True(pause.InMap);
 
             // Cells of 21 x 16 in the middle of the scene, each room 17 x 12 inside its doors
             var pixels = Render(batch => pause.Draw(batch));
-            Color Room(int x) => At(pixels, (GameMain.SceneWidth - 4 * 21) / 2 + x * 21 + 10, (GameMain.SceneHeight - 16) / 2 + 8);
-            Assert.NotEqual(Room(3), Room(1));
-            Assert.NotEqual(Room(3), Room(2));
-            Assert.NotEqual(Room(1), Room(2));
+            Color Room(Point cell) => At(pixels, (GameMain.SceneWidth - map.GetLength(0) * 21) / 2 + cell.X * 21 + 4, (GameMain.SceneHeight - map.GetLength(1) * 16) / 2 + cell.Y * 16 + 4);
+            Assert.NotEqual(Room(none), Room(seen));
+            Assert.NotEqual(Room(none), Room(spawn));
+            Assert.NotEqual(Room(seen), Room(spawn));
 
-            pause.InputRight();
+            // A room only seen can't be teleported to, one visited before (an altar's) can
+            SelectOnMap(seen);
             Assert.False(UIManager.Instance.CanTeleport);
             pause.InputSelect(false);
             Assert.True(pause.InMap);
-            pause.InputRight();
+            var altar = Find(room => room.RoomType == RoomType.Upgrade);
+            map[altar.X, altar.Y].State = RoomState.Visited;
+            SelectOnMap(altar);
             Assert.True(UIManager.Instance.CanTeleport);
             pause.InputSelect(false);
             Assert.False(pause.InMap);
+            return altar;
+        });
+        Assert.True(GameThread.WaitUntil(() => new Point(Level.RoomX, Level.RoomY) == target, 5));
+        BackToTitle();
+    }
+
+    /// <summary>
+    /// Moves the map's selection to a cell, as the direction keys do
+    /// </summary>
+    static void SelectOnMap(Point cell)
+    {
+        var pause = PauseManager.Instance;
+        for (var selection = UIManager.Instance.MapSelection; selection != cell; selection = UIManager.Instance.MapSelection)
+            if (selection.X < cell.X) pause.InputRight();
+            else if (selection.X > cell.X) pause.InputLeft();
+            else if (selection.Y < cell.Y) pause.InputDown();
+            else pause.InputUp();
+    }
+
+    [Fact]
+    public void PauseStopsTheGameplayClockAndResumeRestartsIt()
+    {
+        InGameplay();
+        var paused = GameThread.Invoke(() =>
+        {
+            PauseManager.Instance.InputPause();
+            return GameStates.Instance.CurrentGameTime;
+        });
+        System.Threading.Thread.Sleep(500);
+        GameThread.Invoke(() =>
+        {
+            Assert.True(PauseManager.Instance.IsPaused);
+            Assert.Equal(paused, GameStates.Instance.CurrentGameTime);
+            PauseManager.Instance.InputPause();
+            Assert.False(PauseManager.Instance.IsPaused);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => Level.RoomX == 2, 5));
+        Assert.True(GameThread.WaitUntil(() => !GameStates.Instance.CurrentGameTime.Equals(paused), 5));
         BackToTitle();
     }
 

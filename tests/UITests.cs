@@ -154,4 +154,20 @@ public class UITests
         BackToTitle();
     }
 
+    [Fact]
+    public void TheGameoverScreenShowsTheTrapThatKilledThePlayerAndContinueStartsARun()
+    {
+        InGameplay();
+        GameThread.Invoke(() =>
+        {
+            GameStates.Instance.RegisterHit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null));
+            GameThread.Game.RequestScreen(ScreenType.Gameover);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameoverManager.Instance.Trap));
+        GameThread.Invoke(() => { GameoverManager.Instance.Proceed(); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        BackToTitle();
+    }
 }

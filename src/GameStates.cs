@@ -1031,7 +1031,7 @@ namespace ScourgeBringer {
         /// Fury is capped at 100.
         /// </summary>
         public void AddFury(float fury) { this._playerFury = MathHelper.Min(100.0f, this._playerFury + fury); }
-        public float PlayerFury { set => this._playerFury = value; }
+        public float PlayerFury { get => this._playerFury; set => this._playerFury = value; }
         public float PlayerFuryThreshold {
             get {
                 float treshold = 80.0f; // 4 Percent last notch
@@ -1044,13 +1044,13 @@ namespace ScourgeBringer {
 
         public int CrystallizedSkillPoints { set => this._crystallizedSkillPoints = value; }
 
-        public int PlayerHP { set => this._playerHP = value; }
-        public int PlayerMaxHP { set => this._playerMaxHP = value; }
-        public int PlayerShield { set => this._playerShield = value; }
+        public int PlayerHP { get => this._playerHP; set => this._playerHP = value; }
+        public int PlayerMaxHP { get => this._playerMaxHP; set => this._playerMaxHP = value; }
+        public int PlayerShield { get => this._playerShield; set => this._playerShield = value; }
         public int PlayerMaxShield => this._playerMaxShield;
         public float PlayerGamebleChance => this._gambleChance;
         public int CursedUpgradeTileset => this._cursedUpgradeTileset;
-        public int PlayerAmmo { set => this._playerAmmo = value; }
+        public int PlayerAmmo { get => this._playerAmmo; set => this._playerAmmo = value; }
 
         /// <summary>
         /// Allocates a new array, so arrays obtained earlier from PlayerUnsettlingStates keep their

@@ -9,6 +9,8 @@ namespace ScourgeBringer {
 		/// </summary>
 		public void InitRoom(Vector2 position, Room room = null, DoorType entrance = DoorType.None) {
 			this.ResetInvulnerability();
+			// Moves freely from where the last room left it
+			this.Collider.Collisions = null;
 
 			// Actual entrance check
 			if (entrance == DoorType.West) {
@@ -19,7 +21,6 @@ namespace ScourgeBringer {
 				this.Collider.MoveY(position.Y -this.Collider.Position.Y);
 				_jumpingDirection = 1;
 				_orientation = SpriteEffects.FlipHorizontally;
-				this.StartUpgrade();
 			}
 			else if (entrance == DoorType.East) {
 				position.Y -= 8;
@@ -49,6 +50,7 @@ namespace ScourgeBringer {
 				this.Collider.MoveX(position.X - this.Collider.Position.X);
 				this.Collider.MoveY(position.Y - this.Collider.Position.Y);
 			}
+			this.Collider.Collisions = room?.Collisions;
 			// Taking in consideration if entered from special rooms
 			if (!_upgradeState.Has(PlayerUpgradeState.Drone)) {
 				if (room != null && room.Type == RoomType.DroneGift) {

@@ -2,7 +2,25 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 namespace ScourgeBringer {
 	internal sealed partial class Player {
+		/// <summary>
+		/// The player sheet (Common _textureId) has 16 px cells: a row of _frameCount frames for each
+		/// PlayerState, then rows of up to 12 frames for the upgrade spin, the drone, its reload and
+		/// empty feedback, and its spin
+		/// </summary>
+		private const int _frameSize = 16;
+		private const int _frameCount = 8;
+		private const int _spinFrameCount = 12;
+		private const int _spinRow = (int)PlayerState.Count;
+		private const int _droneRow = _spinRow + 1;
+		private const int _droneSpinRow = _spinRow + 4;
+
+		private void DrawFrame(SpriteBatch spriteBatch, Vector2 position, int frame, int row, Color color) {
+			var texture = TextureManager.Instance[_textureId, TextureType.Common];
+			spriteBatch.Draw(texture, new Vector2((int)position.X, (int)position.Y), new Rectangle(frame * _frameSize, row * _frameSize, _frameSize, _frameSize), color, 0, new Vector2(_frameSize / 2), 1, _orientation, 0);
+		}
+
 		public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition) {
+			_scenePosition = scenePosition;
 			// Nothing is drawn during blink phases, so the sprite flickers while invulnerable.
 			if (this.IsInvulnerable && _invulnerabilityBlink) {
 				return;
@@ -16,6 +34,19 @@ namespace ScourgeBringer {
 				var currParticlePath = _currentBubbleParticleTime / totalPart;
 				var size = 64 * currParticlePath;
 				spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -9) - scenePosition, size, Color.White);
+			}
+			_poundSlashPool.Draw(spriteBatch, scenePosition);
+			var upgrading = (_upgradeState & ~PlayerUpgradeState.Drone) != PlayerUpgradeState.None;
+			// Red for a moment after a hit
+			var color = this.IsInvulnerable && _invulnerabilityTime - _currentInvulnerabilityTime < _hitBlinkTime ? Color.Red : Color.White;
+			this.DrawFrame(spriteBatch, this.Position - scenePosition, upgrading ? _currentUpgradeSpinningFrame % _spinFrameCount : _currentFrame, upgrading ? _spinRow : (int)_animationState, color);
+			_slashPool.Draw(spriteBatch, this.Position, scenePosition);
+			if (_upgradeState.Has(PlayerUpgradeState.Drone)) {
+				var spinning = (_upgradeState & ~PlayerUpgradeState.Drone) == PlayerUpgradeState.Upgrading;
+				this.DrawFrame(spriteBatch, _dronePosition - scenePosition, spinning ? _currentUpgradeDroneSpinningFrame % _spinFrameCount : _droneCurrentFrame, spinning ? _droneSpinRow : _droneRow, Color.White);
+			}
+			if (_currentSpecialAimBumpTime > 0) {
+				this.DrawSuperAttackRange(spriteBatch, scenePosition);
 			}
 		}
 

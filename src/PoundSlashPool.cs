@@ -1,7 +1,37 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
 namespace ScourgeBringer {
 	/// <summary>
-	/// The slashes of the GroundPound skill's pound, as SlashPool holds the combo's
+	/// The slashes of the GroundPound skill's pound, as SlashPool holds the combo's; they stay where
+	/// the pound landed, one to each side
 	/// </summary>
 	internal sealed class PoundSlashPool {
+		private readonly SlashPool _slashes = new SlashPool();
+		private Vector2 _position;
+
+		public int Count {
+			get {
+				return _slashes.Count;
+			}
+		}
+
+		public void Clear() {
+			_slashes.Clear();
+		}
+
+		public void Add(SlashModel model, Vector2 position) {
+			_position = position;
+			_slashes.Add(model, 0);
+			_slashes.Add(model, MathHelper.Pi);
+		}
+
+		public void Update(float gameTime) {
+			_slashes.Update(gameTime);
+		}
+
+		public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition) {
+			_slashes.Draw(spriteBatch, _position, scenePosition);
+		}
 	}
 }

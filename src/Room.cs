@@ -347,6 +347,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public Room(int textureId = 0, int backgroundId = 0, ColliderType defaultCollider = ColliderType.Empty)
         {
+            _collisions = new ColliderType[RoomColliderWidth * RoomColliderHeight];
+            Array.Fill(_collisions, defaultCollider);
         }
         #endregion
 
@@ -387,7 +389,12 @@ namespace ScourgeBringer
 
         public BossPortalState PortalState { [MethodImpl(MethodImplOptions.NoInlining)] get; }
 
-        public ColliderType[] Collisions { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public ColliderType[] Collisions { [MethodImpl(MethodImplOptions.NoInlining)] get { return _collisions; } }
+
+        /// <summary>
+        /// The room's living enemies and bosses
+        /// </summary>
+        public System.Collections.Generic.List<IEnemy> Enemies { [MethodImpl(MethodImplOptions.NoInlining)] get; } = new System.Collections.Generic.List<IEnemy>();
 
         public SpecialTileObject[] SpecialTiles { [MethodImpl(MethodImplOptions.NoInlining)] get; }
 

@@ -13,7 +13,22 @@ namespace ScourgeBringer
 		/// </summary>
 		public static void DrawFilledCircleLight(this SpriteBatch spriteBatch, Vector2 center, float radius, Color color)
 		{
+			if (radius <= 0f)
+				return;
+			if (_pixel == null)
+			{
+				_pixel = new Texture2D(spriteBatch.GraphicsDevice, 1, 1);
+				_pixel.SetData(new[] { Color.White });
+			}
+			// One half-transparent line a row
+			for (float y = -radius; y < radius; y += 1f)
+			{
+				float half = (float)System.Math.Sqrt(System.Math.Max(0f, radius * radius - (y + .5f) * (y + .5f)));
+				spriteBatch.Draw(_pixel, new Rectangle((int)(center.X - half), (int)(center.Y + y), (int)(half * 2f), 1), color * .5f);
+			}
 		}
+
+		static Texture2D _pixel;
 
 		/// <summary>
 		/// A sheet cell drawn rotated about its origin

@@ -1,0 +1,195 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using ScourgeBringer;
+using Xunit;
+
+public class PlayerTests
+{
+    /// <summary>
+    /// The player's input device as a test holds it: Pressed lasts one update
+    /// </summary>
+    public class FakeInput : DispatchProxy
+    {
+        public Vector2 Move;
+        internal readonly HashSet<OptionEntry> Pressed = new HashSet<OptionEntry>();
+
+        protected override object Invoke(MethodInfo method, object[] args)
+        {
+            switch (method.Name)
+            {
+                case "get_MoveDirection": return Move;
+                case "IsActionDown":
+                case "IsActionPressed": return Pressed.Contains((OptionEntry)args[0]);
+            }
+            return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+    }
+
+    const float Dt = 1 / 60f;
+
+    static object Field(Player player, string name) =>
+        typeof(Player).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
+
+    /// <summary>
+    /// A player put in a room whose cells are walls where wall says, driven on the game thread by a
+    /// fake device; run(seconds) updates it frame by frame
+    /// </summary>
+    static void Play(Func<int, int, bool> wall, Vector2 start, Action<Player, FakeInput, Action<float>> test)
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var room = new Room();
+            for (int y = 0; y < Room.RoomColliderHeight; y++)
+                for (int x = 0; x < Room.RoomColliderWidth; x++)
+                    if (wall(x, y))
+                        room.Collisions[y * Room.RoomColliderWidth + x] = ColliderType.Wall;
+            var device = typeof(InputManager).GetField("_playerDevice", BindingFlags.NonPublic | BindingFlags.Instance);
+            object real = device.GetValue(InputManager.Instance);
+            var input = DispatchProxy.Create<IInputHandler, FakeInput>();
+            var fake = (FakeInput)(object)input;
+            device.SetValue(InputManager.Instance, input);
+            try
+            {
+                GameStates.Instance.PlayerHP = 3;
+                GameStates.Instance.PlayerShield = 0;
+                var player = new Player();
+                player.LoadAssets();
+                player.InitRoom(start, room);
+                test(player, fake, seconds =>
+                {
+                    for (int i = 0; i < Math.Round(seconds / Dt); i++)
+                    {
+                        player.Update(Dt, room);
+                        fake.Pressed.Clear();
+                    }
+                });
+            }
+            finally
+            {
+                device.SetValue(InputManager.Instance, real);
+            }
+            return 0;
+        });
+    }
+
+    static bool Floor(int x, int y) => y >= 20;
+
+    [Fact]
+    public void WalkingStopsAtAWallAndTheFallEndsOnTheFloor()
+    {
+        Play((x, y) => y >= 20 || x >= 30, new Vector2(100, 60), (player, input, run) =>
+        {
+            run(1f);
+            Assert.Equal(160f - 8f, player.Position.Y, 0.99f);
+            input.Move = Vector2.UnitX;
+            run(1.5f);
+            Assert.Equal(240f - 4f, player.Position.X, 0.99f);
+            Assert.Equal(160f - 8f, player.Position.Y, 0.99f);
+        });
+    }
+
+    [Theory]
+    [InlineData(0.1f, true)]
+    [InlineData(0.25f, false)]
+    public void AJumpJustAfterLeavingALedgeStillJumps(float late, bool jumps)
+    {
+        // A ledge at x 160, floor 72 px lower beyond it
+        Play((x, y) => y >= 29 || y >= 20 && x < 20, new Vector2(150, 152), (player, input, run) =>
+        {
+            input.Move = Vector2.UnitX;
+            while (player.Position.X < 160 + 4)
+                run(Dt);
+            input.Move = Vector2.Zero;
+            run(late);
+            float y = player.Position.Y;
+            input.Pressed.Add(OptionEntry.Jump);
+            run(0.1f);
+            Assert.Equal(jumps, player.Position.Y < y);
+        });
+    }
+
+    [Theory]
+    [InlineData(6f, true)]
+    [InlineData(60f, false)]
+    public void AJumpJustBeforeLandingJumpsOnLanding(float height, bool jumps)
+    {
+        Play(Floor, new Vector2(100, 60), (player, input, run) =>
+        {
+            while (player.Position.Y < 152 - height)
+                run(Dt);
+            input.Pressed.Add(OptionEntry.Jump);
+            while (player.Position.Y < 151)
+                run(Dt);
+            run(0.1f);
+            Assert.Equal(jumps, player.Position.Y < 152 - 10);
+        });
+    }
+
+    [Fact]
+    public void TheThirdSlashEndsTheComboWhichStartsOverAfterItsDelay()
+    {
+        Play(Floor, new Vector2(100, 152), (player, input, run) =>
+        {
+            // Slashing on every frame: three slashes 0.2 s apart, then the combo's 0.5 s pause
+            for (int frame = 0; frame < 60; frame++)
+            {
+                input.Pressed.Add(OptionEntry.Slash);
+                run(Dt);
+            }
+            Assert.Equal(4u, (uint)Field(player, "_slashId"));
+            run(1f);
+            input.Pressed.Add(OptionEntry.Slash);
+            run(0.6f);
+            input.Pressed.Add(OptionEntry.Slash);
+            run(Dt);
+            Assert.Equal(1, (int)Field(player, "_baseSlashId"));
+        });
+    }
+
+    [Fact]
+    public void ADashCoversItsDistanceInItsTimeAndWaitsItsCooldown()
+    {
+        Play(Floor, new Vector2(40, 152), (player, input, run) =>
+        {
+            run(0.1f);
+            float x = player.Position.X;
+            input.Pressed.Add(OptionEntry.Dash);
+            run(0.1f);
+            Assert.Equal(x + 80f, player.Position.X, 0.5f);
+            run(0.3f);
+            x = player.Position.X;
+            input.Pressed.Add(OptionEntry.Dash);
+            run(0.1f);
+            Assert.True(player.Position.X - x < 10f);
+            run(0.2f);
+            x = player.Position.X;
+            input.Pressed.Add(OptionEntry.Dash);
+            run(0.1f);
+            Assert.Equal(x + 80f, player.Position.X, 0.5f);
+        });
+    }
+
+    [Fact]
+    public void AHitTakesHPOnceAndTheLastOneKills()
+    {
+        Play(Floor, new Vector2(100, 152), (player, input, run) =>
+        {
+            var source = new HitSource(HitSourceType.SmallEnemy, 1, null);
+            Assert.True(player.Hit(source, Vector2.UnitX));
+            Assert.False(player.Hit(source, Vector2.UnitX));
+            Assert.Equal(2, GameStates.Instance.PlayerHP);
+            run(0.7f);
+            Assert.False(player.Hit(source, Vector2.UnitX));
+            run(0.1f);
+            Assert.True(player.Hit(source, Vector2.UnitX));
+            Assert.Equal(HitSourceType.SmallEnemy, GameStates.Instance.LastHit.Type);
+            run(0.8f);
+            Assert.False(player.IsDead);
+            Assert.True(player.Hit(source, Vector2.UnitX));
+            Assert.True(player.IsDead);
+        });
+    }
+}

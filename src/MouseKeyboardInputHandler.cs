@@ -226,15 +226,20 @@ namespace ScourgeBringer
             return Pressed(Mapping(action));
         }
 
+        private bool IsDirectionDown(OptionEntry action, KeyboardMapping arrow)
+        {
+            return IsActionDown(action) || arrow.IsDown(_previousKeyboardState, _previousMouseState, _previousRebindMouseState);
+        }
+
         /// <summary>
-        /// From the four direction keys, y down, length 1.
+        /// From the four direction keys or the arrows, y down, length 1.
         /// </summary>
         public Vector2 MoveDirection
         {
             get
             {
-                Vector2 direction = new Vector2((IsActionDown(OptionEntry.Right) ? 1 : 0) - (IsActionDown(OptionEntry.Left) ? 1 : 0),
-                    (IsActionDown(OptionEntry.Down) ? 1 : 0) - (IsActionDown(OptionEntry.Up) ? 1 : 0));
+                Vector2 direction = new Vector2((IsDirectionDown(OptionEntry.Right, _rightFixedKey) ? 1 : 0) - (IsDirectionDown(OptionEntry.Left, _leftFixedKey) ? 1 : 0),
+                    (IsDirectionDown(OptionEntry.Down, _downFixedKey) ? 1 : 0) - (IsDirectionDown(OptionEntry.Up, _upFixedKey) ? 1 : 0));
                 return direction == Vector2.Zero ? direction : Vector2.Normalize(direction);
             }
         }

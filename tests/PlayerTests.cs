@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using ScourgeBringer;
 using Xunit;
 
@@ -76,6 +77,16 @@ public class PlayerTests
     }
 
     static bool Floor(int x, int y) => y >= 20;
+
+    [Fact]
+    public void ArrowsMoveAsTheDirectionKeysDo()
+    {
+        var keyboard = GameThread.Invoke(() => new MouseKeyboardInputHandler());
+        keyboard.Update(new KeyboardState(Keys.Left), new MouseState());
+        Assert.Equal(-Vector2.UnitX, keyboard.MoveDirection);
+        keyboard.Update(new KeyboardState(Keys.D), new MouseState());
+        Assert.Equal(Vector2.UnitX, keyboard.MoveDirection);
+    }
 
     [Fact]
     public void WalkingStopsAtAWallAndTheFallEndsOnTheFloor()

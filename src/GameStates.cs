@@ -1254,13 +1254,13 @@ namespace ScourgeBringer {
             }
         }
 
-        public float PlayerSpecialProgress { set => this._playerSpecialProgress = value; }
+        public float PlayerSpecialProgress { get => this._playerSpecialProgress; set => this._playerSpecialProgress = value; }
         /// <summary>
         /// Second Wind halves the bar to 50, matching PlayerSpecialFull.
         /// </summary>
         public bool IsPlayerSpecialFull => this._playerSpecialProgress >= (GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull);
         public float PlayerSpecialFull => GameStates.Instance.HasSecondWind ? 50.0f : GameStates._playerSpecialFull;
-        public int PlayerSpecialSlash { set => this._playerSpecialSlash = value; }
+        public int PlayerSpecialSlash { get => this._playerSpecialSlash; set => this._playerSpecialSlash = value; }
 
         public int PlayerMaxAmmoBonus { set => this._playerMaxAmmoBonus = value; }
         public int PlayerReloadBonus { set => this._playerReloadBonus = value; }

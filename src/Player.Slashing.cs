@@ -166,8 +166,7 @@ namespace ScourgeBringer {
 		/// </summary>
 		private SmashResult HitEnemies(Room room, PlayerAttackType attack, float damage, Vector2 center, float radius, Vector2 direction, uint attackId) {
 			var best = SmashResult.NoHit;
-			for (var i = 0; i < room.Enemies.Count; i += 1) {
-				var enemy = room.Enemies[i];
+			foreach (var enemy in room.Enemies) {
 				if (!CanBeHit(enemy)) {
 					continue;
 				}
@@ -186,6 +185,15 @@ namespace ScourgeBringer {
 				}
 			}
 			return best;
+		}
+
+		/// <summary>
+		/// Fury fills the drone's reload; the HUD shows what came and whether the threshold is hit
+		/// </summary>
+		private void GainFury(float fury) {
+			var states = GameStates.Instance;
+			states.AddFury(fury);
+			UIManager.Instance.GainFury(fury, states.PlayerFury >= states.PlayerFuryThreshold);
 		}
 		#endregion
 
@@ -307,7 +315,7 @@ namespace ScourgeBringer {
 			}
 			SoundManager.PlayLevelSound(SoundEvent.PlayerSlash);
 			if (this.HitEnemies(room, PlayerAttackType.Slash, SlashDamage * (1 + GameStates.Instance.SlashDamageModifier), this.Position + aim * _slashColliderDistance, _slashColliderRadius, aim, _slashId) != SmashResult.NoHit) {
-				GameStates.Instance.AddFury(FuryPerSlash);
+				this.GainFury(FuryPerSlash);
 			}
 			_baseSlashId += 1;
 			if (_baseSlashId >= _baseSlash.Length) {
@@ -364,6 +372,9 @@ namespace ScourgeBringer {
 			var center = this.Position + direction * (big ? _bigSmashColliderDistance : _smashColliderDistance);
 			_slashPool.Add(big ? (_smashUp ? _bigSmashUpSlash : _bigSmashDownSlash) : _smashUp ? _smashUpSlash : _smashDownSlash, MathF.Atan2(direction.Y, direction.X));
 			var result = this.HitEnemies(room, PlayerAttackType.Smash, SmashDamage, center, big ? _bigSmashColliderRadius : _smashColliderRadius, direction, _smashId);
+			if (result != SmashResult.NoHit && GameStates.Instance.HasAbsorbingSmash) {
+				this.GainFury(GameSettings.AbsorbingSmashFuryPerHit);
+			}
 			if (result == SmashResult.ResistHit) {
 				// A resisting enemy throws the player back and holds it a moment
 				_velocity.Y = -direction.Y * _smashResistForce;
@@ -399,25 +410,25 @@ namespace ScourgeBringer {
 
 		#region Special
 		/// <summary>
-		/// With full fury the special key slashes every enemy in the room in turn, one each
-		/// special slash cooldown, after its anticipation; true while it runs
+		/// The special recharges over its recharge time, faster with the cooldown bonus and Faster
+		/// Dragon; full, the special key sets off its slashes, one each special slash cooldown after
+		/// its anticipation, on the room's enemies in turn; true while it runs
 		/// </summary>
 		private bool UpdateSpecial(float gameTime, IInputHandler input, Room room) {
 			var states = GameStates.Instance;
 			if (_currentSpecialSlashRemaining <= 0) {
-				if (!input.IsActionPressed(OptionEntry.Special) || states.PlayerFury < states.PlayerFuryThreshold) {
+				var rate = 1 + states.SpecialCooldownModifier + (states.HasFasterDragon ? GameSettings.FasterDragonBonus : 0);
+				states.PlayerSpecialProgress = Math.Min(states.PlayerSpecialFull, states.PlayerSpecialProgress + states.PlayerSpecialFull * rate * gameTime / GameSettings.SpecialRechargeTime);
+				if (!input.IsActionPressed(OptionEntry.Special) || !states.IsPlayerSpecialFull || !this.NextSpecialTarget(room, out _)) {
 					return false;
 				}
 				foreach (var enemy in room.Enemies) {
 					if (CanBeHit(enemy)) {
 						enemy.PrepareSpecial();
-						_currentSpecialSlashRemaining += 1;
 					}
 				}
-				if (_currentSpecialSlashRemaining == 0) {
-					return false;
-				}
-				states.PlayerFury = 0;
+				states.PlayerSpecialProgress = 0;
+				_currentSpecialSlashRemaining = GameSettings.SpecialBaseSlash + states.PlayerSpecialSlash;
 				_lastSpecialHit = null;
 				_currentSpecialAnticipationTime = _specialAnticipationTime;
 				_currentSpecialAimBumpTime = _specialAimBumpTime;
@@ -430,14 +441,8 @@ namespace ScourgeBringer {
 			if (_currentSpecialAnticipationTime > 0 || !this.Tick(ref _currentSpecialSlashCooldown, _specialSlashCooldown, gameTime)) {
 				return true;
 			}
-			IEnemy target = null;
-			for (var i = room.Enemies.IndexOf(_lastSpecialHit) + 1; i < room.Enemies.Count && target == null; i += 1) {
-				if (CanBeHit(room.Enemies[i])) {
-					target = room.Enemies[i];
-				}
-			}
 			_currentSpecialSlashRemaining -= 1;
-			if (target != null) {
+			if (this.NextSpecialTarget(room, out var target)) {
 				var direction = target.HitCollider.Position - this.Position;
 				direction = direction == Vector2.Zero ? Vector2.UnitX : Vector2.Normalize(direction);
 				_slashId += 1;
@@ -456,6 +461,27 @@ namespace ScourgeBringer {
 				_lastSpecialHit = null;
 			}
 			return true;
+		}
+
+		/// <summary>
+		/// The enemy after the one the special slashed last, round the room's enemies
+		/// </summary>
+		private bool NextSpecialTarget(Room room, out IEnemy target) {
+			IEnemy first = null;
+			var passed = _lastSpecialHit == null;
+			target = null;
+			foreach (var enemy in room.Enemies) {
+				if (CanBeHit(enemy)) {
+					first ??= enemy;
+					if (passed) {
+						target = enemy;
+						break;
+					}
+				}
+				passed |= enemy == _lastSpecialHit;
+			}
+			target ??= first;
+			return target != null;
 		}
 		#endregion
 	}

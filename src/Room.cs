@@ -394,7 +394,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The room's living enemies and bosses
         /// </summary>
-        public System.Collections.Generic.List<IEnemy> Enemies { [MethodImpl(MethodImplOptions.NoInlining)] get; } = new System.Collections.Generic.List<IEnemy>();
+        public System.Collections.Generic.IEnumerable<IEnemy> Enemies { [MethodImpl(MethodImplOptions.NoInlining)] get; } = new System.Collections.Generic.List<IEnemy>();
 
         public SpecialTileObject[] SpecialTiles { [MethodImpl(MethodImplOptions.NoInlining)] get; }
 

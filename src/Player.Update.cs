@@ -123,6 +123,7 @@ namespace ScourgeBringer {
 				// Falls to the floor and lies there
 				_currentPostGameFloorTime += gameTime;
 				_velocity.X = 0;
+				_velocity.Y = Math.Min(_velocity.Y + _gravity * gameTime, _maxFallingSpeed);
 				this.Move(gameTime);
 				return;
 			}

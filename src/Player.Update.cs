@@ -88,7 +88,9 @@ namespace ScourgeBringer {
 		/// <summary>
 		/// True once HP reached 0
 		/// </summary>
-		public bool IsDead { get { return GameStates.Instance.PlayerHP <= 0; } }
+		public bool IsDead { get { return _isDead; } }
+
+		private bool _isDead;
 
 		/// <summary>
 		/// A hit from an enemy, a bullet or a trap: takes HP unless invulnerable; true when it did
@@ -105,6 +107,7 @@ namespace ScourgeBringer {
 				states.PlayerHP -= 1;
 			}
 			states.RegisterHit(source);
+			_isDead = states.PlayerHP <= 0;
 			_invulnerabilityTime = _baseInvulnerabilityTime;
 			_currentInvulnerabilityTime = _invulnerabilityTime;
 			_currentInvulnerabilityBlinkTime = _invulnerabilityBlinkTime;

@@ -184,7 +184,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void AHitTakesHPOnceAndTheLastOneKills()
+    public void AHitTakesHPOnceAndThePlayerIsInvulnerableForItsTime()
     {
         Play(Floor, new Vector2(100, 152), (player, input, run) =>
         {
@@ -196,11 +196,35 @@ public class PlayerTests
             Assert.False(player.Hit(source, Vector2.UnitX));
             run(0.1f);
             Assert.True(player.Hit(source, Vector2.UnitX));
+            Assert.Equal(1, GameStates.Instance.PlayerHP);
             Assert.Equal(HitSourceType.SmallEnemy, GameStates.Instance.LastHit.Type);
-            run(0.8f);
-            Assert.False(player.IsDead);
-            Assert.True(player.Hit(source, Vector2.UnitX));
-            Assert.True(player.IsDead);
         });
+    }
+
+    [Fact]
+    public void AtZeroHPTheLevelRequestsTheGameoverScreen()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() =>
+        {
+            GameStates.Instance.SetNewGame(false);
+            GameThread.Game.RequestScreen(ScreenType.Gameplay);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        GameThread.Invoke(() =>
+        {
+            GameStates.Instance.PlayerHP = 1;
+            GameStates.Instance.PlayerShield = 0;
+            Assert.True(Level.Player.Hit(new HitSource(HitSourceType.SmallEnemy, 0, null), Vector2.UnitX));
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover));
+        GameThread.Invoke(() =>
+        {
+            GameThread.Game.RequestScreen(ScreenType.Title);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
     }
 }

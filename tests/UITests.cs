@@ -45,33 +45,35 @@ public class UITests
     [Fact]
     public void AHitShortensTheHealthBarAndTheWarningStartsAtItsThreshold()
     {
-        GameThread.EnsureLoaded();
+        InGameplay();
         GameThread.Invoke(() =>
         {
             var states = GameStates.Instance;
             var ui = UIManager.Instance;
-            states.PlayerMaxHP = states.PlayerHP = 10;
-            ui.UpdateIngameUI(0.016f);
-            // The bar runs 47 pixels from (9, 8): its last tenth is the tenth HP
-            var full = RenderHUD();
+            states.PlayerMaxHP = 10;
             states.PlayerHP = 5;
             ui.UpdateIngameUI(0.016f);
+            // The bar runs 47 pixels from (9, 8): 5 of 10 HP fill it to x 31, 4 to x 27
+            var before = RenderHUD();
+            Level.Player.ResetInvulnerability();
+            Assert.True(Level.Player.Hit(new HitSource(HitSourceType.SmallEnemy, 0, null), Vector2.UnitX));
+            ui.UpdateIngameUI(0.016f);
+
+            // 5 of 10 is above 40 %, 4 is at it: the room's border flashes red
+            Assert.Equal(Color.Transparent, At(before, 240, 16));
+            var warning = At(RenderHUD(), 240, 16);
+            Assert.True(warning.R > warning.G + 50, warning.ToString());
+
+            // The lost HP leave the bar once their part has broken up
             ui.UpdateIngameUI(2f);
             for (int frame = 0; frame < 10; frame++)
                 ui.UpdateIngameUI(0.1f);
-            var hit = RenderHUD();
-            Assert.NotEqual(At(full, 56, 10), At(full, 54, 10));
-            Assert.Equal(At(hit, 56, 10), At(hit, 54, 10));
-            Assert.NotEqual(At(hit, 56, 10), At(hit, 30, 10));
-
-            // 5 of 10 is above 40 %, 4 is at it: the room's border flashes red
-            Assert.Equal(Color.Transparent, At(hit, 240, 16));
-            states.PlayerHP = 4;
-            ui.UpdateIngameUI(0.016f);
-            var warning = At(RenderHUD(), 240, 16);
-            Assert.True(warning.R > warning.G + 50, warning.ToString());
+            var after = RenderHUD();
+            Assert.NotEqual(At(before, 56, 10), At(before, 29, 10));
+            Assert.Equal(At(after, 56, 10), At(after, 29, 10));
             return 0;
         });
+        BackToTitle();
     }
 
     [Fact]
@@ -160,14 +162,15 @@ public class UITests
         InGameplay();
         GameThread.Invoke(() =>
         {
-            GameStates.Instance.RegisterHit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null));
-            GameThread.Game.RequestScreen(ScreenType.Gameover);
-            return 0;
+            GameStates.Instance.PlayerHP = 1;
+            Level.Player.ResetInvulnerability();
+            return Level.Player.Hit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null), Vector2.UnitY);
         });
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Game.TransitionState == TransitionState.None));
         Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameoverManager.Instance.Trap));
         GameThread.Invoke(() => { GameoverManager.Instance.Proceed(); return 0; });
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.False(GameThread.Invoke(() => Level.Player.IsDead));
         BackToTitle();
     }
 }

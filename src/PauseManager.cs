@@ -73,6 +73,11 @@ namespace ScourgeBringer
         Point? _previousMousePosition;
 
         /// <summary>
+        /// The pad played with was connected on the last frame
+        /// </summary>
+        bool _wasGamepadConnected;
+
+        /// <summary>
         /// The pause menu is open, or a screen it opened
         /// </summary>
         public bool IsPaused => _isPaused;
@@ -136,8 +141,9 @@ namespace ScourgeBringer
         public bool Update(float gameTime)
         {
             var device = InputManager.Instance.PlayerDevice;
-            if (!_isPaused && device.HandlerPriority == InputHandlerTypes.GamePad && !device.IsPriorityGamepadConnected)
+            if (_wasGamepadConnected && !device.IsPriorityGamepadConnected)
                 Pause();
+            _wasGamepadConnected = device.IsPriorityGamepadConnected;
             // A map held open closes with its key released
             if (_inMap && !_isPaused && UserPreferences.Instance.HoldMap && !device.IsActionDown(OptionEntry.Map))
                 ShowMap(false);

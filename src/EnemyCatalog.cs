@@ -41,15 +41,28 @@ namespace ScourgeBringer
         /// <summary>
         /// Instance of the catalog
         /// </summary>
-        public static EnemyCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)]get; }
+        public static EnemyCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)]get { return _instance ??= new EnemyCatalog(); } }
 
         /// <summary>
         /// Load in Debug & Release
+        /// Layout: for each size (Small, Medium, Large) a count (Single), then each Enemy.Load record;
+        /// an enemy's id is its index in its size
         /// </summary>
         /// <param name="reader"></param>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load(BinaryReader reader)
         {
+            _catalog = new Enemy[(int)EnemySize.Count][];
+            for (int size = 0; size < _catalog.Length; size++)
+            {
+                _catalog[size] = new Enemy[(int)reader.ReadSingle()];
+                for (int id = 0; id < _catalog[size].Length; id++)
+                {
+                    _catalog[size][id] = new Enemy();
+                    _catalog[size][id].Load(reader, id);
+                    _catalog[size][id].LoadAssets();
+                }
+            }
         }
 
         #endregion
@@ -62,7 +75,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Load()
         {
-
+            using (var reader = new BinaryReader(Microsoft.Xna.Framework.TitleContainer.OpenStream(Path.Combine("Content", FileName + ".bin"))))
+                Load(reader);
         }
 
         #endregion

@@ -1,21 +1,22 @@
 namespace ScourgeBringer
 {
     /// <summary>
-    /// Number of enemies of each size the bestiary holds, within its order arrays (11, 6, 7 and 7)
+    /// Number of enemies of each size the bestiary holds, as many as the catalogue has (within its order
+    /// arrays of 11, 6, 7 and 7)
     /// </summary>
     enum SmallEnemyType
     {
-        MaxEnemy = 11
+        MaxEnemy = 4
     }
 
     enum MediumEnemyType
     {
-        MaxEnemy = 6
+        MaxEnemy = 2
     }
 
     enum LargeEnemyType
     {
-        MaxEnemy = 7
+        MaxEnemy = 2
     }
 
     enum BossEnemyType

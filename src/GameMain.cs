@@ -160,6 +160,8 @@ namespace ScourgeBringer
                 TitleScreenManager.Instance.Load();
                 IntroManager.Instance.Load();
                 OutroManager.Instance.Load();
+                BulletPatternsFactory.Instance.Load();
+                EnemyCatalog.Instance.Load();
             }
             catch (Exception exception)
             {

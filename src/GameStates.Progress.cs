@@ -28,6 +28,14 @@ namespace ScourgeBringer {
         /// </summary>
         public void RecalculateDynamicHitWindow(bool save) {
         }
+
+        /// <summary>
+        /// Money the player collects, multiplied by the combo
+        /// </summary>
+        public void AddMoney(int money) {
+            this._playerPendingMoney += money;
+            this.ApplyMoneyCombo();
+        }
     }
 
     /// <summary>

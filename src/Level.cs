@@ -54,6 +54,7 @@ namespace ScourgeBringer
 
         public static void SpawnBullet(BulletPatternType pattern, int id, Vector2 position, float rotation, SpecialTileProperties owner)
         {
+            BulletPatternsFactory.Instance.Spawn(pattern, id, position, rotation);
         }
 
         public static void RemoveColliderAt(int x, int y)

@@ -21,20 +21,24 @@ namespace ScourgeBringer
 
         private MoneyManager()
         {
+            Pool = new MoneyPool();
+            // Values of the coin types 0 to 3; boss coins (from BossTypeStart) are worth the same
+            _moneyValue = new[] { 1, 5, 10, 50 };
         }
 
         public void Clean()
         {
+            Pool.Clean();
         }
 
-        public int[] MoneyValue { get; }
+        public int[] MoneyValue { get { return _moneyValue; } }
 
         /// <summary>
         /// A money amount between min and max
         /// </summary>
         public int TryDropMoney(int min, int max)
         {
-            return min;
+            return min + Randomizer.Instance.Main.Next(max - min + 1);
         }
     }
 }

@@ -24,24 +24,62 @@ namespace ScourgeBringer
 
         public MoneyPool()
         {
+            _moneys = new Money[_maxMoneys];
         }
 
-        public int Count { get; }
+        public int Count { get { return _activeMoneys; } }
 
         public void Clean()
         {
+            _activeMoneys = 0;
+            _startMoney = 0;
         }
 
         public void Add(int type, Vector2 position, Vector2 direction)
         {
+            Money money;
+            // When the pool is full, the oldest coin is overwritten and the head advances
+            if (_activeMoneys >= _maxMoneys)
+            {
+                money = _moneys[_startMoney];
+                _startMoney = (_startMoney + 1) % _maxMoneys;
+            }
+            else
+            {
+                int index = (_startMoney + _activeMoneys) % _maxMoneys;
+                money = _moneys[index] ??= new Money();
+                _activeMoneys += 1;
+            }
+            money.Init(type, position, direction);
         }
 
+        /// <summary>
+        /// A coin that reaches the player is added to the run's money; its slot swaps with the
+        /// head, which then advances, and i steps back so the swapped coin is not skipped
+        /// </summary>
         public void Update(float gameTime, Vector2 playerPosition)
         {
+            for (var i = 0; i < _activeMoneys; i += 1)
+            {
+                int index = (_startMoney + i) % _maxMoneys;
+                var money = _moneys[index];
+                if (money.Update(gameTime, playerPosition))
+                {
+                    GameStates.Instance.AddMoney(money.Value);
+                    SoundManager.PlayLevelSound(SoundEvent.PlayerCollectBlood);
+                    _moneys[index] = _moneys[_startMoney];
+                    _moneys[_startMoney] = money;
+                    _startMoney = (_startMoney + 1) % _maxMoneys;
+                    _activeMoneys -= 1;
+                    i -= 1;
+                }
+            }
         }
 
         public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            for (var i = 0; i < _activeMoneys; i += 1)
+                _moneys[(_startMoney + i) % _maxMoneys].Draw(spriteBatch, scenePosition);
         }
     }
 }

@@ -394,6 +394,21 @@ namespace ScourgeBringer
         public Drop[] Drops { [MethodImpl(MethodImplOptions.NoInlining)] get; }
 
         public bool HasDrops { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+
+        /// <summary>
+        /// The enemies in the room not yet done with
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<IEnemy> Enemies
+        {
+            get
+            {
+                foreach (IEnemy[] enemies in new[] { _timedSpawnEnemies, _waveSpawnEnemies, _bossPhaseEnemies, _reinforcementEnemies })
+                    if (enemies != null)
+                        foreach (IEnemy enemy in enemies)
+                            if (enemy != null && !enemy.IsDisposed)
+                                yield return enemy;
+            }
+        }
         #endregion
 
         #region Loading

@@ -29,6 +29,7 @@ namespace ScourgeBringer
         public const int TilesetsAndBackgroundsCount = 8;
         public const int CommonsCount = 15;
         public const int BossesCount = 7;
+        public const int EnemiesCount = 8;
 
         // Buffers
         Texture2D[] _backgrounds;
@@ -36,6 +37,7 @@ namespace ScourgeBringer
         Texture2D[] _doors;
         Texture2D[] _commons;
         Texture2D[] _bosses;
+        Texture2D[] _enemies;
         BMFont _pixelatedFont;
         BMFont _highdefFont;
 
@@ -114,6 +116,7 @@ namespace ScourgeBringer
             _doors = new Texture2D[TilesetsAndBackgroundsCount];
             _commons = new Texture2D[CommonsCount];
             _bosses = new Texture2D[BossesCount];
+            _enemies = new Texture2D[EnemiesCount];
         }
 
         /// <summary>
@@ -148,6 +151,7 @@ namespace ScourgeBringer
                 case TextureType.Tileset: return _tilesets;
                 case TextureType.Doors: return _doors;
                 case TextureType.Bosses: return _bosses;
+                case TextureType.Enemies: return _enemies;
                 default: return _commons;
             }
         }

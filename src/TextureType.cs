@@ -10,6 +10,7 @@ namespace ScourgeBringer
         Doors,
         Common,
         Bosses,
+        Enemies,
         
         Count
     }

@@ -1655,7 +1655,8 @@ namespace ScourgeBringer
             if (_currentTimeBeforeNextBlink <= 0)
                 Blink();
             SoundManager.PlayLevelSound(_getHitSound);
-            if (_respondToAttack == AttackResponseType.All || (int)_respondToAttack == (int)attack)
+            // It answers an attack of its response type (or any, for All) by attacking at once
+            if (attack < PlayerAttackType.BaseAttackCount && (_respondToAttack == AttackResponseType.All || (int)_respondToAttack == (int)attack))
                 _currentTimeUntilFire = 0;
             if (_hideTimeFactor > 0)
             {

@@ -2449,8 +2449,16 @@ namespace ScourgeBringer
                 velocity.Y = 0;
             bool blockedX = _moveCollider.MoveX(velocity.X * gameTime);
             bool blockedY = _moveCollider.MoveY(velocity.Y * gameTime);
-            // Stopped by a wall, it goes round the corner the flow field gives
-            if ((blockedX || blockedY) && bestCornerDirection != Vector2.Zero)
+            // Stopped by a wall's end, it slides past it; by a flat wall, it goes round the corner the flow field gives
+            Rectangle bounds = _moveCollider.Bounds;
+            float aheadX = velocity.X > 0 ? bounds.Right : bounds.Left - 1, aheadY = velocity.Y > 0 ? bounds.Bottom : bounds.Top - 1;
+            bool wallTop = IsWall(room.Collisions, aheadX, bounds.Top), wallBottom = IsWall(room.Collisions, aheadX, bounds.Bottom - 1);
+            bool wallLeft = IsWall(room.Collisions, bounds.Left, aheadY), wallRight = IsWall(room.Collisions, bounds.Right - 1, aheadY);
+            if (blockedX && moveSpeed > 0 && wallTop != wallBottom)
+                _moveCollider.MoveY((wallTop ? 1 : -1) * moveSpeed * gameTime);
+            else if (blockedY && moveSpeed > 0 && wallLeft != wallRight)
+                _moveCollider.MoveX((wallLeft ? 1 : -1) * moveSpeed * gameTime);
+            else if ((blockedX || blockedY) && bestCornerDirection != Vector2.Zero)
             {
                 _moveCollider.MoveX(bestCornerDirection.X * moveSpeed * gameTime);
                 _moveCollider.MoveY(bestCornerDirection.Y * moveSpeed * gameTime);

@@ -145,6 +145,29 @@ public class EnemyTests
     }
 
     [Fact]
+    public void SlashingAnEnemyToZeroHPKillsItDropsItsMoneyAndRegistersItsKill()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            MoneyManager.Instance.Clean();
+            Enemy enemy = Spawn(EnemySize.Small, 0, new Vector2(100, 100), null);
+            Assert.Equal(SmashResult.NormalHit, enemy.HitByPlayer(PlayerAttackType.Slash, 1, Vector2.UnitX, 1));
+            // a slash hits once
+            Assert.Equal(SmashResult.NoHit, enemy.HitByPlayer(PlayerAttackType.Slash, 100, Vector2.UnitX, 1));
+            Assert.True(enemy.IsAlive);
+            enemy.HitByPlayer(PlayerAttackType.Slash, enemy.Life, Vector2.UnitX, 2);
+            Assert.False(enemy.IsAlive);
+            Assert.True(enemy.IsDisposed);
+            // its 12 drop as coins of 10, 1 and 1
+            Assert.Equal(12, enemy.Money);
+            Assert.Equal(3, MoneyManager.Instance.Pool.Count);
+            Assert.Equal(BestiaryState.Full, GameStates.Instance.BestiarySmallEnemies[0]);
+            return 0;
+        });
+    }
+
+    [Fact]
     public void MoneyReachingThePlayerIsAddedToTheRunsMoney()
     {
         GameThread.EnsureLoaded();

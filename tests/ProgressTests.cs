@@ -172,9 +172,9 @@ public class ProgressTests
         GameThread.Invoke(() =>
         {
             States.WipeSave();
-            States.RegisterToBestiary(EnemySize.Medium, 2, BestiaryState.Full);
-            States.RegisterToBestiary(EnemySize.Medium, 2, BestiaryState.Partial);
-            Assert.Equal(BestiaryState.Full, States.BestiaryMediumEnemies[2]);
+            States.RegisterToBestiary(EnemySize.Medium, 1, BestiaryState.Full);
+            States.RegisterToBestiary(EnemySize.Medium, 1, BestiaryState.Partial);
+            Assert.Equal(BestiaryState.Full, States.BestiaryMediumEnemies[1]);
             Assert.Equal("1/33", States.BestiaryProgressStr);
             return 0;
         });

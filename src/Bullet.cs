@@ -100,17 +100,19 @@ namespace ScourgeBringer
             if (!new Rectangle(0, 0, Room.RoomColliderWidth * Room.ColliderSize, Room.RoomColliderHeight * Room.ColliderSize).Contains(Position))
                 return false;
             ColliderType cell = RectangleCollider.Cell(room?.Collisions, (int)Position.X / Room.ColliderSize, (int)Position.Y / Room.ColliderSize);
-            return !StopsOnWalls || cell != ColliderType.Wall && cell != ColliderType.SoftWall || Stop(BulletContactType.Wall);
+            if (!StopsOnWalls || cell != ColliderType.Wall && cell != ColliderType.SoftWall)
+                return true;
+            Stop(BulletContactType.Wall);
+            return false;
         }
 
         /// <summary>
-        /// Ends the bullet with its impact particle, none in the air; always false
+        /// Ends the bullet with its impact particle, none in the air
         /// </summary>
-        public bool Stop(BulletContactType contact)
+        public void Stop(BulletContactType contact)
         {
             if (contact != BulletContactType.Air && Properties.ImpactParticle >= 0)
                 Level.SpawnParticle(Properties.ImpactParticle, Position);
-            return false;
         }
 
         /// <summary>
@@ -200,7 +202,13 @@ namespace ScourgeBringer
             for (int i = 0; i < _activeBullets; i++)
             {
                 Bullet bullet = _bullets[i];
-                if (!bullet.Update(gameTime, room, player) || bullet.CanHit(gameTime) && HitsTarget(bullet, room, player) && bullet.StopsOnTargets && bullet.Stop(BulletContactType.Enemy))
+                bool gone = !bullet.Update(gameTime, room, player);
+                if (!gone && bullet.CanHit(gameTime) && HitsTarget(bullet, room, player) && bullet.StopsOnTargets)
+                {
+                    bullet.Stop(BulletContactType.Enemy);
+                    gone = true;
+                }
+                if (gone)
                     Remove(i--);
             }
         }

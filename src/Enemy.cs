@@ -1577,6 +1577,7 @@ namespace ScourgeBringer
                 return;
             StopAttack();
             _currentStunDelay = _stunDelay;
+            CheckSwapWeapon(true);
             SoundManager.PlayLevelSound(SoundEvent.EnemyStun);
         }
 
@@ -1636,6 +1637,8 @@ namespace ScourgeBringer
             _forcedHitSpeedSmash = Math.Max(speed, GameSettings.ConcussionSpeedThreshold);
             _forcedHitTimeSmash = _remainingSmashTime = Math.Min(_stunDelay, _moveLockTime);
             _currentStunDelay = _stunDelay;
+            // A stunned mini-boss comes back with its other weapon
+            CheckSwapWeapon(true);
             SetAnimation(EnemyAnimationState.Smashed);
             SoundManager.PlayLevelSound(SoundEvent.EnemyStun);
         }

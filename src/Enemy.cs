@@ -977,7 +977,7 @@ namespace ScourgeBringer
         private Vector2 _aimDirection;
         private Vector2 _forcedHitDirection;
 
-        // Where the attack is: None, Charging, ChargeBlinking, Firing or StoppingFire
+        // Where the attack is: None (moving, counting down to the next), Charging, ChargeBlinking or Firing
         private EnemyAnimationState _attackState;
 
         /// <summary>
@@ -1355,7 +1355,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Whether this enemy can not be impacted by most damages from remote weapons
         /// </summary>
-        private bool CanBeForceHit { [MethodImpl(MethodImplOptions.NoInlining)]get { return !_cantBeMoved && !(HasAttackAnimation && (_usingAltWeapon ? _altFiringSmashResist : _firingSmashResist)); } }
+        private bool CanBeForceHit { [MethodImpl(MethodImplOptions.NoInlining)]get { return !_cantBeMoved && !(_attackState != EnemyAnimationState.None && (_usingAltWeapon ? _altFiringSmashResist : _firingSmashResist)); } }
 
 
         /// <summary>
@@ -1670,7 +1670,7 @@ namespace ScourgeBringer
                 _shouldTeleport = true;
             _damageTakenSinceLastAttack += damage;
             Room room = Level.CurrentRoom;
-            if (_maxAlertWave > 0 && !HasAttackAnimation && _damageTakenSinceLastAttack >= _alertDamageThreshold * _initialHP && room != null && Player.Instance != null)
+            if (_maxAlertWave > 0 && _attackState == EnemyAnimationState.None && _damageTakenSinceLastAttack >= _alertDamageThreshold * _initialHP && room != null && Player.Instance != null)
             {
                 _damageTakenSinceLastAttack = 0;
                 room.InitReinforcementsWave((int)Rand(_minAlertWave, _maxAlertWave + 0.99f), Player.Instance.Position);
@@ -1989,7 +1989,7 @@ namespace ScourgeBringer
             }
 
             // Reinforcements come every while, while it attacks only if its data says so
-            if (_maxReinforcementsWave > 0 && (_reinforcementsSpawnWhenAttacking || !HasAttackAnimation))
+            if (_maxReinforcementsWave > 0 && (_reinforcementsSpawnWhenAttacking || _attackState == EnemyAnimationState.None))
             {
                 _currentReinforcementsTime -= gameTime;
                 if (_currentReinforcementsTime <= 0)
@@ -2032,7 +2032,7 @@ namespace ScourgeBringer
             }
 
             // Touching the player hurts it, while firing only if its data says so
-            if (_hitCollider.Intersects(player.Collider) && !HasLockedAnimation && (!HasAttackAnimation || (_usingAltWeapon ? _hitOnAltFiring : _hitOnFiring)))
+            if (_hitCollider.Intersects(player.Collider) && !HasLockedAnimation && (_attackState == EnemyAnimationState.None || (_usingAltWeapon ? _hitOnAltFiring : _hitOnFiring)))
                 player.Hit(Source, toPlayer);
 
             _currentAIMoveActionTime -= gameTime;
@@ -2206,18 +2206,11 @@ namespace ScourgeBringer
                     _currentMaintainFireTime -= gameTime;
                     if (_currentMaintainFireTime > 0)
                         return;
-                    // Cooldown: until the next attack time
+                    // Cooldown: free to move until the next attack time
                     StopAttack();
-                    _attackState = EnemyAnimationState.StoppingFire;
                     SetAnimation(EnemyAnimationState.StoppingFire);
                     SoundManager.PlayLevelSound(_usingAltWeapon ? _altCooldownSound : _cooldownSound);
                     CheckSwapWeapon();
-                    break;
-                case EnemyAnimationState.StoppingFire:
-                    if (_currentTimeUntilFire > 0)
-                        return;
-                    _attackState = EnemyAnimationState.None;
-                    SetAnimation(_defaultAnimation);
                     break;
             }
         }
@@ -2306,7 +2299,8 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateAnimation(float gameTime)
         {
-            // The sheet has as many frames a row as its width holds; locked animations stay on their last
+            // The sheet has as many frames a row as its width holds; locked animations stay on their
+            // last, the end of firing goes back to the default one
             Texture2D texture = TextureManager.Instance[_textureId, TextureType.Enemies];
             int frames = Math.Max(1, texture.Width / _spriteSize);
             float frameTime = _frameTimes[(int)RealAnimationState + 1];
@@ -2314,7 +2308,12 @@ namespace ScourgeBringer
             if (frameTime > 0 && _currentFrameTime >= frameTime)
             {
                 _currentFrameTime -= frameTime;
-                _currentFrame = _currentFrame + 1 < frames ? _currentFrame + 1 : HasLockedAnimation ? _currentFrame : 0;
+                if (_currentFrame + 1 < frames)
+                    _currentFrame++;
+                else if (_animationState == EnemyAnimationState.StoppingFire)
+                    SetAnimation(_defaultAnimation);
+                else if (!HasLockedAnimation)
+                    _currentFrame = 0;
             }
             _currentTimeBeforeNextBlink -= gameTime;
             if (_currentHitBlinkTime > 0)
@@ -2370,7 +2369,7 @@ namespace ScourgeBringer
             // a zero corner direction and zero speed when nothing else is set.
             moveDirection = Vector2.Zero;
             bestCornerDirection = Vector2.Zero;
-            moveSpeed = _moveSpeed * (HasAttackAnimation ? _actualFiringMoveFactor : 1);
+            moveSpeed = _moveSpeed * (_attackState != EnemyAnimationState.None ? _actualFiringMoveFactor : 1);
             ColliderType[] collisions = _moveCollider.Collisions;
             switch (_aiMoveState)
             {
@@ -2445,7 +2444,7 @@ namespace ScourgeBringer
             if (!_cantBeMoved)
                 velocity += push;
             // It keeps its border distance, a firing one its firing border distance
-            int avoid = HasAttackAnimation ? _borderFireAvoid : _borderAvoid;
+            int avoid = _attackState != EnemyAnimationState.None ? _borderFireAvoid : _borderAvoid;
             if (Position.X < avoid && velocity.X < 0 || Position.X > size.X - avoid && velocity.X > 0)
                 velocity.X = 0;
             if (Position.Y < avoid && velocity.Y < 0 || Position.Y > size.Y - avoid && velocity.Y > 0)

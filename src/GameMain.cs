@@ -192,7 +192,11 @@ namespace ScourgeBringer
                     SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
                     break;
                 case ScreenType.Gameplay:
+                    PauseManager.Instance.Reset();
                     Level.NewRun();
+                    break;
+                case ScreenType.Gameover:
+                    GameoverManager.Instance.Reset();
                     break;
             }
         }
@@ -269,7 +273,19 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Gameplay);
                     break;
                 case ScreenType.Gameplay:
+                    // The gameplay and its clock wait while the pause or the map is open
+                    if (_transitionState == TransitionState.None)
+                        InputManager.Instance.PlayerDevice.HandlePauseInputs(IsActive);
+                    if (PauseManager.Instance.Update(dt))
+                        break;
                     Level.Update(ElapsedTimeInMilliseconds / 1000f);
+                    UIManager.Instance.UpdateIngameUI(dt);
+                    UIManager.Instance.UpdateMessageUI(dt);
+                    break;
+                case ScreenType.Gameover:
+                    if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleGameoverInputs(IsActive))
+                        GameoverManager.Instance.Proceed();
+                    GameoverManager.Instance.Update(dt);
                     break;
                 case ScreenType.Outro:
                     if (_transitionState == TransitionState.None && InputManager.Instance.PlayerDevice.HandleOutroInputs(IsActive))
@@ -318,12 +334,20 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Gameplay:
                     Level.Draw(_spriteBatch);
+                    UIManager.Instance.DrawIngameUI(_spriteBatch, Level.Map, Level.Rooms, Level.RoomX, Level.RoomY, Level.Player);
+                    UIManager.Instance.DrawMessageUI(_spriteBatch);
+                    UIManager.Instance.DrawTimer(_spriteBatch, PauseManager.Instance.IsPaused);
+                    PauseManager.Instance.Draw(_spriteBatch);
+                    break;
+                case ScreenType.Gameover:
+                    GameoverManager.Instance.Draw(_spriteBatch);
                     break;
                 case ScreenType.Outro:
                     OutroManager.Instance.Draw(_spriteBatch);
                     break;
             }
             AchievementHelper.Instance.Draw(_spriteBatch);
+            UIManager.Instance.DrawMouseCursor(_spriteBatch, _currentScreen);
             if (InputManager.Instance.IsTouch && _currentScreen == ScreenType.Gameplay)
                 VirtualGamePadManager.Instance.DrawOverlay(_spriteBatch);
             if (_transitionState != TransitionState.None)

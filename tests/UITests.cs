@@ -1,0 +1,173 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using ScourgeBringer;
+using Xunit;
+
+public class UITests
+{
+    /// <summary>
+    /// The scene as a draw leaves it, read back; on the game thread
+    /// </summary>
+    static Color[] Render(Action<SpriteBatch> draw)
+    {
+        var device = GameThread.Game.GraphicsDevice;
+        using var target = new RenderTarget2D(device, GameMain.SceneWidth, GameMain.SceneHeight);
+        using var batch = new SpriteBatch(device);
+        device.SetRenderTarget(target);
+        device.Clear(Color.Transparent);
+        batch.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp);
+        draw(batch);
+        batch.End();
+        device.SetRenderTarget(null);
+        var pixels = new Color[GameMain.SceneWidth * GameMain.SceneHeight];
+        target.GetData(pixels);
+        return pixels;
+    }
+
+    static Color At(Color[] pixels, int x, int y) => pixels[y * GameMain.SceneWidth + x];
+
+    static Color[] RenderHUD() => Render(batch => UIManager.Instance.DrawIngameUI(batch, null, null, 0, 0, null));
+
+    static void InGameplay()
+    {
+        GameThread.EnsureTitle();
+        GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Gameplay); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+    }
+
+    static void BackToTitle()
+    {
+        GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+    }
+
+    [Fact]
+    public void AHitShortensTheHealthBarAndTheWarningStartsAtItsThreshold()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var states = GameStates.Instance;
+            var ui = UIManager.Instance;
+            states.PlayerMaxHP = states.PlayerHP = 10;
+            ui.UpdateIngameUI(0.016f);
+            // The bar runs 47 pixels from (9, 8): its last tenth is the tenth HP
+            var full = RenderHUD();
+            states.PlayerHP = 5;
+            ui.UpdateIngameUI(0.016f);
+            ui.UpdateIngameUI(2f);
+            for (int frame = 0; frame < 10; frame++)
+                ui.UpdateIngameUI(0.1f);
+            var hit = RenderHUD();
+            Assert.NotEqual(At(full, 56, 10), At(full, 54, 10));
+            Assert.Equal(At(hit, 56, 10), At(hit, 54, 10));
+            Assert.NotEqual(At(hit, 56, 10), At(hit, 30, 10));
+
+            // 5 of 10 is above 40 %, 4 is at it: the room's border flashes red
+            Assert.Equal(Color.Transparent, At(hit, 240, 16));
+            states.PlayerHP = 4;
+            ui.UpdateIngameUI(0.016f);
+            var warning = At(RenderHUD(), 240, 16);
+            Assert.True(warning.R > warning.G + 50, warning.ToString());
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void TheMapShowsSeenAndVisitedRoomsAndTeleportsOnlyToAVisitedOne()
+    {
+        InGameplay();
+        var target = GameThread.Invoke(() =>
+        {
+            // The spawn room is visited, a room beside it seen, most cells hold nothing
+            var map = Level.Map;
+            Point Find(Func<MapRoomState, bool> match)
+            {
+                for (int x = 0; x < map.GetLength(0); x++)
+                    for (int y = 0; y < map.GetLength(1); y++)
+                        if (match(map[x, y]))
+                            return new Point(x, y);
+                throw new InvalidOperationException();
+            }
+            Point spawn = new Point(Level.RoomX, Level.RoomY), seen = Find(room => room.State == RoomState.Visible), none = Find(room => room.State == RoomState.None);
+            var pause = PauseManager.Instance;
+            pause.InputMap();
+            Assert.True(pause.InMap);
+
+            // Cells of 21 x 16 in the middle of the scene, each room 17 x 12 inside its doors
+            var pixels = Render(batch => pause.Draw(batch));
+            Color Room(Point cell) => At(pixels, (GameMain.SceneWidth - map.GetLength(0) * 21) / 2 + cell.X * 21 + 4, (GameMain.SceneHeight - map.GetLength(1) * 16) / 2 + cell.Y * 16 + 4);
+            Assert.NotEqual(Room(none), Room(seen));
+            Assert.NotEqual(Room(none), Room(spawn));
+            Assert.NotEqual(Room(seen), Room(spawn));
+
+            // A room only seen can't be teleported to, one visited before (an altar's) can
+            SelectOnMap(seen);
+            Assert.False(UIManager.Instance.CanTeleport);
+            pause.InputSelect(false);
+            Assert.True(pause.InMap);
+            var altar = Find(room => room.RoomType == RoomType.Upgrade);
+            map[altar.X, altar.Y].State = RoomState.Visited;
+            SelectOnMap(altar);
+            Assert.True(UIManager.Instance.CanTeleport);
+            pause.InputSelect(false);
+            Assert.False(pause.InMap);
+            return altar;
+        });
+        Assert.True(GameThread.WaitUntil(() => new Point(Level.RoomX, Level.RoomY) == target, 5));
+        BackToTitle();
+    }
+
+    /// <summary>
+    /// Moves the map's selection to a cell, as the direction keys do
+    /// </summary>
+    static void SelectOnMap(Point cell)
+    {
+        var pause = PauseManager.Instance;
+        for (var selection = UIManager.Instance.MapSelection; selection != cell; selection = UIManager.Instance.MapSelection)
+            if (selection.X < cell.X) pause.InputRight();
+            else if (selection.X > cell.X) pause.InputLeft();
+            else if (selection.Y < cell.Y) pause.InputDown();
+            else pause.InputUp();
+    }
+
+    [Fact]
+    public void PauseStopsTheGameplayClockAndResumeRestartsIt()
+    {
+        InGameplay();
+        var paused = GameThread.Invoke(() =>
+        {
+            PauseManager.Instance.InputPause();
+            return GameStates.Instance.CurrentGameTime;
+        });
+        System.Threading.Thread.Sleep(500);
+        GameThread.Invoke(() =>
+        {
+            Assert.True(PauseManager.Instance.IsPaused);
+            Assert.Equal(paused, GameStates.Instance.CurrentGameTime);
+            PauseManager.Instance.InputPause();
+            Assert.False(PauseManager.Instance.IsPaused);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => !GameStates.Instance.CurrentGameTime.Equals(paused), 5));
+        BackToTitle();
+    }
+
+    [Fact]
+    public void TheGameoverScreenShowsTheTrapThatKilledThePlayerAndContinueStartsARun()
+    {
+        InGameplay();
+        GameThread.Invoke(() =>
+        {
+            GameStates.Instance.RegisterHit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null));
+            GameThread.Game.RequestScreen(ScreenType.Gameover);
+            return 0;
+        });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameoverManager.Instance.Trap));
+        GameThread.Invoke(() => { GameoverManager.Instance.Proceed(); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        BackToTitle();
+    }
+}

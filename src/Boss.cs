@@ -36,7 +36,12 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ReactToExplosion()
 		{
-
+			// Pushed by a smash, an explosion sends it back, skipping one frame of its push
+			if (_forcedHitTimeSmash > 0.0f)
+			{
+				_forcedHitDirection = -_forcedHitDirection;
+				_skipOneSmashHitForceFrame = true;
+			}
 		}
 
 		#endregion
@@ -55,6 +60,7 @@ namespace ScourgeBringer
 		public bool HideFromBestiary { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
 
 		public float Life { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hp; } }
+		public float InitialLife { [MethodImpl(MethodImplOptions.NoInlining)] get { return _initialHP; } }
 
 		public float BulletResistance { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0.0f; } }
 		public int Money { [MethodImpl(MethodImplOptions.NoInlining)] get { return _money; } }
@@ -86,7 +92,83 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Load(BinaryReader reader, int catalogId)
 		{
+			// Layout: string name (its sounds are looked up under it), i32 texture id, i32 bestiary
+			// order, i32 bestiary offset x, y, i32 HP; f32 music start time, f32 alt time before the UI
+			// appears, f32 alt music start time, i32 outro spray frames; i32 intro, stun, alt stun,
+			// outro and phase transition animation indices (animation 0 is the idle); i32 animation
+			// count, each as Animation.Load reads; i32 part count, each as BossPart.Load reads; i32
+			// weapon count, each i32 bullet emitter id; i32 particle emitter count, each i32 model,
+			// f32 time, i32 count, f32 x, y, f32 randomness, f32 rotation, f32 shake x, y, u32
+			// ScreenShakeForce, u32 ScreenShakeDuration, bool named, string name if named; i32
+			// collider count, each bool named, string name if named, f32 x, y, f32 radius, u32
+			// BossColliderType, bool smash; bool wall collider, if so i32 width, height; i32 sound
+			// count, each u32 SoundEvent, string name; i32 attack table count, each as
+			// BossAttackTable.Load reads, then the alt attack tables the same way, every table
+			// listing the same attacks. In an animation the k-th sequence of a kind drives the k-th
+			// weapon, named particle emitter, named collider or sound (a first frame of -1 keeps a
+			// place); a wall collider sequence, after the other colliders', drives the wall collider.
+			_catalogId = catalogId;
+			_name = reader.ReadString();
+			_textureId = reader.ReadInt32();
+			_bestiaryOrder = reader.ReadInt32();
+			_bestiaryOffsetX = reader.ReadInt32();
+			_bestiaryOffsetY = reader.ReadInt32();
+			_baseHP = reader.ReadInt32();
+			_musicStartTime = reader.ReadSingle();
+			_altTimeBeforeUIAppears = reader.ReadSingle();
+			_altMusicStartTime = reader.ReadSingle();
+			_outroSprayFrames = reader.ReadInt32();
+			_introAnimation = reader.ReadInt32();
+			_stunAnimation = reader.ReadInt32();
+			_altStunAnimation = reader.ReadInt32();
+			_outroAnimation = reader.ReadInt32();
+			_phaseTransitionAnimation = reader.ReadInt32();
+			_animations = new Animation[reader.ReadInt32()];
+			for (int i = 0; i < _animations.Length; i++)
+			{
+				_animations[i] = new Animation();
+				_animations[i].Load(reader);
+			}
+			_parts = new BossPart[reader.ReadInt32()];
+			for (int i = 0; i < _parts.Length; i++)
+			{
+				_parts[i] = new BossPart();
+				_parts[i].Load(reader, this);
+			}
+			_weapons = new BulletEmitter[reader.ReadInt32()];
+			for (int i = 0; i < _weapons.Length; i++)
+				_weapons[i] = BulletPatternsFactory.Instance.Create(reader.ReadInt32(), new HitSource(HitSourceType.Boss, catalogId, this));
+			_particleEmitters = new ParticleEmitter[reader.ReadInt32()];
+			for (int i = 0; i < _particleEmitters.Length; i++)
+			{
+				_particleEmitters[i] = new ParticleEmitter(reader.ReadInt32(), reader.ReadSingle(), reader.ReadInt32(), new Vector2(reader.ReadSingle(), reader.ReadSingle()), reader.ReadSingle(),
+					reader.ReadSingle(), new Vector2(reader.ReadSingle(), reader.ReadSingle()), (ScreenShakeForce)reader.ReadUInt32(), (ScreenShakeDuration)reader.ReadUInt32(), reader.ReadBoolean() ? reader.ReadString() : null);
+				_particleEmitters[i].AttachBoss = this;
+			}
+			List<BossCollider> weakSpots = new List<BossCollider>(), attacks = new List<BossCollider>();
+			int count = reader.ReadInt32();
+			for (int i = 0; i < count; i++)
+			{
+				BossCollider collider = new BossCollider(reader.ReadBoolean() ? reader.ReadString() : null, new Vector2(reader.ReadSingle(), reader.ReadSingle()), reader.ReadSingle(),
+					(BossColliderType)reader.ReadUInt32(), reader.ReadBoolean());
+				(collider.Type == BossColliderType.WeakSpot ? weakSpots : attacks).Add(collider);
+			}
+			_weakSpotColliders = weakSpots.ToArray();
+			_attackColliders = attacks.ToArray();
+			if (reader.ReadBoolean())
+				_wallCollider = new RectangleCollider(reader.ReadInt32(), reader.ReadInt32(), CollisionType.Enemy);
+			_sounds = new BossSound[reader.ReadInt32()];
+			for (int i = 0; i < _sounds.Length; i++)
+				_sounds[i] = new BossSound((SoundEvent)reader.ReadUInt32(), reader.ReadString());
+			_attackTable = new BossAttackTable[reader.ReadInt32()];
+			for (int i = 0; i < _attackTable.Length; i++)
+				_attackTable[i].Load(reader);
+			_altAttackTable = new BossAttackTable[reader.ReadInt32()];
+			for (int i = 0; i < _altAttackTable.Length; i++)
+				_altAttackTable[i].Load(reader);
 
+			InitIds();
+			InitAttackID();
 		}
 
 		private BossPart[] _parts;
@@ -306,8 +388,11 @@ namespace ScourgeBringer
 				}
 			}
 
-			_getHitSound = SoundManager.LoadEvent("Extremus/GetHit");
-			_hpWarningSound = SoundManager.LoadEvent("Extremus/HPWarning");
+			// Every weapon is reached by its slot
+			_weaponsById = _weapons;
+
+			_getHitSound = SoundManager.LoadEvent(_name + "/GetHit");
+			_hpWarningSound = SoundManager.LoadEvent(_name + "/HPWarn");
 		}
 
 		public BossSound[] Sounds { [MethodImpl(MethodImplOptions.NoInlining)] get { return _sounds; } }
@@ -392,6 +477,7 @@ namespace ScourgeBringer
 
 		private int[] _attackAnimationID;
 
+		private int _baseHP;
 		private int _initialHP;
 		private int _altInitialHP;
 		private float _hp;
@@ -431,9 +517,9 @@ namespace ScourgeBringer
 		public void InitGameplay(bool alive, Room room, bool fromSpawner)
 		{
 			// HP scales with GameSettings.Instance.HPModifier and is truncated. With a modifier of 1.5
-			// this gives 3750, and 7500 for the alt phase.
-			_initialHP = (int)(2500 * GameSettings.Instance.HPModifier);
-			_altInitialHP = (int)((2500 + 2500) * GameSettings.Instance.HPModifier);
+			// and 200 HP this gives 300, and 600 for the alt phase.
+			_initialHP = (int)(_baseHP * GameSettings.Instance.HPModifier);
+			_altInitialHP = (int)((_baseHP + _baseHP) * GameSettings.Instance.HPModifier);
 			// A boss loaded as not alive starts at 0 HP and already counts as exploded.
 			_hp = alive ? _initialHP : 0;
 			_hasExploded = !alive;
@@ -539,6 +625,14 @@ namespace ScourgeBringer
 			_playerFollowTime = 0.5f;
 
 			_nextAnimationTransitionTime = 1.0f;
+
+			// Hidden until the level shows it, moving against the room's walls
+			foreach (BossPart part in _parts)
+				part.IsHidden = true;
+			if (_wallCollider != null)
+				_wallCollider.Collisions = room?.Collisions;
+			_alignedPosition = _position;
+			UpdateTransformations();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -668,13 +762,15 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void BounceOffEnemies()
 		{
-
+			foreach (IEnemy enemy in Level.CurrentRoom.Enemies)
+				if (enemy != this)
+					enemy.BounceOffFromBoss();
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void BounceOffFromBoss()
 		{
-
+			_bouncedOffBoss = true;
 		}
 
 		#endregion
@@ -756,13 +852,18 @@ namespace ScourgeBringer
 							_colliderSequences[_currentAnimation][i].SetFrame(-1);
 			}
 			if (_weakSpotColliders != null)
+			{
 				for (int i = _weakSpotColliders.Length - 1; i >= 0; i--)
 				{
 					_weakSpotColliders[i].IsActive = false;
-					_attackColliders[i].IsActive = false;
 					_weakSpotColliders[i].IsVisibleToPlayer = false;
+				}
+				for (int i = _attackColliders.Length - 1; i >= 0; i--)
+				{
+					_attackColliders[i].IsActive = false;
 					_attackColliders[i].IsVisibleToPlayer = false;
 				}
+			}
 			if (_particleEmitters != null)
 				for (int i = _particleEmitters.Length - 1; i >= 0; i--)
 					_particleEmitters[i].IsEmitting = false;
@@ -790,6 +891,7 @@ namespace ScourgeBringer
 			// once its smash resistance is off.
 			if (_hasExploded && !smashed || _isAltPhase && !_altSmashResist)
 				return;
+			_forcedHitDirection = hitDirection;
 
 			// While smashable, a smash id already on cooldown makes the hit return early.
 			// Otherwise the alt phase stuns and the normal phase marks for one second. A hit while
@@ -929,6 +1031,9 @@ namespace ScourgeBringer
 			_lastSmashHitId = fireID;
 
 			_currentLaserHitCooldown = 0.1f;
+
+			if (_hp <= 0)
+				TakeDamage(0.0f, hitDirection);
 		}
 
 		#endregion
@@ -952,7 +1057,7 @@ namespace ScourgeBringer
 		public bool IsExploding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
 		public bool HasBeenSmashedWhileExploding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
 		public bool IsDisposed { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
-		public bool IsHiding { [MethodImpl(MethodImplOptions.NoInlining)] get { return false; } }
+		public bool IsHiding { [MethodImpl(MethodImplOptions.NoInlining)] get { return _parts.Length > 0 && _parts[0].IsHidden; } }
 		/// <summary>
 		/// A living boss shows its parts, starts its next animation and schedules reinforcements
 		/// after 5 s scaled by GetReinforcementTimeFactor. An exploded boss plays the hide sound
@@ -973,21 +1078,22 @@ namespace ScourgeBringer
 			}
 			else
 			{
-				SoundManager.PlayLevelSound("Boss/Hide");
+				SoundManager.PlayLevelSound(_name + "/Outro");
 				PlayAnimation(_outroAnimation);
 			}
 		}
 		public bool HasExploded { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasExploded; } }
-		public bool IsVisibleToPlayer { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerNE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerN { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerNW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerSW { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerS { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVisibleToPlayerSE { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool CantBeTouched { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		// Seen by the player through any of its weak spots
+		public bool IsVisibleToPlayer { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayer); } }
+		public bool IsVisibleToPlayerE { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerE); } }
+		public bool IsVisibleToPlayerNE { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerNE); } }
+		public bool IsVisibleToPlayerN { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerN); } }
+		public bool IsVisibleToPlayerNW { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerNW); } }
+		public bool IsVisibleToPlayerW { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerW); } }
+		public bool IsVisibleToPlayerSW { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerSW); } }
+		public bool IsVisibleToPlayerS { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerS); } }
+		public bool IsVisibleToPlayerSE { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_weakSpotColliders, c => c.IsVisibleToPlayerSE); } }
+		public bool CantBeTouched { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasExploded || IsHiding; } }
 
 		/// <summary>
 		/// Applies only to the smash that last hit. It lengthens the forced push by the delay and
@@ -1003,15 +1109,20 @@ namespace ScourgeBringer
 			}
 		}
 
-		public RectangleCollider HitCollider { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public bool IsVulnerable { [MethodImpl(MethodImplOptions.NoInlining)] get; }
-		public BossCollider[] BossColliders { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+		public RectangleCollider HitCollider { [MethodImpl(MethodImplOptions.NoInlining)] get { return _wallCollider; } }
+		/// <summary>
+		/// A weak spot is open
+		/// </summary>
+		public bool IsVulnerable { [MethodImpl(MethodImplOptions.NoInlining)] get { return !CantBeTouched && Array.Exists(_weakSpotColliders, c => c.IsActive); } }
+		public BossCollider[] BossColliders { [MethodImpl(MethodImplOptions.NoInlining)] get { return _weakSpotColliders; } }
 
 		private float _forcedHitTimeSmash;
 		private float _forcedHitSpeedSmash;
 		private EasingHelper.Easing _forceHitEasingSmash;
 		private EasingHelper.EasingType _forceHitEasingTypeSmash;
 		private float _forceHitReboundFactorSmash;
+		private Vector2 _forcedHitDirection;
+		private Vector2 _alignedPosition;
 
 		private float _currentWarningFrameTime;
 		private int _currentWarningFrame;
@@ -1019,14 +1130,188 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Update(float gameTime, Player player, Room room)
 		{
+			// A frozen frame stands still
+			if (gameTime <= 0.0f)
+				return;
 
+			_currentLaserHitCooldown -= gameTime;
+			_currentShakeHitTime -= gameTime;
+			_currentTimeBeforeNextBlink -= gameTime;
+			if (_currentHitBlinkTime > 0.0f)
+			{
+				_currentHitBlinkTime -= gameTime;
+				for (_currentHitBlinkFrameTime += gameTime; _currentHitBlinkFrameTime >= _hitBlinkFrameTime; _currentHitBlinkFrameTime -= _hitBlinkFrameTime)
+					_currentHitBlinkFrame++;
+			}
+			if (_currentMarkTime > 0.0f)
+			{
+				_currentMarkTime -= gameTime;
+				for (_currentMarkFrameTime += gameTime; _currentMarkFrameTime >= _markFrameTime; _currentMarkFrameTime -= _markFrameTime)
+					_currentMarkFrame = (_currentMarkFrame + 1) % TextureManager.BossMarkFrameCount;
+			}
+			for (_currentWarningFrameTime += gameTime; _currentWarningFrameTime >= _warningFrameTime; _currentWarningFrameTime -= _warningFrameTime)
+				_currentWarningFrame++;
+			for (_currentTargetFrameTime += gameTime; _currentTargetFrameTime >= _targetFrameTime; _currentTargetFrameTime -= _targetFrameTime)
+				_currentTargetFrame = (_currentTargetFrame + 1) % TextureManager.TargetFrameCount;
+
+			// Stunned until its stun time is over, then on with its next animation
+			if (_currentStunTime > 0.0f)
+			{
+				_currentStunTime -= gameTime;
+				for (_currentStunFrameTime += gameTime; _currentStunFrameTime >= _stunFrameTime; _currentStunFrameTime -= _stunFrameTime)
+					_currentStunFrame = (_currentStunFrame + 1) % TextureManager.BossStunEffectFrameCount;
+				if (_currentStunTime <= 0.0f)
+					StartNextAnimation(false);
+			}
+
+			// At the alt table's HP threshold the boss turns to its alt phase, through its
+			// transition
+			if (!IsHiding && !_isAltPhase && _altAttackTable.Length > 0 && _attackTable != _altAttackTable && _hp <= _initialHP * _altAttackTable[0].HPThreshold)
+			{
+				_isAltPhase = true;
+				SoundManager.PlayLevelSound(_hpWarningSound);
+				CancelAttack();
+				_currentStunTime = 0.0f;
+				PlayAnimation(_phaseTransitionAnimation);
+				_currentAnimationTransitionTime = _animations[_phaseTransitionAnimation].Duration;
+				_remainingIdleRepeatCount = _remainingRepeatedAnimationCount = 0;
+			}
+
+			Animation animation = _animations[_currentAnimation];
+			animation.Update(DeltaTime);
+			if ((animation.Type & AnimationType.Rotation) != 0)
+				_animationRotation = animation.Rotation;
+			_currentAnimationTransitionTime -= DeltaTime;
+			if (_currentAnimationTransitionTime <= 0.0f && !IsHiding)
+			{
+				StartNextAnimation(false);
+				animation = _animations[_currentAnimation];
+			}
+
+			// The sequences of the animation drive, the k-th of each kind, the k-th weapon,
+			// named emitter, named collider (or the wall collider) and sound; unnamed emitters
+			// and colliders stay on
+			int frame = animation.Frame;
+			foreach (ParticleEmitter emitter in _particleEmitters)
+				emitter.IsEmitting = !emitter.HasId;
+			foreach (BossCollider collider in _weakSpotColliders)
+				collider.IsActive = collider.Name == null;
+			foreach (BossCollider collider in _attackColliders)
+				collider.IsActive = collider.Name == null;
+			_smashable = false;
+			DriveSequences(_fireSequences, frame, (sequence, k) =>
+			{
+				if (sequence.IsStarting)
+					_weaponsById[k].IsEmitting = true;
+				else if (!sequence.IsActive)
+					_weaponsById[k].IsEmitting = false;
+			});
+			DriveSequences(_particleSequences, frame, (sequence, k) => _particleEmittersById[k].IsEmitting = sequence.IsActive);
+			DriveSequences(_colliderSequences, frame, (sequence, k) =>
+			{
+				if (sequence.FirstFrameType == BossSequenceItemType.WallCollider)
+					_smashable = _wallCollider.IsActive = sequence.IsActive;
+				else
+					_collidersById[k].IsActive = sequence.IsActive;
+			});
+			DriveSequences(_soundSequences, frame, (sequence, k) => _sounds[k].Update(sequence.IsActive, sequence.IsOneShot));
+
+			// Hidden, it only plays its animation
+			if (IsHiding)
+				return;
+
+			// Where the animation takes it, after the player on the axes it follows, and pushes
+			Vector2 target = animation.Alignment == AnimationAlignmentType.DontMove ? _position : _alignedPosition;
+			if ((animation.Following & AnimationFollowingType.X) != 0)
+				target.X = player.Position.X;
+			if ((animation.Following & AnimationFollowingType.Y) != 0)
+				target.Y = player.Position.Y;
+			Vector2 move = (target - _position) * Math.Min(1.0f, gameTime / _playerFollowTime);
+			if (_skipOneSmashHitForceFrame)
+				_skipOneSmashHitForceFrame = false;
+			else if (_forcedHitTimeSmash > 0.0f)
+			{
+				_forcedHitTimeSmash -= gameTime;
+				move += _forcedHitDirection * _forcedHitSpeedSmash * gameTime;
+			}
+			if (_currentForcedHitDirectionTime > 0.0f)
+			{
+				_currentForcedHitDirectionTime -= gameTime;
+				move += _forcedHitDirection * _forcedHitSpeed * gameTime;
+			}
+			if (_wallCollider != null)
+			{
+				_wallCollider.Position = _position;
+				if (_wallCollider.MoveX(move.X))
+					_forcedHitDirection.X *= -_forceHitReboundFactorSmash;
+				if (_wallCollider.MoveY(move.Y))
+					_forcedHitDirection.Y *= -_forceHitReboundFactorSmash;
+				_position = _wallCollider.Position;
+			}
+			else
+				_position += move;
+			UpdateTransformations();
+
+			foreach (BulletEmitter weapon in _weapons)
+				weapon.Update(gameTime, _position, player.Position - _position);
+			foreach (ParticleEmitter emitter in _particleEmitters)
+				emitter.Update(false, gameTime, _position);
+
+			// Its colliders follow it; an attack collider hurts the player it touches
+			foreach (BossCollider collider in _weakSpotColliders.Concat(_attackColliders))
+			{
+				collider.Position = _position + collider.RelativePosition;
+				collider.UpdateVisibility(player, room);
+				Rectangle bounds = player.Collider.Bounds;
+				Vector2 nearest = Vector2.Clamp(collider.Position, new Vector2(bounds.Left, bounds.Top), new Vector2(bounds.Right, bounds.Bottom));
+				if (collider.Type == BossColliderType.Attack && collider.IsActive && Vector2.Distance(nearest, collider.Position) <= collider.Radius)
+					player.Hit(new HitSource(HitSourceType.Boss, _catalogId, this), player.Position == collider.Position ? Vector2.UnitY : Vector2.Normalize(player.Position - collider.Position));
+			}
+
+			// Below a share of its HP it bleeds, more often as it weakens
+			float share = _hp / _initialHP;
+			if (share < _bloodThreshold && (_currentBloodParticleTime -= gameTime) <= 0.0f)
+			{
+				Level.SpawnParticle((int)ParticleType.Blood, _position);
+				_currentBloodParticleTime = MathHelper.Lerp(_maxBloodTime, _minBloodTime, share / _bloodThreshold);
+			}
+
+			// Reinforcements once it has attacked, a wave at a time
+			if (_hasFirstAttacked && (_currentReinforcementsTime -= gameTime) <= 0.0f && room.AreReinforcementsCleared)
+			{
+				room.InitReinforcementsWave(_minReinforcementsWave + Randomizer.Instance.Main.Next(_maxReinforcementsWave - _minReinforcementsWave + 1), player.Position);
+				_currentReinforcementsTime = MathHelper.Lerp(_minReinforcementsTime, _maxReinforcementsTime, Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand) * GetReinforcementTimeFactor();
+			}
+		}
+
+		/// <summary>
+		/// The sequences of a table in the current animation, set to the frame, each with its rank
+		/// </summary>
+		private void DriveSequences(BossSequence[][] table, int frame, Action<BossSequence, int> drive)
+		{
+			if (table == null || table[_currentAnimation] == null)
+				return;
+			int rank = 0;
+			foreach (BossSequence sequence in table[_currentAnimation])
+				if (sequence != null)
+				{
+					sequence.SetFrame(frame);
+					drive(sequence, rank++);
+				}
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void UpdateTransformations()
 		{
 			if (_wallCollider != null)
+			{
+				_wallCollider.Position = _position;
 				_wallCollider.Update();
+				_position = _wallCollider.Position;
+			}
+			_drawingRotation = _rotation + _animationRotation;
+			foreach (BossPart part in _parts)
+				part.UpdateTransformations(_position, _drawingRotation);
 		}
 
 		/// <summary>
@@ -1035,6 +1320,15 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DropMoney(Vector2 direction, int moneyAmount = 0)
 		{
+			// Boss coins, the biggest first, thrown all around
+			int[] values = MoneyManager.Instance.MoneyValue;
+			for (int type = values.Length - 1; type >= 0; type--)
+				for (; moneyAmount >= values[type]; moneyAmount -= values[type])
+				{
+					float angle = Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand * MathHelper.TwoPi;
+					MoneyManager.Instance.Pool.Add(type + ScourgeBringer.Money.BossTypeStart, _position, new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
+				}
+			BounceOffEnemies();
 			Level.NotifyBossDefeated();
 			Level.ResetEnemyCount();
 		}
@@ -1044,13 +1338,33 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition)
 		{
-
+			// Its parts in their order, shaken and blinking from hits; stun and mark over it
+			float shake = _currentShakeHitTime > 0.0f ? (float)Math.Sin(_currentShakeHitTime * 60.0f) * _shakeHitForce * _currentShakeHitTime / _shakeHitTime : 0.0f;
+			int blinkFrame = _currentHitBlinkTime > 0.0f ? _currentHitBlinkFrame + 1 : 0;
+			if (_partsByDrawingOrder != null)
+				foreach (BossPart part in _partsByDrawingOrder)
+					part?.Draw(spriteBatch, blinkFrame, scenePosition, new Vector2(shake, 0.0f));
+			if (IsHiding)
+				return;
+			Texture2D effects = TextureManager.Instance[Bullet.TextureId, TextureType.Common];
+			Vector2 above = _position - scenePosition - new Vector2(8, IconSize / 2 + 16);
+			if (_currentStunTime > 0.0f)
+				spriteBatch.Draw(effects, above, new Rectangle(_currentStunFrame * 16, 0, 16, 16), Color.Yellow);
+			if (_currentMarkTime > 0.0f)
+				spriteBatch.Draw(effects, above, new Rectangle(_currentMarkFrame * 16, 16, 16, 16), Color.Magenta);
+			DrawWarning(spriteBatch, scenePosition);
 		}
 
+		/// <summary>
+		/// The warning over it as an attack starts
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DrawWarning(SpriteBatch spriteBatch, Vector2 scenePosition)
 		{
-
+			if (_currentWarningFrame >= TextureManager.BossWarningFrameCount || _currentAnimation != _nextAttackAnimation || IsHiding)
+				return;
+			spriteBatch.Draw(TextureManager.Instance[TextureManager.WarningSpecialTextureId, TextureType.Common], _position - scenePosition - new Vector2(8, IconSize / 2 + 32),
+				new Rectangle(_currentWarningFrame * 16, 0, 16, 16), Color.OrangeRed);
 		}
 
 		private const float _warningFrameTime = 0.08f;
@@ -1062,7 +1376,11 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DrawSpecialTarget(SpriteBatch spriteBatch, Vector2 scenePosition, Vector2 playerAiming, Vector2 playerPosition)
 		{
-
+			// On each open weak spot, turning with the player's aim
+			foreach (BossCollider collider in _weakSpotColliders)
+				if (collider.IsActive)
+					spriteBatch.Draw(TextureManager.Instance[Bullet.TextureId, TextureType.Common], collider.Position - scenePosition, new Rectangle(_currentTargetFrame * 16, 32, 16, 16),
+						Color.Red, (float)Math.Atan2(playerAiming.Y, playerAiming.X), new Vector2(8), Math.Max(1.0f, collider.Radius / 8.0f), SpriteEffects.None, 0.0f);
 		}
 
 		private float _specialAttackDamage;
@@ -1096,13 +1414,19 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void DrawGameover(SpriteBatch spriteBatch, Vector2 position)
 		{
-
+			// Its parts around the middle of an icon
+			if (_partsByDrawingOrder != null)
+				foreach (BossPart part in _partsByDrawingOrder)
+					part?.Draw(spriteBatch, 0, _position - position - new Vector2(IconSize / 2), Vector2.Zero);
 		}
 
+		/// <summary>
+		/// Its parts go on with their animations on the gameover screen
+		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void UpdateGameover(float gameTime)
 		{
-
+			UpdateTransformations();
 		}
 
 		#endregion
@@ -1123,7 +1447,22 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Load(BinaryReader reader)
 		{
-
+			// Layout: f32 HP threshold (share of the initial HP), i32 attack count, then for each
+			// attack i32 animation name, f32 chance start (rising, from 0), i32 repeats, i32 idle
+			// repeats after it
+			HPThreshold = reader.ReadSingle();
+			int count = reader.ReadInt32();
+			AnimationID = new int[count];
+			AnimationChanceStart = new float[count];
+			AttackRepeat = new int[count];
+			PostAttackIdleRepeat = new int[count];
+			for (int i = 0; i < count; i++)
+			{
+				AnimationID[i] = reader.ReadInt32();
+				AnimationChanceStart[i] = reader.ReadSingle();
+				AttackRepeat[i] = reader.ReadInt32();
+				PostAttackIdleRepeat[i] = reader.ReadInt32();
+			}
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace ScourgeBringer
 			
 		}
 
-		public static BossCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance; } }
+		public static BossCatalog Instance { [MethodImpl(MethodImplOptions.NoInlining)] get { return _instance ?? (_instance = new BossCatalog()); } }
 
 		/// <summary>
 		/// An out-of-range index throws IndexOutOfRangeException.
@@ -31,13 +31,21 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Load()
 		{
-			
+			using (BinaryReader reader = new BinaryReader(Microsoft.Xna.Framework.TitleContainer.OpenStream("Content/" + FileName + ".bin")))
+				Load(reader);
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Load(BinaryReader reader)
 		{
-			
+			// Layout: i32 boss count, then each boss (its index is its catalogue id) as Boss.Load
+			// reads it
+			_catalog = new Boss[reader.ReadInt32()];
+			for (int i = 0; i < _catalog.Length; i++)
+			{
+				_catalog[i] = new Boss();
+				_catalog[i].Load(reader, i);
+			}
 		}
 	}
 }

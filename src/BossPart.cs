@@ -29,6 +29,9 @@ namespace ScourgeBringer
 		private int _currentAnimation;
 		private float _animationRotation;
 		private int _animationSprite;
+		private Vector2 _animationTranslation;
+		private Vector2 _relativePosition;
+		private Vector2 _drawingPosition;
 		private BulletEmitter[] _weapons;
 		private ParticleEmitter[] _particleEmitters;
 		private BossCollider[] _weakSpotColliders;
@@ -39,7 +42,7 @@ namespace ScourgeBringer
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			set
 			{
-
+				_partDepth = value;
 			}
 		}
 
@@ -60,7 +63,31 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Load(BinaryReader reader, Boss parent)
 		{
-
+			// Layout: string name, i32 boss texture id, f32 relative rotation, bool fixed, i32
+			// drawing priority (-1: not drawn), f32 x, f32 y from its parent; i32 animation count
+			// (one at each of the boss's animation indices), each as Animation.Load reads; i32
+			// sub-part count, each as this reads
+			_name = reader.ReadString();
+			_textureId = reader.ReadInt32();
+			_relativeRotation = reader.ReadSingle();
+			_isFixed = reader.ReadBoolean();
+			_drawingPriority = reader.ReadInt32();
+			_relativePosition = new Vector2(reader.ReadSingle(), reader.ReadSingle());
+			_animations = new Animation[reader.ReadInt32()];
+			for (int i = 0; i < _animations.Length; i++)
+			{
+				_animations[i] = new Animation();
+				_animations[i].Load(reader);
+			}
+			int count = reader.ReadInt32();
+			if (count > 0)
+				_subParts = new BossPart[count];
+			for (int i = 0; i < count; i++)
+			{
+				_subParts[i] = new BossPart();
+				_subParts[i].Depth = _partDepth + 1;
+				_subParts[i].Load(reader, parent);
+			}
 		}
 
 		public BossPart[] SubParts { [MethodImpl(MethodImplOptions.NoInlining)] get { return _subParts; } }
@@ -103,14 +130,31 @@ namespace ScourgeBringer
 				Animate(i, BossConsts.BOSS_DT);
 
 			_drawingSprite = _animationSprite;
+
+			// A fixed part keeps its offset when its parent turns
+			_drawingPosition = parentPosition + Vector2.Transform(_relativePosition + _animationTranslation, Matrix.CreateRotationZ(_isFixed ? 0.0f : parentRotation));
+			if (_subParts != null)
+				for (int i = 0; i < _subParts.Length; i++)
+					_subParts[i].UpdateTransformations(_drawingPosition, _drawingRotation);
 		}
+
+		public Vector2 DrawingPosition { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingPosition; } }
 
 		public float DrawingRotation { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingRotation; } }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Draw(SpriteBatch spriteBatch, int blinkFrame, Vector2 scenePosition, Vector2 shake)
 		{
-
+			// Sprites are square cells as high as the texture, side by side; a hit blink tints it
+			if (IsHidden)
+				return;
+			Texture2D texture = TextureManager.Instance[_textureId, TextureType.Bosses];
+			int size = texture.Height;
+			spriteBatch.Draw(texture, _drawingPosition + shake - scenePosition, new Rectangle(_drawingSprite * size, 0, size, size), blinkFrame % 2 == 1 ? Color.Red : Color.White,
+				_drawingRotation, new Vector2(size / 2.0f), 1.0f, SpriteEffects.None, 0.0f);
+			if (_subParts != null)
+				for (int i = 0; i < _subParts.Length; i++)
+					_subParts[i].Draw(spriteBatch, blinkFrame, scenePosition, shake);
 		}
 	}
 }

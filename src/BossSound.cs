@@ -41,6 +41,9 @@ namespace ScourgeBringer
 				if (!_isActive)
 				{
 					_isActive = true;
+					// A stopped one-shot gets its instance again
+					if (isOneShot && !_instance.isValid())
+						_instance = SoundManager.CreateInstance(_sound);
 					if (isOneShot)
 						SoundManager.PlayLevelSound(_instance);
 					else

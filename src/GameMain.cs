@@ -165,6 +165,7 @@ namespace ScourgeBringer
                 BulletPatternsFactory.Instance.Load();
                 EnemyCatalog.Instance.Load();
                 Level.Load();
+                BossCatalog.Instance.Load();
             }
             catch (Exception exception)
             {

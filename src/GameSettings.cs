@@ -200,6 +200,8 @@ namespace ScourgeBringer
 			// One entry per boss: the bosses of worlds 1 to 6 (world 5's first phase), then Greed
 			_bossMusic = new[] { SoundEvent.MusicWorld1Boss, SoundEvent.MusicWorld2Boss, SoundEvent.MusicWorld3Boss, SoundEvent.MusicWorld4Boss,
 				SoundEvent.MusicWorld5BossP1, SoundEvent.MusicWorld6Boss, SoundEvent.MusicGreed };
+			// One entry per boss, as above: more skill points the farther the world
+			_bossSkillPoint = new[] { 1, 2, 2, 3, 3, 4, 4 };
 		}
 
 		/// <summary>
@@ -585,7 +587,7 @@ namespace ScourgeBringer
 
 		public int[] SkillPrices { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 
-		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _bossSkillPoint; } }
 
 		public SoundEvent[] TilesetMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _tilesetMusic; } }
 
@@ -596,7 +598,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Boss and enemy HP scale
 		/// </summary>
-		public float HPModifier { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return 1f; } }
+		public float HPModifier { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return GameStates.Instance.PostGameEnemy == PostGameOptionType.EvenMoreEnabled ? PostGameEnemyHPBigger : GameStates.Instance.PostGameEnemy == PostGameOptionType.Enabled ? PostGameEnemyHPBig : 1f; } }
 
 		public RichPresence[] TilesetRichPresence { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 		#region Special Chance

@@ -494,6 +494,7 @@ namespace ScourgeBringer
 		{
             _lifeBarColors = new[] { new Color(230, 60, 70), new Color(240, 170, 60), new Color(110, 220, 120) };
             _lifeBarBgColor = new Color(40, 24, 48);
+            _bossNameColor = new Color(255, 220, 120);
             _fontShadowColor = new Color(28, 17, 25);
             _highlightColor = new Color(255, 90, 160);
             _mapFrameColor = new Color(110, 130, 240);
@@ -1236,16 +1237,45 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void AddBossLostLife(float life)
         {
+            // The life just lost (a share of the bar) shows after the life left, then runs down
+            _currentBossLostLife += life;
+            _currentBossLostLifeTime = _bossLostLifeTime;
+            _bossLostLifeSpeed = _currentBossLostLife / _bossLostLifeSpeedTime;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void InitBossLife()
         {
+            _currentBossLostLife = 0;
+            _currentBossLostLifeTime = 0;
+            _bossLostLifeSpeed = 0;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawBossUI(SpriteBatch spriteBatch, Vector2 scenePosition, float bossTime, int bossId, bool altPhase, float bossLife, bool superAttacking)
         {
+            // At the bottom of the room: the boss's name fades in frame by frame, blinks, then
+            // fades out; the bar fills as it appears, red in the alt phase and white during the
+            // player's special, the life just lost blinking after it before it runs down
+            float gameTime = GameMain.ElapsedTimeInMilliseconds / 1000f;
+            if ((_currentBossLostLifeTime -= gameTime) <= 0)
+                _currentBossLostLife = Math.Max(0, _currentBossLostLife - _bossLostLifeSpeed * gameTime);
+            var texture = TextureManager.Instance[TextureManager.UITextureId, TextureType.Common];
+            int width = Room.RoomTileWidth * Room.TileSize - 80, x = (int)-scenePosition.X + 40, y = (int)-scenePosition.Y + Room.RoomTileHeight * Room.TileSize - 14;
+            float appearTime = _bossMaxAppearFrame * _bossUIFrameTime;
+            int frame = (int)(bossTime / _bossUIFrameTime);
+            if (bossTime < appearTime + _bossAfterBlinkTime + _bossAfterFadeTime)
+            {
+                float alpha = frame < _bossMaxAppearFrame ? (frame + 1f) / _bossMaxAppearFrame
+                    : bossTime < appearTime + _bossAfterBlinkTime ? (frame - _bossMaxAppearFrame < _bossMaxAfterBlinkFrame && frame % 2 == 0 ? 0.5f : 1f)
+                    : 1f - (bossTime - appearTime - _bossAfterBlinkTime) / _bossAfterFadeTime;
+                DrawText(spriteBatch, LanguageManager.Instance.Get(GameplayString.Boss_NAME1 + 4 * bossId), new Vector2(x + width / 2, y - 12), _bossNameColor * alpha, TextAlignment.Centered);
+            }
+            float life = bossLife * Math.Min(1f, bossTime / _bossLifeBarAppearTime);
+            spriteBatch.Draw(texture, new Rectangle(x - 1, y - 1, width + 2, 6), _fillSource, _lifeBarBgColor);
+            spriteBatch.Draw(texture, new Rectangle(x, y, (int)(width * life), 4), _fillSource, superAttacking ? Color.White : _lifeBarColors[altPhase ? 0 : 1]);
+            if (_currentBossLostLifeTime <= 0 || (int)(_currentBossLostLifeTime / _bossLostLifeBlinkTime) % 2 == 0)
+                spriteBatch.Draw(texture, new Rectangle(x + (int)(width * life), y, (int)(width * _currentBossLostLife), 4), _fillSource, Color.White);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -155,7 +155,8 @@ struct Door {
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Open(bool immediate) {
-        if (_state == DoorState.Opened) return;
+        // A boss door opens once its lock is off
+        if (_state == DoorState.Opened || _bossLock == BossDoorLockState.Locked || _bossLock == BossDoorLockState.LockedHit) return;
         _state = immediate ? DoorState.Opened : DoorState.Opening;
         _frame = 0;
         if (!immediate) SoundManager.PlayLevelSound(SoundEvent.PropWorld1DoorOpen);

@@ -295,6 +295,7 @@ namespace ScourgeBringer
         public static void NotifyBossDefeated()
         {
             IsFinishing = true;
+            CurrentRoom.OpenPortal();
         }
 
         /// <summary>

@@ -236,12 +236,27 @@ namespace ScourgeBringer
         private const float _timeBeforeEnding = 2f;
         private float _currentTimeBeforeEnding;
         private bool _hasAskedEnding;
+        /// <summary>
+        /// The run's last stage (ToNextLevel wraps the stage at 24): its boss ends the game
+        /// </summary>
+        private const int _lastStage = 23;
+        // Time since the boss hid (it comes in hidden) or appeared
+        private float _currentBossTime;
+        private bool _isBossHiding;
 
         // Portail
         private int _currentPortalFrame;
         private BossPortalState _portalState;
         private const float _portalFrameTime = 0.08f;
         private float _currentPortalFrameTime;
+        /// <summary>
+        /// The portal sheet (Common 7): a row of frames as it appears, a row as it stays, each frame
+        /// stretched over the portal
+        /// </summary>
+        private const int _portalTextureId = 7;
+        private const int _portalFrameCount = 4;
+        private const int _portalFrameWidth = 16;
+        private const int _portalFrameHeight = 32;
         /// <summary>
         /// The portal waits 2.5 s before it starts to appear, then animates at 0.08 s per frame.
         /// </summary>
@@ -369,11 +384,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateMiniBossDrops()
         {
+            GameStates.Instance.SetHasBeatMiniBoss();
+            GameStates.Instance.PlayerPendingSkillPoints += GameSettings.MiniBossSkillPoint;
+            UIManager.Instance.ApplyPendingCombo();
         }
 
+        /// <summary>
+        /// The skill points of the boss of the room
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateBossDrops()
         {
+            GameStates.Instance.PlayerPendingSkillPoints += GameSettings.Instance.BossSkillPoint[Boss.CatalogID];
+            UIManager.Instance.ApplyPendingCombo();
         }
         #endregion
 
@@ -560,6 +583,7 @@ namespace ScourgeBringer
             if (Player.Instance != null)
                 TouchSpecialTiles(Player.Instance);
             UpdateSpawns(gameTime);
+            UpdateBoss(gameTime);
         }
 
         /// <summary>
@@ -624,6 +648,10 @@ namespace ScourgeBringer
         {
             for (int i = 0; i < _doors.Length; i++)
                 _doors[i].DrawOverlay(spriteBatch, scenePosition, _textureId);
+            var boss = Boss;
+            if (boss != null && boss.IsAlive && !boss.IsHiding)
+                UIManager.Instance.DrawBossUI(spriteBatch, scenePosition, _currentBossTime, boss.CatalogID, boss.IsAltPhase, boss.Life / boss.InitialLife,
+                    Player.Instance.SpecialSlashRemaining > 0);
         }
 
         public bool ShouldDrawUpgradeBloodIdle
@@ -662,6 +690,9 @@ namespace ScourgeBringer
             if (drawDoors)
                 for (int i = 0; i < _doors.Length; i++)
                     _doors[i].Draw(spriteBatch, scenePosition, _textureId);
+            if (_portalState == BossPortalState.Appearing || _portalState == BossPortalState.Idle)
+                spriteBatch.Draw(TextureManager.Instance[_portalTextureId, TextureType.Common], new Rectangle(BossPortalX - (int)scenePosition.X, _bossPortalY - (int)scenePosition.Y, BossPortalWidth, BossPortalHeight),
+                    new Rectangle(_currentPortalFrame * _portalFrameWidth, _portalState == BossPortalState.Idle ? _portalFrameHeight : 0, _portalFrameWidth, _portalFrameHeight), Color.White);
             ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
         }
 
@@ -807,7 +838,11 @@ namespace ScourgeBringer
                 var sequence = _spawnSequences[group][i];
                 if (enemies[i] != null || (wave >= 0 && sequence.Wave != wave) || time < sequence.TimeBeforeSpawn)
                     continue;
-                enemies[i] = EnemyCatalog.Instance[sequence.Size, sequence.Id].Copy();
+                enemies[i] = sequence.Size == EnemySize.Boss ? BossCatalog.Instance[sequence.Id] : EnemyCatalog.Instance[sequence.Size, sequence.Id].Copy();
+                if (enemies[i].IsBoss)
+                    enemies[i].LoadAssets();
+                else if (_type == RoomType.MiniBoss)
+                    GameStates.Instance.SpawnMiniBoss(sequence.Id);
                 enemies[i].Position = sequence.Position;
                 enemies[i].InitGameplay(true, this, true);
                 _spawners[group][i].Init(enemies[i], playerPosition);
@@ -844,6 +879,8 @@ namespace ScourgeBringer
                 _isFighting = false;
                 UnlockDoors();
                 GameStates.Instance.VisitRoom();
+                if (_type == RoomType.MiniBoss)
+                    GenerateMiniBossDrops();
                 return;
             }
             var playerPosition = Player.Instance.Position;
@@ -1004,6 +1041,113 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OpenPortal()
         {
+            // After the last boss the end message comes instead
+            GenerateBossDrops();
+            if (GameStates.Instance.Tileset == _lastStage)
+                _currentTimeBeforeEnding = _timeBeforeEnding;
+            else
+            {
+                _portalState = BossPortalState.PreAppearing;
+                _currentPortalFrameTime = _portalTimeBeforeAppearing;
+            }
+        }
+
+        /// <summary>
+        /// The room's boss, out of its spawner: a timed spawn of the boss room
+        /// </summary>
+        public Boss Boss
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                int i = Array.FindIndex(_timedSpawnEnemies, enemy => enemy is Boss);
+                return i < 0 || _spawners[0][i].IsAlive ? null : (Boss)_timedSpawnEnemies[i];
+            }
+        }
+
+        /// <summary>
+        /// The boss, hidden, gets its music and shows up at its times; beaten, the portal appears
+        /// and takes the player to the next level, or after the last boss the end message asks
+        /// for the ending and its outro plays
+        /// </summary>
+        void UpdateBoss(float gameTime)
+        {
+            var boss = Boss;
+            if (boss != null && boss.IsAlive)
+            {
+                _currentBossTime = boss.IsHiding == _isBossHiding ? _currentBossTime + gameTime : 0f;
+                _isBossHiding = boss.IsHiding;
+                var music = GameSettings.Instance.BossMusic[boss.CatalogID];
+                if (_isBossHiding && _currentBossTime >= boss.MusicStartTime && Level.CurrentMusic != music)
+                    Level.PlayMusic(music);
+                if (_isBossHiding && _currentBossTime >= boss.TimeBeforeBossUIAppears)
+                    boss.ForceAppear();
+            }
+
+            if (_portalState == BossPortalState.PreAppearing && (_currentPortalFrameTime -= gameTime) <= 0f)
+                _portalState = BossPortalState.Appearing;
+            else if (_portalState == BossPortalState.Appearing || _portalState == BossPortalState.Idle)
+                for (_currentPortalFrameTime += gameTime; _currentPortalFrameTime >= _portalFrameTime; _currentPortalFrameTime -= _portalFrameTime)
+                    if (++_currentPortalFrame == _portalFrameCount)
+                    {
+                        _currentPortalFrame = 0;
+                        _portalState = BossPortalState.Idle;
+                    }
+            if (_portalState == BossPortalState.Idle && Player.Instance.Collider.Bounds.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight)))
+            {
+                GameStates.Instance.ToNextLevel(false);
+                Level.EnterLevel();
+            }
+
+            if (_currentTimeBeforeEnding > 0f && (_currentTimeBeforeEnding -= gameTime) <= 0f)
+            {
+                UIManager.Instance.PopMessageUI(GameStates.Instance.StelaFound >= 5 ? MessageUIType.End2Message : MessageUIType.EndMessage);
+                _hasAskedEnding = true;
+            }
+            else if (_hasAskedEnding)
+                AnswerEnding();
+        }
+
+        /// <summary>
+        /// Left takes the first choice and Right the second, as a click (slash) on a lit choice
+        /// does; a slash goes on from a message with none. The truth refused, the judgement
+        /// comes; its choices are the endings A and B, the truth's is C.
+        /// </summary>
+        void AnswerEnding()
+        {
+            var ui = UIManager.Instance;
+            var input = InputManager.Instance.PlayerDevice;
+            bool next = input.IsActionPressed(OptionEntry.Slash);
+            bool first = input.IsActionPressed(OptionEntry.Left) || next && ui.IsMessageSelectHighlighted;
+            bool second = input.IsActionPressed(OptionEntry.Right) || next && ui.IsMessageCancelHighlighted;
+            if (!ui.IsMessageVisible || ui.IsMessageUIFadingOut)
+                return;
+            switch (ui.MessageUIType)
+            {
+                case MessageUIType.EndMessage:
+                    if (first || second)
+                        ui.PopMessageUI(first ? MessageUIType.EndMessageChoiceA : MessageUIType.EndMessageChoiceB);
+                    break;
+                case MessageUIType.End2MessageBis:
+                    if (first || second)
+                        ui.PopMessageUI(first ? MessageUIType.End2MessageChoiceA : MessageUIType.End2MessageChoiceB);
+                    break;
+                case MessageUIType.End2Message:
+                case MessageUIType.End2MessageChoiceB:
+                    if (next)
+                        ui.PopMessageUI(ui.MessageUIType == MessageUIType.End2Message ? MessageUIType.End2MessageBis : MessageUIType.EndMessage);
+                    break;
+                default:
+                    if (!next)
+                        break;
+                    var ending = ui.MessageUIType == MessageUIType.EndMessageChoiceB ? EndingType.B : ui.MessageUIType == MessageUIType.End2MessageChoiceA ? EndingType.C : EndingType.A;
+                    GameStates.Instance.SetEnding(ending);
+                    ui.ForceUnavailable();
+                    _hasAskedEnding = false;
+                    OutroManager.Instance.Reset(ending);
+                    GameMain.Instance.RequestScreen(ScreenType.Outro);
+                    break;
+            }
         }
 
         public bool IsLocked { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_doors, door => door.State == DoorState.ClosedRed || door.State == DoorState.ClosingBlinkingRed); } }

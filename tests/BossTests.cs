@@ -1,0 +1,187 @@
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using ScourgeBringer;
+using Xunit;
+
+public class BossTests
+{
+    const float Frame = 1 / 60f;
+
+    /// <summary>
+    /// A new run's level, entered at its first room of a type
+    /// </summary>
+    static Room Enter(RoomType type)
+    {
+        GameStates.Instance.SetNewGame(false);
+        Level.NewRun();
+        for (int x = 0; x < Level.Rooms.GetLength(0); x++)
+            for (int y = 0; y < Level.Rooms.GetLength(1); y++)
+                if (Level.Rooms[x, y]?.Type == type)
+                {
+                    Level.Enter(x, y, DoorType.None);
+                    return Level.CurrentRoom;
+                }
+        return null;
+    }
+
+    /// <summary>
+    /// Frames of the level and its message window until the condition holds, ten seconds at most
+    /// </summary>
+    static bool Run(System.Func<bool> condition)
+    {
+        for (int i = 0; i < 600 && !condition(); i++)
+        {
+            Level.Update(Frame);
+            UIManager.Instance.UpdateMessageUI(Frame);
+        }
+        return condition();
+    }
+
+    /// <summary>
+    /// The boss of a new run's boss room, out of its spawner and shown
+    /// </summary>
+    static Boss Fight()
+    {
+        var room = Enter(RoomType.Boss);
+        Assert.True(Run(() => room.Boss != null && !room.Boss.IsHiding));
+        return room.Boss;
+    }
+
+    [Fact]
+    public void TheBossDoorOpensOnceTheMiniBossesAreBeaten()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var room = Enter(RoomType.PreBoss);
+            Assert.True(room.IsLocked);
+            foreach (var miniBoss in Level.Rooms)
+                if (miniBoss?.Type == RoomType.MiniBoss)
+                {
+                    Level.Update(Frame);
+                    Assert.True(room.IsLocked);
+                    miniBoss.ClearRoom();
+                }
+            Level.Update(Frame);
+            Assert.False(room.IsLocked);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void SlashesTakeTheBossLifeAndItTurnsToItsAltPhaseAtItsThreshold()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var boss = Fight();
+            // The alt attack table's threshold: half its life
+            float above = boss.Life - boss.InitialLife / 2 - 1;
+            Assert.Equal(SmashResult.NormalHit, boss.HitByPlayer(PlayerAttackType.Slash, above, Vector2.UnitX, 1));
+            Assert.Equal(boss.InitialLife / 2 + 1, boss.Life);
+            Level.Update(Frame);
+            Assert.False(boss.IsAltPhase);
+            boss.HitByPlayer(PlayerAttackType.Slash, 2, Vector2.UnitX, 2);
+            Level.Update(Frame);
+            Assert.True(boss.IsAltPhase);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ABeatenBossOpensThePortalToTheNextLevelAndIsRecorded()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var boss = Fight();
+            var room = Level.CurrentRoom;
+            int stage = GameStates.Instance.Tileset;
+            var history = (float[])typeof(GameStates).GetField("_statsDealtDamageHistory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameStates.Instance);
+            history[0] = -1f;
+            boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 3);
+            Assert.False(boss.IsAlive);
+            Assert.True(Level.IsFinishing);
+            Assert.True(Run(() => room.PortalState == BossPortalState.Idle));
+            Level.Player.Collider.Position = new Vector2(Room.BossPortalX + Room.BossPortalWidth / 2, room.BossPortalY + Room.BossPortalHeight / 2);
+            Level.Update(Frame);
+            Assert.Equal(stage + 1, GameStates.Instance.Tileset);
+            Assert.NotSame(room, Level.CurrentRoom);
+            Assert.NotEqual(-1f, history[0]);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void AfterTheLastBossTheChosenEndingsOutroPlays()
+    {
+        GameThread.EnsureTitle();
+        Assert.True(GameThread.Invoke(() =>
+        {
+            var boss = Fight();
+            typeof(GameStates).GetField("_currentTileset", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameStates.Instance, 23);
+            boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 4);
+            var ui = UIManager.Instance;
+            Assert.True(Run(() => ui.IsMessageVisible && ui.MessageUIType == MessageUIType.EndMessage));
+            // The second choice, then on from its message
+            var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler).GetField("_keyboardHandler", BindingFlags.NonPublic | BindingFlags.Instance)
+                .GetValue(InputManager.Instance.PlayerDevice);
+            keyboard.Update(new KeyboardState(), new MouseState());
+            keyboard.Update(new KeyboardState(Keys.D), new MouseState());
+            Level.Update(Frame);
+            keyboard.Update(new KeyboardState(), new MouseState());
+            Assert.True(Run(() => ui.MessageUIType == MessageUIType.EndMessageChoiceB));
+            keyboard.Update(new KeyboardState(), new MouseState(0, 0, 0, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
+            Level.Update(Frame);
+            keyboard.Update(new KeyboardState(), new MouseState());
+            return SoundManager.CurrentMusic == SoundEvent.OutroContinuum + (int)EndingType.B;
+        }));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Outro));
+        GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+    }
+
+    [Fact]
+    public void AMiniBossTakesItsAltWeaponAfterItsAttacksAndBackAfterItsAltAttack()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var room = Enter(RoomType.MiniBoss);
+            Assert.True(Run(() => room.Enemies.Count > 0));
+            // Its own frames only: its bullets stay out of play
+            var miniBoss = room.Enemies[0];
+            bool Attack(bool alt)
+            {
+                for (int i = 0; i < 1200 && miniBoss.IsAltPhase != alt; i++)
+                    miniBoss.Update(Frame, Level.Player, room);
+                return miniBoss.IsAltPhase == alt;
+            }
+            Assert.False(miniBoss.IsAltPhase);
+            Assert.True(Attack(true));
+            Assert.True(Attack(false));
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ABossSoundPlaysItsStoredInstanceAgain()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var sound = new BossSound(SoundEvent.BodyboulderAppear, 0);
+            var stored = (FMOD.Studio.EventInstance)typeof(BossSound).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+            sound.Update(true, true);
+            stored.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
+            stored.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            sound.Update(false, true);
+            sound.Update(true, true);
+            stored.getPlaybackState(out state);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
+            return 0;
+        });
+    }
+}

@@ -162,7 +162,10 @@ namespace ScourgeBringer
                 TitleScreenManager.Instance.Load();
                 IntroManager.Instance.Load();
                 OutroManager.Instance.Load();
+                BulletPatternsFactory.Instance.Load();
+                EnemyCatalog.Instance.Load();
                 Level.Load();
+                BossCatalog.Instance.Load();
             }
             catch (Exception exception)
             {

@@ -234,6 +234,8 @@ namespace ScourgeBringer
                     Map[next.X, next.Y].State = Map[next.X, next.Y].State & ~RoomState.Visited | RoomState.Visible;
             }
             ParticleManager.Instance.Clean();
+            BulletPool.CleanAll();
+            MoneyManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
         }
@@ -256,6 +258,7 @@ namespace ScourgeBringer
 
         public static void SpawnBullet(BulletPatternType pattern, int id, Vector2 position, float rotation, SpecialTileProperties owner)
         {
+            BulletPatternsFactory.Instance.Spawn(pattern, id, position, rotation);
         }
 
         /// <summary>
@@ -292,6 +295,7 @@ namespace ScourgeBringer
         public static void NotifyBossDefeated()
         {
             IsFinishing = true;
+            CurrentRoom.OpenPortal();
         }
 
         /// <summary>
@@ -327,6 +331,8 @@ namespace ScourgeBringer
             Player.Update(frozenTime, room);
             room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
             ParticleManager.Instance.Update(frozenTime, room);
+            BulletPool.UpdateAll(frozenTime, room, Player);
+            MoneyManager.Instance.Pool.Update(frozenTime, Player.Position);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
@@ -344,6 +350,8 @@ namespace ScourgeBringer
             var room = CurrentRoom;
             room.Draw(spriteBatch, scenePosition, true);
             Player.Draw(spriteBatch, scenePosition);
+            BulletPool.DrawAll(spriteBatch, scenePosition);
+            MoneyManager.Instance.Pool.Draw(spriteBatch, scenePosition);
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);

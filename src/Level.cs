@@ -236,6 +236,8 @@ namespace ScourgeBringer
                     Map[next.X, next.Y].State = Map[next.X, next.Y].State & ~RoomState.Visited | RoomState.Visible;
             }
             ParticleManager.Instance.Clean();
+            BulletPool.CleanAll();
+            MoneyManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
             if (Tileset == GameSettings.TutorialTileset)
@@ -261,6 +263,7 @@ namespace ScourgeBringer
 
         public static void SpawnBullet(BulletPatternType pattern, int id, Vector2 position, float rotation, SpecialTileProperties owner)
         {
+            BulletPatternsFactory.Instance.Spawn(pattern, id, position, rotation);
         }
 
         /// <summary>
@@ -297,6 +300,7 @@ namespace ScourgeBringer
         public static void NotifyBossDefeated()
         {
             IsFinishing = true;
+            CurrentRoom.OpenPortal();
         }
 
         /// <summary>
@@ -332,17 +336,10 @@ namespace ScourgeBringer
             Player.Update(frozenTime, room);
             room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
             ParticleManager.Instance.Update(frozenTime, room);
+            BulletPool.UpdateAll(frozenTime, room, Player);
+            MoneyManager.Instance.Pool.Update(frozenTime, Player.Position);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
             TutorialManager.Instance.Update(gameTime);
-            // Through the open portal to the next level; the tutorial's starts the game
-            if (room.IsPortalTaken)
-            {
-                if (Tileset == GameSettings.TutorialTileset)
-                    GameStates.Instance.SetHasStartedGame();
-                GameStates.Instance.ToNextLevel(false);
-                EnterLevel();
-                return;
-            }
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
             {
@@ -360,6 +357,8 @@ namespace ScourgeBringer
             room.Draw(spriteBatch, scenePosition, true);
             TutorialManager.Instance.DrawUnderlay(spriteBatch, scenePosition);
             Player.Draw(spriteBatch, scenePosition);
+            BulletPool.DrawAll(spriteBatch, scenePosition);
+            MoneyManager.Instance.Pool.Draw(spriteBatch, scenePosition);
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);

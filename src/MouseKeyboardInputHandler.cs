@@ -122,8 +122,25 @@ namespace ScourgeBringer
 
         public bool HandlePauseInputs(bool isGameActive)
         {
-            // True when the pause is to be closed
-            return isGameActive && (Pressed(_pauseKey) || Pressed(_backKey));
+            // The pause menu, its settings and the full map, as the title's inputs go
+            if (!isGameActive)
+                return false;
+            var pause = PauseManager.Instance;
+            bool shift = _previousKeyboardState.IsKeyDown(Keys.LeftShift) || _previousKeyboardState.IsKeyDown(Keys.RightShift);
+            if (Pressed(_pauseKey)) pause.InputPause();
+            else if (!pause.IsPaused && Pressed(_mapKey)) pause.InputMap();
+            else if (Pressed(_upKey) || Pressed(_upFixedKey)) pause.InputUp();
+            else if (Pressed(_downKey) || Pressed(_downFixedKey)) pause.InputDown();
+            else if (Pressed(_leftKey) || Pressed(_leftFixedKey)) pause.InputLeft();
+            else if (Pressed(_rightKey) || Pressed(_rightFixedKey)) pause.InputRight();
+            else if (Pressed(_selectKey)) pause.InputSelect(false);
+            else if (Pressed(new KeyboardMapping(MouseButton.LeftButton))) pause.InputSelect(true);
+            else if (Pressed(_backKey)) pause.InputCancel();
+            else if (Pressed(_optionKey)) pause.InputOption();
+            else if (Pressed(_tabKey) && shift) pause.InputTabLeft();
+            else if (Pressed(_tabKey)) pause.InputTabRight();
+            else return false;
+            return true;
         }
 
         public bool HandleGameoverInputs(bool isGameActive)
@@ -226,15 +243,20 @@ namespace ScourgeBringer
             return Pressed(Mapping(action));
         }
 
+        private bool IsDirectionDown(OptionEntry action, KeyboardMapping arrow)
+        {
+            return IsActionDown(action) || arrow.IsDown(_previousKeyboardState, _previousMouseState, _previousRebindMouseState);
+        }
+
         /// <summary>
-        /// From the four direction keys, y down, length 1.
+        /// From the four direction keys or the arrows, y down, length 1.
         /// </summary>
         public Vector2 MoveDirection
         {
             get
             {
-                Vector2 direction = new Vector2((IsActionDown(OptionEntry.Right) ? 1 : 0) - (IsActionDown(OptionEntry.Left) ? 1 : 0),
-                    (IsActionDown(OptionEntry.Down) ? 1 : 0) - (IsActionDown(OptionEntry.Up) ? 1 : 0));
+                Vector2 direction = new Vector2((IsDirectionDown(OptionEntry.Right, _rightFixedKey) ? 1 : 0) - (IsDirectionDown(OptionEntry.Left, _leftFixedKey) ? 1 : 0),
+                    (IsDirectionDown(OptionEntry.Down, _downFixedKey) ? 1 : 0) - (IsDirectionDown(OptionEntry.Up, _upFixedKey) ? 1 : 0));
                 return direction == Vector2.Zero ? direction : Vector2.Normalize(direction);
             }
         }

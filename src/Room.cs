@@ -237,12 +237,27 @@ namespace ScourgeBringer
         private const float _timeBeforeEnding = 2f;
         private float _currentTimeBeforeEnding;
         private bool _hasAskedEnding;
+        /// <summary>
+        /// The run's last stage (ToNextLevel wraps the stage at 24): its boss ends the game
+        /// </summary>
+        private const int _lastStage = 23;
+        // Time since the boss hid (it comes in hidden) or appeared
+        private float _currentBossTime;
+        private bool _isBossHiding;
 
         // Portail
         private int _currentPortalFrame;
         private BossPortalState _portalState;
         private const float _portalFrameTime = 0.08f;
         private float _currentPortalFrameTime;
+        /// <summary>
+        /// The portal sheet (Common 7): a row of frames as it appears, a row as it stays, each frame
+        /// stretched over the portal
+        /// </summary>
+        private const int _portalTextureId = 7;
+        private const int _portalFrameCount = 4;
+        private const int _portalFrameWidth = 16;
+        private const int _portalFrameHeight = 32;
         /// <summary>
         /// The portal waits 2.5 s before it starts to appear, then animates at 0.08 s per frame.
         /// </summary>
@@ -370,11 +385,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateMiniBossDrops()
         {
+            GameStates.Instance.SetHasBeatMiniBoss();
+            GameStates.Instance.PlayerPendingSkillPoints += GameSettings.MiniBossSkillPoint;
+            UIManager.Instance.ApplyPendingCombo();
         }
 
+        /// <summary>
+        /// The skill points of the boss of the room
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateBossDrops()
         {
+            GameStates.Instance.PlayerPendingSkillPoints += GameSettings.Instance.BossSkillPoint[Boss.CatalogID];
+            UIManager.Instance.ApplyPendingCombo();
         }
         #endregion
 
@@ -561,6 +584,7 @@ namespace ScourgeBringer
             if (Player.Instance != null)
                 TouchSpecialTiles(Player.Instance);
             UpdateSpawns(gameTime);
+            UpdateBoss(gameTime);
             UpdateProps(gameTime);
         }
 
@@ -605,13 +629,11 @@ namespace ScourgeBringer
         /// Common texture of the props, each a row of _propFrames frames: NPC 32 x 32 at y 0, 32 and
         /// 64 (the NPCPartType rows: body, drone, asleep), computer 48 x 32 at y 96, stela 48 x 48 at
         /// y 128, sink 32 x 32 at y 176 with the skill stone at x 64; at y 208 the sink meter 8 x 32
-        /// and the hub portal 16 x 16 at x 16. The boss portal is Common 7: its appearing frames,
-        /// 16 x 32, drawn over the portal's size
+        /// and the hub portal 16 x 16 at x 16
         /// </summary>
         public const int HubTextureId = 8;
         private const int _propFrames = 2;
         private const int _npcPromptFrames = 8;
-        private const int _portalAppearFrames = 8;
         private static readonly Color[] _npcColors = { Color.Gold, Color.LightGreen, Color.Pink, Color.Orange, Color.Violet };
         private static readonly System.Random _random = new System.Random();
 
@@ -666,22 +688,6 @@ namespace ScourgeBringer
         /// </summary>
         public MessageUIType StelaType => MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4);
 
-        /// <summary>
-        /// The player steps into the hub portal, or into the boss portal once it is open and the
-        /// way out is taught
-        /// </summary>
-        public bool IsPortalTaken
-        {
-            [MethodImpl(MethodImplOptions.NoInlining)]
-            get
-            {
-                var player = Player.Instance?.Collider.Bounds ?? Rectangle.Empty;
-                if (_type == RoomType.Hub)
-                    return _hubPortalY >= 0 && player.Intersects(new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize));
-                return _portalState == BossPortalState.Idle && TutorialManager.Instance.CanExit && player.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight));
-            }
-        }
-
         private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = _propFrames)
         {
             for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
@@ -728,17 +734,13 @@ namespace ScourgeBringer
                     SoundManager.PlayLevelSound(_hubBells[i]);
                 _touchedBells = touching ? _touchedBells | 1 << i : _touchedBells & ~(1 << i);
             }
-            // The boss portal waits, appears frame by frame, then idles
-            if (_portalState == BossPortalState.PreAppearing && (_currentPortalFrameTime += gameTime) >= _portalTimeBeforeAppearing)
+            // Through the hub's portal to the first level
+            if (_type == RoomType.Hub && player != null && player.Collider.Bounds.Intersects(new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize)))
             {
-                _portalState = BossPortalState.Appearing;
-                _currentPortalFrameTime = 0f;
-                SoundManager.PlayLevelSound(SoundEvent.HubPortalOpen);
+                SoundManager.PlayLevelSound(SoundEvent.HubPortalActivate);
+                GameStates.Instance.ToNextLevel(false);
+                Level.EnterLevel();
             }
-            else if (_portalState == BossPortalState.Appearing)
-                for (_currentPortalFrameTime += gameTime; _currentPortalFrameTime >= _portalFrameTime && _portalState == BossPortalState.Appearing; _currentPortalFrameTime -= _portalFrameTime)
-                    if (++_currentPortalFrame == _portalAppearFrames)
-                        _portalState = BossPortalState.Idle;
         }
 
         private static void DrawProp(SpriteBatch spriteBatch, Texture2D texture, Rectangle area, Rectangle source, int frame, Vector2 scenePosition, Color color)
@@ -786,9 +788,6 @@ namespace ScourgeBringer
                 DrawProp(spriteBatch, texture, new Rectangle(HubSkillStoneX, HubSkillStoneY, HubSkillStoneSize, HubSkillStoneSize), new Rectangle(64, 176, 32, 32), 0, scenePosition, Color.MediumPurple);
                 DrawProp(spriteBatch, texture, new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize), new Rectangle(16, 208, 16, 16), _currentWaterFrame, scenePosition, Color.Cyan);
             }
-            if (_portalState >= BossPortalState.Appearing)
-                DrawProp(spriteBatch, TextureManager.Instance[7, TextureType.Common], new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight), new Rectangle(0, 0, 16, 32), 0, scenePosition,
-                    Color.Cyan * Math.Min(1f, (float)_currentPortalFrame / _portalAppearFrames));
         }
         #endregion
 
@@ -817,6 +816,10 @@ namespace ScourgeBringer
         {
             for (int i = 0; i < _doors.Length; i++)
                 _doors[i].DrawOverlay(spriteBatch, scenePosition, _textureId);
+            var boss = Boss;
+            if (boss != null && boss.IsAlive && !boss.IsHiding)
+                UIManager.Instance.DrawBossUI(spriteBatch, scenePosition, _currentBossTime, boss.CatalogID, boss.IsAltPhase, boss.Life / boss.InitialLife,
+                    Player.Instance.SpecialSlashRemaining > 0);
         }
 
         public bool ShouldDrawUpgradeBloodIdle
@@ -855,6 +858,9 @@ namespace ScourgeBringer
             if (drawDoors)
                 for (int i = 0; i < _doors.Length; i++)
                     _doors[i].Draw(spriteBatch, scenePosition, _textureId);
+            if (_portalState == BossPortalState.Appearing || _portalState == BossPortalState.Idle)
+                spriteBatch.Draw(TextureManager.Instance[_portalTextureId, TextureType.Common], new Rectangle(BossPortalX - (int)scenePosition.X, _bossPortalY - (int)scenePosition.Y, BossPortalWidth, BossPortalHeight),
+                    new Rectangle(_currentPortalFrame * _portalFrameWidth, _portalState == BossPortalState.Idle ? _portalFrameHeight : 0, _portalFrameWidth, _portalFrameHeight), Color.White);
             DrawProps(spriteBatch, scenePosition);
             ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
         }
@@ -1003,7 +1009,11 @@ namespace ScourgeBringer
                 var sequence = _spawnSequences[group][i];
                 if (enemies[i] != null || (wave >= 0 && sequence.Wave != wave) || time < sequence.TimeBeforeSpawn)
                     continue;
-                enemies[i] = EnemyCatalog.Instance[sequence.Size, sequence.Id].Copy();
+                enemies[i] = sequence.Size == EnemySize.Boss ? BossCatalog.Instance[sequence.Id] : EnemyCatalog.Instance[sequence.Size, sequence.Id].Copy();
+                if (enemies[i].IsBoss)
+                    enemies[i].LoadAssets();
+                else if (_type == RoomType.MiniBoss)
+                    GameStates.Instance.SpawnMiniBoss(sequence.Id);
                 enemies[i].Position = sequence.Position;
                 enemies[i].InitGameplay(true, this, true);
                 _spawners[group][i].Init(enemies[i], playerPosition);
@@ -1040,6 +1050,8 @@ namespace ScourgeBringer
                 _isFighting = false;
                 UnlockDoors();
                 GameStates.Instance.VisitRoom();
+                if (_type == RoomType.MiniBoss)
+                    GenerateMiniBossDrops();
                 return;
             }
             var playerPosition = Player.Instance.Position;
@@ -1217,9 +1229,117 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OpenPortal()
         {
-            if (_portalState == BossPortalState.Hidden)
+            // After the last boss the end message comes instead; the tutorial's portal comes with nothing
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                GenerateBossDrops();
+            if (GameStates.Instance.Tileset == _lastStage)
+                _currentTimeBeforeEnding = _timeBeforeEnding;
+            else
+            {
                 _portalState = BossPortalState.PreAppearing;
-            _currentPortalFrameTime = 0f;
+                _currentPortalFrameTime = _portalTimeBeforeAppearing;
+            }
+        }
+
+        /// <summary>
+        /// The room's boss, out of its spawner: a timed spawn of the boss room
+        /// </summary>
+        public Boss Boss
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                int i = Array.FindIndex(_timedSpawnEnemies, enemy => enemy is Boss);
+                return i < 0 || _spawners[0][i].IsAlive ? null : (Boss)_timedSpawnEnemies[i];
+            }
+        }
+
+        /// <summary>
+        /// The boss, hidden, gets its music and shows up at its times; beaten, the portal appears
+        /// and takes the player to the next level, or after the last boss the end message asks
+        /// for the ending and its outro plays
+        /// </summary>
+        void UpdateBoss(float gameTime)
+        {
+            var boss = Boss;
+            if (boss != null && boss.IsAlive)
+            {
+                _currentBossTime = boss.IsHiding == _isBossHiding ? _currentBossTime + gameTime : 0f;
+                _isBossHiding = boss.IsHiding;
+                var music = GameSettings.Instance.BossMusic[boss.CatalogID];
+                if (_isBossHiding && _currentBossTime >= boss.MusicStartTime && Level.CurrentMusic != music)
+                    Level.PlayMusic(music);
+                if (_isBossHiding && _currentBossTime >= boss.TimeBeforeBossUIAppears)
+                    boss.ForceAppear();
+            }
+
+            if (_portalState == BossPortalState.PreAppearing && (_currentPortalFrameTime -= gameTime) <= 0f)
+                _portalState = BossPortalState.Appearing;
+            else if (_portalState == BossPortalState.Appearing || _portalState == BossPortalState.Idle)
+                for (_currentPortalFrameTime += gameTime; _currentPortalFrameTime >= _portalFrameTime; _currentPortalFrameTime -= _portalFrameTime)
+                    if (++_currentPortalFrame == _portalFrameCount)
+                    {
+                        _currentPortalFrame = 0;
+                        _portalState = BossPortalState.Idle;
+                    }
+            // The tutorial's portal once the way out is taught: the game starts
+            if (_portalState == BossPortalState.Idle && TutorialManager.Instance.CanExit && Player.Instance.Collider.Bounds.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight)))
+            {
+                if (Level.Tileset == GameSettings.TutorialTileset)
+                    GameStates.Instance.SetHasStartedGame();
+                GameStates.Instance.ToNextLevel(false);
+                Level.EnterLevel();
+            }
+
+            if (_currentTimeBeforeEnding > 0f && (_currentTimeBeforeEnding -= gameTime) <= 0f)
+            {
+                UIManager.Instance.PopMessageUI(GameStates.Instance.StelaFound >= 5 ? MessageUIType.End2Message : MessageUIType.EndMessage);
+                _hasAskedEnding = true;
+            }
+            else if (_hasAskedEnding)
+                AnswerEnding();
+        }
+
+        /// <summary>
+        /// Left takes the first choice and Right the second, as a click (slash) on a lit choice
+        /// does; a slash goes on from a message with none. The truth refused, the judgement
+        /// comes; its choices are the endings A and B, the truth's is C.
+        /// </summary>
+        void AnswerEnding()
+        {
+            var ui = UIManager.Instance;
+            var input = InputManager.Instance.PlayerDevice;
+            bool next = input.IsActionPressed(OptionEntry.Slash);
+            bool first = input.IsActionPressed(OptionEntry.Left) || next && ui.IsMessageSelectHighlighted;
+            bool second = input.IsActionPressed(OptionEntry.Right) || next && ui.IsMessageCancelHighlighted;
+            if (!ui.IsMessageVisible || ui.IsMessageUIFadingOut)
+                return;
+            switch (ui.MessageUIType)
+            {
+                case MessageUIType.EndMessage:
+                    if (first || second)
+                        ui.PopMessageUI(first ? MessageUIType.EndMessageChoiceA : MessageUIType.EndMessageChoiceB);
+                    break;
+                case MessageUIType.End2MessageBis:
+                    if (first || second)
+                        ui.PopMessageUI(first ? MessageUIType.End2MessageChoiceA : MessageUIType.End2MessageChoiceB);
+                    break;
+                case MessageUIType.End2Message:
+                case MessageUIType.End2MessageChoiceB:
+                    if (next)
+                        ui.PopMessageUI(ui.MessageUIType == MessageUIType.End2Message ? MessageUIType.End2MessageBis : MessageUIType.EndMessage);
+                    break;
+                default:
+                    if (!next)
+                        break;
+                    var ending = ui.MessageUIType == MessageUIType.EndMessageChoiceB ? EndingType.B : ui.MessageUIType == MessageUIType.End2MessageChoiceA ? EndingType.C : EndingType.A;
+                    GameStates.Instance.SetEnding(ending);
+                    ui.ForceUnavailable();
+                    _hasAskedEnding = false;
+                    OutroManager.Instance.Reset(ending);
+                    GameMain.Instance.RequestScreen(ScreenType.Outro);
+                    break;
+            }
         }
 
         public bool IsLocked { [MethodImpl(MethodImplOptions.NoInlining)] get { return Array.Exists(_doors, door => door.State == DoorState.ClosedRed || door.State == DoorState.ClosingBlinkingRed); } }

@@ -38,6 +38,18 @@ public class HubTests
         GameThread.NewGame();
     }
 
+    /// <summary>
+    /// A key pressed on the keyboard the game reads, as bound now
+    /// </summary>
+    static void Press(Keys key)
+    {
+        var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
+            .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.Instance.PlayerDevice);
+        keyboard.UpdateMapping();
+        keyboard.Update(new KeyboardState(), new MouseState());
+        keyboard.Update(new KeyboardState(key), new MouseState());
+    }
+
     static void BackToTitle()
     {
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
@@ -92,13 +104,8 @@ public class HubTests
             var dialog = DialogManager.Instance;
             Assert.Equal(RoomType.Hub, Level.CurrentRoom.Type);
             Level.Player.Collider.Position = new Vector2(Room.HubNPCX + 16, Room.HubNPCY + 16);
-            var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
-                .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.Instance.PlayerDevice);
-            keyboard.UpdateMapping();
-            keyboard.Update(new KeyboardState(), new MouseState());
-            keyboard.Update(new KeyboardState(InputManager.Instance.UpKey.Key), new MouseState());
+            Press(InputManager.Instance.UpKey.Key);
             Level.Player.Update(0.016f, Level.CurrentRoom);
-            keyboard.Update(new KeyboardState(), new MouseState());
             Assert.True(dialog.IsOpen);
             Assert.Equal(DialogConversation.HubFirstMeeting, dialog.Conversation);
             var lines = new List<int>();
@@ -112,6 +119,45 @@ public class HubTests
             Assert.Equal(new[] { 0, 1, 2, 3, 4 }, lines);
             Assert.True(states.HasFirstTalkedToHub);
             Assert.NotEqual(DialogConversation.HubFirstMeeting, HubManager.Conversation(NPCType.Hub));
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
+    public void AStelaReadThroughIsFoundAndThenShownAsFound()
+    {
+        NewGame(true);
+        GameThread.Invoke(() =>
+        {
+            var ui = UIManager.Instance;
+            var room = Level.CurrentRoom;
+            var stela = room.StelaType;
+            void Read()
+            {
+                Level.Player.Collider.Position = room.StelaArea.Center.ToVector2();
+                Press(InputManager.Instance.UpKey.Key);
+                Level.Player.Update(0.016f, room);
+            }
+            void Answer(Keys key)
+            {
+                Press(key);
+                HubManager.Instance.Update(0.016f);
+                ui.UpdateMessageUI(1f);
+            }
+            // Coded until read through with jump; then its own message, and the stela found
+            Read();
+            Assert.Equal(MessageUIType.StellaCoded, ui.MessageUIType);
+            Assert.False(GameStates.Instance.IsStelaFound(stela));
+            Answer(InputManager.Instance.JumpKey.Key);
+            Assert.Equal(stela, ui.MessageUIType);
+            Assert.True(GameStates.Instance.IsStelaFound(stela));
+            Answer(InputManager.Instance.DashKey.Key);
+            Assert.False(ui.IsMessageVisible);
+            // Found, it shows its message at once
+            Read();
+            Assert.Equal(stela, ui.MessageUIType);
+            Answer(InputManager.Instance.DashKey.Key);
             return 0;
         });
         BackToTitle();

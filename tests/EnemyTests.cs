@@ -168,6 +168,59 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ABulletThatReachesThePlayerTakesHPOnce()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            Room room = MakeRoom(new (EnemySize, int, int, int, int)[0]);
+            Player player = PlacePlayer(new Vector2(200, 120));
+            GameStates.Instance.PlayerHP = 3;
+            BulletPool.CleanAll();
+            // a trap's bullet flying right at the player
+            Level.SpawnBullet(BulletPatternType.DummyHostile, -1, new Vector2(100, 120), 0, null);
+            for (int frame = 0; frame < 120; frame++)
+                BulletPool.UpdateAll(Frame, room, player);
+            Assert.Equal(2, GameStates.Instance.PlayerHP);
+            Assert.Equal(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void AStunnedEnemyNeitherMovesNorAttacksForItsStunTime()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            Room room = MakeRoom(new (EnemySize, int, int, int, int)[0]);
+            Player player = PlacePlayer(new Vector2(180, 120));
+            GameStates.Instance.PlayerHP = 3;
+            // the chaser, 20 px from the player, stunned by a smash as it starts following
+            Enemy enemy = Spawn(EnemySize.Small, 0, new Vector2(160, 120), room);
+            enemy.ForceAppear();
+            enemy.Update(Frame, player, room);
+            Assert.Equal(SmashResult.PerfectHit, enemy.HitByPlayer(PlayerAttackType.Smash, 0, Vector2.Zero, 1));
+            Vector2 stunned = enemy.Position;
+            void Step()
+            {
+                PlayerDistanceManager.Instance.Update(room.Collisions, player.Position);
+                enemy.Update(Frame, player, room);
+            }
+            // its stun delay is 1.5 s
+            for (float time = 0; time < 1.5f - Frame; time += Frame)
+                Step();
+            Assert.Equal(stunned, enemy.Position);
+            Assert.Equal(3, GameStates.Instance.PlayerHP);
+            for (int frame = 0; frame < 60; frame++)
+                Step();
+            Assert.NotEqual(stunned, enemy.Position);
+            Assert.Equal(2, GameStates.Instance.PlayerHP);
+            return 0;
+        });
+    }
+
+    [Fact]
     public void MoneyReachingThePlayerIsAddedToTheRunsMoney()
     {
         GameThread.EnsureLoaded();

@@ -2529,7 +2529,8 @@ namespace ScourgeBringer
             if ((_attackState == EnemyAnimationState.Charging || _attackState == EnemyAnimationState.ChargeBlinking) && _aiAttackType != AIAttackType.ExplodingOnSight
                 && (_attackState == EnemyAnimationState.Charging || _currentWarningLaserBlinking))
             {
-                float length = _warningLaserLength[_usingAltWeapon ? 1 : 0] * Math.Min(1, _currentWarningLaserTime / _warningLaserFadeInTime);
+                float length = RectangleCollider.Raycast(_moveCollider.Collisions, Position, _aimDirection,
+                    _warningLaserLength[_usingAltWeapon ? 1 : 0] * Math.Min(1, _currentWarningLaserTime / _warningLaserFadeInTime)).Distance;
                 spriteBatch.Draw(effects, Position - scenePosition, new Rectangle(0, 0, 1, 1), Color.Red * 0.5f, (float)Math.Atan2(_aimDirection.Y, _aimDirection.X),
                     new Vector2(0, 0.5f), new Vector2(length, _warningLaserColliderRadius / 2), SpriteEffects.None, 0);
             }

@@ -175,6 +175,7 @@ public class EnemyTests
         {
             Room room = MakeRoom(new (EnemySize, int, int, int, int)[0]);
             Player player = PlacePlayer(new Vector2(200, 120));
+            int hp = GameStates.Instance.PlayerHP;
             GameStates.Instance.PlayerHP = 3;
             BulletPool.CleanAll();
             // a trap's bullet flying right at the player
@@ -183,6 +184,7 @@ public class EnemyTests
                 BulletPool.UpdateAll(Frame, room, player);
             Assert.Equal(2, GameStates.Instance.PlayerHP);
             Assert.Equal(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            GameStates.Instance.PlayerHP = hp;
             return 0;
         });
     }
@@ -195,6 +197,7 @@ public class EnemyTests
         {
             Room room = MakeRoom(new (EnemySize, int, int, int, int)[0]);
             Player player = PlacePlayer(new Vector2(180, 120));
+            int hp = GameStates.Instance.PlayerHP;
             GameStates.Instance.PlayerHP = 3;
             // the chaser, 20 px from the player, stunned by a smash as it starts following
             Enemy enemy = Spawn(EnemySize.Small, 0, new Vector2(160, 120), room);
@@ -216,6 +219,7 @@ public class EnemyTests
                 Step();
             Assert.NotEqual(stunned, enemy.Position);
             Assert.Equal(2, GameStates.Instance.PlayerHP);
+            GameStates.Instance.PlayerHP = hp;
             return 0;
         });
     }

@@ -200,6 +200,107 @@ namespace ScourgeBringer
 			// One entry per boss: the bosses of worlds 1 to 6 (world 5's first phase), then Greed
 			_bossMusic = new[] { SoundEvent.MusicWorld1Boss, SoundEvent.MusicWorld2Boss, SoundEvent.MusicWorld3Boss, SoundEvent.MusicWorld4Boss,
 				SoundEvent.MusicWorld5BossP1, SoundEvent.MusicWorld6Boss, SoundEvent.MusicGreed };
+
+			// Items: health and stat items are normal, the larger and mixed ones rare, a new mod slot super rare
+			_itemRarity = new DropRarity[(int)DropItemType.Count];
+			foreach (var item in new[] { DropItemType.Max1HP, DropItemType.Shield1, DropItemType.PlusBpMaxAmmo, DropItemType.PlusBSuperSlash, DropItemType.MinusBpReload,
+				DropItemType.MinusBpSuperReload, DropItemType.PlusBpSwordDamage, DropItemType.PlusBpDroneDamage, DropItemType.PlusBpStunDamage, DropItemType.RevealFullMap, DropItemType.ShieldCombo1 })
+				_itemRarity[(int)item] = DropRarity.Rare;
+			for (var item = DropItemType.PlusBpMaxAmmoBpReload; item < DropItemType.AddModSlot; item++)
+				_itemRarity[(int)item] = DropRarity.Rare;
+			foreach (var item in new[] { DropItemType.Max2HP, DropItemType.Shield2, DropItemType.PlusApMaxAmmo1MaxHP, DropItemType.PlusBpMaxAmmo2MaxHP, DropItemType.SuperInstantReload,
+				DropItemType.ShieldCombo2, DropItemType.MaxHP2Shield1, DropItemType.AddModSlot })
+				_itemRarity[(int)item] = DropRarity.SuperRare;
+			_droppableHealthItems = new[] { DropItemType.Plus1HP, DropItemType.Plus2HP, DropItemType.Plus3HP, DropItemType.Max1HP, DropItemType.Shield1 };
+			_droppableHealthItemsRates = new[] { 4f, 2f, 1f, 1f, 1f };
+			_shoppableHealthItems = new[] { DropItemType.Plus2HP, DropItemType.Plus3HP, DropItemType.Max1HP, DropItemType.Max2HP, DropItemType.Shield1, DropItemType.Shield2,
+				DropItemType.Plus1HPFullAmmo, DropItemType.MaxHP2Shield1 };
+			_shoppableHealthItemsRates = new[] { 2f, 2f, 2f, 1f, 2f, 1f, 2f, 1f };
+			_droppableUtilityItems = new[] { DropItemType.PlusApMaxAmmo, DropItemType.PlusASuperSlash, DropItemType.MinusApReload, DropItemType.MinusApSuperReload, DropItemType.FullReload,
+				DropItemType.ComboPlus, DropItemType.PlusApSwordDamage, DropItemType.PlusApDroneDamage, DropItemType.PlusApStunDamage, DropItemType.RevealRandom, DropItemType.ShieldCombo1 };
+			_droppableUtilityItemsRates = new[] { 1f, 1f, 1f, 1f, 2f, 2f, 1f, 1f, 1f, 1f, 1f };
+			_shoppableUtilityItems = new[] { DropItemType.PlusBpMaxAmmo, DropItemType.PlusBSuperSlash, DropItemType.MinusBpReload, DropItemType.MinusBpSuperReload, DropItemType.PlusBpSwordDamage,
+				DropItemType.PlusBpDroneDamage, DropItemType.PlusBpStunDamage, DropItemType.RevealFullMap, DropItemType.RevealBossPosition, DropItemType.SuperInstantReload, DropItemType.ShieldCombo2,
+				DropItemType.PlusApMaxAmmo1MaxHP, DropItemType.PlusBpMaxAmmo2MaxHP, DropItemType.PlusBpMaxAmmoBpReload, DropItemType.PlusBpDroneDamageBpReload,
+				DropItemType.PlusBpDroneDamageBpSwordDamage, DropItemType.PlusBpStunDamageBpSwordDamage, DropItemType.MinusBpSuperReloadBpReload, DropItemType.MinusBpSuperReloadBpStunDamage };
+			_shoppableUtilityItemsRates = new float[_shoppableUtilityItems.Length];
+			Array.Fill(_shoppableUtilityItemsRates, 1f);
+			_droppableModItems = new DropItemType[DropItemType.AddModSlot - DropItemType.BleedingMod];
+			for (int i = 0; i < _droppableModItems.Length; i++)
+				_droppableModItems[i] = DropItemType.BleedingMod + i;
+			_droppableModItemsRates = new float[_droppableModItems.Length];
+			Array.Fill(_droppableModItemsRates, 1f);
+			_shoppableModItems = new[] { DropItemType.AddModSlot };
+			_shoppableModItemsRates = new[] { 1f };
+			// Chance of each rarity on a roll: normal, rare, super rare
+			_droppableRates = new[] { 0.7f, 0.25f, 0.05f };
+			// Prices by rarity, in money and in HP
+			_itemPrices = new int[(int)DropItemType.Count];
+			_itemHPPrices = new int[(int)DropItemType.Count];
+			_itemBackgrounds = new DropItemBackgroundType[(int)DropItemType.Count];
+			for (int i = 0; i < _itemPrices.Length; i++)
+			{
+				_itemPrices[i] = 100 + 100 * (int)_itemRarity[i];
+				_itemHPPrices[i] = 1 + (int)_itemRarity[i];
+				_itemBackgrounds[i] = i <= (int)DropItemType.Plus1HPFullAmmo || i == (int)DropItemType.MaxHP2Shield1 ? DropItemBackgroundType.Health
+					: i >= (int)DropItemType.BleedingMod ? DropItemBackgroundType.Mod : DropItemBackgroundType.Utility;
+			}
+
+			// Weapons: the first of each family of four is normal, the double ones super rare
+			_weaponRarity = new DropRarity[(int)DropWeaponType.Count];
+			_weaponPrices = new int[(int)DropWeaponType.Count];
+			_weaponHPPrices = new int[(int)DropWeaponType.Count];
+			_weaponBackgrounds = new DropWeaponBackgroundType[(int)DropWeaponType.Count];
+			_playerCompatibleWeapons = new int[(int)DropWeaponType.Shield];
+			for (int i = 0; i < _weaponRarity.Length; i++)
+			{
+				_weaponRarity[i] = i >= (int)DropWeaponType.BasicRevolver ? (i == (int)DropWeaponType.BasicRevolver ? DropRarity.Normal : DropRarity.Rare)
+					: i % 4 == 0 ? DropRarity.Normal : i % 4 == 3 ? DropRarity.SuperRare : DropRarity.Rare;
+				_weaponPrices[i] = 200 + 150 * (int)_weaponRarity[i];
+				_weaponHPPrices[i] = 1 + (int)_weaponRarity[i];
+				if (i < _playerCompatibleWeapons.Length)
+					_playerCompatibleWeapons[i] = i;
+			}
+			_droppableWeapons = new DropWeaponType[(int)DropWeaponType.PizzaGun];
+			for (int i = 0; i < _droppableWeapons.Length; i++)
+				_droppableWeapons[i] = (DropWeaponType)i;
+			_shoppableWeapons = new DropWeaponType[(int)DropWeaponType.Count];
+			for (int i = 0; i < _shoppableWeapons.Length; i++)
+				_shoppableWeapons[i] = (DropWeaponType)i;
+			// One row of weights a world: the rare and super rare weapons weigh more from world to world
+			_droppableWeaponsRates = new float[6][];
+			_shoppableWeaponsRates = new float[6][];
+			for (int world = 0; world < 6; world++)
+			{
+				_droppableWeaponsRates[world] = Array.ConvertAll(_droppableWeapons, weapon => 1f + world * (int)_weaponRarity[(int)weapon]);
+				_shoppableWeaponsRates[world] = Array.ConvertAll(_shoppableWeapons, weapon => 1f + world * (int)_weaponRarity[(int)weapon]);
+			}
+
+			// Upgrades the altar offers, and those of the cursed altar
+			_droppableCursedUpgrades = UpgradeType.GlassCannnon | UpgradeType.Gamble | UpgradeType.Transmute | UpgradeType.Vampire | UpgradeType.TradeOff
+				| UpgradeType.DoubleEdge | UpgradeType.BloodBullet | UpgradeType.Accursed;
+			_droppableUpgrades = (UpgradeType.Count - 1) & ~_droppableCursedUpgrades & ~(UpgradeType.UpgradeJuggler | UpgradeType.MinibossTracer | UpgradeType.Blessing | UpgradeType.PermaSkillBranch);
+
+			// Skill tree: seven branches of skills bought in order, each dearer than the one before
+			_skillBranch1 = SkillType.GroundPound | SkillType.LightningTravel | SkillType.Combo | SkillType.DeadlyCombo;
+			_skillBranch2 = SkillType.GyroscopicCompass | SkillType.StartingPackage | SkillType.DeepBreath | SkillType.LivingDangerously;
+			_skillBranch3 = SkillType.SuperFury | SkillType.ChargingFury | SkillType.ExtremeTorque | SkillType.ManualOverride;
+			_skillBranch4 = SkillType.LethalClub | SkillType.StrikingSmash | SkillType.SmashDash | SkillType.Concussion;
+			_skillBranch5 = SkillType.DyingHard | SkillType.OakSkin | SkillType.Resilient | SkillType.RoundTripSlap;
+			_skillBranch6 = SkillType.DirtyBarry | SkillType.ChainDash | SkillType.Crystallization;
+			_skillBranch7 = SkillType.Bet | SkillType.LetsRoll | SkillType.RainingBlood;
+			var order = new System.Collections.Generic.List<SkillType>();
+			var prices = new System.Collections.Generic.List<int>();
+			foreach (var branch in new[] { _skillBranch1, _skillBranch2, _skillBranch3, _skillBranch4, _skillBranch5, _skillBranch6, _skillBranch7 })
+				for (int bit = 0, depth = 1; bit < 64; bit++)
+					if (((ulong)branch & 1UL << bit) != 0)
+					{
+						order.Add((SkillType)(1UL << bit));
+						prices.Add(depth++);
+					}
+			_skillOrder = order.ToArray();
+			_skillPrices = prices.ToArray();
+			_bossSkillPoint = new[] { 2, 2, 3, 3, 4, 4, 5 };
 		}
 
 		/// <summary>
@@ -210,7 +311,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Compatible weapons.
 		/// </summary>
-		public int[] PlayerCompatibleWeapons { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public int[] PlayerCompatibleWeapons { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _playerCompatibleWeapons; } }
 		#endregion
 
 		#region Skill zone
@@ -218,37 +319,37 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Skill branch 1.
 		/// </summary>
-		public SkillType SkillBranch1 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch1 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch1; } }
 
 		/// <summary>
 		/// Skill branch 2.
 		/// </summary>
-		public SkillType SkillBranch2 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch2 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch2; } }
 
 		/// <summary>
 		/// Skill branch 3.
 		/// </summary>
-		public SkillType SkillBranch3 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch3 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch3; } }
 
 		/// <summary>
 		/// Skill branch 4.
 		/// </summary>
-		public SkillType SkillBranch4 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch4 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch4; } }
 
 		/// <summary>
 		/// Skill branch 5.
 		/// </summary>
-		public SkillType SkillBranch5 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch5 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch5; } }
 
 		/// <summary>
 		/// Skill branch 6.
 		/// </summary>
-		public SkillType SkillBranch6 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch6 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch6; } }
 
 		/// <summary>
 		/// Skill branch 7.
 		/// </summary>
-		public SkillType SkillBranch7 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType SkillBranch7 { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillBranch7; } }
 		#endregion
 
 		#region Game Mode zone
@@ -578,14 +679,95 @@ namespace ScourgeBringer
 		/// </summary>
 		/// <param name="upgrades">Buffer recording drop.</param>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-		public void GetDroppableUpgrades(UpgradeType[] upgrades, bool reroll, bool isUpgradeRoom) { }
+		public void GetDroppableUpgrades(UpgradeType[] upgrades, bool reroll, bool isUpgradeRoom)
+		{
+			// Distinct upgrades not owned yet, cursed ones at the run's cursed altar; a reroll offers
+			// others when there are enough
+			var states = GameStates.Instance;
+			var pool = (isUpgradeRoom && states.CursedUpgradeTileset == states.Tileset ? _droppableCursedUpgrades : _droppableUpgrades) & ~states.Upgrades;
+			var offered = UpgradeType.None;
+			foreach (var upgrade in upgrades)
+				offered |= upgrade;
+			if (reroll && System.Numerics.BitOperations.PopCount((ulong)(pool & ~offered)) >= upgrades.Length)
+				pool &= ~offered;
+			for (int i = 0; i < upgrades.Length; i++)
+			{
+				upgrades[i] = UpgradeType.None;
+				int pick = System.Numerics.BitOperations.PopCount((ulong)pool);
+				pick = pick > 0 ? Randomizer.Instance.Main.Next(pick) : -1;
+				for (ulong bit = 1; pick >= 0 && bit < (ulong)UpgradeType.Count; bit <<= 1)
+					if (((ulong)pool & bit) != 0 && pick-- == 0)
+						upgrades[i] = (UpgradeType)bit;
+				pool &= ~upgrades[i];
+			}
+		}
+
+		/// <summary>
+		/// An item of the family from the shop's or the drops' table, rolled as Roll says
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public DropItemType GetDroppableItem(DropItemFamily family, bool shop, Random random)
+		{
+			var items = family == DropItemFamily.Health ? (shop ? _shoppableHealthItems : _droppableHealthItems)
+				: family == DropItemFamily.Mod ? (shop ? _shoppableModItems : _droppableModItems) : (shop ? _shoppableUtilityItems : _droppableUtilityItems);
+			var rates = family == DropItemFamily.Health ? (shop ? _shoppableHealthItemsRates : _droppableHealthItemsRates)
+				: family == DropItemFamily.Mod ? (shop ? _shoppableModItemsRates : _droppableModItemsRates) : (shop ? _shoppableUtilityItemsRates : _droppableUtilityItemsRates);
+			return items[Roll(Array.ConvertAll(items, item => _itemRarity[(int)item]), rates, random)];
+		}
+
+		/// <summary>
+		/// A weapon from the shop's or the drops' table, with the rates of the run's world
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public DropWeaponType GetDroppableWeapon(bool shop, Random random)
+		{
+			var weapons = shop ? _shoppableWeapons : _droppableWeapons;
+			var rates = (shop ? _shoppableWeaponsRates : _droppableWeaponsRates)[Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, _droppableWeaponsRates.Length - 1)];
+			return weapons[Roll(Array.ConvertAll(weapons, weapon => _weaponRarity[(int)weapon]), rates, random)];
+		}
+
+		/// <summary>
+		/// A rarity by its chance (a step rarer, some of the time, with Quality Looter), then an entry
+		/// of that rarity (of any when none is) by its rate
+		/// </summary>
+		private int Roll(DropRarity[] rarities, float[] rates, Random random)
+		{
+			float roll = random.Next(1000) / 1000f;
+			var rarity = DropRarity.Normal;
+			for (; rarity < DropRarity.SuperRare && roll >= _droppableRates[(int)rarity]; rarity++)
+				roll -= _droppableRates[(int)rarity];
+			if (rarity < DropRarity.SuperRare && GameStates.Instance.HasQualityLooter && random.Next(1000) < QualityLooterChance * 1000)
+				rarity++;
+			bool any = !Array.Exists(rarities, entry => entry == rarity);
+			float total = 0f;
+			for (int i = 0; i < rates.Length; i++)
+				total += any || rarities[i] == rarity ? rates[i] : 0f;
+			float pick = random.Next(1000) / 1000f * total;
+			for (int i = 0; i < rates.Length; i++)
+				if ((any || rarities[i] == rarity) && (pick -= rates[i]) < 0f)
+					return i;
+			return Array.FindLastIndex(rarities, entry => any || entry == rarity);
+		}
+
+		/// <summary>
+		/// Price of an item or a weapon, in money or in HP
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		public int GetPrice(int type, bool isWeapon, DropPriceType priceType) =>
+			(priceType == DropPriceType.HP ? (isWeapon ? _weaponHPPrices : _itemHPPrices) : (isWeapon ? _weaponPrices : _itemPrices))[type];
+
+		public DropRarity GetRarity(int type, bool isWeapon) => isWeapon ? _weaponRarity[type] : _itemRarity[type];
+
+		public UpgradeType DroppableCursedUpgrades => _droppableCursedUpgrades;
+
+		public DropItemBackgroundType GetItemBackground(DropItemType type) => _itemBackgrounds[(int)type];
 		#endregion
 
-		public SkillType[] SkillOrder { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public SkillType[] SkillOrder { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillOrder; } }
 
-		public int[] SkillPrices { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public int[] SkillPrices { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _skillPrices; } }
 
-		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public int[] BossSkillPoint { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _bossSkillPoint; } }
 
 		public SoundEvent[] TilesetMusic { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _tilesetMusic; } }
 
@@ -600,9 +782,9 @@ namespace ScourgeBringer
 
 		public RichPresence[] TilesetRichPresence { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
 		#region Special Chance
-		public float ComputerLogChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public float ComputerLogChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; } = 0.25f;
 
-		public float StelaChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; }
+		public float StelaChance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get; } = 0.25f;
 		#endregion
 	}
 }

@@ -60,7 +60,8 @@ namespace ScourgeBringer {
             this._playerWeaponMod1 = this._playerWeaponMod2 = this._playerWeaponMod3 = PlayerWeaponMod.None;
             this._playerMaxAmmoBonus = this._playerReloadBonus = this._playerSwordDmgBonus = this._playerDroneDmgBonus = this._playerStunDmgBonus = this._playerSpecialCooldownBonus = 0;
             this._upgradeJugglerCount = this._crystallizedSkillPoints = this._vampireMoney = 0;
-            this._cursedUpgradeTileset = -1;
+            // The run's cursed altar stands on one stage after the first
+            this._cursedUpgradeTileset = 1 + Randomizer.Instance.Main.Next(23);
             this._generatedMiniBoss = new bool[4];
             this._currentGameTime = this._currentPausedGameTime = 0;
             this._currentStatsJudges = this._currentStatsMoney = this._currentStatsSkillPoints = this._currentStatsTotalRooms = 0;

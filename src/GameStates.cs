@@ -1734,7 +1734,7 @@ namespace ScourgeBringer {
         /// 4. Example: 4 gives 1.0, 3 gives 0.75, 2 gives 0.5 and 1 gives 0.25. Without the upgrade
         /// the factor is 1.
         /// </summary>
-        public float ShopDiscount => this.HasMercifulShop ? (1.0f - 0.25f * (4.0f - this._playerHP - 1.0f * this._playerShield)) : 1.0f;
+        public float ShopDiscount => this.HasMercifulShop ? Math.Min(1.0f, 1.0f - 0.25f * (4.0f - this._playerHP - 1.0f * this._playerShield)) : 1.0f;
 
         public LogEntry Logs => this._logs;
 

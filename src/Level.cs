@@ -177,7 +177,15 @@ namespace ScourgeBringer
                     Map[x, y] = new MapRoomState { State = RoomState.Hidden | (types[x, y] == RoomType.Secret ? RoomState.Secret : RoomState.None), RoomType = types[x, y] };
                     if (types[x, y] == RoomType.MiniBoss)
                         _miniBossCount++;
+                    // The shop's offers and the secret room's finds; a stored run's drops as they were
+                    if (types[x, y] == RoomType.Shop)
+                        Rooms[x, y].GenerateShop();
+                    else if (types[x, y] == RoomType.Secret)
+                        Rooms[x, y].GenerateSecret(GameStates.Instance.RunTime * 1000f < Player.SPEED_RUN_TIME);
+                    if (DropRunState.Stored?.GetLength(0) == width && DropRunState.Stored.GetLength(1) == height)
+                        Rooms[x, y].RestoreDrops(DropRunState.Stored[x, y]);
                 }
+            DropRunState.Stored = null;
             // The door from the room before the boss opens once the mini-bosses are beaten.
             for (int x = 0; x < width; x++)
                 for (int y = 0; y < height; y++)
@@ -324,7 +332,9 @@ namespace ScourgeBringer
             GameStates.Instance.UpdateTime(_time * 1000f, false);
             var room = CurrentRoom;
             float frozenTime = Freezer.Instance.Update(gameTime);
-            Player.Update(frozenTime, room);
+            // The player waits while the tower's upgrade UI is up
+            if (room.UpgradeState != UpgradeTowerState.Activated)
+                Player.Update(frozenTime, room);
             room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
             ParticleManager.Instance.Update(frozenTime, room);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
@@ -343,7 +353,11 @@ namespace ScourgeBringer
             var scenePosition = ScenePosition - ScreenShaker.Instance.Offset(ScreenShakeType.GameplayScene);
             var room = CurrentRoom;
             room.Draw(spriteBatch, scenePosition, true);
+            if (room.ShouldDrawUpgradeBloodIdle)
+                room.DrawUpgradeBlood(spriteBatch, scenePosition);
             Player.Draw(spriteBatch, scenePosition);
+            if (room.ShouldDrawUpgradeBloodActivating)
+                room.DrawUpgradeBlood(spriteBatch, scenePosition);
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);

@@ -46,6 +46,7 @@ namespace ScourgeBringer {
 		}
 
 		public void Update(float gameTime, Room room) {
+			this.UpdateLootAreas(InputManager.Instance.PlayerDevice, room);
 		}
 	}
 }

@@ -95,11 +95,11 @@ namespace ScourgeBringer
         public const int MiniUpgradeTowerY = 200;
         private const float _upgradeFrameTime = 0.08f;
 
-        private UpgradeTowerState _upgradeTowerState;
+        private UpgradeTowerState _upgradeTowerState = UpgradeTowerState.None;
         private float _currentTowerFrameTime;
         private int _currentTowerFrame;
 
-        private UpgradeTowerState _upgradeBloodState;
+        private UpgradeTowerState _upgradeBloodState = UpgradeTowerState.None;
         private float _currentBloodFrameTime;
         private int _currentBloodFrame;
         /// <summary>
@@ -108,6 +108,13 @@ namespace ScourgeBringer
         /// </summary>
         private const int _upgradeBloodPlayerDisappearFrame = 4;
         private const int _upgradeUIStartFrame = 10;
+
+        // The upgrades the tower offers, the one selected, whether they were rerolled, and whether
+        // the tower is a mini one
+        private UpgradeType[] _upgrades = new UpgradeType[GameSettings.DefaultUpgradeCount];
+        private int _selectedUpgrade;
+        private bool _upgradeRerolled;
+        private bool _isMiniUpgrade;
 
         // Hub portal
         public const int HubPortalX = 167;
@@ -219,7 +226,7 @@ namespace ScourgeBringer
         public const int ChestHeight = 2;
         private int _chestX;
         private int _chestY;
-        private ChestState _chestState;
+        private ChestState _chestState = ChestState.None;
         private const float _chestFrameTime = 0.05f;
         private float _currentChestFrameTime;
         private int _currentChestFrame;
@@ -312,7 +319,27 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SpawnMiniUpgrade()
         {
+            _isMiniUpgrade = true;
+            _upgradeTowerState = _upgradeBloodState = UpgradeTowerState.Idle;
         }
+
+        /// <summary>
+        /// Where the player stands to use the room's tower: under it, down to the floor
+        /// </summary>
+        public Rectangle UpgradeTowerArea
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                var tower = TowerBounds;
+                return new Rectangle(tower.X, tower.Y, tower.Width, RoomTileHeight * TileSize - tower.Y);
+            }
+        }
+
+        /// <summary>
+        /// The tower as drawn: a mini one half the size, standing on the floor
+        /// </summary>
+        Rectangle TowerBounds => _isMiniUpgrade ? new Rectangle(MiniUpgradeTowerX - 8, MiniUpgradeTowerY - 8, 16, 32) : new Rectangle(UpgradeTowerX - 16, UpgradeTowerY - 16, 32, 64);
 
         public bool HasHarderWaves { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.Harder || _difficulty == RoomDifficulty.All; } }
         public bool HasHarderEnemies { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.All; } }
@@ -329,52 +356,257 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RestoreDrops(DropRunState state)
         {
+            // The shop's offers wait for the player to come in; what lay in the room falls again
+            _drops = state.Drops;
+            foreach (var drop in _drops)
+                if (drop.State == DropState.Dropped)
+                    drop.SpawnDrop(drop.Position, Vector2.Zero);
+                else
+                    drop.SpawnShop();
         }
+
+        /// <summary>
+        /// A drop thrown the way given from where it lies, shown after the delay
+        /// </summary>
+        void AddDrop(Drop drop, Vector2 position, Vector2 direction, float delayTime = 0f)
+        {
+            Array.Resize(ref _drops, _drops.Length + 1);
+            _drops[^1] = drop;
+            drop.SpawnDrop(position, direction, delayTime);
+        }
+
+        /// <summary>
+        /// The middle of the room, where what the room gives falls from
+        /// </summary>
+        Vector2 RoomCenter => TileToPosition(RoomTileWidth / 2, RoomTileHeight / 2);
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateSecret(bool speedrun)
         {
+            // A health, a mod and a utility item, each by its chance; a weapon on a speed run
+            var random = Randomizer.Instance.Main;
+            var settings = GameSettings.Instance;
+            if (DropItemManager.Chance(GameSettings.SecretHealthChance))
+                AddDrop(new Drop(settings.GetDroppableItem(DropItemFamily.Health, false, random), RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(-0.3f, -0.5f));
+            if (DropItemManager.Chance(GameSettings.SecretModCheck))
+                AddDrop(new Drop(settings.GetDroppableItem(DropItemFamily.Mod, false, random), RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0f, -0.5f));
+            if (DropItemManager.Chance(GameSettings.SecretUtilityCheck))
+                AddDrop(new Drop(settings.GetDroppableItem(DropItemFamily.Utility, false, random), RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0.3f, -0.5f));
+            if (speedrun)
+                AddDrop(new Drop(settings.GetDroppableWeapon(false, random), RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0f, -1f));
         }
+
+        /// <summary>
+        /// Offers of a shop, side by side left of its merchant
+        /// </summary>
+        public const int ShopDropCount = 3;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateShop()
         {
+            // Often another shop: weapons, or items paid with HP. With Bet each offer has its
+            // rotation of others of its kind
+            var random = Randomizer.Instance.Main;
+            var settings = GameSettings.Instance;
+            if (DropItemManager.Chance(GameSettings.AltShopChance))
+                _shopType = DropItemManager.Chance(GameSettings.AltShopTypeChance) ? ShopType.Weapon : ShopType.Cursed;
+            int rotations = GameStates.Instance.HasBet ? GameSettings.BetRotationCount : 1;
+            _drops = new Drop[ShopDropCount];
+            for (int i = 0; i < _drops.Length; i++)
+            {
+                var family = (DropItemFamily)i;
+                var types = new int[rotations];
+                var mods = new PlayerWeaponMod[rotations];
+                for (int j = 0; j < rotations; j++)
+                {
+                    types[j] = _shopType == ShopType.Weapon ? (int)settings.GetDroppableWeapon(true, random) : (int)settings.GetDroppableItem(family, true, random);
+                    mods[j] = _shopType == ShopType.Weapon ? PlayerWeaponMod.Bleeding + random.Next(PlayerWeaponMod.Count - PlayerWeaponMod.Bleeding) : PlayerWeaponMod.None;
+                }
+                var position = new Vector2(96 + i * 48, 200);
+                var priceType = _shopType == ShopType.Cursed ? DropPriceType.HP : DropPriceType.Money;
+                _drops[i] = _shopType == ShopType.Weapon ? new Drop((DropWeaponType)types[0], position, DropState.Purchaseable, priceType) : new Drop((DropItemType)types[0], position, DropState.Purchaseable, priceType);
+                var none = new PlayerWeaponMod[rotations];
+                _drops[i].RestoreShopState(0, types, 0, mods[0], PlayerWeaponMod.None, PlayerWeaponMod.None, mods, none, none);
+                _drops[i].SpawnShop();
+            }
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateHelpDrops()
         {
+            // The help NPC's gift: HP and more of it, by the NPC
+            var position = new Vector2(_spawnHelpNPCX, _spawnHelpNPCY);
+            AddDrop(new Drop(DropItemType.Plus3HP, position, DropState.NotDropped), position, new Vector2(0.3f, -0.5f));
+            AddDrop(new Drop(DropItemType.Max1HP, position, DropState.NotDropped), position, new Vector2(0.5f, -0.5f), 0.1f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateBonusDrops()
         {
+            // The computer until one is found, an expedition log by its chance, and after the game
+            // is beaten a cucumber by its chance until one is
+            var states = GameStates.Instance;
+            if (!states.HasAcquiredComputer)
+                AddDrop(new Drop(DropItemType.Computer, RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(-0.5f, -0.5f));
+            else if (DropItemManager.Chance(GameSettings.Instance.ComputerLogChance))
+                AddDrop(new Drop(DropItemType.ComputerLog, RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(-0.5f, -0.5f));
+            if (states.IsPostGame && !states.HasAcquiredCucumber && DropItemManager.Chance(GameSettings.PostGameChangeOfCucumber))
+                AddDrop(new Drop(DropItemType.Cucumber, RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0.5f, -0.5f));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateHPAssistDrops()
         {
+            if (UserPreferences.Instance.HPAssist == HPAssistType.MoreDrops && DropItemManager.Chance(GameSettings.HPAssistChance))
+                AddDrop(new Drop(DropItemType.Plus1HP, RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0.2f, -0.5f));
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateChallengeDrops()
         {
+            // One of each family, out of the chest; the player keeps one
+            var chest = ChestArea.Center.ToVector2();
+            for (int i = 0; i < ShopDropCount; i++)
+                AddDrop(new Drop(GameSettings.Instance.GetDroppableItem((DropItemFamily)i, true, Randomizer.Instance.Main), chest, DropState.NotDropped, DropPriceType.Money, true),
+                    chest, new Vector2((i - 1) * 0.3f, -0.6f), i * 0.1f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateRandomDrops()
         {
+            if (DropItemManager.Chance(GameSettings.RandomDropChance))
+                AddDrop(DropItemManager.Instance.RollDrop(false), RoomCenter, new Vector2(0f, -0.5f));
+            GenerateHPAssistDrops();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateMiniBossDrops()
         {
+            // A weapon, and a mini tower with an upgrade
+            AddDrop(new Drop(GameSettings.Instance.GetDroppableWeapon(false, Randomizer.Instance.Main), RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0f, -0.5f));
+            SpawnMiniUpgrade();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateBossDrops()
         {
+            AddDrop(new Drop(DropItemType.Plus3HP, RoomCenter, DropState.NotDropped), RoomCenter, new Vector2(0.5f, -0.5f));
+            GenerateBonusDrops();
         }
+
+        /// <summary>
+        /// What a room gives once cleared, by its type; a challenge room pays out of its chest
+        /// </summary>
+        void GenerateClearDrops()
+        {
+            if (_type == RoomType.MiniBoss)
+                GenerateMiniBossDrops();
+            else if (_type == RoomType.Boss)
+                GenerateBossDrops();
+            else if (_chestState == ChestState.None)
+                GenerateRandomDrops();
+        }
+
+        /// <summary>
+        /// The drops, the tower and its upgrade UI, and the chest with its challenge
+        /// </summary>
+        void UpdateLoot(float gameTime)
+        {
+            foreach (var drop in _drops)
+                drop.Update(gameTime, _collisions, _drops);
+            // One challenge drop taken, the others break into money
+            if (Array.Exists(_drops, drop => drop.IsChallengeDrop && drop.IsAcquired))
+                foreach (var drop in _drops)
+                    if (drop.IsChallengeDrop && drop.IsAlive && drop.State == DropState.Dropped)
+                        drop.DropMoney(GameSettings.Instance.GetPrice(drop.Type, drop.IsWeapon, DropPriceType.Money) / 2, -Vector2.UnitY);
+
+            bool towerFrame = false;
+            for (_currentTowerFrameTime += gameTime; _currentTowerFrameTime >= _upgradeFrameTime; _currentTowerFrameTime -= _upgradeFrameTime)
+            {
+                towerFrame = true;
+                _currentTowerFrame = (_currentTowerFrame + 1) % 4;
+                if (_upgradeBloodState == UpgradeTowerState.Activating || _upgradeBloodState == UpgradeTowerState.Deactivating)
+                    _currentBloodFrame += _upgradeBloodState == UpgradeTowerState.Activating ? 1 : -1;
+            }
+            if (towerFrame && _upgradeTowerState == UpgradeTowerState.Activating && _currentBloodFrame >= _upgradeUIStartFrame)
+            {
+                _upgradeTowerState = UpgradeTowerState.Activated;
+                _selectedUpgrade = 0;
+                _upgradeRerolled = false;
+                GameSettings.Instance.GetDroppableUpgrades(_upgrades, false, !_isMiniUpgrade);
+                UIManager.Instance.PopUpgradeUI();
+            }
+            else if (_upgradeTowerState == UpgradeTowerState.Activated)
+                UpdateUpgradeChoice(gameTime);
+            else if (_upgradeBloodState == UpgradeTowerState.Deactivating && _currentBloodFrame <= 0)
+                _upgradeTowerState = _upgradeBloodState = UpgradeTowerState.Deactivated;
+
+            for (_currentChestFrameTime += gameTime; _currentChestFrameTime >= _chestFrameTime; _currentChestFrameTime -= _chestFrameTime)
+            {
+                _currentChestFrame = (_currentChestFrame + 1) % 4;
+                if (_currentChestFrame == 0 && (_chestState == ChestState.Activating || _chestState == ChestState.Opening))
+                    _chestState++;
+            }
+            if (_chestState == ChestState.Activated && IsRoomCleared)
+                EndChallenge();
+            for (_currentChallengeMoneyTime += gameTime; _challengeMoneyToDrop > 0 && _chestState == ChestState.Opened && _currentChallengeMoneyTime >= _challengeMoneyTime; _currentChallengeMoneyTime -= _challengeMoneyTime)
+            {
+                _currentTotalChallengeMoneyTime += _challengeMoneyTime;
+                DropMoney();
+            }
+            _currentChallengeMoneyTime = Math.Min(_currentChallengeMoneyTime, _challengeMoneyTime);
+        }
+
+        /// <summary>
+        /// The upgrade UI's choice: left and right select, jump (or a click on a button) takes the
+        /// selected upgrade or, once, rerolls them
+        /// </summary>
+        void UpdateUpgradeChoice(float gameTime)
+        {
+            var ui = UIManager.Instance;
+            var input = InputManager.Instance.PlayerDevice;
+            ui.UpdateUpgradeUI(gameTime, _upgrades, false);
+            if (input == null)
+                return;
+            int side = input.IsActionPressed(OptionEntry.Left) ? -1 : input.IsActionPressed(OptionEntry.Right) ? 1 : 0;
+            if (side != 0)
+            {
+                _selectedUpgrade = (_selectedUpgrade + side + _upgrades.Length) % _upgrades.Length;
+                ui.SetSelectedUpgrade(_selectedUpgrade);
+            }
+            else if (!_upgradeRerolled && (input.IsActionPressed(OptionEntry.Dash) || (ui.IsUpgradeRerollHighlighted && input.IsActionPressed(OptionEntry.Jump))))
+                RerollUpgrades();
+            else if (input.IsActionPressed(OptionEntry.Jump) && _upgrades[_selectedUpgrade] != UpgradeType.None)
+                SelectUpgrade();
+        }
+
+        /// <summary>
+        /// Other upgrades, once
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RerollUpgrades()
+        {
+            _upgradeRerolled = true;
+            GameSettings.Instance.GetDroppableUpgrades(_upgrades, true, !_isMiniUpgrade);
+            UIManager.Instance.PopUpgradeUI(true);
+        }
+
+        /// <summary>
+        /// The selected upgrade goes to the player, and the tower closes
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void SelectUpgrade()
+        {
+            SoundManager.PlayLevelSound(SoundEvent.AltarMenuSelect);
+            GameStates.Instance.GiveUpgrade(_upgrades[_selectedUpgrade], Level.Rooms, Level.Map, Player.Instance, !_isMiniUpgrade);
+            DeactivateUpgrade();
+        }
+
+        /// <summary>
+        /// The upgrades the tower offers now, and the selected one
+        /// </summary>
+        public UpgradeType[] Upgrades { [MethodImpl(MethodImplOptions.NoInlining)] get { return _upgrades; } }
+        public int SelectedUpgrade { [MethodImpl(MethodImplOptions.NoInlining)] get { return _selectedUpgrade; } }
         #endregion
 
         #region Constructors
@@ -560,6 +792,7 @@ namespace ScourgeBringer
             if (Player.Instance != null)
                 TouchSpecialTiles(Player.Instance);
             UpdateSpawns(gameTime);
+            UpdateLoot(gameTime);
         }
 
         /// <summary>
@@ -584,11 +817,20 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ActivateUpgrade()
         {
+            // The blood rises over the player, then the choice comes
+            if (_upgradeTowerState != UpgradeTowerState.Idle)
+                return;
+            _upgrades = new UpgradeType[GameSettings.DefaultUpgradeCount];
+            _upgradeTowerState = _upgradeBloodState = UpgradeTowerState.Activating;
+            _currentBloodFrame = 0;
+            SoundManager.PlayLevelSound(SoundEvent.AltarActivate);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DeactivateUpgrade()
         {
+            _upgradeTowerState = _upgradeBloodState = UpgradeTowerState.Deactivating;
+            _currentBloodFrame = Math.Min(_currentBloodFrame, _upgradeUIStartFrame);
         }
         #endregion
 
@@ -624,23 +866,63 @@ namespace ScourgeBringer
         {
             for (int i = 0; i < _doors.Length; i++)
                 _doors[i].DrawOverlay(spriteBatch, scenePosition, _textureId);
+            foreach (var drop in _drops)
+                drop.DrawTooltip(spriteBatch, scenePosition);
+            if (_upgradeTowerState == UpgradeTowerState.Activated)
+                UIManager.Instance.DrawUpgradeUI(spriteBatch, _upgrades, _selectedUpgrade, !_isMiniUpgrade);
         }
 
+        /// <summary>
+        /// The tower's blood: idle under the player, rising over the player while the tower works
+        /// </summary>
         public bool ShouldDrawUpgradeBloodIdle
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _upgradeBloodState == UpgradeTowerState.Idle; }
         }
 
         public bool ShouldDrawUpgradeBloodActivating
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get;
+            get { return _upgradeBloodState == UpgradeTowerState.Activating || _upgradeBloodState == UpgradeTowerState.Activated || _upgradeBloodState == UpgradeTowerState.Deactivating; }
         }
 
+        /// <summary>
+        /// A pool at the tower's foot, rising frame by frame up the tower (over the player from
+        /// _upgradeBloodPlayerDisappearFrame); loot sheet frames of 16 x 8 at (64, 40)
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DrawUpgradeBlood(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
+            var tower = TowerBounds;
+            int height = Math.Min(tower.Height, tower.Height / _upgradeBloodPlayerDisappearFrame * Math.Max(1, _currentBloodFrame)) / (ShouldDrawUpgradeBloodIdle ? 4 : 1);
+            spriteBatch.Draw(TextureManager.Instance[TextureManager.DropTextureId, TextureType.Common],
+                new Rectangle(tower.X - 4 - (int)scenePosition.X, tower.Bottom - height - (int)scenePosition.Y, tower.Width + 8, height), new Rectangle(64 + _currentTowerFrame * 16, 40, 16, 8), Color.DarkRed * 0.9f);
+        }
+
+        /// <summary>
+        /// The tower, the chest and the drops; loot sheet tower frames of 16 x 32 at (64, 0), chest
+        /// frames of 12 x 8 at (64, 32)
+        /// </summary>
+        void DrawLoot(SpriteBatch spriteBatch, Vector2 scenePosition)
+        {
+            var texture = TextureManager.Instance[TextureManager.DropTextureId, TextureType.Common];
+            var offset = new Point(-(int)scenePosition.X, -(int)scenePosition.Y);
+            if (_upgradeTowerState != UpgradeTowerState.None)
+            {
+                var tower = TowerBounds;
+                tower.Offset(offset);
+                spriteBatch.Draw(texture, tower, new Rectangle(64 + _currentTowerFrame * 16, 0, 16, 32), _upgradeTowerState == UpgradeTowerState.Deactivated ? Color.DimGray : Color.IndianRed);
+            }
+            if (_chestState != ChestState.None)
+            {
+                var chest = ChestArea;
+                chest.Offset(offset);
+                var color = _chestState == ChestState.Idle ? Color.Goldenrod : _chestState == ChestState.Opened ? Color.DarkGoldenrod : Color.OrangeRed;
+                spriteBatch.Draw(texture, chest, new Rectangle(64 + (_chestState == ChestState.Idle || _chestState == ChestState.Opened ? 0 : _currentChestFrame) * 12, 32, 12, 8), color);
+            }
+            foreach (var drop in _drops)
+                drop.Draw(spriteBatch, scenePosition);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -662,6 +944,7 @@ namespace ScourgeBringer
             if (drawDoors)
                 for (int i = 0; i < _doors.Length; i++)
                     _doors[i].Draw(spriteBatch, scenePosition, _textureId);
+            DrawLoot(spriteBatch, scenePosition);
             ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
         }
 
@@ -753,6 +1036,8 @@ namespace ScourgeBringer
             _hasHelpNPC = (flags & 1) != 0;
             _dontExport = (flags & 2) != 0;
             _updateTickTock = (flags & 4) != 0;
+            _upgradeTowerState = _upgradeBloodState = _type == RoomType.Upgrade ? UpgradeTowerState.Idle : UpgradeTowerState.None;
+            _chestState = _chestX >= 0 ? ChestState.Idle : ChestState.None;
         }
 
         /// <summary>
@@ -844,6 +1129,7 @@ namespace ScourgeBringer
                 _isFighting = false;
                 UnlockDoors();
                 GameStates.Instance.VisitRoom();
+                GenerateClearDrops();
                 return;
             }
             var playerPosition = Player.Instance.Position;
@@ -905,7 +1191,10 @@ namespace ScourgeBringer
                 }
             foreach (var tile in _specialTiles)
                 tile.Properties.ResetAnimation();
-            _isFighting = !hasClearedLevel && !IsRoomCleared;
+            // A challenge room fights once its chest's challenge is taken
+            _isFighting = !hasClearedLevel && !IsRoomCleared && _chestState != ChestState.Idle;
+            if (_type == RoomType.Shop)
+                InitShop();
             if (_isFighting)
                 CloseDoors(entrance, true);
             else
@@ -916,6 +1205,10 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitShop()
         {
+            // The offers left appear one after the other
+            for (int i = 0; i < _drops.Length; i++)
+                if (_drops[i].IsAlive)
+                    _drops[i].SpawnShop(i * 0.1f);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -966,19 +1259,61 @@ namespace ScourgeBringer
 
         public bool HasActivableChest { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestX >= 0 && _chestState == ChestState.Idle; } }
 
+        /// <summary>
+        /// The chest, in pixels
+        /// </summary>
+        public Rectangle ChestArea => new Rectangle(_chestX * TileSize, _chestY * TileSize, ChestWidth * TileSize, ChestHeight * TileSize);
+
+        /// <summary>
+        /// The player takes the chest's challenge: the doors lock and the room's waves come
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void StartChallenge()
         {
+            if (!HasActivableChest)
+                return;
+            _chestState = ChestState.Activating;
+            _currentChestFrame = 0;
+            GameStates.Instance.SetHasEnteredAChallenge();
+            SoundManager.PlayLevelSound(SoundEvent.ChallengeAccept);
+            _isFighting = true;
+            CloseDoors(DoorType.None, true);
         }
 
+        /// <summary>
+        /// The challenge met, the chest opens: the money of the room's enemies, and items to pick
+        /// one from
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EndChallenge()
         {
+            _chestState = ChestState.Opening;
+            _currentChestFrame = 0;
+            int slash = 0, money = 0;
+            float fury = 0f;
+            GetStats(ref slash, ref fury, ref money);
+            _challengeMoneyToDrop = money;
+            _currentTotalChallengeMoneyTime = 0f;
+            SoundManager.PlayLevelSound(SoundEvent.ChallengeComplete);
+            Level.SpawnParticle((int)ParticleType.ChestOpen, ChestArea.Center.ToVector2());
+            GenerateChallengeDrops();
         }
 
+        /// <summary>
+        /// A coin out of the chest, the biggest the money left to give allows (that much at once
+        /// when given)
+        /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DropMoney(int moneyAmount = 0)
         {
+            int[] values = MoneyManager.Instance.MoneyValue;
+            int amount = moneyAmount > 0 ? moneyAmount : _challengeMoneyToDrop;
+            int type = values.Length - 1;
+            while (type > 0 && values[type] > amount)
+                type--;
+            _challengeMoneyToDrop = Math.Max(0, _challengeMoneyToDrop - values[type]);
+            float angle = -MathHelper.PiOver2 + (float)Math.Sin(_currentTotalChallengeMoneyTime * 20f) * 0.6f;
+            MoneyManager.Instance.Pool.Add(type, ChestArea.Center.ToVector2(), new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
         }
 
         public bool HasHelpNPC { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasHelpNPC; } }

@@ -3,7 +3,7 @@ using System.Runtime.CompilerServices;
 
 namespace ScourgeBringer;
 /// <summary>
-/// What a stored run keeps beside the progress: the run's random sequences
+/// What a stored run keeps beside the progress: the run's random sequences and its level's drops
 /// </summary>
 struct RunState {
     /// <summary>
@@ -17,8 +17,16 @@ struct RunState {
     /// field order for each saveVersion.
     /// </summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Load(BinaryReader reader, int saveVersion) { Randomizer.Instance.Main.LoadStates(reader); }
+    public void Load(BinaryReader reader, int saveVersion) {
+        Randomizer.Instance.Main.LoadStates(reader);
+        // The level's drops, when the stored run has them
+        if (reader.BaseStream.Position < reader.BaseStream.Length)
+            DropRunState.LoadLevel(reader);
+    }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
-    public void Save(BinaryWriter writer) { Randomizer.Instance.Main.SaveStates(writer); }
+    public void Save(BinaryWriter writer) {
+        Randomizer.Instance.Main.SaveStates(writer);
+        DropRunState.SaveLevel(writer, Level.Rooms);
+    }
 }

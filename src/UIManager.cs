@@ -20,7 +20,7 @@ namespace ScourgeBringer
         /// NoInlining stops the JIT from inlining this getter, so every read of Instance is a real
         /// call. The same attribute is used on the other members of this class.
         /// </summary>
-        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance; } }
+        public static UIManager Instance { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _instance ??= new UIManager(); } }
 
         private string _computerVersion;
 
@@ -282,7 +282,7 @@ namespace ScourgeBringer
         /// Int array; it is null until allocated, and each element starts at 0 once it is.
         /// </summary>
         private int[] _upgradeYOffsets;
-        private Color _upgradeTextColor;
+        private Color _upgradeTextColor = Color.White;
         /// <summary>
         /// Math.PI is a double, so the cast is needed to keep this a float const. The stored value
         /// is about 3.1415927f, which is slightly less precise than the double.
@@ -294,8 +294,8 @@ namespace ScourgeBringer
         private bool _isUpgradeRerollHighlighted;
 
         // Cursed UI
-        private Color _cursedTextColor;
-        private Color _cursedBackgroundColor;
+        private Color _cursedTextColor = Color.MediumPurple;
+        private Color _cursedBackgroundColor = new Color(40, 0, 30);
 
         private const float _cursedUpgradeAnimationFrameTime = 0.05f;
         private float _currentCursedUpgradeAnimationFrameTime;
@@ -338,8 +338,8 @@ namespace ScourgeBringer
 
         private const float _selectedSkillFrameTime = 0.05f;
 
-        private Color _skillTextColor;
-        private Color _skillCompletionColor;
+        private Color _skillTextColor = Color.White;
+        private Color _skillCompletionColor = Color.Gold;
 
         private float _currentSkillAcquisitionFrameTime;
         private int _currentSkillAcquisitionFrame;
@@ -468,6 +468,15 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void LoadSkillTutorial()
         {
+            // One looping animation a skill of the tree, on the loot sheet's tutorial frames
+            int count = GameSettings.Instance.SkillOrder.Length;
+            _skillTutorialTextureId = new int[count];
+            _skillTutorialTimes = new float[count];
+            _skillTutorialFrameTime = new float[count];
+            _currentSkillTutorialFrameTime = new float[count];
+            _currentSkillTutorialFrames = new int[count];
+            Array.Fill(_skillTutorialTextureId, TextureManager.DropTextureId);
+            Array.Fill(_skillTutorialFrameTime, 0.1f);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -475,16 +484,27 @@ namespace ScourgeBringer
         {
         }
 
-        public int CurrentModChoice { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return 0; } }
+        /// <summary>
+        /// The weapon's slot, 1 to 3, a mod the player stands at would go in; 0 when none is chosen
+        /// </summary>
+        public int CurrentModChoice { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _currentModChoice; } }
+
+        private int _currentModChoice;
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void InitModChoice(bool isNewSlot)
         {
+            // The first slot without a mod; a mod replaces the last one when all hold one, a new
+            // slot has no room then
+            var states = GameStates.Instance;
+            _currentModChoice = states.PlayerWeaponMod1 == PlayerWeaponMod.None ? 1 : states.PlayerWeaponMod2 == PlayerWeaponMod.None ? 2
+                : states.PlayerWeaponMod3 == PlayerWeaponMod.None || !isNewSlot ? 3 : 0;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void StopModChoice()
         {
+            _currentModChoice = 0;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -580,25 +600,92 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void PopUpgradeUI(bool reroll = false)
         {
+            // A rerolled choice comes back without its reroll
+            _currentUpgradeUIFadeInTime = reroll ? _upgradeUIFadeInTime : 0f;
+            _upgradeUIReroll = reroll;
+            _upgradeYOffsets = new int[GameSettings.DefaultUpgradeCount];
+            _currentSelectedUpgradeFrame = 0;
+            _currentSelectedUpgradeFrameTime = 0f;
+            _isUpgradeSelectHighlighted = _isUpgradeRerollHighlighted = false;
+            SoundManager.PlayLevelSound(SoundEvent.AltarMenuAppear);
         }
+
+        /// <summary>
+        /// The upgrade UI's buttons, in the scene: select, and reroll beside it
+        /// </summary>
+        private static readonly Rectangle _upgradeSelectButton = new Rectangle(176, 216, 56, 16);
+        private static readonly Rectangle _upgradeRerollButton = new Rectangle(248, 216, 56, 16);
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void UpdateUpgradeUI(float gameTime, UpgradeType[] upgrades, bool selectFromTouch)
         {
+            // Fades in, the cards rise into place one after the other, the selection orbits
+            _currentUpgradeUIFadeInTime += gameTime;
+            for (int i = 0; i < upgrades.Length && _upgradeYOffsets != null; i++)
+                _upgradeYOffsets[i] = (int)(48f * (1f - Math.Clamp((_currentUpgradeUIFadeInTime - _upgradeUIFadeInTime - i * _upgradeUISpreadTime / upgrades.Length) / _upgradeUISpreadTime, 0f, 1f)));
+            for (_currentSelectedUpgradeFrameTime += gameTime; _currentSelectedUpgradeFrameTime >= _selectedUpgradeFrameTime; _currentSelectedUpgradeFrameTime -= _selectedUpgradeFrameTime)
+                _currentSelectedUpgradeFrame++;
+            for (_currentCursedUpgradeAnimationFrameTime += gameTime; _currentCursedUpgradeAnimationFrameTime >= _cursedUpgradeAnimationFrameTime; _currentCursedUpgradeAnimationFrameTime -= _cursedUpgradeAnimationFrameTime)
+                _currentCursedUpgradeAnimationFrame = (_currentCursedUpgradeAnimationFrame + 1) % 4;
+            var mouse = InputManager.Instance.PlayerDevice?.MousePosition;
+            _isUpgradeSelectHighlighted = selectFromTouch || (mouse.HasValue && _upgradeSelectButton.Contains(mouse.Value));
+            _isUpgradeRerollHighlighted = !_upgradeUIReroll && mouse.HasValue && _upgradeRerollButton.Contains(mouse.Value);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetSelectedUpgrade(int upgrade)
         {
+            _currentSelectedUpgradeFrame = 0;
+            _currentSelectedUpgradeFrameTime = 0f;
+            SoundManager.PlayLevelSound(SoundEvent.AltarMenuScroll);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawUpgradeUI(SpriteBatch spriteBatch, UpgradeType[] upgrades, int selectedUpgrade, bool isUpgradeRoom)
         {
+            // A veil, the cards side by side, the selected one circled with its name and what it
+            // does, then the buttons; a cursed upgrade in the cursed colours
+            var texture = TextureManager.Instance[TextureManager.DropTextureId, TextureType.Common];
+            var font = TextureManager.Instance.Font;
+            var language = LanguageManager.Instance;
+            float fade = Math.Clamp(_currentUpgradeUIFadeInTime / _upgradeUIFadeInTime, 0f, 1f);
+            var box = new Rectangle(32, 32, 32, 32);
+            spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), box, Color.Black * 0.7f * fade);
+            font.DrawString(spriteBatch, language.Get(isUpgradeRoom ? GameplayString.Upgrade_SELECTION : GameplayString.Upgrade_SELECTION_PERSIST),
+                new Vector2(GameMain.SceneWidth / 2, 40), _upgradeTextColor * fade, TextAlignment.Centered);
+            for (int i = 0; i < upgrades.Length; i++)
+            {
+                bool cursed = (upgrades[i] & GameSettings.Instance.DroppableCursedUpgrades) != 0;
+                var center = new Vector2(GameMain.SceneWidth / 2 + (i - (upgrades.Length - 1) / 2f) * 64f, 104 + (_upgradeYOffsets?[i] ?? 0));
+                spriteBatch.Draw(texture, new Rectangle((int)center.X - 20, (int)center.Y - 20, 40, 40), box, (cursed ? _cursedBackgroundColor : Color.DimGray) * fade);
+                spriteBatch.Draw(texture, new Rectangle((int)center.X - 12, (int)center.Y - 12, 24, 24), new Rectangle(0, 32, 16, 16),
+                    (cursed ? (_currentCursedUpgradeAnimationFrame % 2 == 0 ? _cursedTextColor : Color.Violet) : Color.LightSkyBlue) * fade);
+                if (i != selectedUpgrade || upgrades[i] == UpgradeType.None)
+                    continue;
+                float angle = _currentSelectedUpgradeFrame * _selectedUpgradeFrameTime * _upgradeOrbitSpeed;
+                var orbit = center + new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * 26f;
+                spriteBatch.Draw(texture, new Rectangle((int)orbit.X - 2, (int)orbit.Y - 2, 4, 4), box, _upgradeTextColor * fade);
+                int bit = System.Numerics.BitOperations.Log2((ulong)upgrades[i]);
+                var color = (cursed ? _cursedTextColor : _upgradeTextColor) * fade;
+                if (Enum.IsDefined((UpgradesString)(2 * bit)))
+                {
+                    font.DrawString(spriteBatch, language.Get((UpgradesString)(2 * bit)), new Vector2(GameMain.SceneWidth / 2, 152), color, TextAlignment.Centered);
+                    font.DrawString(spriteBatch, language.Get((UpgradesString)(2 * bit + 1)), new Vector2(GameMain.SceneWidth / 2, 168), color, TextAlignment.Centered,
+                        Math.Min(1f, _upgradeDescriptionWidth / font.MeasureString(language.Get((UpgradesString)(2 * bit + 1))).X));
+                }
+                else
+                    font.DrawString(spriteBatch, upgrades[i].ToString(), new Vector2(GameMain.SceneWidth / 2, 152), color, TextAlignment.Centered);
+            }
+            spriteBatch.Draw(texture, _upgradeSelectButton, box, (_isUpgradeSelectHighlighted ? Color.Gold : Color.DimGray) * fade);
+            font.DrawString(spriteBatch, language.Get(GameplayString.Upgrade_SELECT), _upgradeSelectButton.Center.ToVector2() - new Vector2(0, font.LineHeight / 2), Color.White * fade, TextAlignment.Centered);
+            if (_upgradeUIReroll)
+                return;
+            spriteBatch.Draw(texture, _upgradeRerollButton, box, (_isUpgradeRerollHighlighted ? Color.Gold : Color.DimGray) * fade);
+            font.DrawString(spriteBatch, language.Get(GameplayString.Upgrade_REROLL), _upgradeRerollButton.Center.ToVector2() - new Vector2(0, font.LineHeight / 2), Color.White * fade, TextAlignment.Centered);
         }
 
-        public bool IsUpgradeRerollHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
-        public bool IsUpgradeSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return false; } }
+        public bool IsUpgradeRerollHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isUpgradeRerollHighlighted; } }
+        public bool IsUpgradeSelectHighlighted { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _isUpgradeSelectHighlighted; } }
 
         // Message UI
         //-------------------------------------------------------------------------------------------------------------------------------------
@@ -646,6 +733,62 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ResetSkillUI()
         {
+            if (_skillTutorialTextureId == null)
+                LoadSkillTutorial();
+            _selectedSkill = _previousSelectedSkill = _selectedSkillFrame = 0;
+            _currentSelectedSkillFrameTime = _currentSkillAcquisitionFrameTime = _currentSkillCantFrameTime = 0f;
+            _currentSkillAcquisitionFrame = _currentSkillCantFrame = 0;
+            _acquiredSkill = -1;
+            // The press that opened the tree does not act in it
+            _currentSkillUnlockCooldown = _skillUnlockCooldown;
+            Array.Clear(_skillTutorialTimes);
+        }
+
+        /// <summary>
+        /// The branch (0 to 6) of the tree's skill at that index of GameSettings.SkillOrder, and its
+        /// depth in the branch
+        /// </summary>
+        private static int SkillBranch(int index, out int depth)
+        {
+            var settings = GameSettings.Instance;
+            var branches = new[] { settings.SkillBranch1, settings.SkillBranch2, settings.SkillBranch3, settings.SkillBranch4, settings.SkillBranch5, settings.SkillBranch6, settings.SkillBranch7 };
+            int branch = Array.FindIndex(branches, skills => skills.HasFlag(settings.SkillOrder[index]));
+            depth = index - Array.FindIndex(settings.SkillOrder, skill => branches[branch].HasFlag(skill));
+            return branch;
+        }
+
+        /// <summary>
+        /// A branch opens once the boss of the world before it is beaten; the last one is not out
+        /// </summary>
+        private static bool IsSkillBranchOpen(int branch)
+        {
+            var states = GameStates.Instance;
+            return branch < GameSettings.DefaultUnlockedBranchCount && new[] { true, states.HasBeatFirstBoss, states.HasBeatSecondBoss, states.HasBeatThirdBoss, states.HasBeatFourthBoss, states.HasBeatFifthBoss }[branch];
+        }
+
+        /// <summary>
+        /// The skill at that index of the tree can be bought: its branch open, the one before it in
+        /// the branch owned, itself not yet
+        /// </summary>
+        private static bool IsSkillBuyable(int index)
+        {
+            var order = GameSettings.Instance.SkillOrder;
+            var skills = GameStates.Instance.Skills;
+            return IsSkillBranchOpen(SkillBranch(index, out int depth)) && !skills.HasFlag(order[index]) && (depth == 0 || skills.HasFlag(order[index - 1]));
+        }
+
+        /// <summary>
+        /// Buys the skill at that index of the tree with its price in skill points; true when bought
+        /// </summary>
+        public bool BuySkill(int index)
+        {
+            var states = GameStates.Instance;
+            int price = GameSettings.Instance.SkillPrices[index];
+            if (!IsSkillBuyable(index) || states.PlayerSkillPoints < price)
+                return false;
+            states.PlayerSkillPoints -= price;
+            states.GiveSkill(GameSettings.Instance.SkillOrder[index]);
+            return true;
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -656,6 +799,13 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetSelectedSkill(int skill)
         {
+            int count = GameSettings.Instance.SkillOrder.Length;
+            _previousSelectedSkill = _selectedSkill;
+            _selectedSkill = (skill + count) % count;
+            _selectedSkillFrame = 0;
+            _currentSelectedSkillFrameTime = 0f;
+            _skillTutorialTimes[_selectedSkill] = 0f;
+            SoundManager.PlayLevelSound(SoundEvent.SkillTreeScroll);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -666,6 +816,100 @@ namespace ScourgeBringer
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void DrawSkillUI(SpriteBatch spriteBatch)
 		{
+            // Its input: left and right go from branch to branch, up and down along one, jump buys
+            // (or switches a switchable skill owned); after each buy a short wait
+            var settings = GameSettings.Instance;
+            var states = GameStates.Instance;
+            var order = settings.SkillOrder;
+            var input = InputManager.Instance.PlayerDevice;
+            float dt = GameMain.ElapsedTimeInMilliseconds / 1000f;
+            int branch = SkillBranch(_selectedSkill, out int depth);
+            if ((_currentSkillUnlockCooldown -= dt) <= 0f && input != null)
+            {
+                int step = input.IsActionPressed(OptionEntry.Up) ? -1 : input.IsActionPressed(OptionEntry.Down) ? 1 : 0;
+                int side = input.IsActionPressed(OptionEntry.Left) ? -1 : input.IsActionPressed(OptionEntry.Right) ? 1 : 0;
+                int target = _selectedSkill + step;
+                if (step != 0 && target >= 0 && target < order.Length && SkillBranch(target, out _) == branch)
+                    SetSelectedSkill(target);
+                else if (side != 0)
+                {
+                    // The same depth in the next branch, or its last skill
+                    int next = (branch + side + 7) % 7, index = _selectedSkill;
+                    while (SkillBranch(index, out _) != next)
+                        index = (index + side + order.Length) % order.Length;
+                    while (side > 0 && index + 1 < order.Length && SkillBranch(index + 1, out int d) == next && d <= depth)
+                        index++;
+                    while (side < 0 && SkillBranch(index, out int d) == next && d > depth)
+                        index--;
+                    SetSelectedSkill(index);
+                }
+                else if (input.IsActionPressed(OptionEntry.Jump))
+                {
+                    _currentSkillUnlockCooldown = _skillUnlockCooldown;
+                    var skill = order[_selectedSkill];
+                    if (skill == SkillType.ChargingFury && states.Skills.HasFlag(skill))
+                    {
+                        states.SwitchSkill(skill);
+                        SoundManager.PlayLevelSound(states.EnabledSkills.HasFlag(skill) ? SoundEvent.SkillTreeSelect : SoundEvent.SkillTreeDeSelect);
+                    }
+                    else if (BuySkill(_selectedSkill))
+                    {
+                        _acquiredSkill = _selectedSkill;
+                        _currentSkillAcquisitionFrame = 1;
+                        SoundManager.PlayLevelSound(SoundEvent.SkillTreeSelect);
+                        states.SaveStates(false, DataManager.Instance.CanBackupGameState);
+                    }
+                    else
+                    {
+                        _currentSkillCantFrame = 1;
+                        SoundManager.PlayLevelSound(SoundEvent.SkillTreeDenied);
+                    }
+                }
+                branch = SkillBranch(_selectedSkill, out depth);
+            }
+            for (_currentSelectedSkillFrameTime += dt; _currentSelectedSkillFrameTime >= _selectedSkillFrameTime; _currentSelectedSkillFrameTime -= _selectedSkillFrameTime)
+            {
+                _selectedSkillFrame = (_selectedSkillFrame + 1) % 4;
+                _currentSkillAcquisitionFrame = _currentSkillAcquisitionFrame > 0 ? (_currentSkillAcquisitionFrame + 1) % 8 : 0;
+                _currentSkillCantFrame = _currentSkillCantFrame > 0 ? (_currentSkillCantFrame + 1) % 8 : 0;
+            }
+
+            // The branches as columns of nodes: owned in the completion colour, buyable bright,
+            // locked dark; the skill points; the selected skill's name, price or lock, and what it does
+            var texture = TextureManager.Instance[TextureManager.DropTextureId, TextureType.Common];
+            var font = TextureManager.Instance.Font;
+            var language = LanguageManager.Instance;
+            font.DrawString(spriteBatch, states.PlayerSkillPoints.ToString(), new Vector2(GameMain.SceneWidth - 40, 12), _skillCompletionColor, TextAlignment.Right);
+            for (int i = 0; i < order.Length; i++)
+            {
+                int b = SkillBranch(i, out int d);
+                var node = new Rectangle(96 + b * 48, 24 + d * 32, 24, 24);
+                if (i == _selectedSkill)
+                {
+                    node.Inflate(2 + _selectedSkillFrame % 2, 2 + _selectedSkillFrame % 2);
+                    node.Offset(_currentSkillCantFrame > 0 ? _currentSkillCantFrame % 2 * 2 - 1 : 0, 0);
+                }
+                var color = states.Skills.HasFlag(order[i]) ? _skillCompletionColor : IsSkillBuyable(i) ? _skillTextColor : IsSkillBranchOpen(b) ? Color.Gray : Color.DimGray * 0.5f;
+                if (i == _acquiredSkill && _currentSkillAcquisitionFrame % 2 == 1)
+                    color = Color.White;
+                spriteBatch.Draw(texture, node, new Rectangle(64, 48, 16, 16), color);
+            }
+            var selected = order[_selectedSkill];
+            Enum.TryParse<SkillsString>(selected + "_NAME", out var name);
+            string state = !IsSkillBranchOpen(branch) ? language.Get(branch < GameSettings.DefaultUnlockedBranchCount ? GameplayString.Skill_LOCK_W1 + branch - 1 : GameplayString.Skill_LOCK_EA)
+                : states.Skills.HasFlag(selected) ? (selected == SkillType.ChargingFury ? language.Get(states.EnabledSkills.HasFlag(selected) ? GameplayString.Skill_DISABLE : GameplayString.Skill_ENABLE) : "")
+                : language.Get(GameplayString.Skill_UNLOCK) + " " + settings.SkillPrices[_selectedSkill];
+            font.DrawString(spriteBatch, language.Get(name), new Vector2(GameMain.SceneWidth / 2, 190), _skillTextColor, TextAlignment.Centered);
+            font.DrawString(spriteBatch, state, new Vector2(GameMain.SceneWidth / 2, 204), _skillCompletionColor, TextAlignment.Centered);
+            font.DrawString(spriteBatch, language.Get(name + 1), new Vector2(GameMain.SceneWidth / 2, 218), _skillTextColor, TextAlignment.Centered);
+
+            // After a wait, the selected skill's animation fades in beside the tree
+            _skillTutorialTimes[_selectedSkill] += dt;
+            float shown = Math.Clamp((_skillTutorialTimes[_selectedSkill] - _skillTutorialWaitAppearTime) / _skillTutorialFadeTime, 0f, 1f);
+            for (_currentSkillTutorialFrameTime[_selectedSkill] += dt; _currentSkillTutorialFrameTime[_selectedSkill] >= _skillTutorialFrameTime[_selectedSkill]; _currentSkillTutorialFrameTime[_selectedSkill] -= _skillTutorialFrameTime[_selectedSkill])
+                _currentSkillTutorialFrames[_selectedSkill] = (_currentSkillTutorialFrames[_selectedSkill] + 1) % 3;
+            spriteBatch.Draw(TextureManager.Instance[_skillTutorialTextureId[_selectedSkill], TextureType.Common], new Rectangle(16, 96, 48, 64),
+                new Rectangle(80 + _currentSkillTutorialFrames[_selectedSkill] * 16, 48, 16, 16), Color.White * shown);
         }
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

@@ -117,10 +117,16 @@ public class LootTests
         InRun(input =>
         {
             var states = GameStates.Instance;
+            // Up under the tower: the player floats to it and spins, the blood rises, the UI comes
             var room = RoomOf(RoomType.Upgrade);
-            room.ActivateUpgrade();
-            for (int i = 0; i < 20 && room.UpgradeState != UpgradeTowerState.Activated; i++)
-                room.Update(0.08f, 0.08f);
+            Level.Player.Collider.Position = new Vector2(Room.UpgradeTowerX, 200);
+            input.Pressed.Add(OptionEntry.Up);
+            for (int i = 0; i < 600 && room.UpgradeState != UpgradeTowerState.Activated; i++)
+            {
+                Level.Player.Update(1 / 60f, room);
+                room.Update(1 / 60f, 1 / 60f);
+                input.Pressed.Clear();
+            }
             Assert.Equal(UpgradeTowerState.Activated, room.UpgradeState);
             var first = room.Upgrades.ToArray();
             Assert.Equal(3, first.Distinct().Count(upgrade => upgrade != UpgradeType.None));

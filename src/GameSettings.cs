@@ -300,7 +300,6 @@ namespace ScourgeBringer
 					}
 			_skillOrder = order.ToArray();
 			_skillPrices = prices.ToArray();
-			_bossSkillPoint = new[] { 2, 2, 3, 3, 4, 4, 5 };
 		}
 
 		/// <summary>

@@ -495,19 +495,6 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// What a room gives once cleared, by its type; a challenge room pays out of its chest
-        /// </summary>
-        void GenerateClearDrops()
-        {
-            if (_type == RoomType.MiniBoss)
-                GenerateMiniBossDrops();
-            else if (_type == RoomType.Boss)
-                GenerateBossDrops();
-            else if (_chestState == ChestState.None)
-                GenerateRandomDrops();
-        }
-
-        /// <summary>
         /// The drops, the tower and its upgrade UI, and the chest with its challenge
         /// </summary>
         void UpdateLoot(float gameTime)
@@ -1129,7 +1116,11 @@ namespace ScourgeBringer
                 _isFighting = false;
                 UnlockDoors();
                 GameStates.Instance.VisitRoom();
-                GenerateClearDrops();
+                if (_type == RoomType.MiniBoss)
+                    GenerateMiniBossDrops();
+                // A room may give a drop; a boss room gives its own, a challenge room pays out of its chest
+                else if (_type != RoomType.Boss && _chestState == ChestState.None)
+                    GenerateRandomDrops();
                 return;
             }
             var playerPosition = Player.Instance.Position;

@@ -245,7 +245,7 @@ namespace ScourgeBringer
             {
                 _currentBackgroundFrame = (_currentBackgroundFrame + 1) % 2;
                 if (_animationState != DropAnimationState.Idle && _animationState != DropAnimationState.Touched && ++_currentIconFrame >= _animationFrames)
-                    SetAnimation(_isTouched ? DropAnimationState.Touched : DropAnimationState.Idle);
+                    SetAnimation(DropAnimationState.Idle);
             }
             for (_currentToolTipFrameTime += gameTime; _currentToolTipFrameTime >= _tooltipFrameTime; _currentToolTipFrameTime -= _tooltipFrameTime)
                 _currentTooltipFrame = _isTouched ? Math.Min(_currentTooltipFrame + 1, _animationFrames) : 0;

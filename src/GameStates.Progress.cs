@@ -77,6 +77,14 @@ namespace ScourgeBringer {
         private void AfterLoad() {
             this._persistantUpgrade = UpgradeType.PermaSkillBranch;
         }
+
+        /// <summary>
+        /// Money the player collects, multiplied by the combo
+        /// </summary>
+        public void AddMoney(int money) {
+            this._playerPendingMoney += money;
+            this.ApplyMoneyCombo();
+        }
     }
 
     /// <summary>

@@ -242,6 +242,8 @@ namespace ScourgeBringer
                     Map[next.X, next.Y].State = Map[next.X, next.Y].State & ~RoomState.Visited | RoomState.Visible;
             }
             ParticleManager.Instance.Clean();
+            BulletPool.CleanAll();
+            MoneyManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
         }
@@ -264,6 +266,7 @@ namespace ScourgeBringer
 
         public static void SpawnBullet(BulletPatternType pattern, int id, Vector2 position, float rotation, SpecialTileProperties owner)
         {
+            BulletPatternsFactory.Instance.Spawn(pattern, id, position, rotation);
         }
 
         /// <summary>
@@ -300,6 +303,7 @@ namespace ScourgeBringer
         public static void NotifyBossDefeated()
         {
             IsFinishing = true;
+            CurrentRoom.OpenPortal();
         }
 
         /// <summary>
@@ -337,6 +341,8 @@ namespace ScourgeBringer
                 Player.Update(frozenTime, room);
             room.Update(frozenTime, gameTime, _miniBossCount, BeatenMiniBosses());
             ParticleManager.Instance.Update(frozenTime, room);
+            BulletPool.UpdateAll(frozenTime, room, Player);
+            MoneyManager.Instance.Pool.Update(frozenTime, Player.Position);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
@@ -358,6 +364,8 @@ namespace ScourgeBringer
             Player.Draw(spriteBatch, scenePosition);
             if (room.ShouldDrawUpgradeBloodActivating)
                 room.DrawUpgradeBlood(spriteBatch, scenePosition);
+            BulletPool.DrawAll(spriteBatch, scenePosition);
+            MoneyManager.Instance.Pool.Draw(spriteBatch, scenePosition);
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);

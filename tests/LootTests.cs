@@ -92,9 +92,9 @@ public class LootTests
         InRun(input =>
         {
             var states = GameStates.Instance;
-            // The boss beaten, its room gives HP: it falls to rest, then the player stands at it
-            var room = RoomOf(RoomType.Boss);
-            room.GenerateBossDrops();
+            // The help NPC's gift falls to rest, then the player stands at it
+            var room = RoomOf(RoomType.Spawn);
+            room.GenerateHelpDrops();
             var drop = room.Drops[0];
             for (int i = 0; i < 240; i++)
                 room.Update(1 / 60f, 1 / 60f);

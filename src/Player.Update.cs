@@ -148,6 +148,7 @@ namespace ScourgeBringer {
 			}
 			this.UpdateDrone(gameTime);
 			this.UpdateAnimation(gameTime, dirX);
+			this.UpdateLootAreas(input, room);
 		}
 
 		private void UpdateTimers(float gameTime) {

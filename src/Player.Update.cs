@@ -149,6 +149,7 @@ namespace ScourgeBringer {
 			this.UpdateActiveAreas(input, room);
 			this.UpdateDrone(gameTime);
 			this.UpdateAnimation(gameTime, dirX);
+			this.UpdateLootAreas(input, room);
 		}
 
 		private void UpdateTimers(float gameTime) {

@@ -184,7 +184,7 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// A room entered: the hub is reached, its bells ring
+        /// A room entered: the hub is reached, with its music and its bells
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterRoom(Room room)
@@ -192,6 +192,7 @@ namespace ScourgeBringer
             if (room.Type != RoomType.Hub)
                 return;
             GameStates.Instance.SetHasReachedTheHub();
+            Level.PlayMusic(SoundEvent.MusicHub);
             room.InitHubBells();
         }
 

@@ -55,6 +55,10 @@ namespace ScourgeBringer {
 			if (!_upgradeState.Has(PlayerUpgradeState.Drone)) {
 				if (room != null && room.Type == RoomType.DroneGift) {
 					this.StartUpgrade();
+				} else if (Level.Tileset != GameSettings.TutorialTileset) {
+					// Out of the tutorial, the drone comes along from the run's start
+					_upgradeState |= PlayerUpgradeState.Drone;
+					_dronePosition = this.Position;
 				}
 			}
 		}

@@ -12,6 +12,8 @@ namespace ScourgeBringer {
 		private const int _spinFrameCount = 12;
 		private const int _spinRow = (int)PlayerState.Count;
 		private const int _droneRow = _spinRow + 1;
+		private const int _droneReloadRow = _spinRow + 2;
+		private const int _droneEmptyRow = _spinRow + 3;
 		private const int _droneSpinRow = _spinRow + 4;
 
 		private void DrawFrame(SpriteBatch spriteBatch, Vector2 position, int frame, int row, Color color) {
@@ -21,6 +23,9 @@ namespace ScourgeBringer {
 
 		public void Draw(SpriteBatch spriteBatch, Vector2 scenePosition) {
 			_scenePosition = scenePosition;
+			for (var i = 0; i < _currentBonusFeedbackItems; i += 1) {
+				_bonusFeedbackItems[i].Draw(spriteBatch, TextureManager.Instance[TextureManager.UITextureId, TextureType.Common], this.Position, scenePosition, i);
+			}
 			// Nothing is drawn during blink phases, so the sprite flickers while invulnerable.
 			if (this.IsInvulnerable && _invulnerabilityBlink) {
 				return;
@@ -43,7 +48,17 @@ namespace ScourgeBringer {
 			_slashPool.Draw(spriteBatch, this.Position, scenePosition);
 			if (_upgradeState.Has(PlayerUpgradeState.Drone)) {
 				var spinning = (_upgradeState & ~PlayerUpgradeState.Drone) == PlayerUpgradeState.Upgrading;
-				this.DrawFrame(spriteBatch, _dronePosition - scenePosition, spinning ? _currentUpgradeDroneSpinningFrame % _spinFrameCount : _droneCurrentFrame, spinning ? _droneSpinRow : _droneRow, Color.White);
+				var frame = spinning ? _currentUpgradeDroneSpinningFrame % _spinFrameCount : _droneCurrentFrame;
+				var row = spinning ? _droneSpinRow : _droneRow;
+				if (!spinning && _currentDroneFeedbackFrame > 0) {
+					// The reload or empty feedback plays its frames through
+					frame = (_droneReloadFeedback ? _droneFeedbackReloadFrameCount : _droneFeedbackEmptyFrameCount) - _currentDroneFeedbackFrame;
+					row = _droneReloadFeedback ? _droneReloadRow : _droneEmptyRow;
+				}
+				this.DrawFrame(spriteBatch, _dronePosition - scenePosition, frame, row, Color.White);
+				if (_droneCurrentFireLightTime > 0) {
+					spriteBatch.DrawFilledCircleLight(_dronePosition - scenePosition, 8 * _droneCurrentFireLightTime / _droneFireLightTime, Color.White);
+				}
 			}
 			if (_currentSpecialAimBumpTime > 0) {
 				this.DrawSuperAttackRange(spriteBatch, scenePosition);

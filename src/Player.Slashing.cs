@@ -216,8 +216,10 @@ namespace ScourgeBringer {
 			_collider.MoveY(move.Y);
 			if (_isSmashDashing) {
 				this.HitEnemies(room, PlayerAttackType.SmashDash, SmashDamage, this.Position, _smashDashColliderRadius, _dashDirection, _smashId);
+				BulletPool.Get(BulletPoolType.Enemy).Smash(this.Position, _smashDashColliderRadius, _dashDirection, PlayerAttackType.SmashDash);
 			} else {
 				this.HitEnemies(room, PlayerAttackType.Dash, DashDamage * (1 + GameStates.Instance.SlashDamageModifier), this.Position + _dashDirection * _dashColliderDistance, _dashColliderDistance, _dashDirection, _dashId);
+				BulletPool.Get(BulletPoolType.Enemy).Smash(this.Position + _dashDirection * _dashColliderDistance, _dashColliderDistance, _dashDirection, PlayerAttackType.Dash);
 			}
 			var rotation = MathF.Atan2(_dashDirection.Y, _dashDirection.X);
 			if (this.Tick(ref _currentDashParticleTime, _dashParticleTime, gameTime)) {
@@ -317,6 +319,8 @@ namespace ScourgeBringer {
 			if (this.HitEnemies(room, PlayerAttackType.Slash, SlashDamage * (1 + GameStates.Instance.SlashDamageModifier), this.Position + aim * _slashColliderDistance, _slashColliderRadius, aim, _slashId) != SmashResult.NoHit) {
 				this.GainFury(FuryPerSlash);
 			}
+			// Auto-smash bullets go back along the slash
+			BulletPool.Get(BulletPoolType.Enemy).Smash(this.Position + aim * _slashColliderDistance, _slashColliderRadius, aim, PlayerAttackType.Slash);
 			_baseSlashId += 1;
 			if (_baseSlashId >= _baseSlash.Length) {
 				_baseSlashId = 0;
@@ -359,19 +363,23 @@ namespace ScourgeBringer {
 				_velocity = Vector2.Zero;
 				_currentSmashAnticipation -= gameTime;
 				if (_currentSmashAnticipation <= 0) {
-					this.Smash(room);
+					this.Smash(room, this.Aim(input, direction, false));
 				}
 			} else {
 				_currentSmashRecovery -= gameTime;
 			}
 		}
 
-		private void Smash(Room room) {
+		/// <summary>
+		/// The blow up or down; bullets just ahead of the player go back along the aim
+		/// </summary>
+		private void Smash(Room room, Vector2 aim) {
 			var direction = new Vector2(0, _smashUp ? -1 : 1);
 			var big = GameStates.Instance.HasLargerSmash;
 			var center = this.Position + direction * (big ? _bigSmashColliderDistance : _smashColliderDistance);
 			_slashPool.Add(big ? (_smashUp ? _bigSmashUpSlash : _bigSmashDownSlash) : _smashUp ? _smashUpSlash : _smashDownSlash, MathF.Atan2(direction.Y, direction.X));
 			var result = this.HitEnemies(room, PlayerAttackType.Smash, SmashDamage, center, big ? _bigSmashColliderRadius : _smashColliderRadius, direction, _smashId);
+			BulletPool.Get(BulletPoolType.Enemy).Smash(this.Position + aim * _smashDeflectForwardDistance, big ? _bigSmashColliderRadius : _smashColliderRadius, aim, PlayerAttackType.Smash);
 			if (result != SmashResult.NoHit && GameStates.Instance.HasAbsorbingSmash) {
 				this.GainFury(GameSettings.AbsorbingSmashFuryPerHit);
 			}

@@ -21,6 +21,11 @@ namespace ScourgeBringer {
 		private const float _gravity = 900f;
 		private const float _jumpSpeed = 300f;
 
+		/// <summary>
+		/// Rounds in the drone's gun before the max ammo bonus
+		/// </summary>
+		private const int _baseAmmoCapacity = 16;
+
 		private const int _colliderWidth = 8;
 		private const int _colliderHeight = 16;
 
@@ -28,6 +33,8 @@ namespace ScourgeBringer {
 		private Vector2 _dashDirection;
 		private Vector2 _dronePosition;
 		private Vector2 _scenePosition;
+		private bool _droneReloadFeedback;
+		private int[] _bonusFeedbackValues;
 
 		/// <summary>
 		/// Time to stop from this speed at the ground friction
@@ -64,6 +71,8 @@ namespace ScourgeBringer {
 			_jumpingDirection = 1;
 			_orientation = SpriteEffects.FlipHorizontally;
 			_physicsState = PlayerState.Falling;
+			_weaponIconId = -1;
+			_bonusFeedbackItems = new BonusFeedbackItem[_maxBonusFeedbackItems];
 		}
 
 		/// <summary>
@@ -79,6 +88,7 @@ namespace ScourgeBringer {
 			_smashDashUpSlash = _smashDashDownSlash = SlashRow(7);
 			_slidingSound = SoundManager.CreateInstance(SoundEvent.PlayerSliding);
 			_smashSound = SoundManager.CreateInstance(SoundEvent.PlayerSmash);
+			_weapon = BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource));
 		}
 
 		private static SlashModel SlashRow(int row) {
@@ -107,6 +117,8 @@ namespace ScourgeBringer {
 				states.PlayerHP -= 1;
 			}
 			states.RegisterHit(source);
+			// A hit loses the combo
+			UIManager.Instance.ApplyPendingCombo(true);
 			_isDead = states.PlayerHP <= 0;
 			_invulnerabilityTime = _baseInvulnerabilityTime;
 			_currentInvulnerabilityTime = _invulnerabilityTime;
@@ -120,6 +132,7 @@ namespace ScourgeBringer {
 		public void Update(float gameTime, Room room) {
 			_collider.Collisions = room.Collisions;
 			this.UpdateTimers(gameTime);
+			this.UpdateBonusFeedback(gameTime);
 			_slashPool.Update(gameTime);
 			_poundSlashPool.Update(gameTime);
 			if (this.IsDead) {
@@ -142,6 +155,7 @@ namespace ScourgeBringer {
 				var dashed = this.UpdateDash(gameTime, input, direction, room);
 				this.UpdateSlash(input, direction, room);
 				this.UpdateSmash(gameTime, input, direction, room);
+				this.UpdateFire(gameTime, input, direction);
 				if (!dashed && _currentSmashAnticipation <= 0) {
 					this.UpdateMovement(gameTime, input, direction, dirX, room);
 				}
@@ -460,7 +474,7 @@ namespace ScourgeBringer {
 		private void UpdateUpgrade(float gameTime, Room room) {
 			var state = _upgradeState & ~PlayerUpgradeState.Drone;
 			if (state == PlayerUpgradeState.SpinningToTarget) {
-				var tower = new Vector2(Room.UpgradeTowerX, Room.UpgradeTowerY);
+				var tower = room.IsMiniUpgrade ? new Vector2(Room.MiniUpgradeTowerX, Room.MiniUpgradeTowerY) : new Vector2(Room.UpgradeTowerX, Room.UpgradeTowerY);
 				var step = _upgradeTransitionSpeed * gameTime;
 				if (Vector2.Distance(tower, this.Position) <= step) {
 					_collider.Position = tower;
@@ -495,6 +509,125 @@ namespace ScourgeBringer {
 		}
 		#endregion
 
+		#region Fire
+		/// <summary>
+		/// Rounds the gun holds, raised by the max ammo bonus up to what the HUD shows
+		/// </summary>
+		private static int AmmoCapacity => Math.Min(UIManager.MaxAmmo, (int)(_baseAmmoCapacity * (1 + GameStates.Instance.PlayerMaxAmmoBonus / 100f)));
+
+		/// <summary>
+		/// Fury a reload takes: the threshold, lowered by the reload bonus
+		/// </summary>
+		private static float FuryToReload => GameStates.Instance.PlayerFuryThreshold * (1 - GameStates.Instance.PlayerReloadBonus / 100f);
+
+		private void ShowWeapon(bool reload) {
+			UIManager.Instance.SetWeapon(reload, AmmoCapacity, (int)(GameStates.Instance.PlayerFury / FuryToReload), FuryToReload);
+		}
+
+		/// <summary>
+		/// Once the drone is fitted, its gun fires the weapon held (the default one at first; a new one
+		/// comes loaded) while the fire key is held, a round a shot, each its bullet cooldown apart. Empty,
+		/// it reloads for fury when there is enough, else clicks; either way the key is let go before the
+		/// gun fires again
+		/// </summary>
+		private void UpdateFire(float gameTime, IInputHandler input, Vector2 direction) {
+			_currentBulletCooldownTime -= gameTime;
+			_currentReloadCooldownTime -= gameTime;
+			_droneCurrentFireLightTime -= gameTime;
+			var firing = input.IsActionDown(OptionEntry.Fire);
+			_shouldReleaseFiring &= firing;
+			var states = GameStates.Instance;
+			if (!_upgradeState.Has(PlayerUpgradeState.Drone)) {
+				return;
+			}
+			if (states.PlayerWeapon == DropWeaponType.Uninitialized) {
+				states.SetPlayerWeapon(GameSettings.DefaultPlayerWeapon, PlayerWeaponMod.None, PlayerWeaponMod.None, PlayerWeaponMod.None);
+			}
+			if (_weaponIconId != (int)states.PlayerWeapon) {
+				_weaponIconId = (int)states.PlayerWeapon;
+				states.PlayerAmmo = AmmoCapacity;
+				this.ShowWeapon(false);
+			}
+			if (!firing || _shouldReleaseFiring || _currentBulletCooldownTime > 0 || _currentReloadCooldownTime > 0) {
+				return;
+			}
+			if (states.PlayerAmmo > 0) {
+				// Bullets of the drone damage bonus, through enemies with Piercing; the drone kicks back
+				var aim = this.Aim(input, direction, true);
+				var model = BulletPatternsFactory.Instance.PatternToEmitter[BulletPatternsFactory.PlayerWeaponId].Bullet;
+				_weapon.Bullet.Damage = model.Damage * (1 + states.DroneDamageModifier);
+				_weapon.Bullet.Contact = states.HasPiercing ? BulletContactType.Special : model.Contact;
+				_weapon.Fire(_dronePosition + aim * _dronePreferredFireOffset, MathF.Atan2(aim.Y, aim.X));
+				_dronePosition += aim * _droneFireOffsetAmount;
+				_currentBulletCooldownTime = _bulletCooldownTime;
+				_droneCurrentFireLightTime = _droneFireLightTime;
+				states.PlayerAmmo -= 1;
+				if (states.HasPiercing) {
+					UIManager.Instance.BumpWeaponMod(states.PlayerWeaponMod1 == PlayerWeaponMod.Piercing ? 1 : states.PlayerWeaponMod2 == PlayerWeaponMod.Piercing ? 2 : 3);
+				}
+				this.ShowWeapon(false);
+				return;
+			}
+			_shouldReleaseFiring = true;
+			_droneReloadFeedback = states.PlayerFury >= FuryToReload;
+			_currentDroneFeedbackFrame = _droneReloadFeedback ? _droneFeedbackReloadFrameCount : _droneFeedbackEmptyFrameCount;
+			_currentDroneFeedbackFrameTime = _droneFeedbackFrameTime;
+			if (!_droneReloadFeedback) {
+				SoundManager.PlayLevelSound(SoundEvent.WeaponEmpty);
+				return;
+			}
+			states.PlayerFury -= FuryToReload;
+			states.PlayerAmmo = AmmoCapacity;
+			_currentReloadCooldownTime = _reloadCooldownTime;
+			// A weapon's reload cue comes right after its fire cue
+			SoundManager.PlayLevelSound(_weapon.FireSound + 1);
+			this.ShowWeapon(true);
+		}
+		#endregion
+
+		#region Bonus Feedback
+		/// <summary>
+		/// A rise of a bonus (drone damage, max ammo, sword damage, reload, stun damage: the HUD's
+		/// order of BonusFeedbackType), of HP or of shield shows over the player a while; the newest
+		/// five stack, the oldest going first
+		/// </summary>
+		private void UpdateBonusFeedback(float gameTime) {
+			var states = GameStates.Instance;
+			var first = _bonusFeedbackValues == null;
+			_bonusFeedbackValues ??= new int[(int)BonusFeedbackType.Count];
+			for (var type = BonusFeedbackType.BlastDamage; type < BonusFeedbackType.Count; type += 1) {
+				var value = type switch {
+					BonusFeedbackType.BlastDamage => states.PlayerDroneDmgBonus,
+					BonusFeedbackType.BlastReload => states.PlayerMaxAmmoBonus,
+					BonusFeedbackType.SwordDamage => states.PlayerSwordDmgBonus,
+					BonusFeedbackType.FuryReload => states.PlayerReloadBonus,
+					BonusFeedbackType.StunDamage => states.PlayerStunDmgBonus,
+					BonusFeedbackType.HP => states.PlayerHP,
+					_ => states.PlayerShield
+				};
+				if (!first && value > _bonusFeedbackValues[(int)type]) {
+					if (_currentBonusFeedbackItems == _maxBonusFeedbackItems) {
+						this.DropOldestBonusFeedback();
+					}
+					_bonusFeedbackItems[_currentBonusFeedbackItems] = new BonusFeedbackItem(type, value - _bonusFeedbackValues[(int)type]);
+					_currentBonusFeedbackItems += 1;
+				}
+				_bonusFeedbackValues[(int)type] = value;
+			}
+			for (var i = 0; i < _currentBonusFeedbackItems; i += 1) {
+				_bonusFeedbackItems[i].Update(gameTime);
+			}
+			while (_currentBonusFeedbackItems > 0 && _bonusFeedbackItems[0].IsFinished) {
+				this.DropOldestBonusFeedback();
+			}
+		}
+
+		private void DropOldestBonusFeedback() {
+			_currentBonusFeedbackItems -= 1;
+			Array.Copy(_bonusFeedbackItems, 1, _bonusFeedbackItems, 0, _currentBonusFeedbackItems);
+		}
+		#endregion
+
 		#region Drone
 		/// <summary>
 		/// The drone trails behind the player's shoulder, waving, faster the farther it is, never
@@ -513,6 +646,9 @@ namespace ScourgeBringer {
 			} else if (distance > 0) {
 				var step = _droneMaxSpeed * Math.Min(1f, distance * distance / _droneMaxSpeedThreshold) * gameTime;
 				_dronePosition += toTarget / distance * Math.Min(step, distance);
+			}
+			if (_currentDroneFeedbackFrame > 0 && this.Tick(ref _currentDroneFeedbackFrameTime, _droneFeedbackFrameTime, gameTime)) {
+				_currentDroneFeedbackFrame -= 1;
 			}
 			// Its frames turn with its wave
 			_droneCurrentFrame = (int)(_currentDroneWave / MathHelper.TwoPi * _frameCount) % _frameCount;

@@ -328,6 +328,7 @@ namespace ScourgeBringer
         public int Id { [MethodImpl(MethodImplOptions.NoInlining)] get { return _roomId; } }
         public RoomDifficulty Difficulty { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty; } }
         public UpgradeTowerState UpgradeState { [MethodImpl(MethodImplOptions.NoInlining)] get { return _upgradeTowerState; } }
+        public bool IsMiniUpgrade { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isMiniUpgrade; } }
         #endregion
 
         #region Upgrading

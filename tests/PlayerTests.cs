@@ -37,12 +37,12 @@ public class PlayerTests
     /// A player put in a room whose cells are walls where wall says, driven on the game thread by a
     /// fake device; run(seconds) updates it frame by frame
     /// </summary>
-    static void Play(Func<int, int, bool> wall, Vector2 start, Action<Player, FakeInput, Action<float>> test)
+    static void Play(Func<int, int, bool> wall, Vector2 start, Action<Player, FakeInput, Action<float>> test, RoomType type = RoomType.Normal)
     {
         GameThread.EnsureLoaded();
         GameThread.Invoke(() =>
         {
-            var room = new Room();
+            var room = new Room { Type = type };
             for (int y = 0; y < Room.RoomColliderHeight; y++)
                 for (int x = 0; x < Room.RoomColliderWidth; x++)
                     if (wall(x, y))
@@ -165,6 +165,8 @@ public class PlayerTests
     {
         Play(Floor, new Vector2(40, 152), (player, input, run) =>
         {
+            // The plain dash: Lightning Travel would make it long out of a fight
+            GameStates.Instance.RemoveSkill(SkillType.LightningTravel);
             run(0.1f);
             float x = player.Position.X;
             input.Pressed.Add(OptionEntry.Dash);
@@ -180,6 +182,51 @@ public class PlayerTests
             input.Pressed.Add(OptionEntry.Dash);
             run(0.1f);
             Assert.Equal(x + 80f, player.Position.X, 0.5f);
+        });
+    }
+
+    [Fact]
+    public void TheGiftedDroneFiresARoundAShotAndEmptyReloadsForFury()
+    {
+        Play(Floor, new Vector2(140, 152), (player, input, run) =>
+        {
+            // The player floats to the tower and spins; the drone comes and the default weapon with it
+            run(2.5f);
+            var states = GameStates.Instance;
+            BulletPool.CleanAll();
+            states.PlayerAmmo = 3;
+            states.PlayerFury = 0;
+            for (int frame = 0; frame < 30; frame++)
+            {
+                input.Pressed.Add(OptionEntry.Fire);
+                run(Dt);
+            }
+            Assert.Equal(0, states.PlayerAmmo);
+            Assert.Equal(3, BulletPool.Get(BulletPoolType.Player).Count);
+            // Empty without fury it only clicks; let go, then with fury a press reloads
+            run(Dt);
+            states.PlayerFury = 100;
+            input.Pressed.Add(OptionEntry.Fire);
+            run(Dt);
+            Assert.True(states.PlayerAmmo >= 16);
+            Assert.True(states.PlayerFury < 100);
+            Assert.Equal(3, BulletPool.Get(BulletPoolType.Player).Count);
+        }, RoomType.DroneGift);
+    }
+
+    [Fact]
+    public void ASmashSendsAnEnemyBulletBack()
+    {
+        Play(Floor, new Vector2(100, 152), (player, input, run) =>
+        {
+            BulletPool.CleanAll();
+            var bullet = BulletPatternsFactory.Instance.Create(1, default(HitSource)).Bullet;
+            BulletPool.Get(BulletPoolType.Enemy).Add(bullet, default(HitSource), player.Position + new Vector2(24, 0), MathF.PI);
+            input.Pressed.Add(OptionEntry.Smash);
+            run(0.3f);
+            Assert.Equal(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            var back = ((Bullet[])typeof(BulletPool).GetField("_bullets", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BulletPool.Get(BulletPoolType.Player)))[0];
+            Assert.True(back.Smashed && back.Direction.X > 0.99f);
         });
     }
 

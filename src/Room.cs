@@ -329,6 +329,7 @@ namespace ScourgeBringer
         public int Id { [MethodImpl(MethodImplOptions.NoInlining)] get { return _roomId; } }
         public RoomDifficulty Difficulty { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty; } }
         public UpgradeTowerState UpgradeState { [MethodImpl(MethodImplOptions.NoInlining)] get { return _upgradeTowerState; } }
+        public bool IsMiniUpgrade { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isMiniUpgrade; } }
         #endregion
 
         #region Upgrading

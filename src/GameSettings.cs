@@ -281,7 +281,7 @@ namespace ScourgeBringer
 			// Upgrades the altar offers, and those of the cursed altar
 			_droppableCursedUpgrades = UpgradeType.GlassCannnon | UpgradeType.Gamble | UpgradeType.Transmute | UpgradeType.Vampire | UpgradeType.TradeOff
 				| UpgradeType.DoubleEdge | UpgradeType.BloodBullet | UpgradeType.Accursed;
-			_droppableUpgrades = (UpgradeType.Count - 1) & ~_droppableCursedUpgrades & ~(UpgradeType.UpgradeJuggler | UpgradeType.MinibossTracer | UpgradeType.Blessing | UpgradeType.PermaSkillBranch);
+			_droppableUpgrades = (UpgradeType.Count - 1) & ~_droppableCursedUpgrades & ~(UpgradeType.UpgradeJuggler | UpgradeType.Blessing | UpgradeType.PermaSkillBranch);
 
 			// Skill tree: seven branches of skills bought in order, each dearer than the one before
 			_skillBranch1 = SkillType.GroundPound | SkillType.LightningTravel | SkillType.Combo | SkillType.DeadlyCombo;

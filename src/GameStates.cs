@@ -1373,9 +1373,8 @@ namespace ScourgeBringer {
                     this._hasUsedUpgrade = true;
                     break;
                 case UpgradeType.MinibossTracer:
-                    // The player's position is used directly as map indices and must fall inside
-                    // the map.
-                    MapRoomState state = map[(int)player.Position.X, (int)player.Position.Y];
+                    // The map cell of the room the player is in, changed in place.
+                    ref MapRoomState state = ref map[Level.RoomX, Level.RoomY];
                     // Strips the secret, lock, item and enemy-only marks. Each special room type
                     // below becomes Normal and clears its mini-boss slot, from 0 to 3.
                     state.State &= ~(RoomState.Secret | RoomState.Secret2 | RoomState.Locked | RoomState.Item | RoomState.Item2 | RoomState.OnlyEnemy);

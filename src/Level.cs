@@ -101,7 +101,7 @@ namespace ScourgeBringer
         {
             Player = new Player();
             Player.LoadAssets();
-            _time = 0f;
+            _time = GameStates.Instance.RunTime;
             EnterLevel();
         }
 

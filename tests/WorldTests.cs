@@ -161,6 +161,47 @@ public class WorldTests
     }
 
     [Fact]
+    public void ATrapHurtsOnceWhenTouchedAndFires()
+    {
+        var room = NormalRoom();
+        GameThread.Invoke(() =>
+        {
+            // The first room's turret: a trap of 16 x 16 at (160, 16) that fires while the room fights
+            var player = new Player();
+            player.Collider.Position = new Vector2(170f, 30f);
+            int hp = GameStates.Instance.PlayerHP;
+            GameStates.Instance.PlayerHP = 3;
+            GameStates.Instance.PlayerShield = 0;
+            BulletPool.CleanAll();
+            room.Init(DoorType.West, DoorType.None, false);
+            for (int frame = 0; frame < 10; frame++)
+                room.Update(1 / 60f, 1 / 60f);
+            Assert.Equal(2, GameStates.Instance.PlayerHP);
+            Assert.NotEqual(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            GameStates.Instance.PlayerHP = hp;
+            BulletPool.CleanAll();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void MinibossTracerClearsTheMarksOfThePlayersRoomOnTheMap()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var map = new MapRoomState[3, 2];
+            map[2, 1] = new MapRoomState { State = RoomState.Visited | RoomState.Locked | RoomState.Item, RoomType = RoomType.McGuffin };
+            var (x, y) = (Level.RoomX, Level.RoomY);
+            (Level.RoomX, Level.RoomY) = (2, 1);
+            GameStates.Instance.GiveUpgrade(UpgradeType.MinibossTracer, null, map, null, true);
+            (Level.RoomX, Level.RoomY) = (x, y);
+            Assert.Equal(new MapRoomState { State = RoomState.Visited, RoomType = RoomType.Normal }, map[2, 1]);
+            return 0;
+        });
+    }
+
+    [Fact]
     public void ASpawnedParticleMovesAndExpiresAtTheEndOfItsFrames()
     {
         GameThread.EnsureLoaded();

@@ -155,6 +155,9 @@ public class WorldTests
         Assert.True(collider.MoveY(50f));
         Assert.Equal(152f, collider.Position.Y);
         Assert.False(collider.MoveY(-30f));
+        // A box that stopped a hair below the platform's top, as the steps leave it, still stands on it
+        collider.Position = new Vector2(160f, 152.0005f);
+        Assert.True(collider.IsOnGround());
         collider.Position = new Vector2(160f, 200f);
         Assert.True(collider.MoveX(400f));
         Assert.Equal(320f - 6f, collider.Position.X);

@@ -1939,6 +1939,9 @@ namespace ScourgeBringer
                 _isDisposed = _currentMiniBossExplosionDelay <= 0;
                 return;
             }
+            // The tutorial's enemies wait for their lesson
+            if (!TutorialManager.Instance.CanEnemiesMove)
+                return;
 
             Vector2 toPlayer = player.Position - Position;
             _distanceFromPlayer = toPlayer.Length();

@@ -194,6 +194,7 @@ namespace ScourgeBringer
                     break;
                 case ScreenType.Gameplay:
                     PauseManager.Instance.Reset();
+                    HubManager.Instance.Reset();
                     Level.NewRun();
                     break;
                 case ScreenType.Gameover:
@@ -274,11 +275,17 @@ namespace ScourgeBringer
                         RequestScreen(ScreenType.Gameplay);
                     break;
                 case ScreenType.Gameplay:
-                    // The gameplay and its clock wait while the pause or the map is open
+                    // The gameplay and its clock wait while the pause or the map is open, and while a dialog,
+                    // a hub screen or a message asks
                     if (_transitionState == TransitionState.None)
                         InputManager.Instance.PlayerDevice.HandlePauseInputs(IsActive);
                     if (PauseManager.Instance.Update(dt))
                         break;
+                    if (HubManager.Instance.Update(dt))
+                    {
+                        UIManager.Instance.UpdateMessageUI(dt);
+                        break;
+                    }
                     Level.Update(ElapsedTimeInMilliseconds / 1000f);
                     UIManager.Instance.UpdateIngameUI(dt);
                     UIManager.Instance.UpdateMessageUI(dt);
@@ -337,6 +344,7 @@ namespace ScourgeBringer
                     Level.Draw(_spriteBatch);
                     UIManager.Instance.DrawIngameUI(_spriteBatch, Level.Map, Level.Rooms, Level.RoomX, Level.RoomY, Level.Player);
                     UIManager.Instance.DrawMessageUI(_spriteBatch);
+                    HubManager.Instance.Draw(_spriteBatch);
                     UIManager.Instance.DrawTimer(_spriteBatch, PauseManager.Instance.IsPaused);
                     PauseManager.Instance.Draw(_spriteBatch);
                     break;

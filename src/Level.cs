@@ -37,7 +37,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The catalogue row of the level: the one place a run's stage turns into a tileset
         /// </summary>
-        public static int TilesetOf(int stage) => _worldTilesets[stage / StagesPerWorld];
+        public static int TilesetOf(int stage) => stage < 0 ? (GameStates.Instance.HasStartedGame ? GameSettings.HubTileset : GameSettings.TutorialTileset) : _worldTilesets[stage / StagesPerWorld];
 
         /// <summary>
         /// The catalogue row the level's rooms come from
@@ -113,6 +113,8 @@ namespace ScourgeBringer
             int stage = GameStates.Instance.Tileset;
             Number = stage + 1;
             Build(TilesetOf(stage));
+            if (Tileset == GameSettings.TutorialTileset)
+                TutorialManager.Instance.Reset();
             GameStates.Instance.EntersLevel();
             Enter(RoomX, RoomY, DoorType.None);
         }
@@ -246,6 +248,9 @@ namespace ScourgeBringer
             MoneyManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
+            if (Tileset == GameSettings.TutorialTileset)
+                TutorialManager.Instance.EnterRoom(x, y);
+            HubManager.Instance.EnterRoom(room);
         }
 
         /// <summary>
@@ -344,6 +349,7 @@ namespace ScourgeBringer
             BulletPool.UpdateAll(frozenTime, room, Player);
             MoneyManager.Instance.Pool.Update(frozenTime, Player.Position);
             PlayerDistanceManager.Instance.Update(room.Collisions, Player.Position);
+            TutorialManager.Instance.Update(gameTime);
             var exit = ExitSide(Player.Position);
             if (exit != DoorType.None)
             {
@@ -359,6 +365,7 @@ namespace ScourgeBringer
             var scenePosition = ScenePosition - ScreenShaker.Instance.Offset(ScreenShakeType.GameplayScene);
             var room = CurrentRoom;
             room.Draw(spriteBatch, scenePosition, true);
+            TutorialManager.Instance.DrawUnderlay(spriteBatch, scenePosition);
             if (room.ShouldDrawUpgradeBloodIdle)
                 room.DrawUpgradeBlood(spriteBatch, scenePosition);
             Player.Draw(spriteBatch, scenePosition);
@@ -369,6 +376,7 @@ namespace ScourgeBringer
             ParticleManager.Instance.Draw(spriteBatch, scenePosition);
             room.DrawOverlay(spriteBatch, scenePosition);
             room.DrawLevelOverlay(spriteBatch, scenePosition);
+            TutorialManager.Instance.Draw(spriteBatch, scenePosition);
         }
     }
 }

@@ -114,7 +114,9 @@ namespace ScourgeBringer
             _entries.Add(StaticTextType.Restart);
             if (GameStates.Instance.HasReachedHub && Level.CurrentRoom?.Type != RoomType.Hub)
                 _entries.Add(StaticTextType.ReturnToHub);
-            _entries.AddRange(new[] { StaticTextType.Map, StaticTextType.Settings, StaticTextType.SaveAndExit });
+            _entries.Add(StaticTextType.Map);
+            _entries.AddRange(HubManager.Instance.PauseEntries);
+            _entries.AddRange(new[] { StaticTextType.Settings, StaticTextType.SaveAndExit });
             _selectedEntry = 0;
             _previousMousePosition = InputManager.Instance.PlayerDevice.MousePosition;
         }
@@ -172,7 +174,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InputMap()
         {
-            if (!_isPaused)
+            if (!_isPaused && TutorialManager.Instance.CanDisplayMap)
                 ShowMap(!_inMap);
         }
 
@@ -240,6 +242,12 @@ namespace ScourgeBringer
                     case StaticTextType.Settings:
                         _inSettings = true;
                         SettingsManager.Instance.Reset();
+                        break;
+                    case StaticTextType.Skilltree:
+                    case StaticTextType.Computer:
+                    case StaticTextType.Roots:
+                        Resume();
+                        HubManager.Instance.Open(_entries[_selectedEntry]);
                         break;
                     default:
                         _inConfirmation = true;

@@ -203,7 +203,7 @@ namespace ScourgeBringer {
 		/// hitting what it goes through; true while dashing
 		/// </summary>
 		private bool UpdateDash(float gameTime, IInputHandler input, Vector2 direction, Room room) {
-			if (input.IsActionPressed(OptionEntry.Dash) && _currentDashCooldown <= 0 && _currentDashTime <= 0 && _currentSmashAnticipation <= 0) {
+			if (input.IsActionPressed(OptionEntry.Dash) && TutorialManager.Instance.CanDash && _currentDashCooldown <= 0 && _currentDashTime <= 0 && _currentSmashAnticipation <= 0) {
 				this.StartDash(direction, room);
 			}
 			if (_currentDashTime <= 0) {
@@ -294,7 +294,7 @@ namespace ScourgeBringer {
 		/// make a combo, after which the next waits the combo's reset time
 		/// </summary>
 		private void UpdateSlash(IInputHandler input, Vector2 direction, Room room) {
-			if (input.IsActionPressed(OptionEntry.Slash) || UserPreferences.Instance.AutoRepeat && input.IsActionDown(OptionEntry.Slash)) {
+			if (TutorialManager.Instance.CanSlash && (input.IsActionPressed(OptionEntry.Slash) || UserPreferences.Instance.AutoRepeat && input.IsActionDown(OptionEntry.Slash))) {
 				_bufferedSlash = true;
 			}
 			if (!_bufferedSlash || _currentSlashCooldown > 0 || _currentDashTime > 0 || _currentSmashAnticipation > 0) {
@@ -335,7 +335,7 @@ namespace ScourgeBringer {
 		/// with Smash Dash a smash-dash
 		/// </summary>
 		private void UpdateSmash(float gameTime, IInputHandler input, Vector2 direction, Room room) {
-			if (input.IsActionPressed(OptionEntry.Smash)) {
+			if (input.IsActionPressed(OptionEntry.Smash) && TutorialManager.Instance.CanSmash) {
 				if (_currentDashTime > 0 && !_isSmashDashing && GameStates.Instance.HasSmashDash) {
 					_isSmashDashing = true;
 					_smashId += 1;

@@ -122,9 +122,9 @@ namespace ScourgeBringer {
 			this.UpdateTimers(gameTime);
 			_slashPool.Update(gameTime);
 			_poundSlashPool.Update(gameTime);
-			if (this.IsDead) {
-				// Falls to the floor and lies there
-				_currentPostGameFloorTime += gameTime;
+			if (this.IsDead || !TutorialManager.Instance.CanMove) {
+				// Falls to the floor and lies there, or waits there for the tutorial
+				_currentPostGameFloorTime += this.IsDead ? gameTime : 0;
 				_velocity.X = 0;
 				_velocity.Y = Math.Min(_velocity.Y + _gravity * gameTime, _maxFallingSpeed);
 				this.Move(gameTime);
@@ -146,6 +146,7 @@ namespace ScourgeBringer {
 					this.UpdateMovement(gameTime, input, direction, dirX, room);
 				}
 			}
+			this.UpdateActiveAreas(input, room);
 			this.UpdateDrone(gameTime);
 			this.UpdateAnimation(gameTime, dirX);
 			this.UpdateLootAreas(input, room);

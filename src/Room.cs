@@ -217,6 +217,7 @@ namespace ScourgeBringer
         public const int StelaHeight = 6;
         private int _stelaX;
         private int _stelaY;
+        private bool _hasStela;
         private const float _stelaFrameTime = 0.08f;
         private float _currentStelaFrameTime;
         private int _currentStelaFrame;
@@ -804,6 +805,7 @@ namespace ScourgeBringer
             UpdateSpawns(gameTime);
             UpdateLoot(gameTime);
             UpdateBoss(gameTime);
+            UpdateProps(gameTime);
         }
 
         /// <summary>
@@ -846,9 +848,175 @@ namespace ScourgeBringer
         #endregion
 
         #region Hub
+        // Sink, in a sink room
+        public const int SinkX = 152;
+        public const int SinkY = 192;
+        public const int SinkSize = 32;
+        public const int SinkMeterWidth = 8;
+
+        /// <summary>
+        /// Common texture of the props, each a row of _propFrames frames: NPC 32 x 32 at y 0, 32 and
+        /// 64 (the NPCPartType rows: body, drone, asleep), computer 48 x 32 at y 96, stela 48 x 48 at
+        /// y 128, sink 32 x 32 at y 176 with the skill stone at x 64; at y 208 the sink meter 8 x 32
+        /// and the hub portal 16 x 16 at x 16
+        /// </summary>
+        public const int HubTextureId = 8;
+        private const int _propFrames = 2;
+        private const int _npcPromptFrames = 8;
+        private static readonly Color[] _npcColors = { Color.Gold, Color.LightGreen, Color.Pink, Color.Orange, Color.Violet };
+        private static readonly System.Random _random = new System.Random();
+
+        /// <summary>
+        /// The sound each special tile rings, None where it is no bell; the bells the player is in
+        /// </summary>
+        private SoundEvent[] _hubBells = new SoundEvent[0];
+        private int _touchedBells;
+
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void InitHubBells()
         {
+            // The hub's bells ring HubBell1 to HubBell26 in order, any bell beyond the blood bell
+            _hubBells = new SoundEvent[_specialTiles.Length];
+            for (int i = 0, bell = 0; i < _specialTiles.Length; i++)
+                _hubBells[i] = !_specialTiles[i].Properties.IsBell ? SoundEvent.None : bell < 26 ? SoundEvent.HubBell1 + bell++ : SoundEvent.HubBloodBell;
+            _touchedBells = 0;
+        }
+
+        /// <summary>
+        /// The room's NPC and the area the player talks to it in: the hub's, the shop's merchant,
+        /// the one before the boss, the one helping in a spawn room; None when it has none
+        /// </summary>
+        public NPCType GetNPC(out Rectangle area)
+        {
+            var states = GameStates.Instance;
+            area = Rectangle.Empty;
+            if (_type == RoomType.Hub)
+                area = new Rectangle(HubNPCX, HubNPCY, HubNPCSize, HubNPCSize);
+            else if (_type == RoomType.Shop && _shopNPCY >= 0)
+                area = new Rectangle(ShopNPCX, _shopNPCY, ShopNPCSize, ShopNPCSize);
+            else if (_type == RoomType.PreBoss && _bossNPCY >= 0)
+                area = new Rectangle(BossNPCX, _bossNPCY, BossNPCSize, BossNPCSize);
+            else if (_hasHelpNPC && states.ShouldHelpPlayer)
+                area = new Rectangle(_spawnHelpNPCX, _spawnHelpNPCY, SpawnHelpNPCSize, SpawnHelpNPCSize);
+            else
+                return NPCType.None;
+            if (_type != RoomType.Shop)
+                return _type == RoomType.Spawn ? NPCType.Help : NPCType.Hub;
+            return states.CanMerchant3NPCTalk ? NPCType.Merchant3 : states.CanMerchant2NPCTalk ? NPCType.Merchant2 : NPCType.Merchant;
+        }
+
+        /// <summary>
+        /// Where the computer, the stela and the sink stand, in pixels
+        /// </summary>
+        public Rectangle ComputerArea => new Rectangle(_computerX * TileSize, _computerY * TileSize, ComputerWidth * ColliderSize, ComputerHeight * ColliderSize);
+        public Rectangle StelaArea => new Rectangle(_stelaX * TileSize, _stelaY * TileSize, StelaWidth * ColliderSize, StelaHeight * ColliderSize);
+        public Rectangle SinkArea => new Rectangle(SinkX, SinkY, SinkSize, SinkSize);
+
+        /// <summary>
+        /// The stela of the room: one for each world, the fifth for the last ones
+        /// </summary>
+        public MessageUIType StelaType => MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4);
+
+        private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = _propFrames)
+        {
+            for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
+                currentFrame = (currentFrame + 1) % frames;
+        }
+
+        /// <summary>
+        /// The props' animations, the computer's glitches, the sink's boiling, the bells the player
+        /// walks into and the boss portal appearing
+        /// </summary>
+        private void UpdateProps(float gameTime)
+        {
+            var states = GameStates.Instance;
+            Animate(gameTime, _NPCFrameTime, ref _currentNPCFrameTime, ref _currentNPCFrame);
+            Animate(gameTime, _NPCFrameTime, ref _currentNPCDroneFrameTime, ref _currentNPCDroneFrame);
+            Animate(gameTime, _currentNPCPromptFrame == 0 ? _npcPromptFirstFrameTime : _npcPromptFrameTime, ref _currentNPCPromptFrameTime, ref _currentNPCPromptFrame, _npcPromptFrames);
+            Animate(gameTime, _stelaFrameTime, ref _currentStelaFrameTime, ref _currentStelaFrame);
+            Animate(gameTime, _waterFrameTime, ref _currentWaterFrameTime, ref _currentWaterFrame);
+            Animate(gameTime, _sinkWaterFrameTime, ref _currentSinkWaterFrameTime, ref _currentSinkWaterFrame);
+            Animate(gameTime, _sinkMeterFrameTime, ref _currentSinkMeterFrameTime, ref _currentSinkMeterFrame);
+            // The hub's computer is there once installed
+            if (_type == RoomType.Hub)
+                _isComputerAlive = _computerX >= 0 && states.HasInstalledComputer;
+            if ((_currentComputerTimeBeforeGlitch -= gameTime) <= 0f)
+            {
+                Animate(gameTime, _computerFrameTime, ref _currentComputerFrameTime, ref _currentComputerFrame, _propFrames + 1);
+                if (_currentComputerFrame == _propFrames)
+                {
+                    _currentComputerFrame = 0;
+                    _currentComputerTimeBeforeGlitch = MathHelper.Lerp(_minComputerTimeBeforeGlitch, _maxComputerTimeBeforeGlitch, (float)_random.NextDouble());
+                }
+            }
+            // The fuller the sink, the more it boils
+            if (_type == RoomType.Sink)
+                for (_currentSinkBoilParitlceTime += gameTime; _currentSinkBoilParitlceTime >= _sinkBoilParticleTime; _currentSinkBoilParitlceTime -= _sinkBoilParticleTime)
+                    if (_random.NextDouble() * states.SinkRequirement < states.CurrentSinkValue)
+                        Level.SpawnParticle((int)ParticleType.Blood, new Vector2(SinkX + (float)_random.NextDouble() * SinkSize, SinkY), -MathHelper.PiOver2);
+            var player = Player.Instance;
+            for (int i = 0; i < _hubBells.Length && player != null; i++)
+            {
+                var tile = _specialTiles[i];
+                bool touching = _hubBells[i] != SoundEvent.None && new Rectangle(tile.X, tile.Y, tile.Properties.ObjectWidth, tile.Properties.ObjectHeight).Intersects(player.Collider.Bounds);
+                if (touching && (_touchedBells & 1 << i) == 0)
+                    SoundManager.PlayLevelSound(_hubBells[i]);
+                _touchedBells = touching ? _touchedBells | 1 << i : _touchedBells & ~(1 << i);
+            }
+            // Through the hub's portal to the first level
+            if (_type == RoomType.Hub && player != null && player.Collider.Bounds.Intersects(new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize)))
+            {
+                SoundManager.PlayLevelSound(SoundEvent.HubPortalActivate);
+                GameStates.Instance.ToNextLevel(false);
+                Level.EnterLevel();
+            }
+        }
+
+        private static void DrawProp(SpriteBatch spriteBatch, Texture2D texture, Rectangle area, Rectangle source, int frame, Vector2 scenePosition, Color color)
+        {
+            source.X += frame * source.Width;
+            spriteBatch.Draw(texture, new Rectangle(area.X - (int)scenePosition.X, area.Y - (int)scenePosition.Y, area.Width, area.Height), source, color);
+        }
+
+        /// <summary>
+        /// The NPC with its drone and, while the player stands by, its prompt; the computer, the
+        /// stela (golden once found), the sink with its meter, the skill stone and the portals
+        /// </summary>
+        private void DrawProps(SpriteBatch spriteBatch, Vector2 scenePosition)
+        {
+            var texture = TextureManager.Instance[HubTextureId, TextureType.Common];
+            var states = GameStates.Instance;
+            var npc = GetNPC(out var area);
+            if (npc != NPCType.None)
+            {
+                var part = npc == NPCType.Hub && !states.CanHubNPCTalk ? NPCPartType.Sleeping : NPCPartType.NPC;
+                DrawProp(spriteBatch, texture, area, new Rectangle(0, (int)part * 32, 32, 32), _currentNPCFrame, scenePosition, _npcColors[(int)npc]);
+                area.Offset(-16, -24);
+                DrawProp(spriteBatch, texture, area, new Rectangle(0, (int)NPCPartType.Drone * 32, 32, 32), _currentNPCDroneFrame, scenePosition, Color.White);
+                area.Offset(16, 24);
+                if (Player.Instance != null && area.Intersects(Player.Instance.Collider.Bounds))
+                {
+                    var prompt = npc == NPCType.Hub ? new Point(HubNPCXPrompt, HubNPCYPrompt) : npc == NPCType.Help ? new Point(SpawnHelpNPCXPrompt, SpawnHelpNPCYPrompt)
+                        : _type == RoomType.PreBoss ? new Point(BossNPCXPrompt, BossNPCYPrompt) : new Point(ShopNPCXPrompt, ShopNPCYPrompt);
+                    UIManager.Instance.DrawControlPrompt(spriteBatch, OptionEntry.Up, area.X + prompt.X - (int)scenePosition.X, area.Y + prompt.Y - (_currentNPCPromptFrame % 4 == 1 ? 1 : 0) - (int)scenePosition.Y,
+                        TextureManager.Instance.PromptColor, Color.White);
+                }
+            }
+            if (_isComputerAlive)
+                DrawProp(spriteBatch, texture, ComputerArea, new Rectangle(0, 96, 48, 32), _currentComputerFrame % _propFrames, scenePosition, Color.LightSkyBlue);
+            if (_hasStela)
+                DrawProp(spriteBatch, texture, StelaArea, new Rectangle(0, 128, 48, 48), _currentStelaFrame, scenePosition, states.IsStelaFound(StelaType) ? Color.Gold : Color.LightGray);
+            if (_type == RoomType.Sink)
+            {
+                DrawProp(spriteBatch, texture, SinkArea, new Rectangle(0, 176, 32, 32), _currentSinkWaterFrame, scenePosition, Color.IndianRed);
+                int fill = SinkSize * Math.Min(states.CurrentSinkValue, states.SinkRequirement) / Math.Max(1, states.SinkRequirement);
+                DrawProp(spriteBatch, texture, new Rectangle(SinkX + SinkSize + 4, SinkY + SinkSize - fill, SinkMeterWidth, fill), new Rectangle(0, 208, SinkMeterWidth, fill), 0, scenePosition, Color.Red);
+            }
+            if (_type == RoomType.Hub)
+            {
+                DrawProp(spriteBatch, texture, new Rectangle(HubSkillStoneX, HubSkillStoneY, HubSkillStoneSize, HubSkillStoneSize), new Rectangle(64, 176, 32, 32), 0, scenePosition, Color.MediumPurple);
+                DrawProp(spriteBatch, texture, new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize), new Rectangle(16, 208, 16, 16), _currentWaterFrame, scenePosition, Color.Cyan);
+            }
         }
         #endregion
 
@@ -963,6 +1131,7 @@ namespace ScourgeBringer
             if (_portalState == BossPortalState.Appearing || _portalState == BossPortalState.Idle)
                 spriteBatch.Draw(TextureManager.Instance[_portalTextureId, TextureType.Common], new Rectangle(BossPortalX - (int)scenePosition.X, _bossPortalY - (int)scenePosition.Y, BossPortalWidth, BossPortalHeight),
                     new Rectangle(_currentPortalFrame * _portalFrameWidth, _portalState == BossPortalState.Idle ? _portalFrameHeight : 0, _portalFrameWidth, _portalFrameHeight), Color.White);
+            DrawProps(spriteBatch, scenePosition);
             ForEachEnemy((enemy, spawner) => enemy.Draw(spriteBatch, scenePosition));
         }
 
@@ -1050,6 +1219,8 @@ namespace ScourgeBringer
             _chestX = reader.ReadInt16();
             _chestY = reader.ReadInt16();
             _bossPortalY = reader.ReadInt16();
+            _isComputerAlive = _computerX >= 0;
+            _hasStela = _stelaX >= 0;
             int flags = reader.ReadByte();
             _hasHelpNPC = (flags & 1) != 0;
             _dontExport = (flags & 2) != 0;
@@ -1173,6 +1344,7 @@ namespace ScourgeBringer
                     waveBeaten = false;
             if (waveBeaten)
             {
+                TutorialManager.Instance.FinishWave(_currentWave);
                 _currentWave++;
                 _currentWaveTime = 0f;
             }
@@ -1240,24 +1412,32 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetComputerPosition(int x, int y)
         {
+            _computerX = x;
+            _computerY = y;
+            _isComputerAlive = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveComputer()
         {
+            _isComputerAlive = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetStelaPosition(int x, int y)
         {
+            _stelaX = x;
+            _stelaY = y;
+            _hasStela = true;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void RemoveStela()
         {
+            _hasStela = false;
         }
 
-        public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get; }
+        public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasStela; } }
 
         public int StelaX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _stelaX; } }
 
@@ -1272,11 +1452,19 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void ForceDestoryComputer()
         {
+            _isComputerAlive = false;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void DestroyComputer(Vector2 attackDirection)
         {
+            // The screen bursts in pieces along the attack
+            if (!_isComputerAlive)
+                return;
+            _isComputerAlive = false;
+            SoundManager.PlayLevelSound(SoundEvent.ComputerError);
+            var center = new Vector2(_computerX * TileSize + ComputerWidth * ColliderSize / 2, _computerY * TileSize + ComputerHeight * ColliderSize / 2);
+            Level.SpawnParticle((int)ParticleType.SmashThrough, center, (float)Math.Atan2(attackDirection.Y, attackDirection.X));
         }
 
         public int ChestX { [MethodImpl(MethodImplOptions.NoInlining)] get { return _chestX; } }
@@ -1365,8 +1553,9 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void OpenPortal()
         {
-            // After the last boss the end message comes instead
-            GenerateBossDrops();
+            // After the last boss the end message comes instead; the tutorial's portal comes with nothing
+            if (Level.Tileset != GameSettings.TutorialTileset)
+                GenerateBossDrops();
             if (GameStates.Instance.Tileset == _lastStage)
                 _currentTimeBeforeEnding = _timeBeforeEnding;
             else
@@ -1417,8 +1606,11 @@ namespace ScourgeBringer
                         _currentPortalFrame = 0;
                         _portalState = BossPortalState.Idle;
                     }
-            if (_portalState == BossPortalState.Idle && Player.Instance.Collider.Bounds.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight)))
+            // The tutorial's portal once the way out is taught: the game starts
+            if (_portalState == BossPortalState.Idle && TutorialManager.Instance.CanExit && Player.Instance.Collider.Bounds.Intersects(new Rectangle(BossPortalX, _bossPortalY, BossPortalWidth, BossPortalHeight)))
             {
+                if (Level.Tileset == GameSettings.TutorialTileset)
+                    GameStates.Instance.SetHasStartedGame();
                 GameStates.Instance.ToNextLevel(false);
                 Level.EnterLevel();
             }

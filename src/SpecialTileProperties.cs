@@ -369,7 +369,8 @@ namespace ScourgeBringer {
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public SpecialTileProperties() {
-      _destroyParticle = SpecialTile.NoParticleId;
+      // A tile whose charge byte names a particle (a bell) has no weapon
+      _destroyParticle = _weaponId = SpecialTile.NoParticleId;
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -445,6 +446,11 @@ namespace ScourgeBringer {
     public bool IsDestructible {
        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
        get { return _hp > 0f; }
+    }
+
+    public bool IsBell {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+      get { return _isBellEnabled; }
     }
 
     public bool IsTouchable {

@@ -14,6 +14,8 @@ public class BossTests
     static Room Enter(RoomType type)
     {
         GameStates.Instance.SetNewGame(false);
+        // On from the run's start (tutorial or hub) to the first level
+        GameStates.Instance.ToNextLevel(false);
         Level.NewRun();
         for (int x = 0; x < Level.Rooms.GetLength(0); x++)
             for (int y = 0; y < Level.Rooms.GetLength(1); y++)
@@ -99,7 +101,7 @@ public class BossTests
             var room = Level.CurrentRoom;
             int stage = GameStates.Instance.Tileset;
             var history = (float[])typeof(GameStates).GetField("_statsDealtDamageHistory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameStates.Instance);
-            history[0] = -1f;
+            history[1] = -1f;
             boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 3);
             Assert.False(boss.IsAlive);
             Assert.True(Level.IsFinishing);
@@ -108,7 +110,7 @@ public class BossTests
             Level.Update(Frame);
             Assert.Equal(stage + 1, GameStates.Instance.Tileset);
             Assert.NotSame(room, Level.CurrentRoom);
-            Assert.NotEqual(-1f, history[0]);
+            Assert.NotEqual(-1f, history[1]);
             return 0;
         });
     }

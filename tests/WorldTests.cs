@@ -147,9 +147,53 @@ public class WorldTests
         Assert.True(collider.MoveY(50f));
         Assert.Equal(152f, collider.Position.Y);
         Assert.False(collider.MoveY(-30f));
+        // A box that stopped a hair below the platform's top, as the steps leave it, still stands on it
+        collider.Position = new Vector2(160f, 152.0005f);
+        Assert.True(collider.IsOnGround());
         collider.Position = new Vector2(160f, 200f);
         Assert.True(collider.MoveX(400f));
         Assert.Equal(320f - 6f, collider.Position.X);
+    }
+
+    [Fact]
+    public void ATrapHurtsOnceWhenTouchedAndFires()
+    {
+        var room = NormalRoom();
+        GameThread.Invoke(() =>
+        {
+            // The first room's turret: a trap of 16 x 16 at (160, 16) that fires while the room fights
+            var player = new Player();
+            player.Collider.Position = new Vector2(170f, 30f);
+            int hp = GameStates.Instance.PlayerHP;
+            GameStates.Instance.PlayerHP = 3;
+            GameStates.Instance.PlayerShield = 0;
+            BulletPool.CleanAll();
+            room.Init(DoorType.West, DoorType.None, false);
+            for (int frame = 0; frame < 10; frame++)
+                room.Update(1 / 60f, 1 / 60f);
+            Assert.Equal(2, GameStates.Instance.PlayerHP);
+            Assert.NotEqual(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            GameStates.Instance.PlayerHP = hp;
+            BulletPool.CleanAll();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void MinibossTracerClearsTheMarksOfThePlayersRoomOnTheMap()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var map = new MapRoomState[3, 2];
+            map[2, 1] = new MapRoomState { State = RoomState.Visited | RoomState.Locked | RoomState.Item, RoomType = RoomType.McGuffin };
+            var (x, y) = (Level.RoomX, Level.RoomY);
+            (Level.RoomX, Level.RoomY) = (2, 1);
+            GameStates.Instance.GiveUpgrade(UpgradeType.MinibossTracer, null, map, null, true);
+            (Level.RoomX, Level.RoomY) = (x, y);
+            Assert.Equal(new MapRoomState { State = RoomState.Visited, RoomType = RoomType.Normal }, map[2, 1]);
+            return 0;
+        });
     }
 
     [Fact]

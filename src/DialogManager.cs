@@ -276,6 +276,7 @@ namespace ScourgeBringer
                 case DialogConversation.HelpAboutGreed: states.SetHasTalkedToHelpAboutGreed2(); break;
                 case DialogConversation.MerchantRevelation: states.SetHasMetGreedBoss(); break;
                 case DialogConversation.HubCancel: states.SetHasTalkedAboutCancel(); break;
+                case DialogConversation.TutorialBossDoor: states.SetHasReachedBossDoor(); break;
                 default:
                     if (conversation >= DialogConversation.HubStella1 && conversation <= DialogConversation.HubStella5)
                         states.IncreaseStelaTalked();

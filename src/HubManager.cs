@@ -184,11 +184,20 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// A room entered: the hub is reached, with its music and its bells
+        /// A room entered: on the first run the drone tells of the first level as it arrives, of its
+        /// mini-boss room and, once, of the boss door; the hub is reached, with its music and its bells
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void EnterRoom(Room room)
         {
+            var states = GameStates.Instance;
+            bool firstLevel = states.Tileset == 0 && !states.HasReachedHub;
+            if (room.Type == RoomType.PreBoss && !states.HasReachedBossDoor)
+                DialogManager.Instance.Open(DialogConversation.TutorialBossDoor);
+            else if (firstLevel && room.Type == RoomType.Spawn && states.CurrentStatsExploredRooms == 1)
+                DialogManager.Instance.Open(DialogConversation.TutorialArriving);
+            else if (firstLevel && room.Type == RoomType.MiniBoss && !states.HasBeatMiniBoss)
+                DialogManager.Instance.Open(DialogConversation.TutorialMiniBoss);
             if (room.Type != RoomType.Hub)
                 return;
             GameStates.Instance.SetHasReachedTheHub();

@@ -176,6 +176,11 @@ namespace ScourgeBringer
                     }
                     var template = inLine ? catalog[tileset, x] : PickRoom(tileset, types[x, y], doors[x, y], random);
                     Rooms[x, y] = template.Copy(doors[x, y], sealedDoors);
+                    // A world room's computer and stela stand only by their chances
+                    if (!inLine && Rooms[x, y].HasComputer && random.NextDouble() >= GameSettings.Instance.ComputerLogChance)
+                        Rooms[x, y].RemoveComputer();
+                    if (!inLine && Rooms[x, y].HasStela && random.NextDouble() >= GameSettings.Instance.StelaChance)
+                        Rooms[x, y].RemoveStela();
                     Map[x, y] = new MapRoomState { State = RoomState.Hidden | (types[x, y] == RoomType.Secret ? RoomState.Secret : RoomState.None), RoomType = types[x, y] };
                     if (types[x, y] == RoomType.MiniBoss)
                         _miniBossCount++;
@@ -285,7 +290,8 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// The room nearest the wished map cell
+        /// The room nearest the wished map cell; the pickable created next goes in it (its callers
+        /// ask it for the pickable's position)
         /// </summary>
         public static Room GetBestRoomFrom(int x, int y)
         {
@@ -298,17 +304,23 @@ namespace ScourgeBringer
                         best = Rooms[i, j];
                         bestDistance = Math.Abs(i - x) + Math.Abs(j - y);
                     }
-            return best;
+            return _bestRoom = best;
         }
+
+        static Room _bestRoom;
 
         public static void CreatePickable(PickableType type, Vector2 position)
         {
+            _bestRoom.AddPickable(type, position);
         }
 
         public static void NotifyBossDefeated()
         {
             IsFinishing = true;
             CurrentRoom.OpenPortal();
+            // On the first run the drone tells the first level is done
+            if (GameStates.Instance.Tileset == 0 && !GameStates.Instance.HasReachedHub)
+                DialogManager.Instance.Open(DialogConversation.TutorialLevelComplete);
         }
 
         /// <summary>

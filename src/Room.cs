@@ -221,6 +221,10 @@ namespace ScourgeBringer
         private const float _stelaFrameTime = 0.08f;
         private float _currentStelaFrameTime;
         private int _currentStelaFrame;
+        /// <summary>
+        /// The Greed boss's steles the level placed in the room, 16 px wide around their positions
+        /// </summary>
+        private System.Collections.Generic.List<(PickableType Type, Vector2 Position)> _pickables;
 
         // Chest
         public const int ChestWidth = 3;
@@ -964,6 +968,15 @@ namespace ScourgeBringer
                     SoundManager.PlayLevelSound(_hubBells[i]);
                 _touchedBells = touching ? _touchedBells | 1 << i : _touchedBells & ~(1 << i);
             }
+            // A Greed boss's stele touched is taken: the merchant reveals who he is, once
+            for (int i = (_pickables?.Count ?? 0) - 1; i >= 0 && player != null; i--)
+                if (PickableArea(_pickables[i].Position).Intersects(player.Collider.Bounds))
+                {
+                    _pickables.RemoveAt(i);
+                    SoundManager.PlayLevelSound(SoundEvent.SteleAccept);
+                    if (!states.HasMetGreedBoss)
+                        DialogManager.Instance.Open(DialogConversation.MerchantRevelation);
+                }
             // Through the hub's portal to the first level
             if (_type == RoomType.Hub && player != null && player.Collider.Bounds.Intersects(new Rectangle(HubPortalX, _hubPortalY, HubPortalSize, HubPortalSize)))
             {
@@ -1007,6 +1020,8 @@ namespace ScourgeBringer
                 DrawProp(spriteBatch, texture, ComputerArea, new Rectangle(0, 96, 48, 32), _currentComputerFrame % _propFrames, scenePosition, Color.LightSkyBlue);
             if (_hasStela)
                 DrawProp(spriteBatch, texture, StelaArea, new Rectangle(0, 128, 48, 48), _currentStelaFrame, scenePosition, states.IsStelaFound(StelaType) ? Color.Gold : Color.LightGray);
+            for (int i = 0; i < (_pickables?.Count ?? 0); i++)
+                DrawProp(spriteBatch, texture, PickableArea(_pickables[i].Position), new Rectangle(0, 128, 48, 48), _currentStelaFrame, scenePosition, Color.Gold);
             if (_type == RoomType.Sink)
             {
                 DrawProp(spriteBatch, texture, SinkArea, new Rectangle(0, 176, 32, 32), _currentSinkWaterFrame, scenePosition, Color.IndianRed);
@@ -1437,6 +1452,13 @@ namespace ScourgeBringer
         {
             _hasStela = false;
         }
+
+        /// <summary>
+        /// A pickable placed in the room, taken on touch
+        /// </summary>
+        public void AddPickable(PickableType type, Vector2 position) => (_pickables ??= new System.Collections.Generic.List<(PickableType, Vector2)>()).Add((type, position));
+
+        static Rectangle PickableArea(Vector2 position) => new Rectangle((int)position.X - 8, (int)position.Y - 8, 16, 16);
 
         public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasStela; } }
 

@@ -673,7 +673,8 @@ namespace ScourgeBringer
                         ShowPanel(TutorialPanel.Smash);
                     break;
                 case TutorialState.BlastingWaiting:
-                    if (_currentStateTime >= _blastingWaitingTime)
+                    // Once the drone the room gives is there with its gun
+                    if (_currentStateTime >= _blastingWaitingTime && GameStates.Instance.PlayerWeapon != DropWeaponType.Uninitialized)
                         Talk(TutorialState.BlastingDialog, DialogConversation.TutorialBlasting);
                     break;
                 case TutorialState.BlastingDialog:
@@ -768,6 +769,14 @@ namespace ScourgeBringer
             DrawPanel(spriteBatch, new Vector2(Room.RoomTileWidth * Room.TileSize / 2 - _panelWidth / 2, 24) - scenePosition, _panel, _panelState, _currentPanelTime, Color.CornflowerBlue);
             DrawPanel(spriteBatch, new Vector2(Room.RoomTileWidth * Room.TileSize / 2 + _panelWidth / 2 + 8, 24) - scenePosition, TutorialPanel.BlastReload, _reloadPanelState,
                 _currentReloadPanelTime, Color.IndianRed);
+            // The player hatches out of a shell behind it that thins out frame after frame
+            var player = Player.Instance;
+            if (_state <= TutorialState.Arrival && player != null)
+            {
+                var center = player.Position - scenePosition;
+                spriteBatch.Draw(TextureManager.Instance[DialogManager.TextureId, TextureType.Common], new Rectangle((int)center.X - 12, (int)center.Y - 12, 24, 24), new Rectangle(0, 0, 1, 1),
+                    Color.Wheat * (1f - (float)_arrivalFrame / (_arrivalFlashFrame + 1)));
+            }
         }
 
         /// <summary>
@@ -791,13 +800,6 @@ namespace ScourgeBringer
                 return;
             var texture = TextureManager.Instance[DialogManager.TextureId, TextureType.Common];
             var pixel = new Rectangle(0, 0, 1, 1);
-            // The player hatches out of a shell that thins out frame after frame
-            var player = Player.Instance;
-            if (_state <= TutorialState.Arrival && player != null)
-            {
-                var center = player.Position - scenePosition;
-                spriteBatch.Draw(texture, new Rectangle((int)center.X - 12, (int)center.Y - 12, 24, 24), pixel, Color.Wheat * (1f - (float)_arrivalFrame / (_arrivalFlashFrame + 1)));
-            }
             spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), pixel, Color.White * FlashAmount);
             // The warning turning over the enemies whose bullets the smash sends back
             if (_state == TutorialState.SmashingDialog && _panel == TutorialPanel.Smash)

@@ -41,13 +41,13 @@ public class HubTests
     /// <summary>
     /// A key pressed on the keyboard the game reads, as bound now
     /// </summary>
-    static void Press(Keys key)
+    static void Press(Keys key, MouseState mouse = default)
     {
         var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
             .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.Instance.PlayerDevice);
         keyboard.UpdateMapping();
         keyboard.Update(new KeyboardState(), new MouseState());
-        keyboard.Update(new KeyboardState(key), new MouseState());
+        keyboard.Update(new KeyboardState(key), mouse);
     }
 
     static void BackToTitle()
@@ -91,6 +91,30 @@ public class HubTests
             return 0;
         });
         Assert.True(GameThread.WaitUntil(() => GameStates.Instance.HasStartedGame && GameStates.Instance.Tileset == 0 && Level.Tileset == GameSettings.FirstTileset));
+        BackToTitle();
+    }
+
+    [Fact]
+    public void TheTutorialsBlastingRoomGivesTheDroneWhoseGunFires()
+    {
+        NewGame(false);
+        GameThread.Invoke(() =>
+        {
+            var states = GameStates.Instance;
+            // In from the smashing room, the player floats and spins while the drone's words wait
+            Level.Enter((int)TutorialRoom.Blasting, 0, DoorType.West);
+            for (int i = 0; i < 70; i++)
+                Level.Update(0.1f);
+            Assert.True(TutorialManager.Instance.CanDisplayWeapon);
+            int ammo = states.PlayerAmmo;
+            Assert.True(ammo > 0);
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
+            Press(Keys.None, new MouseState(0, 0, 0, ButtonState.Released, ButtonState.Released, ButtonState.Pressed, ButtonState.Released, ButtonState.Released));
+            Level.Update(0.1f);
+            Assert.Equal(ammo - 1, states.PlayerAmmo);
+            return 0;
+        });
         BackToTitle();
     }
 
@@ -158,6 +182,28 @@ public class HubTests
             Read();
             Assert.Equal(stela, ui.MessageUIType);
             Answer(InputManager.Instance.DashKey.Key);
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
+    public void TheLastOfTheFirstStelaeFoundPlacesAGreedSteleWhoseTakingRevealsTheMerchant()
+    {
+        NewGame(true);
+        GameThread.Invoke(() =>
+        {
+            var states = GameStates.Instance;
+            states.SetStelaFound(MessageUIType.Stella2);
+            states.SetStelaFound(MessageUIType.Stella3);
+            states.SetStelaFound(MessageUIType.Stella1);
+            // In the hub's one room, at its tile; touched, it is taken
+            Level.Player.Collider.Position = Level.CurrentRoom.TileToPosition(9, 7);
+            Level.Update(0.016f);
+            Assert.Equal(DialogConversation.MerchantRevelation, DialogManager.Instance.Conversation);
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
+            Assert.True(states.HasMetGreedBoss);
             return 0;
         });
         BackToTitle();

@@ -34,8 +34,8 @@ public class UITests
         GameThread.EnsureTitle();
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Gameplay); return 0; });
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
-        // From the run's start (tutorial or hub) on to the first level
-        GameThread.Invoke(() => { GameStates.Instance.ToNextLevel(false); Level.EnterLevel(); return 0; });
+        // From the run's start (tutorial or hub) on to the first level, the drone's first-run words read
+        GameThread.Invoke(() => { GameStates.Instance.SetHasReachedTheHub(); GameStates.Instance.ToNextLevel(false); Level.EnterLevel(); return 0; });
     }
 
     static void BackToTitle()

@@ -24,6 +24,12 @@ namespace ScourgeBringer {
         public int World6Difficulty => this._world6difficulty;
 
         /// <summary>
+        /// The computer's bestiary and logs read (both give WasteBasket)
+        /// </summary>
+        public void SetInvestigatedBestiary() { this._investgatedBestiary = true; }
+        public void SetInvestigatedLogs() { this._investgatedLogs = true; }
+
+        /// <summary>
         /// A root's post-game option, which StoreRunState applies to the next run
         /// </summary>
         public PostGameOptionType GetPostGameOption(RootElementType root) => new[] { this._postGameWorld6, this._postGameDifficulty, this._postGameMoney,

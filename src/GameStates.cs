@@ -12,7 +12,7 @@ namespace ScourgeBringer {
         public static int DebugStartingTileset = -1;
         private static GameStates _instance = null;
         private const string _statesFile = "0.sav"; // Doesn't look it, but this is an arbitrary obfuscation on top of using protobuf to prevent easy tampering.
-        private const byte _fileFormatVersion = 29; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
+        private const byte _fileFormatVersion = 30; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
         private const byte _outdatedFormatVersion = 19;
         private bool _isOutdated = false;
         private bool _hasRunState = false;
@@ -196,12 +196,15 @@ namespace ScourgeBringer {
         /// Floor for the decrease in EntersLevel.
         /// </summary>
         private const int _minWorldDifficulty = -4;
+        /// <summary>
+        /// Where a world starts, its boss not beaten; BeatBoss brings it to 0.
+        /// </summary>
         private const int _maxWorldDifficulty = 1;
-        private int _world1difficulty;
-        private int _world2difficulty;
-        private int _world3difficulty;
-        private int _world4difficulty;
-        private int _world5difficulty;
+        private int _world1difficulty = GameStates._maxWorldDifficulty;
+        private int _world2difficulty = GameStates._maxWorldDifficulty;
+        private int _world3difficulty = GameStates._maxWorldDifficulty;
+        private int _world4difficulty = GameStates._maxWorldDifficulty;
+        private int _world5difficulty = GameStates._maxWorldDifficulty;
         private bool _hasReadDifficultyNotice = false;
         private bool _hasMobileReviewed = false;
 
@@ -315,8 +318,8 @@ namespace ScourgeBringer {
         public void EntersLevel() {
             // Lowers world 1 difficulty by one when the previous level was explored without a hit.
             // With roomPerLevel at 7, this needs 8 or more explored rooms, a tileset below 4
-            // (below 6 until the boss door is reached) and a difficulty above -4. Example:
-            // starting from 0, four such levels reach -4, and the difficulty stays there.
+            // (below 6 until the boss door is reached) and world 1 beaten, at 0 or lower but above -4.
+            // Example: starting from 0, four such levels reach -4, and the difficulty stays there.
             bool shouldSave = false;
 
             // If we are in your first few levels, and we have not yet reached difficulty 12.
@@ -328,7 +331,7 @@ namespace ScourgeBringer {
                 levelTarget = 6;
             }
 
-            if (this._currentStatsExploredRooms > roomPerLevel && !this._hasBeenHitLevel && (this._currentTileset < levelTarget) && this.World1Difficulty > GameStates._minWorldDifficulty) {
+            if (this._currentStatsExploredRooms > roomPerLevel && !this._hasBeenHitLevel && (this._currentTileset < levelTarget) && this.World1Difficulty <= 0 && this.World1Difficulty > GameStates._minWorldDifficulty) {
                 this._world1difficulty--;
                 shouldSave = true;
             }
@@ -361,6 +364,10 @@ namespace ScourgeBringer {
             if (this._currentEnding == EndingType.None) {
                 this._currentEnding = ending;
             }
+            // An ending comes after the last boss: the game is beaten, and written, as nothing saves
+            // after the outro.
+            this._world6Beaten = true;
+            this.SaveStates(false, DataManager.Instance.CanBackupGameState);
         }
 
         public EndingType Ending => this._currentEnding;
@@ -427,9 +434,18 @@ namespace ScourgeBringer {
                 hitRate = 0;
             }
 
-            // The slot is roomID minus four times the value of World1. It must land in 0 to 4, the
+            // The slot is roomID minus four times the value of World1. It must land in 0 to 5, the
             // history length.
             this._statsDealtDamageHistory[roomID - (4 * GameSettings.FirstTileset)] = (float)hitRate;
+            // roomID 1 to 5 is the world of the stage left: its boss is beaten, the world down to 0
+            // (an eased world 1 stays lower)
+            switch (roomID) {
+                case 1: this._world1difficulty = Math.Min(this._world1difficulty, 0); break;
+                case 2: this._world2difficulty = Math.Min(this._world2difficulty, 0); break;
+                case 3: this._world3difficulty = Math.Min(this._world3difficulty, 0); break;
+                case 4: this._world4difficulty = Math.Min(this._world4difficulty, 0); break;
+                case 5: this._world5difficulty = Math.Min(this._world5difficulty, 0); break;
+            }
             this.RecalculateDynamicHitWindow(true);
         }
 
@@ -685,7 +701,7 @@ namespace ScourgeBringer {
                 this.ApplyMoneyCombo();
                 this.ApplySkillPointsCombo();
             }
-            if (AchievementCatalog.GetAchievement(Achievement.DivineIntervention).Acquired) {
+            if (AchievementCatalog.GetAchievement(Achievement.Collector).Acquired) {
                 // Each bit is added rather than ORed, so this must run on a value whose bits 0 to
                 // 2 are clear, or the sum carries into the next bit.
                 this._crystallizedSkillPoints += 1 << 0;
@@ -943,7 +959,8 @@ namespace ScourgeBringer {
             new RunState().Reset();
             this.ResetRun();
             if (restart) {
-                this._world1difficulty = 0;
+                // World 1's easing is undone; an unbeaten world 1 stays unbeaten
+                this._world1difficulty = Math.Max(this._world1difficulty, 0);
                 this._isPostGame = false;
             }
             this.InitBestiary();
@@ -1812,7 +1829,7 @@ namespace ScourgeBringer {
                     }
                     break;
             }
-            // Counts every entry that is not Unknown, against a fixed total of 33.
+            // Counts every entry that is not Unknown, against all the entries of the four arrays.
             int readCount = 0;
             for (int i = 0; i < (int)SmallEnemyType.MaxEnemy; i++) {
                 if (this._bestiarySmallEnemies[i] != BestiaryState.None) {
@@ -1834,7 +1851,7 @@ namespace ScourgeBringer {
                     readCount++;
                 }
             }
-            this._bestiaryProgressStr = readCount + "/33";
+            this._bestiaryProgressStr = readCount + "/" + ((int)SmallEnemyType.MaxEnemy + (int)MediumEnemyType.MaxEnemy + (int)LargeEnemyType.MaxEnemy + (int)BossEnemyType.MaxEnemy);
 
             // Every registration checks achievements and writes the save file, even when nothing
             // changed.
@@ -1853,9 +1870,9 @@ namespace ScourgeBringer {
 
         /// <summary>
         /// A boss counts as beaten when the current tileset is at or past its threshold, or when
-        /// that world's difficulty is exactly 0.
+        /// that world's difficulty is 0 (world 1's, 0 or below once eased).
         /// </summary>
-        public bool HasBeatFirstBoss => this._currentTileset >= 5 || this._world1difficulty == 0;
+        public bool HasBeatFirstBoss => this._currentTileset >= 5 || this._world1difficulty <= 0;
         public bool HasBeatSecondBoss => this._currentTileset >= 9 || this._world2difficulty == 0;
         public bool HasBeatThirdBoss => this._currentTileset >= 13 || this._world3difficulty == 0;
         public bool HasBeatFourthBoss => this._currentTileset >= 17 || this._world4difficulty == 0;
@@ -1933,11 +1950,11 @@ namespace ScourgeBringer {
             // Check if the Player has beating the game once (for later scenario)
             if (!this._hasBeatMiniBoss) {
                 // Without the mini-boss flag, the world 6 state is recomputed from scratch. With
-                // it, the state can only turn true. All five world difficulties must be 0 or
-                // lower.
-                this._world6Beaten = this._world1difficulty <= 0 && this._world2difficulty <= 0 && this._world3difficulty <= 0 && this._world4difficulty <= 0 && this._world5difficulty <= 0;
+                // it, the state can only turn true. An ending must be reached and all five world
+                // difficulties must be 0 or lower.
+                this._world6Beaten = this._currentEnding != EndingType.None && this._world1difficulty <= 0 && this._world2difficulty <= 0 && this._world3difficulty <= 0 && this._world4difficulty <= 0 && this._world5difficulty <= 0;
             } else {
-                this._world6Beaten |= this._world1difficulty <= 0 && this._world2difficulty <= 0 && this._world3difficulty <= 0 && this._world4difficulty <= 0 && this._world5difficulty <= 0;
+                this._world6Beaten |= this._currentEnding != EndingType.None && this._world1difficulty <= 0 && this._world2difficulty <= 0 && this._world3difficulty <= 0 && this._world4difficulty <= 0 && this._world5difficulty <= 0;
             }
 
             // Each post-game option is applied here once and then reset to None.

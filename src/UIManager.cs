@@ -777,9 +777,13 @@ namespace ScourgeBringer
                     _logsUIPageTime = 0f;
                 }
                 else if (_logsUIState == LogsUIState.ExpeditionLogs && states.Logs.HasFlag((LogEntry)(1u << _logsUISelectedEntry)))
+                {
+                    states.SetInvestigatedLogs();
                     DialogManager.Instance.Open(DialogConversation.ExpeditionLog1 + _logsUISelectedEntry);
+                }
                 else if (_logsUIState == LogsUIState.Bestiary && new BestiaryPageEntry(_logsUISelectedEntry).State != BestiaryState.None)
                 {
+                    states.SetInvestigatedBestiary();
                     SoundManager.PlayLevelSound(SoundEvent.ComputerNextPage);
                     _logsEnemyDetails = !_logsEnemyDetails;
                     _logsUIPageTime = 0f;

@@ -64,7 +64,7 @@ public class ProgressTests
             TitleScreenManager.Instance.InputSelect(false);
             Assert.False(TitleScreenManager.Instance.ResquestNewGame);
             Assert.False(States.IsOutdated);
-            Assert.Equal(29, File.ReadAllBytes(SavePath)[0]);
+            Assert.Equal(30, File.ReadAllBytes(SavePath)[0]);
             return 0;
         });
     }
@@ -145,6 +145,44 @@ public class ProgressTests
     }
 
     [Fact]
+    public void AFreshSaveHasNotBeatenTheGameNorDoStoredRunsUntilAnEnding()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            States.SetNewGame(false);
+            States.StoreRunState();
+            Assert.False(States.HasBeatFirstBoss || States.HasBeatSixthBoss);
+            // Stages walk past 12 up to the last world, its five bosses before it beaten
+            for (int i = 0; i < 21; i++)
+                States.ToNextLevel(false);
+            States.StoreRunState();
+            Assert.Equal((20, true, false), (States.Tileset, States.HasBeatFifthBoss, States.HasBeatSixthBoss));
+            States.SetEnding(EndingType.A);
+            Assert.True(States.HasBeatSixthBoss);
+            States.WipeSave();
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void LeavingAStageOfAWorldBeatsThatWorldsBossOnly()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            States.SetNewGame(false);
+            States.ToNextLevel(false);
+            Assert.False(States.HasBeatFirstBoss);
+            States.ToNextLevel(false);
+            Assert.Equal((true, false, 1), (States.HasBeatFirstBoss, States.HasBeatSecondBoss, States.World2Difficulty));
+            return 0;
+        });
+    }
+
+    [Fact]
     public void AnAchievementsConditionMetUnlocksItOnce()
     {
         GameThread.EnsureLoaded();
@@ -175,7 +213,7 @@ public class ProgressTests
             States.RegisterToBestiary(EnemySize.Medium, 1, BestiaryState.Full);
             States.RegisterToBestiary(EnemySize.Medium, 1, BestiaryState.Partial);
             Assert.Equal(BestiaryState.Full, States.BestiaryMediumEnemies[1]);
-            Assert.Equal("1/33", States.BestiaryProgressStr);
+            Assert.Equal("1/15", States.BestiaryProgressStr);
             return 0;
         });
     }

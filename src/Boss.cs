@@ -580,6 +580,7 @@ namespace ScourgeBringer
 			_extrmeTorqueProgress = 0.0f;
 
 			_currentBulletDamageDampener = 0;
+			_currentSwordDamageModTime = _currentTranquilizingTime = 0.0f;
 
 			_currentBloodParticleTime = 0.0f;
 
@@ -923,10 +924,13 @@ namespace ScourgeBringer
 			{
 				if (!isExplosion)
 				{
-					// Bullet damage builds fractional torque progress, and only whole units come
+					// Bullet damage, through the drone's mods and raised by the torque bonus (a
+					// share, 0 at first), builds fractional torque progress, and only whole units come
 					// off HP. Example: progress 2.7 removes 2 HP, and the 0.7 left over is dropped
 					// to 0.
-					_extrmeTorqueProgress += damage * _extremeTorqueDamageModifier;
+					if (!smashed)
+						damage = Bullet.HitWithMods(damage, _currentStunTime > 0.0f, _family, true, ref _currentSwordDamageModTime, ref _currentTranquilizingTime);
+					_extrmeTorqueProgress += damage * (1 + _extremeTorqueDamageModifier);
 					if (_extrmeTorqueProgress >= 1.0f)
 					{
 						int extremeTorqueDamage = (int)_extrmeTorqueProgress;
@@ -1130,8 +1134,8 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Update(float gameTime, Player player, Room room)
 		{
-			// A frozen frame stands still
-			if (gameTime <= 0.0f)
+			// A frozen frame stands still, as do the frames a tranquilized boss skips
+			if (gameTime <= 0.0f || Bullet.SkipsTranquilizedFrame(gameTime, ref _currentTranquilizingTime, ref _currentTranquilizedFrameTime))
 				return;
 
 			_currentLaserHitCooldown -= gameTime;
@@ -1267,6 +1271,11 @@ namespace ScourgeBringer
 				if (collider.Type == BossColliderType.Attack && collider.IsActive && Vector2.Distance(nearest, collider.Position) <= collider.Radius)
 					player.Hit(new HitSource(HitSourceType.Boss, _catalogId, this), player.Position == collider.Position ? Vector2.UnitY : Vector2.Normalize(player.Position - collider.Position));
 			}
+
+			// The drone's mod that hurts it over time, a bit at a time
+			float modDamage = Bullet.DamageOverTimeTick(gameTime, _family, _position, _modParticleTime, ref _currentSwordDamageModTime, ref _currentModParticleTime);
+			if (modDamage > 0.0f)
+				TakeDamage(modDamage, Vector2.Zero);
 
 			// Below a share of its HP it bleeds, more often as it weakens
 			float share = _hp / _initialHP;

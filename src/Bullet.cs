@@ -96,13 +96,99 @@ namespace ScourgeBringer
                 Length = RectangleCollider.Raycast(room?.Collisions, Position, Direction, _maxLaserLength).Distance;
                 return true;
             }
+            Vector2 previous = Position;
             Position += Direction * Speed * _speedFactor * gameTime;
             if (!new Rectangle(0, 0, Room.RoomColliderWidth * Room.ColliderSize, Room.RoomColliderHeight * Room.ColliderSize).Contains(Position))
                 return false;
-            ColliderType cell = RectangleCollider.Cell(room?.Collisions, (int)Position.X / Room.ColliderSize, (int)Position.Y / Room.ColliderSize);
-            if (!StopsOnWalls || cell != ColliderType.Wall && cell != ColliderType.SoftWall)
+            bool IsWall(float x, float y)
+            {
+                ColliderType cell = RectangleCollider.Cell(room?.Collisions, (int)x / Room.ColliderSize, (int)y / Room.ColliderSize);
+                return cell == ColliderType.Wall || cell == ColliderType.SoftWall;
+            }
+            if (!StopsOnWalls || !IsWall(Position.X, Position.Y))
                 return true;
+            // A drone bullet (no source) with Bouncing turns back off the wall's side it met
+            if (Source.Type == HitSourceType.None && HasMod(PlayerWeaponMod.Bouncing))
+            {
+                Direction = IsWall(previous.X, Position.Y) ? new Vector2(Direction.X, -Direction.Y) : new Vector2(-Direction.X, Direction.Y);
+                Position = previous;
+                return true;
+            }
             Stop(BulletContactType.Wall);
+            return false;
+        }
+
+        /// <summary>
+        /// Whether the player's weapon holds a mod; as it acts, its slot (1 to 3) bumps on the HUD
+        /// </summary>
+        public static bool HasMod(PlayerWeaponMod mod)
+        {
+            GameStates states = GameStates.Instance;
+            int slot = states.PlayerWeaponMod1 == mod ? 1 : states.PlayerWeaponMod2 == mod ? 2 : states.PlayerWeaponMod3 == mod ? 3 : 0;
+            UIManager.Instance.BumpWeaponMod(slot);
+            return slot > 0;
+        }
+
+        /// <summary>
+        /// A drone bullet's hit through the player's weapon mods: Stunning hits a stunned target
+        /// 4/3 as hard; Unsettling 3 times as hard one time in three, else half as hard; the mod
+        /// of the target's family hurts it on for its time (DamageOverTime), Tranquilizing slows
+        /// it for its time; a boss's times are cut to WeaponModBossModifier
+        /// </summary>
+        public static float HitWithMods(float damage, bool stunned, EnemyFamily family, bool boss, ref float damageOverTimeLeft, ref float tranquilizedTimeLeft)
+        {
+            float factor = boss ? GameSettings.WeaponModBossModifier : 1;
+            if (stunned && HasMod(PlayerWeaponMod.Stunning))
+                damage *= GameSettings.WeaponModStunningModifier;
+            if (HasMod(PlayerWeaponMod.Unsettling))
+                damage *= Randomizer.Instance.Main.Next(Random.MaxRand) < GameSettings.WeaponModUnsettlingChance * Random.MaxRand ? GameSettings.WeaponModUnsettlingBonus : GameSettings.WeaponModUnsettlingMalus;
+            float time = DamageOverTime(family).Time;
+            if (time > 0)
+                damageOverTimeLeft = time * factor;
+            if (HasMod(PlayerWeaponMod.Tranquilizing))
+                tranquilizedTimeLeft = GameSettings.WeaponModTranquilizingTime * factor;
+            return damage;
+        }
+
+        /// <summary>
+        /// The damage a second, and its time, of the weapon's mod that hurts a family over time:
+        /// Bleeding creatures, Phasing constructs, Banishing devils, and a boss, of no family, the
+        /// first of them held; 0 when none
+        /// </summary>
+        public static (float Damage, float Time) DamageOverTime(EnemyFamily family)
+        {
+            bool any = family == EnemyFamily.None;
+            return (any || family == EnemyFamily.Creature) && HasMod(PlayerWeaponMod.Bleeding) ? (GameSettings.WeaponModBleedingDmg, GameSettings.WeaponModBleedingTime)
+                : (any || family == EnemyFamily.Construct) && HasMod(PlayerWeaponMod.Phasing) ? (GameSettings.WeaponModPhasingDmg, GameSettings.WeaponModPhasingTime)
+                : (any || family == EnemyFamily.Devil) && HasMod(PlayerWeaponMod.Banishing) ? (GameSettings.WeaponModBanishDmg, GameSettings.WeaponModBanishTime) : (0f, 0f);
+        }
+
+        /// <summary>
+        /// A target's mod damage over time as it runs: the damage due this frame, a bit every
+        /// tickTime, with the mod's particle
+        /// </summary>
+        public static float DamageOverTimeTick(float gameTime, EnemyFamily family, Vector2 position, float tickTime, ref float timeLeft, ref float currentTickTime)
+        {
+            if (timeLeft <= 0 || (currentTickTime -= gameTime) > 0)
+                return 0;
+            currentTickTime = tickTime;
+            timeLeft -= tickTime;
+            Level.SpawnParticle((int)ParticleType.WeaponModEffect, position);
+            return DamageOverTime(family).Damage * tickTime;
+        }
+
+        /// <summary>
+        /// A tranquilized target lives at WeaponModTranquilizingModifier of its speed: true on the
+        /// frames it skips, its slowed time not yet a frame's
+        /// </summary>
+        public static bool SkipsTranquilizedFrame(float gameTime, ref float timeLeft, ref float slowedTime)
+        {
+            if ((timeLeft -= gameTime) <= 0)
+                return false;
+            slowedTime += gameTime * GameSettings.WeaponModTranquilizingModifier;
+            if (slowedTime < gameTime)
+                return true;
+            slowedTime -= gameTime;
             return false;
         }
 

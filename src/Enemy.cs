@@ -1454,6 +1454,8 @@ namespace ScourgeBringer
             _skipOneSmashHitForceFrame = false;
             _bouncedOffBoss = false;
             _currentBulletDamageDampener = 0;
+            _currentSwordDamageModTime = 0;
+            _currentTranquilizingTime = 0;
             _specialAttackDamage = 0;
             _specialDamageTime = 0;
             _slashHitCount = 0;
@@ -1605,6 +1607,8 @@ namespace ScourgeBringer
                 if (_currentLaserHitCooldown > 0)
                     return;
                 _currentLaserHitCooldown = _laserHitCooldown;
+                if (!smashed)
+                    damage = Bullet.HitWithMods(damage, _currentStunDelay > 0, _family, false, ref _currentSwordDamageModTime, ref _currentTranquilizingTime);
                 // Each bullet hit deals 0.875 of the one before, recovering at _bulletDamageDampenerReloadSpeed a second
                 damage *= (1 - _currentBulletDamageDampener) * (1 - _bulletResistance);
                 _currentBulletDamageDampener = 1 - (1 - _currentBulletDamageDampener) * _bulletDamageDampenerPerHit;
@@ -1922,7 +1926,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void Update(float gameTime, Player player, Room room)
         {
-            if (_isDisposed)
+            if (_isDisposed || Bullet.SkipsTranquilizedFrame(gameTime, ref _currentTranquilizingTime, ref _currentTranquilizedFrameTime))
                 return;
             UpdateAnimation(gameTime);
             CheckSoundInstances();
@@ -1952,6 +1956,10 @@ namespace ScourgeBringer
                 || _isVisibleToPlayerS || _isVisibleToPlayerSW || _isVisibleToPlayerW || _isVisibleToPlayerNW;
             if (toPlayer != Vector2.Zero)
                 toPlayer.Normalize();
+            // The drone's mod that hurts it over time, a bit at a time
+            float modDamage = Bullet.DamageOverTimeTick(gameTime, _family, Position, _modParticleTime, ref _currentSwordDamageModTime, ref _currentModParticleTime);
+            if (modDamage > 0)
+                TakeDamage(modDamage, -toPlayer, PlayerAttackType.BlastDelay);
 
             // Activation: the enemy waits its time, then takes its wall if it has one
             if (!_hasActivated)

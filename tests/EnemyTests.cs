@@ -225,6 +225,35 @@ public class EnemyTests
     }
 
     [Fact]
+    public void ABleedingDroneBulletKeepsHurtingACreatureForItsTime()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            Room room = MakeRoom(new[] { (EnemySize.Small, 0, 60, 60, 0) });
+            Player player = PlacePlayer(new Vector2(300, 200));
+            room.Init(DoorType.West, DoorType.None, false);
+            for (int frame = 0; frame < 90; frame++)
+                room.Update(Frame, Frame);
+            IEnemy chaser = room.Enemies.Single();
+            GameStates states = GameStates.Instance;
+            states.SetPlayerWeapon(states.PlayerWeapon, PlayerWeaponMod.Bleeding, PlayerWeaponMod.None, PlayerWeaponMod.None);
+            BulletPool.CleanAll();
+            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource)).Fire(chaser.Position - new Vector2(20, 0), 0);
+            float life = chaser.Life - 1;
+            for (int frame = 0; frame < 30; frame++)
+                BulletPool.UpdateAll(Frame, room, player);
+            Assert.Equal(life, chaser.Life);
+            // 2 a second for 2.5 s, then no more
+            for (float time = 0; time < GameSettings.WeaponModBleedingTime + 1; time += Frame)
+                room.Update(Frame, Frame);
+            Assert.InRange(life - chaser.Life, 5, 5.5f);
+            states.SetPlayerWeapon(states.PlayerWeapon, PlayerWeaponMod.None, PlayerWeaponMod.None, PlayerWeaponMod.None);
+            return 0;
+        });
+    }
+
+    [Fact]
     public void MoneyReachingThePlayerIsAddedToTheRunsMoney()
     {
         GameThread.EnsureLoaded();

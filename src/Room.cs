@@ -1259,6 +1259,12 @@ namespace ScourgeBringer
         public void ClearRoom()
         {
             StopSounds();
+            // The enemies left (the boss's reinforcements) blow up and go, unrewarded
+            ForEachEnemy((enemy, spawner) =>
+            {
+                Level.SpawnParticle((int)ParticleType.EnemyExplosion, enemy.Position);
+                enemy.InitGameplay(false, this, false);
+            }, true);
             _isCleared = true;
         }
 

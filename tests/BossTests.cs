@@ -4,9 +4,19 @@ using Microsoft.Xna.Framework.Input;
 using ScourgeBringer;
 using Xunit;
 
-public class BossTests
+public class BossTests : System.IDisposable
 {
     const float Frame = 1 / 60f;
+
+    /// <summary>
+    /// The fights run on the title screen: its music comes back after each
+    /// </summary>
+    public void Dispose() => GameThread.Invoke(() =>
+    {
+        if (GameThread.Game.CurrentScreen == ScreenType.Title)
+            SoundManager.PlayMusic(SoundEvent.MusicMainMenu);
+        return 0;
+    });
 
     /// <summary>
     /// A new run's level, entered at its first room of a type
@@ -111,6 +121,25 @@ public class BossTests
             Assert.Equal(stage + 1, GameStates.Instance.Tileset);
             Assert.NotSame(room, Level.CurrentRoom);
             Assert.NotEqual(-1f, history[1]);
+            return 0;
+        });
+    }
+
+    [Fact]
+    public void ADroneBulletHurtsTheBossWhoseReinforcementsGoWithIt()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var boss = Fight();
+            var room = Level.CurrentRoom;
+            float life = boss.Life;
+            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource)).Fire(boss.Position - new Vector2(30, 0), 0);
+            Assert.True(Run(() => boss.Life < life));
+            room.InitReinforcementsWave(0, Level.Player.Position);
+            Assert.True(Run(() => room.Enemies.Count > 1));
+            boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 5);
+            Assert.Empty(room.Enemies);
             return 0;
         });
     }

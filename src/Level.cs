@@ -237,10 +237,7 @@ namespace ScourgeBringer
             var room = CurrentRoom;
             room.LoadAssets();
             room.Init(entrance, entrance, IsFinishing);
-            // The player moves in freely, then against the new room.
-            Player.Collider.Collisions = null;
             Player.InitRoom(entrance == DoorType.None ? room.TileToPosition(Room.RoomTileWidth / 2, Room.RoomTileHeight - 3) : room.GetEntryPosition(entrance), room, entrance);
-            Player.Collider.Collisions = room.Collisions;
             Map[x, y].State = Map[x, y].State & ~RoomState.Visited | RoomState.Visited;
             for (int i = 0; i < 4; i++)
             {

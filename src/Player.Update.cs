@@ -8,7 +8,7 @@ namespace ScourgeBringer {
 		/// <summary>
 		/// Walking speed, which a boss hit by the player takes as its knock-back speed
 		/// </summary>
-		public static float Speed = 150f;
+		public static float Speed = _walkingSpeed;
 
 		/// <summary>
 		/// Longest run, in milliseconds, a speed run counts

@@ -224,8 +224,6 @@ namespace ScourgeBringer
         static Point Neighbour(int x, int y, DoorType side) =>
             new Point(x + (side == DoorType.East ? 1 : side == DoorType.West ? -1 : 0), y + (side == DoorType.South ? 1 : side == DoorType.North ? -1 : 0));
 
-        static DoorType Opposite(DoorType side) => (DoorType)((((int)side & 5) << 1) | (((int)side & 10) >> 1));
-
         /// <summary>
         /// Into the room of a map cell, through the door on the entrance side (None at the spawn)
         /// </summary>
@@ -363,7 +361,7 @@ namespace ScourgeBringer
             if (exit != DoorType.None)
             {
                 var next = Neighbour(RoomX, RoomY, exit);
-                Enter(next.X, next.Y, Opposite(exit));
+                Enter(next.X, next.Y, MapGenerator.Opposite(exit));
             }
             if (Player.IsDead)
                 GameMain.Instance.RequestScreen(ScreenType.Gameover);

@@ -454,7 +454,7 @@ namespace ScourgeBringer {
     }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    static DoorType Opposite(DoorType door) {
+    internal static DoorType Opposite(DoorType door) {
       // West <-> East, North <-> South.
       return (DoorType)((((int)door & 5) << 1) | (((int)door & 10) >> 1));
     }

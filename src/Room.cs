@@ -1279,6 +1279,7 @@ namespace ScourgeBringer
             {
                 Level.SpawnParticle((int)ParticleType.EnemyExplosion, enemy.Position);
                 enemy.InitGameplay(false, this, false);
+                spawner.Interupt();
             }, true);
             _isCleared = true;
         }

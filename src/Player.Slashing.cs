@@ -162,9 +162,11 @@ namespace ScourgeBringer {
 		}
 
 		/// <summary>
-		/// Hits each enemy the circle touches once for this attack id; gives the strongest result
+		/// Hits each enemy the circle touches once for this attack id, and the doors it reaches;
+		/// gives the strongest result
 		/// </summary>
 		private SmashResult HitEnemies(Room room, PlayerAttackType attack, float damage, Vector2 center, float radius, Vector2 direction, uint attackId) {
+			room.CheckDoorCollision(center, radius, attack, damage);
 			var best = SmashResult.NoHit;
 			foreach (var enemy in room.Enemies) {
 				if (!CanBeHit(enemy)) {

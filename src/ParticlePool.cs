@@ -362,6 +362,7 @@ namespace ScourgeBringer {
         /// <summary>
         /// 0 to 1 over a fade or scale time; 1 with none
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static float Ramp(float time, float duration) => duration > 0f ? Microsoft.Xna.Framework.MathHelper.Clamp(time / duration, 0f, 1f) : 1f;
 
         /// <summary>

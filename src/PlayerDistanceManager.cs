@@ -43,6 +43,7 @@ namespace ScourgeBringer {
     /// The way, one cell, from a point to the neighbour cell nearest the player (farthest when
     /// away), and the same from the collider's corner that has the best neighbour.
     /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     void Direction(Vector2 position, RectangleCollider collider, bool away, out Vector2 direction, out Vector2 bestCornerDirection) {
       short best;
       direction = Best(position, away, out best);
@@ -60,6 +61,7 @@ namespace ScourgeBringer {
       }
     }
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     Vector2 Best(Vector2 position, bool away, out short best) {
       int x = (int)System.Math.Floor(position.X / Room.ColliderSize), y = (int)System.Math.Floor(position.Y / Room.ColliderSize);
       var direction = Vector2.Zero;

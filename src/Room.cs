@@ -316,6 +316,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Centre of a tile of the room, in pixels
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public Vector2 TileToPosition(int tileX, int tileY) => new Vector2(tileX * TileSize + TileSize / 2, tileY * TileSize + TileSize / 2);
 
         public RoomType Type
@@ -389,6 +390,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A drop thrown the way given from where it lies, shown after the delay
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void AddDrop(Drop drop, Vector2 position, Vector2 direction, float delayTime = 0f)
         {
             Array.Resize(ref _drops, _drops.Length + 1);
@@ -526,6 +528,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The drops, the tower and its upgrade UI, and the chest with its challenge
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateLoot(float gameTime)
         {
             foreach (var drop in _drops)
@@ -577,6 +580,7 @@ namespace ScourgeBringer
         /// The upgrade UI's choice: left and right select, jump (or a click on a button) takes the
         /// selected upgrade or, once, rerolls them
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateUpgradeChoice(float gameTime)
         {
             var ui = UIManager.Instance;
@@ -691,6 +695,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The wall tiles under an open-able door go, so the door shows in their place
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void ClearDoorTiles(Door door)
         {
             bool across = door.Type == DoorType.North || door.Type == DoorType.South;
@@ -698,6 +703,7 @@ namespace ScourgeBringer
                 _tiles[(door.Position.Y + (across ? 0 : i)) * RoomTileWidth + door.Position.X + (across ? i : 0)] = -1;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static int Side(DoorType side) => System.Numerics.BitOperations.Log2((uint)side);
         #endregion
 
@@ -816,6 +822,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The tiles the player's collider is on react, and traps hurt
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void TouchSpecialTiles(Player player)
         {
             foreach (var tile in _specialTiles)
@@ -891,6 +898,7 @@ namespace ScourgeBringer
         /// The room's NPC and the area the player talks to it in: the hub's, the shop's merchant,
         /// the one before the boss, the one helping in a spawn room; None when it has none
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public NPCType GetNPC(out Rectangle area)
         {
             var states = GameStates.Instance;
@@ -922,6 +930,7 @@ namespace ScourgeBringer
         /// </summary>
         public MessageUIType StelaType => MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4);
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = _propFrames)
         {
             for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
@@ -932,6 +941,7 @@ namespace ScourgeBringer
         /// The props' animations, the computer's glitches, the sink's boiling, the bells the player
         /// walks into and the boss portal appearing
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateProps(float gameTime)
         {
             var states = GameStates.Instance;
@@ -986,6 +996,7 @@ namespace ScourgeBringer
             }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private static void DrawProp(SpriteBatch spriteBatch, Texture2D texture, Rectangle area, Rectangle source, int frame, Vector2 scenePosition, Color color)
         {
             source.X += frame * source.Width;
@@ -996,6 +1007,7 @@ namespace ScourgeBringer
         /// The NPC with its drone and, while the player stands by, its prompt; the computer, the
         /// stela (golden once found), the sink with its meter, the skill stone and the portals
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DrawProps(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
             var texture = TextureManager.Instance[HubTextureId, TextureType.Common];
@@ -1103,6 +1115,7 @@ namespace ScourgeBringer
         /// The tower, the chest and the drops; loot sheet tower frames of 16 x 32 at (64, 0), chest
         /// frames of 12 x 8 at (64, 32)
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawLoot(SpriteBatch spriteBatch, Vector2 scenePosition)
         {
             var texture = TextureManager.Instance[TextureManager.DropTextureId, TextureType.Common];
@@ -1154,6 +1167,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A tile of the room's tileset, whose sheet holds 16 x 16 tiles row by row; below 0, none
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawTile(SpriteBatch spriteBatch, int tile, Vector2 position)
         {
             var tileset = TextureManager.Instance[_textureId, TextureType.Tileset];
@@ -1296,6 +1310,7 @@ namespace ScourgeBringer
         /// Brings in, through their spawners, the group's enemies of the wave (any wave below 0)
         /// whose time has come
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void Spawn(int group, int wave, float time, Vector2 playerPosition)
         {
             var enemies = GroupEnemies(group);
@@ -1321,6 +1336,7 @@ namespace ScourgeBringer
         /// Each enemy brought in and alive, with its spawner; those still in their spawner too
         /// when withSpawning
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void ForEachEnemy(Action<IEnemy, Spawner> action, bool withSpawning = false)
         {
             for (int group = 0; group < _spawnSequences.Length; group++)
@@ -1336,6 +1352,7 @@ namespace ScourgeBringer
         /// Timed spawns come with the time in the room; each wave comes once the one before is
         /// beaten; the doors open once all are
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateSpawns(float gameTime)
         {
             if (!_isFighting)
@@ -1463,8 +1480,10 @@ namespace ScourgeBringer
         /// <summary>
         /// A pickable placed in the room, taken on touch
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public void AddPickable(PickableType type, Vector2 position) => (_pickables ??= new System.Collections.Generic.List<(PickableType, Vector2)>()).Add((type, position));
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static Rectangle PickableArea(Vector2 position) => new Rectangle((int)position.X - 8, (int)position.Y - 8, 16, 16);
 
         public bool HasStela { [MethodImpl(MethodImplOptions.NoInlining)] get { return _hasStela; } }
@@ -1613,6 +1632,7 @@ namespace ScourgeBringer
         /// and takes the player to the next level, or after the last boss the end message asks
         /// for the ending and its outro plays
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void UpdateBoss(float gameTime)
         {
             var boss = Boss;
@@ -1659,6 +1679,7 @@ namespace ScourgeBringer
         /// does; a slash goes on from a message with none. The truth refused, the judgement
         /// comes; its choices are the endings A and B, the truth's is C.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void AnswerEnding()
         {
             var ui = UIManager.Instance;

@@ -36,9 +36,10 @@ namespace ScourgeBringer {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       set { _properties = value; }
     }
-    public int X { get { return _objectX; } }
-    public int Y { get { return _objectY; } }
+    public int X { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _objectX; } }
+    public int Y { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _objectY; } }
     public Microsoft.Xna.Framework.Vector2 Center {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get { return new Microsoft.Xna.Framework.Vector2(_objectX + _properties.ObjectWidth / 2f, _objectY + _properties.ObjectHeight / 2f); }
     }
 

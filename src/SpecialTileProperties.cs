@@ -100,7 +100,7 @@ namespace ScourgeBringer {
     float _currentCPShakeTime;
     float _currentRampSoundTime;
 
-    float HP { get { return _hp; } }
+    float HP { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _hp; } }
 
     static readonly System.Random _random = new System.Random();
 
@@ -688,6 +688,7 @@ namespace ScourgeBringer {
     /// A tile without animation shakes a moment, now and then
     /// </summary>
     public bool IsShaking {
+      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get { return _currentCPShakeTime > 0f; }
     }
 

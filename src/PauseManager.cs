@@ -221,14 +221,14 @@ namespace ScourgeBringer
                 return;
             else if (_inConfirmation)
             {
-                if (fromMouseClick && !IsMouseOver(ChoiceBounds(_confirmationSelection)))
+                if (fromMouseClick && !TitleScreenManager.IsMouseOver(ChoiceBounds(_confirmationSelection)))
                     return;
                 if (_confirmationSelection)
                     Confirm(_entries[_selectedEntry]);
                 else
                     InputCancel();
             }
-            else if (!fromMouseClick || IsMouseOver(EntryBounds(_selectedEntry)))
+            else if (!fromMouseClick || TitleScreenManager.IsMouseOver(EntryBounds(_selectedEntry)))
             {
                 SoundManager.PlayLevelSound(SoundEvent.UISelect);
                 switch (_entries[_selectedEntry])
@@ -366,7 +366,7 @@ namespace ScourgeBringer
                 foreach (bool choice in new[] { true, false })
                 {
                     var bounds = ChoiceBounds(choice);
-                    if (mouseMoved && IsMouseOver(bounds))
+                    if (mouseMoved && TitleScreenManager.IsMouseOver(bounds))
                         _confirmationSelection = choice;
                     font.DrawString(spriteBatch, language.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO), bounds.Location.ToVector2(),
                         choice == _confirmationSelection ? _highlightColor : Color.White);
@@ -376,17 +376,11 @@ namespace ScourgeBringer
             for (int i = 0; i < _entries.Count; i++)
             {
                 var bounds = EntryBounds(i);
-                if (mouseMoved && IsMouseOver(bounds))
+                if (mouseMoved && TitleScreenManager.IsMouseOver(bounds))
                     _selectedEntry = i;
                 spriteBatch.Draw(texture, bounds.Location.ToVector2(), new Rectangle(_staticTextX, (int)_entries[i] * _staticTextHeight, _staticTextWidth, _staticTextHeight),
                     i == _selectedEntry ? _highlightColor : Color.White);
             }
-        }
-
-        static bool IsMouseOver(Rectangle bounds)
-        {
-            var mouse = InputManager.Instance.PlayerDevice.MousePosition;
-            return mouse.HasValue && bounds.Contains(mouse.Value);
         }
 
         Rectangle EntryBounds(int index) => new Rectangle(_menuX, _menuY + index * _menuSpacing, _staticTextWidth, _staticTextHeight);

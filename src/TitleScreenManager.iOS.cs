@@ -949,7 +949,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The mouse points inside an area of the scene
         /// </summary>
-        static bool IsMouseOver(Rectangle bounds)
+        internal static bool IsMouseOver(Rectangle bounds)
         {
             var mouse = InputManager.Instance.PlayerDevice.MousePosition;
             return mouse.HasValue && bounds.Contains(mouse.Value);

@@ -100,17 +100,12 @@ namespace ScourgeBringer
             Position += Direction * Speed * _speedFactor * gameTime;
             if (!new Rectangle(0, 0, Room.RoomColliderWidth * Room.ColliderSize, Room.RoomColliderHeight * Room.ColliderSize).Contains(Position))
                 return false;
-            bool IsWall(float x, float y)
-            {
-                ColliderType cell = RectangleCollider.Cell(room?.Collisions, (int)x / Room.ColliderSize, (int)y / Room.ColliderSize);
-                return cell == ColliderType.Wall || cell == ColliderType.SoftWall;
-            }
-            if (!StopsOnWalls || !IsWall(Position.X, Position.Y))
+            if (!StopsOnWalls || !Enemy.IsWall(room?.Collisions, Position.X, Position.Y))
                 return true;
             // A drone bullet (no source) with Bouncing turns back off the wall's side it met
             if (Source.Type == HitSourceType.None && HasMod(PlayerWeaponMod.Bouncing))
             {
-                Direction = IsWall(previous.X, Position.Y) ? new Vector2(Direction.X, -Direction.Y) : new Vector2(-Direction.X, Direction.Y);
+                Direction = Enemy.IsWall(room?.Collisions, previous.X, Position.Y) ? new Vector2(Direction.X, -Direction.Y) : new Vector2(-Direction.X, Direction.Y);
                 Position = previous;
                 return true;
             }

@@ -1910,7 +1910,7 @@ namespace ScourgeBringer
         /// Whether the collision cell under a point stops the enemy
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool IsWall(ColliderType[] collisions, float x, float y)
+        internal static bool IsWall(ColliderType[] collisions, float x, float y)
         {
             ColliderType cell = RectangleCollider.Cell(collisions, (int)Math.Floor(x / Room.ColliderSize), (int)Math.Floor(y / Room.ColliderSize));
             return cell == ColliderType.Wall || cell == ColliderType.SoftWall;

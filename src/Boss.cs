@@ -1330,13 +1330,7 @@ namespace ScourgeBringer
 		private void DropMoney(Vector2 direction, int moneyAmount = 0)
 		{
 			// Boss coins, the biggest first, thrown all around
-			int[] values = MoneyManager.Instance.MoneyValue;
-			for (int type = values.Length - 1; type >= 0; type--)
-				for (; moneyAmount >= values[type]; moneyAmount -= values[type])
-				{
-					float angle = Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand * MathHelper.TwoPi;
-					MoneyManager.Instance.Pool.Add(type + ScourgeBringer.Money.BossTypeStart, _position, new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)));
-				}
+			MoneyManager.Instance.Pool.Add(moneyAmount, ScourgeBringer.Money.BossTypeStart, _position, MathHelper.Pi, MathHelper.TwoPi);
 			BounceOffEnemies();
 			Level.NotifyBossDefeated();
 			Level.ResetEnemyCount();

@@ -1718,14 +1718,8 @@ namespace ScourgeBringer
         {
             int amount = moneyAmount > 0 ? moneyAmount : _money;
             float angle = direction == Vector2.Zero ? -MathHelper.PiOver2 : (float)Math.Atan2(direction.Y, direction.X);
-            int[] values = MoneyManager.Instance.MoneyValue;
             // The biggest coins first, each thrown within the spread around the direction
-            for (int type = values.Length - 1; type >= 0; type--)
-                for (; amount >= values[type]; amount -= values[type])
-                {
-                    float coinAngle = angle + Rand(-0.5f, 0.5f) * MoneySpreadAngle;
-                    MoneyManager.Instance.Pool.Add(type, Position, new Vector2((float)Math.Cos(coinAngle), (float)Math.Sin(coinAngle)));
-                }
+            MoneyManager.Instance.Pool.Add(amount, 0, Position, angle, MoneySpreadAngle);
         }
 
         /// <summary>

@@ -54,6 +54,21 @@ namespace ScourgeBringer
         }
 
         /// <summary>
+        /// An amount in coins, the biggest first, from type typeStart up (boss coins from
+        /// Money.BossTypeStart), each thrown within spread around angle
+        /// </summary>
+        public void Add(int amount, int typeStart, Vector2 position, float angle, float spread)
+        {
+            int[] values = MoneyManager.Instance.MoneyValue;
+            for (int type = values.Length - 1; type >= 0; type--)
+                for (; amount >= values[type]; amount -= values[type])
+                {
+                    float coinAngle = angle + (Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand - 0.5f) * spread;
+                    Add(typeStart + type, position, new Vector2((float)System.Math.Cos(coinAngle), (float)System.Math.Sin(coinAngle)));
+                }
+        }
+
+        /// <summary>
         /// A coin that reaches the player is added to the run's money; its slot swaps with the
         /// head, which then advances, and i steps back so the swapped coin is not skipped
         /// </summary>

@@ -1803,7 +1803,7 @@ namespace ScourgeBringer {
         public void RegisterToBestiary(EnemySize size, int catalogId, BestiaryState state) {
             switch (size) {
                 case EnemySize.Small:
-                    // Kill is final: once recorded, a later state never replaces it.
+                    // Full (a kill) is final: once recorded, a later state never replaces it.
                     if (this._bestiarySmallEnemies[catalogId] != BestiaryState.Full) {
                         this._bestiarySmallEnemies[catalogId] = state;
                     }
@@ -1829,7 +1829,7 @@ namespace ScourgeBringer {
                     }
                     break;
             }
-            // Counts every entry that is not Unknown, against all the entries of the four arrays.
+            // Counts every entry that is not None, against all the entries of the four arrays.
             int readCount = 0;
             for (int i = 0; i < (int)SmallEnemyType.MaxEnemy; i++) {
                 if (this._bestiarySmallEnemies[i] != BestiaryState.None) {
@@ -1957,7 +1957,7 @@ namespace ScourgeBringer {
                 this._world6Beaten |= this._currentEnding != EndingType.None && this._world1difficulty <= 0 && this._world2difficulty <= 0 && this._world3difficulty <= 0 && this._world4difficulty <= 0 && this._world5difficulty <= 0;
             }
 
-            // Each post-game option is applied here once and then reset to None.
+            // Each post-game option is applied here once and then reset to Disabled.
             if (this.PostGameWorld6 != PostGameOptionType.Disabled) {
                 this._world1difficulty = 0;
                 this._world2difficulty = 0;

@@ -1793,6 +1793,9 @@ namespace ScourgeBringer {
                 }
             }
             this._logProgressStr = readCount + "/" + (19 + GameStates.Instance.World6Difficulty);
+            if (readCount >= 19 + GameStates.Instance.World6Difficulty) {
+                this.SetAchievement(Achievement.LogCollector);
+            }
         }
 
         /// <summary>
@@ -1852,6 +1855,10 @@ namespace ScourgeBringer {
                 }
             }
             this._bestiaryProgressStr = readCount + "/" + ((int)SmallEnemyType.MaxEnemy + (int)MediumEnemyType.MaxEnemy + (int)LargeEnemyType.MaxEnemy + (int)BossEnemyType.MaxEnemy);
+            // The bestiary is complete once every entry it counts is a kill.
+            if (Array.TrueForAll(this._bestiarySmallEnemies, s => s == BestiaryState.Full) && Array.TrueForAll(this._bestiaryMediumEnemies, s => s == BestiaryState.Full) && Array.TrueForAll(this._bestiaryLargeEnemies, s => s == BestiaryState.Full) && Array.TrueForAll(this._bestiaryBosses, s => s == BestiaryState.Full)) {
+                this.SetAchievement(Achievement.BestiaryCollector);
+            }
 
             // Every registration checks achievements and writes the save file, even when nothing
             // changed.

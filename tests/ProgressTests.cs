@@ -217,4 +217,23 @@ public class ProgressTests
             return 0;
         });
     }
+
+    [Fact]
+    public void EveryBestiaryEntryKilledGrantsBestiaryCollectorAtTheLastKill()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            States.WipeSave();
+            foreach (var (size, count) in new[] { (EnemySize.Small, (int)SmallEnemyType.MaxEnemy), (EnemySize.Medium, (int)MediumEnemyType.MaxEnemy), (EnemySize.Large, (int)LargeEnemyType.MaxEnemy), (EnemySize.Boss, (int)BossEnemyType.MaxEnemy) })
+                for (int id = 0; id < count; id++)
+                {
+                    Assert.False(States.AcquiredAchievements[(int)Achievement.BestiaryCollector]);
+                    States.RegisterToBestiary(size, id, BestiaryState.Full);
+                }
+            Assert.True(States.AcquiredAchievements[(int)Achievement.BestiaryCollector]);
+            States.WipeSave();
+            return 0;
+        });
+    }
 }

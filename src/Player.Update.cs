@@ -88,7 +88,6 @@ namespace ScourgeBringer {
 			_smashDashUpSlash = _smashDashDownSlash = SlashRow(7);
 			_slidingSound = SoundManager.CreateInstance(SoundEvent.PlayerSliding);
 			_smashSound = SoundManager.CreateInstance(SoundEvent.PlayerSmash);
-			_weapon = BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource));
 		}
 
 		private static SlashModel SlashRow(int row) {
@@ -527,9 +526,9 @@ namespace ScourgeBringer {
 
 		/// <summary>
 		/// Once the drone is fitted, its gun fires the weapon held (the default one at first; a new one
-		/// comes loaded) while the fire key is held, a round a shot, each its bullet cooldown apart. Empty,
-		/// it reloads for fury when there is enough, else clicks; either way the key is let go before the
-		/// gun fires again
+		/// comes loaded) while the fire key is held, a round a volley of the weapon's emitter, each the
+		/// emitter's fire time apart. Empty, it reloads for fury when there is enough, else clicks; either
+		/// way the key is let go before the gun fires again
 		/// </summary>
 		private void UpdateFire(float gameTime, IInputHandler input, Vector2 direction) {
 			_currentBulletCooldownTime -= gameTime;
@@ -546,6 +545,7 @@ namespace ScourgeBringer {
 			}
 			if (_weaponIconId != (int)states.PlayerWeapon) {
 				_weaponIconId = (int)states.PlayerWeapon;
+				_weapon = BulletPatternsFactory.Instance.Create(BulletPatternsFactory.FirstWeaponId + _weaponIconId, default(HitSource));
 				states.PlayerAmmo = AmmoCapacity;
 				this.ShowWeapon(false);
 			}
@@ -555,12 +555,12 @@ namespace ScourgeBringer {
 			if (states.PlayerAmmo > 0) {
 				// Bullets of the drone damage bonus, through enemies with Piercing; the drone kicks back
 				var aim = this.Aim(input, direction, true);
-				var model = BulletPatternsFactory.Instance.PatternToEmitter[BulletPatternsFactory.PlayerWeaponId].Bullet;
+				var model = BulletPatternsFactory.Instance.PatternToEmitter[_weapon.Id].Bullet;
 				_weapon.Bullet.Damage = model.Damage * (1 + states.DroneDamageModifier);
 				_weapon.Bullet.Contact = states.HasPiercing ? BulletContactType.Special : model.Contact;
 				_weapon.Fire(_dronePosition + aim * _dronePreferredFireOffset, MathF.Atan2(aim.Y, aim.X));
 				_dronePosition += aim * _droneFireOffsetAmount;
-				_currentBulletCooldownTime = _bulletCooldownTime;
+				_currentBulletCooldownTime = _weapon.FireTime;
 				_droneCurrentFireLightTime = _droneFireLightTime;
 				states.PlayerAmmo -= 1;
 				if (states.HasPiercing) {

@@ -215,6 +215,23 @@ public class PlayerTests
     }
 
     [Fact]
+    public void AShotgunFiresASpreadWhereTheDefaultRevolverFiresOneBullet()
+    {
+        Play(Floor, new Vector2(140, 152), (player, input, run) =>
+        {
+            run(2.5f);
+            foreach (var (weapon, bullets) in new[] { (DropWeaponType.BasicShotgun, 5), (GameSettings.DefaultPlayerWeapon, 1) })
+            {
+                GameStates.Instance.SetPlayerWeapon(weapon, PlayerWeaponMod.None, PlayerWeaponMod.None, PlayerWeaponMod.None);
+                BulletPool.CleanAll();
+                input.Pressed.Add(OptionEntry.Fire);
+                run(0.5f);
+                Assert.Equal(bullets, BulletPool.Get(BulletPoolType.Player).Count);
+            }
+        }, RoomType.DroneGift);
+    }
+
+    [Fact]
     public void ASmashSendsAnEnemyBulletBack()
     {
         Play(Floor, new Vector2(100, 152), (player, input, run) =>

@@ -234,6 +234,8 @@ namespace ScourgeBringer
             RoomY = y;
             var room = CurrentRoom;
             room.LoadAssets();
+            if (Tileset == GameSettings.TutorialTileset)
+                TutorialManager.Instance.EnterRoom(x, y);
             room.Init(entrance, entrance, IsFinishing);
             Player.InitRoom(entrance == DoorType.None ? room.TileToPosition(Room.RoomTileWidth / 2, Room.RoomTileHeight - 3) : room.GetEntryPosition(entrance), room, entrance);
             Map[x, y].State = Map[x, y].State & ~RoomState.Visited | RoomState.Visited;
@@ -248,8 +250,6 @@ namespace ScourgeBringer
             MoneyManager.Instance.Clean();
             PlayerDistanceManager.Instance.Reset();
             GameStates.Instance.EntersRoom();
-            if (Tileset == GameSettings.TutorialTileset)
-                TutorialManager.Instance.EnterRoom(x, y);
             HubManager.Instance.EnterRoom(room);
         }
 

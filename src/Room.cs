@@ -1435,9 +1435,13 @@ namespace ScourgeBringer
                 InitShop();
             if (_isFighting)
                 CloseDoors(entrance, true);
+            // In the tutorial, the way on stays shut until the room's lesson is done
             else
                 for (int i = 0; i < _doors.Length; i++)
-                    _doors[i].Open(true);
+                    if (TutorialManager.Instance.RoomFinished || _doors[i].Type != DoorType.East)
+                        _doors[i].Open(true);
+                    else
+                        _doors[i].Close(false, true, _collisions);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]

@@ -282,6 +282,8 @@ namespace ScourgeBringer
             _roomFinished = state == TutorialState.EntranceFinished || state == TutorialState.JumpingFinished || state == TutorialState.SlashingFinished
                 || state == TutorialState.DashingFinished || state == TutorialState.SmashingFinish || state == TutorialState.BlastingFinished
                 || state == TutorialState.AltarFinished || state == TutorialState.PortalFinished;
+            if (_roomFinished)
+                Level.CurrentRoom.UnlockDoors();
         }
 
         /// <summary>
@@ -310,12 +312,12 @@ namespace ScourgeBringer
         public OptionEntry[] PanelPrompts => Panel == TutorialPanel.None ? new OptionEntry[0] : _panelPrompts[(int)_panel];
 
         /// <summary>
-        /// The player has finished the room
+        /// The player has finished the room: its lesson, or the room lies behind the one whose lesson runs
         /// </summary>
         public bool RoomFinished
         {
             [MethodImpl(MethodImplOptions.NoInlining)]
-            get { return _roomFinished; }
+            get { return !IsPlayed || _roomFinished || Level.RoomX + 1 < _roomStates.Length && _roomStates[Level.RoomX + 1] <= _state; }
         }
 
         /// <summary>
@@ -452,6 +454,7 @@ namespace ScourgeBringer
             if (_state != TutorialState.WallRunning || _roomFinished)
                 return;
             _roomFinished = true;
+            Level.CurrentRoom.UnlockDoors();
             HidePanel();
         }
 

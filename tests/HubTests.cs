@@ -95,6 +95,36 @@ public class HubTests
     }
 
     [Fact]
+    public void TheTutorialsJumpingRoomKeepsItsWayOnShutUntilItsLessonIsDone()
+    {
+        NewGame(false);
+        GameThread.Invoke(() =>
+        {
+            int WalkEast()
+            {
+                int room = Level.RoomX;
+                for (int i = 0; i < 300 && Level.RoomX == room; i++)
+                {
+                    Press(Keys.D);
+                    Level.Update(1 / 60f);
+                }
+                return Level.RoomX;
+            }
+            Level.Enter((int)TutorialRoom.Jumping, 0, DoorType.West);
+            Assert.Equal((int)TutorialRoom.Jumping, WalkEast());
+            Assert.False(TutorialManager.Instance.RoomFinished);
+            // Up, then down to the lower right: the lesson is done on the way east
+            TutorialManager.Instance.EnterUpperRoom();
+            Assert.Equal((int)TutorialRoom.WallJumping, WalkEast());
+            // A room behind the lesson keeps its way on open
+            Level.Enter((int)TutorialRoom.Jumping, 0, DoorType.West);
+            Assert.Equal((int)TutorialRoom.WallJumping, WalkEast());
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
     public void TheTutorialsBlastingRoomGivesTheDroneWhoseGunFires()
     {
         NewGame(false);

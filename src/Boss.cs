@@ -1218,6 +1218,7 @@ namespace ScourgeBringer
 				else
 					_collidersById[k].IsActive = sequence.IsActive;
 			});
+			CheckSoundInstances();
 			DriveSequences(_soundSequences, frame, (sequence, k) => _sounds[k].Update(sequence.IsActive, sequence.IsOneShot));
 
 			// Hidden, it only plays its animation

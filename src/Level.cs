@@ -115,6 +115,12 @@ namespace ScourgeBringer
             Build(TilesetOf(stage));
             if (Tileset == GameSettings.TutorialTileset)
                 TutorialManager.Instance.Reset();
+            // A world's level plays its world's music and title; the tutorial and the hub start their own
+            if (stage >= 0)
+            {
+                PlayMusic(GameSettings.Instance.TilesetMusic[stage / StagesPerWorld]);
+                SoundManager.PlayLevelSound(GameSettings.Instance.TilesetWorldTitle[stage / StagesPerWorld]);
+            }
             GameStates.Instance.EntersLevel();
             Enter(RoomX, RoomY, DoorType.None);
         }

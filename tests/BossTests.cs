@@ -102,7 +102,7 @@ public class BossTests : System.IDisposable
     }
 
     [Fact]
-    public void ABeatenBossOpensThePortalToTheNextLevelAndIsRecorded()
+    public void ABeatenBossOpensThePortalToTheNextLevelWhoseWorldMusicPlaysAndIsRecorded()
     {
         GameThread.EnsureLoaded();
         GameThread.Invoke(() =>
@@ -115,12 +115,19 @@ public class BossTests : System.IDisposable
             boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 3);
             Assert.False(boss.IsAlive);
             Assert.True(Level.IsFinishing);
+            Assert.Equal(SoundEvent.None, SoundManager.CurrentMusic);
             Assert.True(Run(() => room.PortalState == BossPortalState.Idle));
             Level.Player.Collider.Position = new Vector2(Room.BossPortalX + Room.BossPortalWidth / 2, room.BossPortalY + Room.BossPortalHeight / 2);
             Level.Update(Frame);
             Assert.Equal(stage + 1, GameStates.Instance.Tileset);
             Assert.NotSame(room, Level.CurrentRoom);
             Assert.NotEqual(-1f, history[1]);
+            // Each level plays its world's music: world 1's again after its boss, then world 2's
+            Assert.Equal(SoundEvent.MusicWorld1, SoundManager.CurrentMusic);
+            for (int i = 0; i < Level.StagesPerWorld - 1; i++)
+                GameStates.Instance.ToNextLevel(false);
+            Level.EnterLevel();
+            Assert.Equal(SoundEvent.MusicWorld2, SoundManager.CurrentMusic);
             return 0;
         });
     }
@@ -197,21 +204,27 @@ public class BossTests : System.IDisposable
     }
 
     [Fact]
-    public void ABossSoundPlaysItsStoredInstanceAgain()
+    public void ABossOneShotWhoseInstanceEndedPlaysAgainOnItsNextUpdate()
     {
         GameThread.EnsureLoaded();
         GameThread.Invoke(() =>
         {
-            var sound = new BossSound(SoundEvent.BodyboulderAppear, 0);
-            var stored = (FMOD.Studio.EventInstance)typeof(BossSound).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
-            sound.Update(true, true);
-            stored.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
-            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
-            stored.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
-            sound.Update(false, true);
-            sound.Update(true, true);
-            stored.getPlaybackState(out state);
-            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
+            var boss = Fight();
+            // Its attack sound, a one-shot
+            var sound = ((BossSound[])typeof(Boss).GetField("_sounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boss))[1];
+            var instance = typeof(BossSound).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Instance);
+            bool Playing()
+            {
+                var played = (FMOD.Studio.EventInstance)instance.GetValue(sound);
+                played.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+                return played.isValid() && state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+            }
+            Assert.True(Run(Playing));
+            var ended = (FMOD.Studio.EventInstance)instance.GetValue(sound);
+            ended.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            ended.release();
+            Level.Update(Frame);
+            Assert.True(Playing());
             return 0;
         });
     }

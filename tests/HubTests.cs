@@ -90,7 +90,8 @@ public class HubTests
             Level.Player.Collider.Position = new Vector2(Room.BossPortalX + Room.BossPortalWidth / 2, Level.CurrentRoom.BossPortalY + Room.BossPortalHeight / 2);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => GameStates.Instance.HasStartedGame && GameStates.Instance.Tileset == 0 && Level.Tileset == GameSettings.FirstTileset));
+        Assert.True(GameThread.WaitUntil(() => GameStates.Instance.HasStartedGame && GameStates.Instance.Tileset == 0 && Level.Tileset == GameSettings.FirstTileset
+            && SoundManager.CurrentMusic == SoundEvent.MusicWorld1));
         BackToTitle();
     }
 

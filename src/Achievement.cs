@@ -1,7 +1,7 @@
 namespace ScourgeBringer;
 
 /// <summary>
-/// COUNT is 68, one per achievement. Keep it last and add new entries just before it, so existing
+/// COUNT is 42, one per achievement. Keep it last and add new entries just before it, so existing
 /// members keep their numbers.
 /// </summary>
 internal enum Achievement
@@ -48,30 +48,31 @@ internal enum Achievement
 	SB_ACHIEVEMENT_40,
 	SB_ACHIEVEMENT_41,
 	SB_ACHIEVEMENT_42,
-	AhriTheDog,
-	AllAchievements,
-	BestiaryCollector,
-	BinarySouls,
-	Bit,
-	BrianJohn,
-	Cheapiest,
-	ClearFragile,
-	Collector,
-	Continue,
-	CoucouBetty,
-	DivineIntervention,
-	Exedore,
-	FullRandom,
-	FullSkillTree,
-	Gavroche,
-	Handicap,
-	LogCollector,
-	PlayerStyle,
-	RealGamers,
-	Secret,
-	Shambair,
-	WakeWakeAndAi,
-	WasteBasket,
-	WorldPerfection,
+	// The achievements the game unlocks by name, each one of the 42
+	AhriTheDog = SB_ACHIEVEMENT_18,
+	AllAchievements = SB_ACHIEVEMENT_19,
+	BestiaryCollector = SB_ACHIEVEMENT_20,
+	BinarySouls = SB_ACHIEVEMENT_21,
+	Bit = SB_ACHIEVEMENT_22,
+	BrianJohn = SB_ACHIEVEMENT_23,
+	Cheapiest = SB_ACHIEVEMENT_24,
+	ClearFragile = SB_ACHIEVEMENT_25,
+	Collector = SB_ACHIEVEMENT_26,
+	Continue = SB_ACHIEVEMENT_27,
+	CoucouBetty = SB_ACHIEVEMENT_28,
+	DivineIntervention = SB_ACHIEVEMENT_29,
+	Exedore = SB_ACHIEVEMENT_30,
+	FullRandom = SB_ACHIEVEMENT_31,
+	FullSkillTree = SB_ACHIEVEMENT_32,
+	Gavroche = SB_ACHIEVEMENT_33,
+	Handicap = SB_ACHIEVEMENT_34,
+	LogCollector = SB_ACHIEVEMENT_35,
+	PlayerStyle = SB_ACHIEVEMENT_36,
+	RealGamers = SB_ACHIEVEMENT_37,
+	Secret = SB_ACHIEVEMENT_38,
+	Shambair = SB_ACHIEVEMENT_39,
+	WakeWakeAndAi = SB_ACHIEVEMENT_40,
+	WasteBasket = SB_ACHIEVEMENT_41,
+	WorldPerfection = SB_ACHIEVEMENT_42,
 	COUNT
 }

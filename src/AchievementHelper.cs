@@ -80,12 +80,9 @@ namespace ScourgeBringer
 				(_achievementAppearTime + _achievementTime + _achievementDisappearTime - _currentAchievementTime) / _achievementDisappearTime), 0f, 1f);
 			var font = TextureManager.Instance.Font;
 			var position = new Vector2(GameMain.SceneWidth - 8, 4 - (1f - shown) * 3 * font.LineHeight);
-			// Named achievements beyond the platform's 42 have no text key: their name stands in
-			var id = (Achievement)_currentAchievement;
-			bool hasText = id <= Achievement.SB_ACHIEVEMENT_42;
-			font.DrawString(spriteBatch, hasText ? LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * _currentAchievement) : id.ToString(), position, _toastTitleColor, TextAlignment.Right);
+			font.DrawString(spriteBatch, LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * _currentAchievement), position, _toastTitleColor, TextAlignment.Right);
 			position.Y += font.LineHeight;
-			font.DrawString(spriteBatch, hasText ? LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_DESC_1 + 2 * _currentAchievement) : string.Empty, position, _toastDescColor, TextAlignment.Right);
+			font.DrawString(spriteBatch, LanguageManager.Instance.Get(PlatformsString.ACHIEVEMENTS_DESC_1 + 2 * _currentAchievement), position, _toastDescColor, TextAlignment.Right);
 		}
 
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]

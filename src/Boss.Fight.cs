@@ -69,6 +69,8 @@ namespace ScourgeBringer
 			Level.SpawnParticle((int)ParticleType.MiniBossExplosionBig, _position);
 			SoundManager.PlayLevelSound(SoundManager.LoadEvent(_name + "/Death"));
 			GameStates.Instance.BeatEnemy();
+			// Its world's final log, saved with the bestiary below
+			GameStates.Instance.GiveLog((LogEntry)((uint)LogEntry.World1Final << GameStates.Instance.Tileset / Level.StagesPerWorld));
 			GameStates.Instance.RegisterToBestiary(EnemySize.Boss, _catalogId, BestiaryState.Full);
 			DropMoney(hitDirection, _money);
 		}

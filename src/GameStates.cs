@@ -12,7 +12,7 @@ namespace ScourgeBringer {
         public static int DebugStartingTileset = -1;
         private static GameStates _instance = null;
         private const string _statesFile = "0.sav"; // Doesn't look it, but this is an arbitrary obfuscation on top of using protobuf to prevent easy tampering.
-        private const byte _fileFormatVersion = 30; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
+        private const byte _fileFormatVersion = 31; // This is tied to prototypes. If Prototypes are modified, this should be incremented.
         private const byte _outdatedFormatVersion = 19;
         private bool _isOutdated = false;
         private bool _hasRunState = false;
@@ -581,6 +581,8 @@ namespace ScourgeBringer {
             }
 
             this._achievementsProgressStr = Array.FindAll(this._acquiredAchievements, acquired => acquired).Length + "/" + (int)Achievement.COUNT;
+            // The logs count, as GiveLog makes it: giving None adds nothing
+            this.GiveLog(LogEntry.None);
             if (AchievementCatalog.AchievementAcquired >= 10) {
                 this.SetAchievement(Achievement.AllAchievements);
             }
@@ -1947,10 +1949,10 @@ namespace ScourgeBringer {
                 this._gamesSinceLastHelp = (this._gamesSinceLastHelp >= 0) ? this._gamesSinceLastHelp + 1 : -1;
             }
 
-            // Only store if not first upgrade selection
-            if (Instance._currentTileset > 0) {
-                // A run still on tileset 0 or below, such as during the first upgrade selection,
-                // is not resumable.
+            // Only store in a world's stage
+            if (Instance._currentTileset >= 0) {
+                // A run still before world 1 (stage -1: the tutorial, or the hub where the first
+                // upgrade is taken) is not resumable.
                 this._hasRunState = true;
             }
 

@@ -88,6 +88,34 @@ namespace ScourgeBringer
         }
 
         /// <summary>
+        /// The run's stats, each key with its value; the time's is drawn as hours
+        /// </summary>
+        public static (GameplayString, string)[] Stats
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                var states = GameStates.Instance;
+                return new (GameplayString, string)[]
+                {
+                    (GameplayString.Gameover_ATTEMPT, states.TotalAttempts.ToString()),
+                    (GameplayString.Gameover_TIME, null),
+                    (GameplayString.Gameover_JUDGES, states.CurrentStatsJudges.ToString()),
+                    (GameplayString.Gameover_BLOOD, states.CurrentStatsMoney.ToString()),
+                    (GameplayString.Gameover_ROOMS, states.CurrentStatsExploredRooms.ToString()),
+                    (GameplayString.Gameover_SWORDBONUS, states.PlayerSwordDmgBonus + "%"),
+                    (GameplayString.Gameover_DRONEBONUS, states.PlayerDroneDmgBonus + "%"),
+                    (GameplayString.Gameover_STUNBONUS, states.PlayerStunDmgBonus + "%"),
+                    (GameplayString.Gameover_AMMOBONUS, states.PlayerMaxAmmoBonus + "%"),
+                    (GameplayString.Gameover_RELOADBONUS, states.PlayerReloadBonus + "%"),
+                    (GameplayString.Gameover_FURYSLASHBONUS, states.PlayerSpecialSlash.ToString()),
+                    (GameplayString.Gameover_FURYRELOADBONUS, states.PlayerSpecialCooldownBonus + "%"),
+                    (GameplayString.Gameover_BLESSINGS, Array.FindAll(states.UpgradesOrder, upgrade => upgrade >= 0).Length.ToString()),
+                };
+            }
+        }
+
+        /// <summary>
         /// Draws the gameover screen
         /// </summary>
         /// <param name="spriteBatch">Sprite batch use to draw</param>
@@ -106,21 +134,7 @@ namespace ScourgeBringer
 
             if (UserPreferences.Instance.GameoverStats)
             {
-                var stats = new (GameplayString, string)[]
-                {
-                    (GameplayString.Gameover_ATTEMPT, states.TotalAttempts.ToString()),
-                    (GameplayString.Gameover_TIME, null),
-                    (GameplayString.Gameover_JUDGES, states.CurrentStatsJudges.ToString()),
-                    (GameplayString.Gameover_BLOOD, states.CurrentStatsMoney.ToString()),
-                    (GameplayString.Gameover_ROOMS, states.CurrentStatsExploredRooms.ToString()),
-                    (GameplayString.Gameover_SWORDBONUS, states.PlayerSwordDmgBonus + "%"),
-                    (GameplayString.Gameover_DRONEBONUS, states.PlayerDroneDmgBonus + "%"),
-                    (GameplayString.Gameover_STUNBONUS, states.PlayerStunDmgBonus + "%"),
-                    (GameplayString.Gameover_AMMOBONUS, states.PlayerMaxAmmoBonus + "%"),
-                    (GameplayString.Gameover_RELOADBONUS, states.PlayerReloadBonus + "%"),
-                    (GameplayString.Gameover_FURYSLASHBONUS, states.PlayerSpecialCooldownBonus + "%"),
-                    (GameplayString.Gameover_BLESSINGS, Array.FindAll(states.UpgradesOrder, upgrade => upgrade >= 0).Length.ToString()),
-                };
+                var stats = Stats;
                 for (int i = 0; i < stats.Length && i * _statTime <= _currentTime; i++)
                 {
                     var y = _statsY + i * _statHeight;

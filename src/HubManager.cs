@@ -333,7 +333,7 @@ namespace ScourgeBringer
                     break;
                 case LogsUIState.Achievements:
                     for (var id = Achievement.SB_ACHIEVEMENT_1; id <= Achievement.SB_ACHIEVEMENT_42; id++)
-                        rows.Add(AchievementCatalog.GetAchievement(id)?.Acquired == true ? language.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * (int)id)
+                        rows.Add(states.AcquiredAchievements[(int)id] ? language.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * (int)id)
                             : language.Get(GameplayString.Achievement_LOCKED));
                     break;
                 case LogsUIState.Stats:

@@ -112,7 +112,11 @@ public class BossTests : System.IDisposable
             int stage = GameStates.Instance.Tileset;
             var history = (float[])typeof(GameStates).GetField("_statsDealtDamageHistory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameStates.Instance);
             history[1] = -1f;
+            typeof(GameStates).GetField("_logs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameStates.Instance, LogEntry.None);
             boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 3);
+            // Its world's final log is given, and counted
+            Assert.Equal(LogEntry.World1Final, GameStates.Instance.Logs);
+            Assert.StartsWith("1/", GameStates.Instance.LogProgressStr);
             Assert.False(boss.IsAlive);
             Assert.True(Level.IsFinishing);
             Assert.Equal(SoundEvent.None, SoundManager.CurrentMusic);

@@ -265,4 +265,24 @@ public class HubTests
             return 0;
         });
     }
+
+    [Fact]
+    public void TheComputersMenuCountsTheLogsFromTheStartAndItsAchievementsPageListsOneUnlockedByPlay()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var language = LanguageManager.Instance;
+            GameStates.Instance.WipeSave();
+            var states = GameStates.Instance;
+            states.SaveStates(false, false);
+            Assert.Equal(language.Get(GameplayString.Computer_EXPEDITIONLOGS) + " 0/" + (19 + states.World6Difficulty), HubManager.ComputerRows(LogsUIState.None)[0]);
+            // A death unlocks an achievement, which the page lists
+            states.SetGameover();
+            states.SaveStates(false, false);
+            Assert.Contains(language.Get(PlatformsString.ACHIEVEMENTS_NAME_1 + 2 * (int)Achievement.Bit), HubManager.ComputerRows(LogsUIState.Achievements));
+            states.WipeSave();
+            return 0;
+        });
+    }
 }

@@ -64,7 +64,7 @@ public class ProgressTests
             TitleScreenManager.Instance.InputSelect(false);
             Assert.False(TitleScreenManager.Instance.ResquestNewGame);
             Assert.False(States.IsOutdated);
-            Assert.Equal(30, File.ReadAllBytes(SavePath)[0]);
+            Assert.Equal(31, File.ReadAllBytes(SavePath)[0]);
             return 0;
         });
     }
@@ -78,7 +78,9 @@ public class ProgressTests
             States.WipeSave();
             States.SetHasReadDifficultyNotice();
             States.SetNewGame(false);
-            States.ToNextLevel(false);
+            // Before world 1 (the tutorial or the hub) no run is kept; in world 1's first stage it is
+            States.StoreRunState();
+            Assert.False(States.HasRunState);
             States.ToNextLevel(false);
             States.PlayerHP = 3;
             States.PlayerMoney = 120;
@@ -94,7 +96,7 @@ public class ProgressTests
             TitleScreenManager.Instance.InputSelect(false);
             Assert.True(TitleScreenManager.Instance.ResquestNewGame);
             TitleScreenManager.Instance.Reset();
-            Assert.Equal((1, 3, 120, false), (States.Tileset, States.PlayerHP, States.PlayerMoney, States.HasRunState));
+            Assert.Equal((0, 3, 120, false), (States.Tileset, States.PlayerHP, States.PlayerMoney, States.HasRunState));
             Assert.Equal(expected, new[] { Randomizer.Instance.Main.Next(1000), Randomizer.Instance.Main.Next(1000) });
             return 0;
         });

@@ -165,11 +165,17 @@ public class UITests
         GameThread.Invoke(() =>
         {
             GameStates.Instance.PlayerHP = 1;
+            DropItemManager.Instance.GiveItem(DropItemType.PlusASuperSlash);
+            DropItemManager.Instance.GiveItem(DropItemType.MinusApSuperReload);
             Level.Player.ResetInvulnerability();
             return Level.Player.Hit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null), Vector2.UnitY);
         });
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Game.TransitionState == TransitionState.None));
         Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameoverManager.Instance.Trap));
+        // Each fury bonus under its own key: one more super slash, the super reload's step
+        var stats = GameThread.Invoke(() => GameoverManager.Stats);
+        Assert.Contains((GameplayString.Gameover_FURYSLASHBONUS, "1"), stats);
+        Assert.Contains((GameplayString.Gameover_FURYRELOADBONUS, "7%"), stats);
         GameThread.Invoke(() => { GameoverManager.Instance.Proceed(); return 0; });
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
         Assert.False(GameThread.Invoke(() => Level.Player.IsDead));

@@ -146,7 +146,7 @@ namespace ScourgeBringer
 				else
 				{
 					BossAttackTable table = CurrentAttackTable;
-					float roll = Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand;
+					float roll = Randomizer.Instance.Main.NextFloat();
 					int attack = 0, count = table.AnimationID.Length;
 					while (attack + 1 < count && table.AnimationChanceStart[attack + 1] <= roll)
 						attack++;

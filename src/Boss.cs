@@ -93,7 +93,7 @@ namespace ScourgeBringer
 		public void Load(BinaryReader reader, int catalogId)
 		{
 			// Layout: string name (its sounds are looked up under it), i32 texture id, i32 bestiary
-			// order, i32 bestiary offset x, y, i32 HP; f32 music start time, f32 alt time before the UI
+			// order, i32 bestiary offset x, y; f32 music start time, f32 alt time before the UI
 			// appears, f32 alt music start time, i32 outro spray frames; i32 intro, stun, alt stun,
 			// outro and phase transition animation indices (animation 0 is the idle); i32 animation
 			// count, each as Animation.Load reads; i32 part count, each as BossPart.Load reads; i32
@@ -113,7 +113,6 @@ namespace ScourgeBringer
 			_bestiaryOrder = reader.ReadInt32();
 			_bestiaryOffsetX = reader.ReadInt32();
 			_bestiaryOffsetY = reader.ReadInt32();
-			_baseHP = reader.ReadInt32();
 			_musicStartTime = reader.ReadSingle();
 			_altTimeBeforeUIAppears = reader.ReadSingle();
 			_altMusicStartTime = reader.ReadSingle();
@@ -477,7 +476,6 @@ namespace ScourgeBringer
 
 		private int[] _attackAnimationID;
 
-		private int _baseHP;
 		private int _initialHP;
 		private int _altInitialHP;
 		private float _hp;
@@ -517,9 +515,9 @@ namespace ScourgeBringer
 		public void InitGameplay(bool alive, Room room, bool fromSpawner)
 		{
 			// HP scales with GameSettings.Instance.HPModifier and is truncated. With a modifier of 1.5
-			// and 200 HP this gives 300, and 600 for the alt phase.
-			_initialHP = (int)(_baseHP * GameSettings.Instance.HPModifier);
-			_altInitialHP = (int)((_baseHP + _baseHP) * GameSettings.Instance.HPModifier);
+			// this gives 3750, and 7500 for the alt phase.
+			_initialHP = (int)(2500 * GameSettings.Instance.HPModifier);
+			_altInitialHP = (int)((2500 + 2500) * GameSettings.Instance.HPModifier);
 			// A boss loaded as not alive starts at 0 HP and already counts as exploded.
 			_hp = alive ? _initialHP : 0;
 			_hasExploded = !alive;
@@ -1290,13 +1288,14 @@ namespace ScourgeBringer
 			if (_hasFirstAttacked && (_currentReinforcementsTime -= gameTime) <= 0.0f && room.AreReinforcementsCleared)
 			{
 				room.InitReinforcementsWave(_minReinforcementsWave + Randomizer.Instance.Main.Next(_maxReinforcementsWave - _minReinforcementsWave + 1), player.Position);
-				_currentReinforcementsTime = MathHelper.Lerp(_minReinforcementsTime, _maxReinforcementsTime, Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand) * GetReinforcementTimeFactor();
+				_currentReinforcementsTime = MathHelper.Lerp(_minReinforcementsTime, _maxReinforcementsTime, Randomizer.Instance.Main.NextFloat()) * GetReinforcementTimeFactor();
 			}
 		}
 
 		/// <summary>
 		/// The sequences of a table in the current animation, set to the frame, each with its rank
 		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void DriveSequences(BossSequence[][] table, int frame, Action<BossSequence, int> drive)
 		{
 			if (table == null || table[_currentAnimation] == null)

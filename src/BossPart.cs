@@ -138,8 +138,6 @@ namespace ScourgeBringer
 					_subParts[i].UpdateTransformations(_drawingPosition, _drawingRotation);
 		}
 
-		public Vector2 DrawingPosition { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingPosition; } }
-
 		public float DrawingRotation { [MethodImpl(MethodImplOptions.NoInlining)] get { return _drawingRotation; } }
 
 		[MethodImpl(MethodImplOptions.NoInlining)]

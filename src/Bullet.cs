@@ -136,7 +136,7 @@ namespace ScourgeBringer
             if (stunned && HasMod(PlayerWeaponMod.Stunning))
                 damage *= GameSettings.WeaponModStunningModifier;
             if (HasMod(PlayerWeaponMod.Unsettling))
-                damage *= Randomizer.Instance.Main.Next(Random.MaxRand) < GameSettings.WeaponModUnsettlingChance * Random.MaxRand ? GameSettings.WeaponModUnsettlingBonus : GameSettings.WeaponModUnsettlingMalus;
+                damage *= Randomizer.Instance.Main.NextFloat() < GameSettings.WeaponModUnsettlingChance ? GameSettings.WeaponModUnsettlingBonus : GameSettings.WeaponModUnsettlingMalus;
             float time = DamageOverTime(family).Time;
             if (time > 0)
                 damageOverTimeLeft = time * factor;
@@ -257,8 +257,6 @@ namespace ScourgeBringer
             foreach (BulletPool pool in _pools)
                 pool._activeBullets = 0;
         }
-
-        public int Count => _activeBullets;
 
         /// <summary>
         /// A new bullet; enemy bullets fly at the BulletsSpeed preference (10 is 100 %). When the

@@ -153,8 +153,6 @@ namespace ScourgeBringer
     {
         // The file of the bullet models and emitters
         public const string FileName = "BulletCatalog";
-        // The emitter of the player's drone gun, plain (the default weapon's)
-        public const int PlayerWeaponId = 0;
         // The drone gun's emitter of a weapon: FirstWeaponId + (int)DropWeaponType
         public const int FirstWeaponId = 6;
 

@@ -122,16 +122,6 @@ namespace ScourgeBringer
         public bool IsOpen { get; private set; }
 
         /// <summary>
-        /// The conversation up, or the last one
-        /// </summary>
-        public DialogConversation Conversation => _conversation;
-
-        /// <summary>
-        /// Index of the line shown in the conversation
-        /// </summary>
-        public int Line => _line;
-
-        /// <summary>
         /// Who speaks a conversation, from its name: drone for the tutorial and the expedition logs
         /// </summary>
         static DialogType Speaker(DialogConversation conversation)

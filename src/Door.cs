@@ -26,14 +26,14 @@ struct Door {
     BossDoorLockState _bossLock;
     float _currentShakeTime;
 
-    public DoorType Type => _type;
+    public DoorType Type { [MethodImpl(MethodImplOptions.NoInlining)] get { return _type; } }
     /// <summary>
     /// Top-left tile of the opening
     /// </summary>
-    public Point Position => _position;
-    public DoorState State => _state;
-    public bool IsSealed => _sealed;
-    public bool IsOpened => _state == DoorState.Opened && !_sealed;
+    public Point Position { [MethodImpl(MethodImplOptions.NoInlining)] get { return _position; } }
+    public DoorState State { [MethodImpl(MethodImplOptions.NoInlining)] get { return _state; } }
+    public bool IsSealed { [MethodImpl(MethodImplOptions.NoInlining)] get { return _sealed; } }
+    public bool IsOpened { [MethodImpl(MethodImplOptions.NoInlining)] get { return _state == DoorState.Opened && !_sealed; } }
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     public Door(DoorType type, Point pos) {
@@ -137,6 +137,7 @@ struct Door {
     /// <summary>
     /// The sheet holds upright doors; North and South doors turn a quarter, onto their wall
     /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
     void DrawFrame(SpriteBatch spriteBatch, Vector2 scenePosition, int textureId, Rectangle source) {
         var position = new Vector2(_position.X, _position.Y) * Room.TileSize - scenePosition;
         if (_currentShakeTime > 0f) position.X += _currentShakeTime * 20f % 2f < 1f ? -1f : 1f;

@@ -986,7 +986,7 @@ namespace ScourgeBringer
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static float Rand(float min, float max)
         {
-            return min + (max - min) * Randomizer.Instance.Main.Next(Random.MaxRand) / Random.MaxRand;
+            return min + (max - min) * Randomizer.Instance.Main.NextFloat();
         }
 
         /// <summary>

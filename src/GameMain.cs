@@ -64,8 +64,6 @@ namespace ScourgeBringer
 
         public ScreenType CurrentScreen => _currentScreen;
 
-        public TransitionState TransitionState => _transitionState;
-
         /// <summary>
         /// Asks for another screen: the current one fades out, then the new one fades in
         /// </summary>

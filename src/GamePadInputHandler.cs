@@ -469,7 +469,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Triggers react from TriggerThreshold, stick directions from MenuStickThreshold.
 		/// </summary>
-		private float Threshold => _button == GamePadButton.RT || _button == GamePadButton.LT ? GamePadInputHandler.TriggerThreshold : GamePadInputHandler.MenuStickThreshold;
+		private float Threshold { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _button == GamePadButton.RT || _button == GamePadButton.LT ? GamePadInputHandler.TriggerThreshold : GamePadInputHandler.MenuStickThreshold; } }
 
 		/// <summary>
 		/// Trigger value for RT and LT, left stick push for the directions, 0 for the other buttons.

@@ -731,6 +731,7 @@ namespace ScourgeBringer
 		/// A rarity by its chance (a step rarer, some of the time, with Quality Looter), then an entry
 		/// of that rarity (of any when none is) by its rate
 		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private int Roll(DropRarity[] rarities, float[] rates, Random random)
 		{
 			float roll = random.Next(1000) / 1000f;

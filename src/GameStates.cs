@@ -909,7 +909,7 @@ namespace ScourgeBringer {
         public void SetHasClearedALevel() { this._hasClearedALevel = true; }
         public bool HasEnteredAChallenge => this._hasEnteredAChallenge;
         public void SetHasEnteredAChallenge() { this._hasEnteredAChallenge = true; }
-        public HubNPCState HubNPCState { get => this._hubNPCState; set => this._hubNPCState = value; }
+        public HubNPCState HubNPCState { set => this._hubNPCState = value; }
         public bool HasAcquiredCucumber => this._hasAcquiredCucumber;
         public void SetAcquiredCucumber() { this._hasAcquiredCucumber = true; }
         public void SetGameover() { this._gameover = true; }
@@ -1092,7 +1092,7 @@ namespace ScourgeBringer {
             }
         }
 
-        public int CrystallizedSkillPoints { get => this._crystallizedSkillPoints; set => this._crystallizedSkillPoints = value; }
+        public int CrystallizedSkillPoints { set => this._crystallizedSkillPoints = value; }
 
         public int PlayerHP { get => this._playerHP; set => this._playerHP = value; }
         public int PlayerMaxHP { get => this._playerMaxHP; set => this._playerMaxHP = value; }
@@ -1736,7 +1736,7 @@ namespace ScourgeBringer {
 
         public bool HasDeepUnderstanding => false; // Disabled for this update
 
-        public int UpgradeJugglerCount { get => this._upgradeJugglerCount; set => this._upgradeJugglerCount = value; }
+        public int UpgradeJugglerCount { set => this._upgradeJugglerCount = value; }
 
         /// <summary>
         /// Bonuses are stored as percentages. Example: a sword bonus of 20 gives 0.2, plus 0.25
@@ -1987,19 +1987,17 @@ namespace ScourgeBringer {
             }
 
             if (this.PostGameEnemy != PostGameOptionType.Disabled) {
-                {
-                    var mui = UIManager.Instance;
-                    if (mui.IsMessageVisible) {
-                        switch (mui.MessageUIType) {
-                            case MessageUIType.Stella1:
-                            case MessageUIType.Stella2:
-                            case MessageUIType.Stella3:
-                            case MessageUIType.Stella4:
-                            case MessageUIType.Stella5: {
-                                    mui.ForceUnavailable();
-                                    break;
-                                }
-                        }
+                var mui = UIManager.Instance;
+                if (mui.IsMessageVisible) {
+                    switch (mui.MessageUIType) {
+                        case MessageUIType.Stella1:
+                        case MessageUIType.Stella2:
+                        case MessageUIType.Stella3:
+                        case MessageUIType.Stella4:
+                        case MessageUIType.Stella5: {
+                                mui.ForceUnavailable();
+                                break;
+                            }
                     }
                 }
             }

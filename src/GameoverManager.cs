@@ -50,8 +50,6 @@ namespace ScourgeBringer
         IEnemy _enemy;
         GameoverTrapType _trap;
 
-        public GameoverTrapType Trap => _trap;
-
         /// <summary>
         /// Ends the run in the progress and reads what ended it
         /// </summary>

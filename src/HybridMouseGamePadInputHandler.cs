@@ -123,7 +123,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Handler of the pad in use.
 		/// </summary>
-		private GamePadInputHandler PriorityGamepad => _gamepadHandlers[_gamepadPriority];
+		private GamePadInputHandler PriorityGamepad { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _gamepadHandlers[_gamepadPriority]; } }
 
 		/// <summary>
 		/// Menus take both devices at once: the keyboard first, then every pad.

@@ -225,13 +225,7 @@ namespace ScourgeBringer {
         [MethodImpl(MethodImplOptions.NoInlining)]
         SmashResult HitByPlayer(PlayerAttackType attack, float damage, Microsoft.Xna.Framework.Vector2 hitDirection, uint attackId);
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void Blink();
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition);
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void DrawWarning(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition);
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        void DrawSpecialTarget(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 scenePosition, Microsoft.Xna.Framework.Vector2 playerAiming, Microsoft.Xna.Framework.Vector2 playerPosition);
         [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawGameover(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch, Microsoft.Xna.Framework.Vector2 position);
     }

@@ -130,6 +130,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Enters a state of the current scene
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void SetState(IntroState state)
         {
             _state = state;
@@ -273,6 +274,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Draws a scene picture of a texture, four times its size above the text
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static void DrawScene(SpriteBatch spriteBatch, Texture2D texture, int scene, float alpha, int column = 0)
         {
             spriteBatch.Draw(texture, new Rectangle(GameMain.SceneWidth / 2 - SceneSize.X * 2, 40, SceneSize.X * 4, SceneSize.Y * 4),

@@ -133,7 +133,7 @@ namespace ScourgeBringer
         {
             Tileset = tileset;
             IsFinishing = false;
-            var random = new System.Random(GameStates.Instance.Seed + Number);
+            var random = new Random(GameStates.Instance.Seed + Number);
             var catalog = RoomCatalog.Instance;
             RoomType[,] types;
             DoorType[,] doors;
@@ -183,9 +183,9 @@ namespace ScourgeBringer
                     var template = inLine ? catalog[tileset, x] : PickRoom(tileset, types[x, y], doors[x, y], random);
                     Rooms[x, y] = template.Copy(doors[x, y], sealedDoors);
                     // A world room's computer and stela stand only by their chances
-                    if (!inLine && Rooms[x, y].HasComputer && random.NextDouble() >= GameSettings.Instance.ComputerLogChance)
+                    if (!inLine && Rooms[x, y].HasComputer && random.NextFloat() >= GameSettings.Instance.ComputerLogChance)
                         Rooms[x, y].RemoveComputer();
-                    if (!inLine && Rooms[x, y].HasStela && random.NextDouble() >= GameSettings.Instance.StelaChance)
+                    if (!inLine && Rooms[x, y].HasStela && random.NextFloat() >= GameSettings.Instance.StelaChance)
                         Rooms[x, y].RemoveStela();
                     Map[x, y] = new MapRoomState { State = RoomState.Hidden | (types[x, y] == RoomType.Secret ? RoomState.Secret : RoomState.None), RoomType = types[x, y] };
                     if (types[x, y] == RoomType.MiniBoss)
@@ -215,7 +215,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A random room of the row of that type holding those doors
         /// </summary>
-        static Room PickRoom(int tileset, RoomType type, DoorType doors, System.Random random)
+        static Room PickRoom(int tileset, RoomType type, DoorType doors, Random random)
         {
             var rooms = new System.Collections.Generic.List<Room>();
             for (int id = 0; id < RoomCatalog.Instance[tileset]; id++)

@@ -25,13 +25,13 @@ namespace ScourgeBringer
         Expedition13 = 0x1000,
         Expedition14 = 0x2000,
         Expedition15 = 0x4000,
-        /// <summary>
         World1Final = 0x8000,
         World2Final = 0x10000,
         World3Final = 0x20000,
         World4Final = 0x40000,
         World5Final = 0x80000,
         World6Final = 0x100000,
+        /// <summary>
         /// Count is the next bit, not a tally. Count - 1 = 0x1FFFFF is all fifteen expeditions and
         /// six world finals set together.
         /// </summary>

@@ -66,7 +66,7 @@ namespace ScourgeBringer {
     int _minX, _maxX, _minY, _maxY;
 
     int _width, _height, _spawnX, _spawnY;
-    System.Random _random;
+    Random _random;
 
     /// <summary>
     /// Dead ends left after the mini-boss, shop and upgrade rooms may become one of these.
@@ -107,19 +107,12 @@ namespace ScourgeBringer {
       [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
       get { return _roomConnections; }
     }
-    /// <summary>
-    /// Doors to cross from the spawn; -1 for an empty cell.
-    /// </summary>
-    public int[,] DistanceFromSpawn {
-      [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-      get { return _distanceFromSpawn; }
-    }
 
     /// <summary>
     /// All map randomness comes from this one generator, e.g. the run's seeded one.
     /// </summary>
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-    public void SetRandom(System.Random random) { _random = random; }
+    public void SetRandom(Random random) { _random = random; }
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Load(BinaryReader reader) {
@@ -215,7 +208,7 @@ namespace ScourgeBringer {
         bool rewound = _roomExplored[room.X, room.Y];
         _roomExplored[room.X, room.Y] = true;
 
-        float roll = (float)_random.NextDouble();
+        float roll = _random.NextFloat();
         bool atSpawn = room.Distance == 0;
         float four = atSpawn ? _fourDoorsInitChance[chances] : _fourDoorsChance[chances];
         float three = four + (atSpawn ? _threeDoorsInitChance[chances] : _threeDoorsChance[chances]);
@@ -231,7 +224,7 @@ namespace ScourgeBringer {
           Neighbor(room.X, room.Y, door, out nx, out ny);
           if (!CanPlace(nx, ny)) continue;
           if (!rewound && HasOtherNeighbor(nx, ny, Opposite(door)) &&
-              _random.NextDouble() < _chanceToAvoidNeighbors[chances]) continue;
+              _random.NextFloat() < _chanceToAvoidNeighbors[chances]) continue;
           _possibleDoors[_possibleDoorsCount++] = door;
         }
         for (int i = _possibleDoorsCount - 1; i > 0; i--) {
@@ -260,7 +253,7 @@ namespace ScourgeBringer {
           Neighbor(room.X, room.Y, door, out nx, out ny);
           if (nx < 0 || ny < 0 || nx >= MaxLevelSize || ny >= MaxLevelSize) continue;
           if (_roomTypes[nx, ny] == RoomType.Empty || (_roomConnections[room.X, room.Y] & door) != 0) continue;
-          if (_random.NextDouble() < _chanceToTunnel[chances]) {
+          if (_random.NextFloat() < _chanceToTunnel[chances]) {
             _roomConnections[room.X, room.Y] |= door;
             _roomConnections[nx, ny] |= Opposite(door);
           }
@@ -351,7 +344,7 @@ namespace ScourgeBringer {
       for (; deadEnd < _deadEndsCount; deadEnd++) {
         RoomCoord room = _deadEnds[deadEnd];
         if (_roomTypes[room.X, room.Y] != RoomType.Normal) continue;
-        if (_random.NextDouble() < _chanceToRandomSpecial[chances]) {
+        if (_random.NextFloat() < _chanceToRandomSpecial[chances]) {
           _roomTypes[room.X, room.Y] = _randomSpecials[_random.Next(_randomSpecials.Length)];
         }
       }
@@ -415,7 +408,7 @@ namespace ScourgeBringer {
       _roomConnections = new DoorType[MaxLevelSize, MaxLevelSize];
       _roomExplored = new bool[MaxLevelSize, MaxLevelSize];
       _distanceFromSpawn = new int[MaxLevelSize, MaxLevelSize];
-      _random = new System.Random();
+      _random = new Random();
     }
 
     public static MapGenerator Instance {

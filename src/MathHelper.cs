@@ -41,18 +41,22 @@ namespace ScourgeBringer {
         /// <summary>
         /// Integer log of a power of 2 (index of its lowest set bit)
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Log2(int value) {
             return _deBruijnBit[(int)(((uint)(value & -value) * 0x077CB531u) >> 27)];
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Log2(long value) {
             return _deBruijnBitLong[(int)(((ulong)(value & -value) * 0x03F79D71B4CB0A89ul) >> 58)];
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static float Min(float value1, float value2) {
             return value1 < value2 ? value1 : value2;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static float Lerp(float value1, float value2, float amount) {
             return value1 + (value2 - value1) * amount;
         }

@@ -63,7 +63,7 @@ namespace ScourgeBringer
             for (int type = values.Length - 1; type >= 0; type--)
                 for (; amount >= values[type]; amount -= values[type])
                 {
-                    float coinAngle = angle + (Randomizer.Instance.Main.Next(Random.MaxRand) / (float)Random.MaxRand - 0.5f) * spread;
+                    float coinAngle = angle + (Randomizer.Instance.Main.NextFloat() - 0.5f) * spread;
                     Add(typeStart + type, position, new Vector2((float)System.Math.Cos(coinAngle), (float)System.Math.Sin(coinAngle)));
                 }
         }

@@ -138,6 +138,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Enters a state
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void SetState(OutroState state)
         {
             _state = state;

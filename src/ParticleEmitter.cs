@@ -31,7 +31,7 @@ namespace ScourgeBringer
 
         private Vector2 _relativePosition;
         private Vector2 _shakeDirection;
-        private static readonly System.Random _random = new System.Random();
+        private static readonly Random _random = new Random();
 
         /// <summary>
         /// Running timer for this emitter.
@@ -74,7 +74,7 @@ namespace ScourgeBringer
             {
                 for (int i = 0; i < ParticleCount; i++)
                 {
-                    var spread = new Vector2((float)_random.NextDouble() - .5f, (float)_random.NextDouble() - .5f) * Randomness * 2f;
+                    var spread = new Vector2(_random.NextFloat() - .5f, _random.NextFloat() - .5f) * Randomness * 2f;
                     ParticleManager.Instance.CommonPool.Spawn(ParticleCatalog.Instance[EmitterModelId], position + _relativePosition + spread, RelativeRotation, Vector2.Zero);
                 }
                 if (ScreenshakeForce != ScreenShakeForce.None)

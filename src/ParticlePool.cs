@@ -380,8 +380,8 @@ namespace ScourgeBringer {
             particle.CurrentFrame = 0;
             particle.CurrentFrameTime = 0f;
             particle.CurrentVariant = _random.Next(System.Math.Max(1, model.Variants));
-            particle.CurrentRotation = model.RotationType == RotationType.Ignore ? 0f : model.RotationType == RotationType.Random ? (float)_random.NextDouble() * MathHelper.TwoPi : rotation + ((float)_random.NextDouble() - .5f) * model.RotationRandomness;
-            particle.Delay = MathHelper.Lerp(model.MinDelay, model.MaxDelay, (float)_random.NextDouble());
+            particle.CurrentRotation = model.RotationType == RotationType.Ignore ? 0f : model.RotationType == RotationType.Random ? _random.NextFloat() * MathHelper.TwoPi : rotation + (_random.NextFloat() - .5f) * model.RotationRandomness;
+            particle.Delay = MathHelper.Lerp(model.MinDelay, model.MaxDelay, _random.NextFloat());
             particle.Scale = 1f;
             particle.Hook = null;
             particle.ShouldDestroy = particle.ShouldFinish = particle.Smashed = false;
@@ -390,9 +390,7 @@ namespace ScourgeBringer {
             return particle;
         }
 
-        static readonly System.Random _random = new System.Random();
-
-        public int ActiveCount { get { return _activeParticles; } }
+        static readonly Random _random = new Random();
 
         /// <summary>
         /// Draw routine

@@ -82,8 +82,6 @@ namespace ScourgeBringer
         /// </summary>
         public bool IsPaused => _isPaused;
 
-        public bool InSettings => _inSettings;
-
         /// <summary>
         /// The full map shows, opened by its key or from the menu
         /// </summary>

@@ -34,6 +34,7 @@ namespace ScourgeBringer {
     /// <summary>
     /// Steps to the player from a collider cell, by the last finished pass; -1 unknown or walled.
     /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     short Distance(int x, int y) {
       if (x < 0 || y < 0 || x >= Room.RoomColliderWidth || y >= Room.RoomColliderHeight) return -1;
       return _playerDistance[_activeBuffer][y * Room.RoomColliderWidth + x];

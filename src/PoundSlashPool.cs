@@ -10,16 +10,6 @@ namespace ScourgeBringer {
 		private readonly SlashPool _slashes = new SlashPool();
 		private Vector2 _position;
 
-		public int Count {
-			get {
-				return _slashes.Count;
-			}
-		}
-
-		public void Clear() {
-			_slashes.Clear();
-		}
-
 		public void Add(SlashModel model, Vector2 position) {
 			_position = position;
 			_slashes.Add(model, 0);

@@ -143,6 +143,14 @@ namespace ScourgeBringer {
         }
 
         /// <summary>
+        /// Next number of the sequence as a share, from 0 to 1
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public float NextFloat() {
+            return Next(MaxRand) / (float)MaxRand;
+        }
+
+        /// <summary>
         /// Next number of the sequence, from 0 to max - 1
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]

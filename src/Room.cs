@@ -361,7 +361,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The tower as drawn: a mini one half the size, standing on the floor
         /// </summary>
-        Rectangle TowerBounds => _isMiniUpgrade ? new Rectangle(MiniUpgradeTowerX - 8, MiniUpgradeTowerY - 8, 16, 32) : new Rectangle(UpgradeTowerX - 16, UpgradeTowerY - 16, 32, 64);
+        Rectangle TowerBounds { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isMiniUpgrade ? new Rectangle(MiniUpgradeTowerX - 8, MiniUpgradeTowerY - 8, 16, 32) : new Rectangle(UpgradeTowerX - 16, UpgradeTowerY - 16, 32, 64); } }
 
         public bool HasHarderWaves { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.Harder || _difficulty == RoomDifficulty.All; } }
         public bool HasHarderEnemies { [MethodImpl(MethodImplOptions.NoInlining)] get { return _difficulty == RoomDifficulty.All; } }
@@ -401,7 +401,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The middle of the room, where what the room gives falls from
         /// </summary>
-        Vector2 RoomCenter => TileToPosition(RoomTileWidth / 2, RoomTileHeight / 2);
+        Vector2 RoomCenter { [MethodImpl(MethodImplOptions.NoInlining)] get { return TileToPosition(RoomTileWidth / 2, RoomTileHeight / 2); } }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void GenerateSecret(bool speedrun)
@@ -621,12 +621,6 @@ namespace ScourgeBringer
             GameStates.Instance.GiveUpgrade(_upgrades[_selectedUpgrade], Level.Rooms, Level.Map, Player.Instance, !_isMiniUpgrade);
             DeactivateUpgrade();
         }
-
-        /// <summary>
-        /// The upgrades the tower offers now, and the selected one
-        /// </summary>
-        public UpgradeType[] Upgrades { [MethodImpl(MethodImplOptions.NoInlining)] get { return _upgrades; } }
-        public int SelectedUpgrade { [MethodImpl(MethodImplOptions.NoInlining)] get { return _selectedUpgrade; } }
         #endregion
 
         #region Constructors
@@ -704,7 +698,7 @@ namespace ScourgeBringer
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static int Side(DoorType side) => System.Numerics.BitOperations.Log2((uint)side);
+        static int Side(DoorType side) => MathHelper.Log2((int)side);
         #endregion
 
         #region Properties
@@ -876,7 +870,7 @@ namespace ScourgeBringer
         private const int _propFrames = 2;
         private const int _npcPromptFrames = 8;
         private static readonly Color[] _npcColors = { Color.Gold, Color.LightGreen, Color.Pink, Color.Orange, Color.Violet };
-        private static readonly System.Random _random = new System.Random();
+        private static readonly Random _random = new Random();
 
         /// <summary>
         /// The sound each special tile rings, None where it is no bell; the bells the player is in
@@ -921,21 +915,14 @@ namespace ScourgeBringer
         /// <summary>
         /// Where the computer, the stela and the sink stand, in pixels
         /// </summary>
-        public Rectangle ComputerArea => new Rectangle(_computerX * TileSize, _computerY * TileSize, ComputerWidth * ColliderSize, ComputerHeight * ColliderSize);
-        public Rectangle StelaArea => new Rectangle(_stelaX * TileSize, _stelaY * TileSize, StelaWidth * ColliderSize, StelaHeight * ColliderSize);
-        public Rectangle SinkArea => new Rectangle(SinkX, SinkY, SinkSize, SinkSize);
+        public Rectangle ComputerArea { [MethodImpl(MethodImplOptions.NoInlining)] get { return new Rectangle(_computerX * TileSize, _computerY * TileSize, ComputerWidth * ColliderSize, ComputerHeight * ColliderSize); } }
+        public Rectangle StelaArea { [MethodImpl(MethodImplOptions.NoInlining)] get { return new Rectangle(_stelaX * TileSize, _stelaY * TileSize, StelaWidth * ColliderSize, StelaHeight * ColliderSize); } }
+        public Rectangle SinkArea { [MethodImpl(MethodImplOptions.NoInlining)] get { return new Rectangle(SinkX, SinkY, SinkSize, SinkSize); } }
 
         /// <summary>
         /// The stela of the room: one for each world, the fifth for the last ones
         /// </summary>
-        public MessageUIType StelaType => MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4);
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = _propFrames)
-        {
-            for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
-                currentFrame = (currentFrame + 1) % frames;
-        }
+        public MessageUIType StelaType { [MethodImpl(MethodImplOptions.NoInlining)] get { return MessageUIType.Stella1 + Math.Clamp(GameStates.Instance.Tileset / Level.StagesPerWorld, 0, 4); } }
 
         /// <summary>
         /// The props' animations, the computer's glitches, the sink's boiling, the bells the player
@@ -945,30 +932,30 @@ namespace ScourgeBringer
         private void UpdateProps(float gameTime)
         {
             var states = GameStates.Instance;
-            Animate(gameTime, _NPCFrameTime, ref _currentNPCFrameTime, ref _currentNPCFrame);
-            Animate(gameTime, _NPCFrameTime, ref _currentNPCDroneFrameTime, ref _currentNPCDroneFrame);
-            Animate(gameTime, _currentNPCPromptFrame == 0 ? _npcPromptFirstFrameTime : _npcPromptFrameTime, ref _currentNPCPromptFrameTime, ref _currentNPCPromptFrame, _npcPromptFrames);
-            Animate(gameTime, _stelaFrameTime, ref _currentStelaFrameTime, ref _currentStelaFrame);
-            Animate(gameTime, _waterFrameTime, ref _currentWaterFrameTime, ref _currentWaterFrame);
-            Animate(gameTime, _sinkWaterFrameTime, ref _currentSinkWaterFrameTime, ref _currentSinkWaterFrame);
-            Animate(gameTime, _sinkMeterFrameTime, ref _currentSinkMeterFrameTime, ref _currentSinkMeterFrame);
+            UIManager.Animate(gameTime, _NPCFrameTime, ref _currentNPCFrameTime, ref _currentNPCFrame, _propFrames);
+            UIManager.Animate(gameTime, _NPCFrameTime, ref _currentNPCDroneFrameTime, ref _currentNPCDroneFrame, _propFrames);
+            UIManager.Animate(gameTime, _currentNPCPromptFrame == 0 ? _npcPromptFirstFrameTime : _npcPromptFrameTime, ref _currentNPCPromptFrameTime, ref _currentNPCPromptFrame, _npcPromptFrames);
+            UIManager.Animate(gameTime, _stelaFrameTime, ref _currentStelaFrameTime, ref _currentStelaFrame, _propFrames);
+            UIManager.Animate(gameTime, _waterFrameTime, ref _currentWaterFrameTime, ref _currentWaterFrame, _propFrames);
+            UIManager.Animate(gameTime, _sinkWaterFrameTime, ref _currentSinkWaterFrameTime, ref _currentSinkWaterFrame, _propFrames);
+            UIManager.Animate(gameTime, _sinkMeterFrameTime, ref _currentSinkMeterFrameTime, ref _currentSinkMeterFrame, _propFrames);
             // The hub's computer is there once installed
             if (_type == RoomType.Hub)
                 _isComputerAlive = _computerX >= 0 && states.HasInstalledComputer;
             if ((_currentComputerTimeBeforeGlitch -= gameTime) <= 0f)
             {
-                Animate(gameTime, _computerFrameTime, ref _currentComputerFrameTime, ref _currentComputerFrame, _propFrames + 1);
+                UIManager.Animate(gameTime, _computerFrameTime, ref _currentComputerFrameTime, ref _currentComputerFrame, _propFrames + 1);
                 if (_currentComputerFrame == _propFrames)
                 {
                     _currentComputerFrame = 0;
-                    _currentComputerTimeBeforeGlitch = MathHelper.Lerp(_minComputerTimeBeforeGlitch, _maxComputerTimeBeforeGlitch, (float)_random.NextDouble());
+                    _currentComputerTimeBeforeGlitch = MathHelper.Lerp(_minComputerTimeBeforeGlitch, _maxComputerTimeBeforeGlitch, _random.NextFloat());
                 }
             }
             // The fuller the sink, the more it boils
             if (_type == RoomType.Sink)
                 for (_currentSinkBoilParitlceTime += gameTime; _currentSinkBoilParitlceTime >= _sinkBoilParticleTime; _currentSinkBoilParitlceTime -= _sinkBoilParticleTime)
-                    if (_random.NextDouble() * states.SinkRequirement < states.CurrentSinkValue)
-                        Level.SpawnParticle((int)ParticleType.Blood, new Vector2(SinkX + (float)_random.NextDouble() * SinkSize, SinkY), -MathHelper.PiOver2);
+                    if (_random.NextFloat() * states.SinkRequirement < states.CurrentSinkValue)
+                        Level.SpawnParticle((int)ParticleType.Blood, new Vector2(SinkX + _random.NextFloat() * SinkSize, SinkY), -MathHelper.PiOver2);
             var player = Player.Instance;
             for (int i = 0; i < _hubBells.Length && player != null; i++)
             {
@@ -1330,6 +1317,7 @@ namespace ScourgeBringer
             }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         IEnemy[] GroupEnemies(int group) => group == 0 ? _timedSpawnEnemies : group == 1 ? _waveSpawnEnemies : group == 2 ? _bossPhaseEnemies : _reinforcementEnemies;
 
         /// <summary>
@@ -1529,7 +1517,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The chest, in pixels
         /// </summary>
-        public Rectangle ChestArea => new Rectangle(_chestX * TileSize, _chestY * TileSize, ChestWidth * TileSize, ChestHeight * TileSize);
+        public Rectangle ChestArea { [MethodImpl(MethodImplOptions.NoInlining)] get { return new Rectangle(_chestX * TileSize, _chestY * TileSize, ChestWidth * TileSize, ChestHeight * TileSize); } }
 
         /// <summary>
         /// The player takes the chest's challenge: the doors lock and the room's waves come

@@ -180,18 +180,21 @@ namespace ScourgeBringer
             }
         }
 
-        public bool IsWaitingForRemapInput => _isWaitingForRemapInput;
+        public bool IsWaitingForRemapInput { [MethodImpl(MethodImplOptions.NoInlining)] get { return _isWaitingForRemapInput; } }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static bool IsMapping(OptionEntry option) => option >= OptionEntry.Up && option <= OptionEntry.Map;
 
         /// <summary>
         /// The twelve bindings are InputManager's fields named after their entry
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static System.Reflection.FieldInfo MappingField(OptionEntry option, string device) => typeof(InputManager).GetField(option + device);
 
         /// <summary>
         /// Text of the current value of an entry
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         string ValueText(OptionEntry option)
         {
             var preferences = UserPreferences.Instance;
@@ -235,6 +238,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Label of an entry
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static string Label(OptionEntry option)
         {
             var language = LanguageManager.Instance;
@@ -262,13 +266,16 @@ namespace ScourgeBringer
             return System.Enum.TryParse(option.ToString().ToUpperInvariant(), out SettingsString key) ? language.Get(key) : option.ToString();
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static int Cycle(int value, int direction, int count) => (value + direction + count) % count;
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static int Clamp(int value, int min, int max) => value < min ? min : value > max ? max : value;
 
         /// <summary>
         /// Changes the value of the selected entry by one step
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void ChangeValue(int direction)
         {
             var preferences = UserPreferences.Instance;
@@ -323,6 +330,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Moves the selection within the tab, scrolling by whole rows
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void MoveSelection(int direction)
         {
             var entries = Entries;
@@ -334,6 +342,7 @@ namespace ScourgeBringer
                 _indexOffset = index - _maxItemPerScreen + 1;
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void SelectTab(OptionTab tab)
         {
             _selectedTab = tab;

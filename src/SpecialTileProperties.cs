@@ -102,7 +102,7 @@ namespace ScourgeBringer {
 
     float HP { [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)] get { return _hp; } }
 
-    static readonly System.Random _random = new System.Random();
+    static readonly Random _random = new Random();
 
     [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public void Load(BinaryReader reader) {
@@ -600,18 +600,18 @@ namespace ScourgeBringer {
               _currentFrame = _currentFrame + 1;
               if (_currentFrame == _frameCount) {
                 _currentFrame = 0;
-                _currentWaitTime = MathHelper.Lerp(_minWaitTime, _maxWaitTime, (float)_random.NextDouble());
+                _currentWaitTime = MathHelper.Lerp(_minWaitTime, _maxWaitTime, _random.NextFloat());
                 _tickTockBits = 0;
               }
               _currentFrameTime += newFrameTime;
               newFrameTime = _frameTime;
             }
-          } else _currentWaitTime = MathHelper.Lerp(_minWaitTime, _maxWaitTime, (float)_random.NextDouble());
+          } else _currentWaitTime = MathHelper.Lerp(_minWaitTime, _maxWaitTime, _random.NextFloat());
         } else {
           // Tiles without animation shake on a random interval of up to 1.5 s.
           delta = remainingTime - _currentAutoBlinkTime;
           if (delta > 0f) {
-            _autoBlinkTime = MathHelper.Lerp(0f, _maxAutoBlinkTime, (float)_random.NextDouble());
+            _autoBlinkTime = MathHelper.Lerp(0f, _maxAutoBlinkTime, _random.NextFloat());
             _currentAutoBlinkTime = _autoBlinkTime;
             remainingTime = delta;
             _currentCPShakeTime = .133333f;

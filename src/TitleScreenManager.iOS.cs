@@ -518,10 +518,10 @@ namespace ScourgeBringer
                 _currentEngagementTickTime -= _engagementTickTime;
                 _currentEngagementTick = !_currentEngagementTick;
             }
-            Animate(gameTime, _kyhraFrameTime, ref _currentKyhraFrameTime, ref _currentKyhraFrame);
-            Animate(gameTime, _droneFrameTime, ref _currentDroneFrameTime, ref _currentDroneFrame);
-            Animate(gameTime, _spaceFrameTime, ref _currentSpaceFrameTime, ref _currentSpaceFrame);
-            Animate(gameTime, _laserFrameTime, ref _currentLaserFrameTime, ref _currentLaserFrame);
+            UIManager.Animate(gameTime, _kyhraFrameTime, ref _currentKyhraFrameTime, ref _currentKyhraFrame);
+            UIManager.Animate(gameTime, _droneFrameTime, ref _currentDroneFrameTime, ref _currentDroneFrame);
+            UIManager.Animate(gameTime, _spaceFrameTime, ref _currentSpaceFrameTime, ref _currentSpaceFrame);
+            UIManager.Animate(gameTime, _laserFrameTime, ref _currentLaserFrameTime, ref _currentLaserFrame);
 
             // The entry animation plays once each time the selection changes
             if (_selectedMenuItem != _previousSelectedMenuItem)
@@ -532,7 +532,7 @@ namespace ScourgeBringer
                 _currentEntryAnimationTime = 0f;
             }
             if (_currentEntryAnimationFrame < _entryFrameCount - 1)
-                Animate(gameTime, _entryAnimationTime, ref _currentEntryAnimationTime, ref _currentEntryAnimationFrame);
+                UIManager.Animate(gameTime, _entryAnimationTime, ref _currentEntryAnimationTime, ref _currentEntryAnimationFrame);
 
             if (_inOptions)
                 SettingsManager.Instance.Update(gameTime);
@@ -552,22 +552,10 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// Moves an animation to its next frame each time its frame time has passed
-        /// </summary>
-        static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame)
-        {
-            currentTime += gameTime;
-            while (currentTime >= frameTime)
-            {
-                currentTime -= frameTime;
-                currentFrame++;
-            }
-        }
-
-        /// <summary>
         /// Leaves the engagement prompt for the main menu
         /// </summary>
         /// <returns>The input was used to leave the prompt</returns>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         bool Engage()
         {
             if (_requestedState != TitleScreenState.Engagement)
@@ -606,6 +594,7 @@ namespace ScourgeBringer
         /// The first entry chosen: the difficulty notice until read, then the intro as ReplayIntro
         /// says before a new game, or the game at once
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void NewGame()
         {
             if (!GameStates.Instance.HasReadDifficultyNotice)
@@ -628,6 +617,7 @@ namespace ScourgeBringer
         /// Closes the outdated-save prompt: a new save replaces the file, or the old file stays and
         /// this session writes none
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void AnswerOutdated(bool newSave)
         {
             _isOutdated = false;
@@ -830,6 +820,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Moves the exit confirmation between yes and no
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void ToggleExitConfirmation()
         {
             SoundManager.PlayLevelSound(SoundEvent.UIScroll);
@@ -839,6 +830,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Highlights the new save (true) or the cancel (false) choice of the outdated-save prompt
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void SelectOutdatedChoice(bool newSave)
         {
             if (newSave != _isOutdatedSelectHighlighted)
@@ -949,6 +941,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The mouse points inside an area of the scene
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         internal static bool IsMouseOver(Rectangle bounds)
         {
             var mouse = InputManager.Instance.PlayerDevice.MousePosition;
@@ -958,6 +951,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Area of a main menu entry, the one the mouse selects
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         Rectangle MenuEntryBounds(MainMenuInput entry)
         {
             int width = entry == MainMenuInput.Discord
@@ -968,21 +962,24 @@ namespace ScourgeBringer
         /// <summary>
         /// Area of the yes (true) or no (false) choice of the exit confirmation
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         Rectangle ExitChoiceBounds(bool choice) => ChoiceBounds(choice ? -40 : 40, LanguageManager.Instance.Get(choice ? GameplayString.Pause_YES : GameplayString.Pause_NO));
 
         /// <summary>
         /// Area of the new save (true) or cancel (false) choice of the outdated-save prompt
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         Rectangle OutdatedChoiceBounds(bool newSave) => ChoiceBounds(newSave ? -40 : 40, LanguageManager.Instance.Get(newSave ? PlatformsString.NEW_SAVE_YES : PlatformsString.NEW_SAVE_NO));
 
         /// <summary>
         /// Area of the one choice of the difficulty notice
         /// </summary>
-        Rectangle DifficultyChoiceBounds => ChoiceBounds(0, LanguageManager.Instance.Get(PlatformsString.DIFFICULTY_YES));
+        Rectangle DifficultyChoiceBounds { [MethodImpl(MethodImplOptions.NoInlining)] get { return ChoiceBounds(0, LanguageManager.Instance.Get(PlatformsString.DIFFICULTY_YES)); } }
 
         /// <summary>
         /// Area of a prompt's choice showing a text, centred that far from the scene's middle
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static Rectangle ChoiceBounds(int offset, string text)
         {
             var size = TextureManager.Instance.Font.MeasureString(text);

@@ -275,6 +275,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Goes to a state: its time starts, and the room is finished once its last state comes
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void SetState(TutorialState state)
         {
             _state = state;
@@ -289,6 +290,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A dialog state opens its conversation; the state after it comes once the dialog is closed
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void Talk(TutorialState state, DialogConversation conversation)
         {
             SetState(state);
@@ -298,18 +300,13 @@ namespace ScourgeBringer
         /// <summary>
         /// The tutorial is played: its level on the gameplay screen
         /// </summary>
-        static bool IsPlayed => Level.Tileset == GameSettings.TutorialTileset && GameMain.Instance?.CurrentScreen == ScreenType.Gameplay;
+        static bool IsPlayed { [MethodImpl(MethodImplOptions.NoInlining)] get { return Level.Tileset == GameSettings.TutorialTileset && GameMain.Instance?.CurrentScreen == ScreenType.Gameplay; } }
 
         /// <summary>
         /// The step is reached, or the tutorial is not played
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         bool Reached(TutorialState state) => !IsPlayed || _state >= state;
-
-        /// <summary>
-        /// The blue panel up, and the actions whose keys or buttons it shows
-        /// </summary>
-        public TutorialPanel Panel => _panelState == TutorialPanelState.Hidden ? TutorialPanel.None : _panel;
-        public OptionEntry[] PanelPrompts => Panel == TutorialPanel.None ? new OptionEntry[0] : _panelPrompts[(int)_panel];
 
         /// <summary>
         /// The player has finished the room: its lesson, or the room lies behind the one whose lesson runs
@@ -731,6 +728,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A panel appears, then shows, or disappears, then hides
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         static void UpdatePanel(float gameTime, ref TutorialPanelState state, ref float time)
         {
             time += gameTime;
@@ -743,6 +741,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Draws a panel on the room's wall with its prompts, the blinking one in white
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         void DrawPanel(SpriteBatch spriteBatch, Vector2 position, TutorialPanel panel, TutorialPanelState state, float time, Color color)
         {
             if (state == TutorialPanelState.Hidden || panel == TutorialPanel.None)

@@ -512,7 +512,7 @@ namespace ScourgeBringer
             _previousAnimatedSlots = new int[2];
             _currentLifeWarningFrame = _lifeWarningFrameCount;
             // The coded stela: lines of pixels sliding at their own speed
-            var random = new System.Random(0);
+            var random = new Random(0);
             _stelaCodedSpeed = new float[_messageLines];
             _stelaCodedPixels = new float[_messageLines];
             for (int i = 0; i < _messageLines; i++)
@@ -687,6 +687,7 @@ namespace ScourgeBringer
             var texture = TextureManager.Instance[DialogManager.TextureId, TextureType.Common];
             spriteBatch.Draw(texture, new Rectangle(0, 0, GameMain.SceneWidth, GameMain.SceneHeight), new Rectangle(0, 0, 1, 1), Color.Black * 0.85f);
             bool talking = DialogManager.Instance.IsOpen || PauseManager.Instance.IsPaused;
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             bool Pressed(OptionEntry action, ref bool previous)
             {
                 bool down = input.IsActionDown(action), pressed = down && !previous && !talking;
@@ -1104,7 +1105,7 @@ namespace ScourgeBringer
                 float angle = _currentSelectedUpgradeFrame * _selectedUpgradeFrameTime * _upgradeOrbitSpeed;
                 var orbit = center + new Vector2((float)Math.Cos(angle), (float)Math.Sin(angle)) * 26f;
                 spriteBatch.Draw(texture, new Rectangle((int)orbit.X - 2, (int)orbit.Y - 2, 4, 4), box, _upgradeTextColor * fade);
-                int bit = System.Numerics.BitOperations.Log2((ulong)upgrades[i]);
+                int bit = MathHelper.Log2((long)upgrades[i]);
                 var color = (cursed ? _cursedTextColor : _upgradeTextColor) * fade;
                 if (Enum.IsDefined((UpgradesString)(2 * bit)))
                 {
@@ -1267,6 +1268,7 @@ namespace ScourgeBringer
         /// The branch (0 to 6) of the tree's skill at that index of GameSettings.SkillOrder, and its
         /// depth in the branch
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static int SkillBranch(int index, out int depth)
         {
             var settings = GameSettings.Instance;
@@ -1279,6 +1281,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A branch opens once the boss of the world before it is beaten; the last one is not out
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsSkillBranchOpen(int branch)
         {
             var states = GameStates.Instance;
@@ -1289,6 +1292,7 @@ namespace ScourgeBringer
         /// The skill at that index of the tree can be bought: its branch open, the one before it in
         /// the branch owned, itself not yet
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsSkillBuyable(int index)
         {
             var order = GameSettings.Instance.SkillOrder;
@@ -1299,6 +1303,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Buys the skill at that index of the tree with its price in skill points; true when bought
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public bool BuySkill(int index)
         {
             var states = GameStates.Instance;
@@ -1767,6 +1772,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Text with its drop shadow
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawText(SpriteBatch spriteBatch, string text, Vector2 position, Color color, TextAlignment alignment = TextAlignment.Left, BMFont font = null)
         {
             font ??= TextureManager.Instance.Font;
@@ -1775,19 +1781,20 @@ namespace ScourgeBringer
         }
 
         /// <summary>
-        /// Moves an animation on by a frame each time its frame time has passed
+        /// Moves an animation on by a frame each time its frame time has passed, back to the first
+        /// after its frames
         /// </summary>
-        private static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame)
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public static void Animate(float gameTime, float frameTime, ref float currentTime, ref int currentFrame, int frames = int.MaxValue)
         {
-            if ((currentTime += gameTime) < frameTime)
-                return;
-            currentTime = 0;
-            currentFrame++;
+            for (currentTime += gameTime; currentTime >= frameTime; currentTime -= frameTime)
+                currentFrame = (currentFrame + 1) % frames;
         }
 
         /// <summary>
         /// A bumped weapon mod falls back a frame each bump time
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static void Bump(float gameTime, ref float currentTime, ref int currentFrame)
         {
             if (currentFrame > 0 && (currentTime += gameTime) >= _weaponModBumpTime)
@@ -1800,6 +1807,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The warning shows at few HP left, both in number and against the maximum
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static bool IsLowLife(int hp, int maxHP)
         {
             return hp > 0 && hp <= _lowLifeWarningThreshold && hp <= maxHP * _lowLifeWarningRatioThreslhold;
@@ -1808,6 +1816,7 @@ namespace ScourgeBringer
         /// <summary>
         /// One of the three weapon mods beside the weapon, raised while bumped
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void DrawWeaponMod(SpriteBatch spriteBatch, Texture2D texture, int slot, PlayerWeaponMod mod, int frame)
         {
             if (mod != PlayerWeaponMod.None)
@@ -1817,6 +1826,7 @@ namespace ScourgeBringer
         /// <summary>
         /// A window's text, then its choices: accept and refuse, or one to go on
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static DialogsString[] MessageTexts(MessageUIType type)
         {
             switch (type)
@@ -1840,6 +1850,7 @@ namespace ScourgeBringer
         /// <summary>
         /// Where a choice of the window sits: accept on the left, refuse on the right, a single one in the middle
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private Rectangle MessageChoiceBounds(bool select)
         {
             int x = MessageTexts(_messageUIType).Length == 2 ? GameMain.SceneWidth / 2 : GameMain.SceneWidth / 2 + (select ? -60 : 60);
@@ -1849,6 +1860,7 @@ namespace ScourgeBringer
         /// <summary>
         /// The legend of a room type on the full map
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private static GameplayString? MapLegend(RoomType type)
         {
             switch (type)

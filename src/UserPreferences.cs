@@ -351,6 +351,7 @@ namespace ScourgeBringer {
     /// <summary>
     /// Hands the volumes, from 0 to 10, to the sound
     /// </summary>
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     void ApplyVolumes() {
       SoundManager.SetVolumes(_musicVolume / 10f, _sfxVolume / 10f);
     }

@@ -279,6 +279,7 @@ namespace ScourgeBringer
 					spriteBatch.Draw(texture, Square(_dashPositions[i], 2), source, Color.White * 0.5f);
 		}
 
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private static Rectangle Square(Vector2 center, float size)
 		{
 			return new Rectangle((int)(center.X - size / 2), (int)(center.Y - size / 2), (int)size, (int)size);

@@ -110,9 +110,10 @@ public class BossTests : System.IDisposable
             var boss = Fight();
             var room = Level.CurrentRoom;
             int stage = GameStates.Instance.Tileset;
-            var history = (float[])typeof(GameStates).GetField("_statsDealtDamageHistory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameStates.Instance);
+            // No log found yet
+            GameStates.Instance.Reset(false);
+            var history = GameThread.Field<float[]>(GameStates.Instance, "_statsDealtDamageHistory");
             history[1] = -1f;
-            typeof(GameStates).GetField("_logs", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(GameStates.Instance, LogEntry.None);
             boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 3);
             // Its world's final log is given, and counted
             Assert.Equal(LogEntry.World1Final, GameStates.Instance.Logs);
@@ -145,7 +146,7 @@ public class BossTests : System.IDisposable
             var boss = Fight();
             var room = Level.CurrentRoom;
             float life = boss.Life;
-            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource)).Fire(boss.Position - new Vector2(30, 0), 0);
+            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.FirstWeaponId, default(HitSource)).Fire(boss.Position - new Vector2(30, 0), 0);
             Assert.True(Run(() => boss.Life < life));
             room.InitReinforcementsWave(0, Level.Player.Position);
             Assert.True(Run(() => room.Enemies.Count > 1));
@@ -167,8 +168,7 @@ public class BossTests : System.IDisposable
             var ui = UIManager.Instance;
             Assert.True(Run(() => ui.IsMessageVisible && ui.MessageUIType == MessageUIType.EndMessage));
             // The second choice, then on from its message
-            var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler).GetField("_keyboardHandler", BindingFlags.NonPublic | BindingFlags.Instance)
-                .GetValue(InputManager.Instance.PlayerDevice);
+            var keyboard = GameThread.Field<MouseKeyboardInputHandler>(InputManager.Instance.PlayerDevice, "_keyboardHandler");
             keyboard.Update(new KeyboardState(), new MouseState());
             keyboard.Update(new KeyboardState(Keys.D), new MouseState());
             Level.Update(Frame);
@@ -181,7 +181,7 @@ public class BossTests : System.IDisposable
         }));
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Outro));
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Settled));
     }
 
     [Fact]
@@ -215,16 +215,15 @@ public class BossTests : System.IDisposable
         {
             var boss = Fight();
             // Its attack sound, a one-shot
-            var sound = ((BossSound[])typeof(Boss).GetField("_sounds", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boss))[1];
-            var instance = typeof(BossSound).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Instance);
+            var sound = GameThread.Field<BossSound[]>(boss, "_sounds")[1];
             bool Playing()
             {
-                var played = (FMOD.Studio.EventInstance)instance.GetValue(sound);
+                var played = GameThread.Field<FMOD.Studio.EventInstance>(sound, "_instance");
                 played.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
                 return played.isValid() && state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
             }
             Assert.True(Run(Playing));
-            var ended = (FMOD.Studio.EventInstance)instance.GetValue(sound);
+            var ended = GameThread.Field<FMOD.Studio.EventInstance>(sound, "_instance");
             ended.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
             ended.release();
             Level.Update(Frame);

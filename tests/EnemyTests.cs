@@ -129,10 +129,10 @@ public class EnemyTests
             var volleys = new System.Collections.Generic.List<float>();
             for (int frame = 0; frame < 240; frame++)
             {
-                int count = pool.Count;
+                int count = GameThread.Field<int>(pool, "_activeBullets");
                 enemy.Update(Frame, player, room);
                 BulletPool.UpdateAll(Frame, room, player);
-                if (pool.Count > count)
+                if (GameThread.Field<int>(pool, "_activeBullets") > count)
                     volleys.Add(frame * Frame);
             }
             UserPreferences.Instance.BulletsSpeed = bulletsSpeed;
@@ -183,7 +183,7 @@ public class EnemyTests
             for (int frame = 0; frame < 120; frame++)
                 BulletPool.UpdateAll(Frame, room, player);
             Assert.Equal(2, GameStates.Instance.PlayerHP);
-            Assert.Equal(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            Assert.Equal(0, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Enemy), "_activeBullets"));
             GameStates.Instance.PlayerHP = hp;
             return 0;
         });
@@ -239,7 +239,7 @@ public class EnemyTests
             GameStates states = GameStates.Instance;
             states.SetPlayerWeapon(states.PlayerWeapon, PlayerWeaponMod.Bleeding, PlayerWeaponMod.None, PlayerWeaponMod.None);
             BulletPool.CleanAll();
-            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.PlayerWeaponId, default(HitSource)).Fire(chaser.Position - new Vector2(20, 0), 0);
+            BulletPatternsFactory.Instance.Create(BulletPatternsFactory.FirstWeaponId, default(HitSource)).Fire(chaser.Position - new Vector2(20, 0), 0);
             float life = chaser.Life - 1;
             for (int frame = 0; frame < 30; frame++)
                 BulletPool.UpdateAll(Frame, room, player);

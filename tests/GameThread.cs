@@ -129,8 +129,19 @@ static class GameThread
             TitleScreenManager.Instance.InputSelect(false);
             return 0;
         });
-        Assert.True(WaitUntil(() => Game.CurrentScreen == ScreenType.Gameplay && Game.TransitionState == TransitionState.None));
+        Assert.True(WaitUntil(() => Game.CurrentScreen == ScreenType.Gameplay && Settled));
     }
+
+    /// <summary>
+    /// A private field of the game's state, as the game keeps it
+    /// </summary>
+    public static T Field<T>(object target, string name) =>
+        (T)target.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(target);
+
+    /// <summary>
+    /// No screen transition runs
+    /// </summary>
+    public static bool Settled => Field<TransitionState>(Game, "_transitionState") == TransitionState.None;
 
     public static void EnsureLoaded() => Assert.True(WaitUntil(() => Game.CurrentScreen >= ScreenType.Disclaimer));
 
@@ -139,9 +150,9 @@ static class GameThread
     /// </summary>
     public static void EnsureTitle()
     {
-        Assert.True(WaitUntil(() => Game.CurrentScreen == ScreenType.Disclaimer && Game.TransitionState == TransitionState.None
+        Assert.True(WaitUntil(() => Game.CurrentScreen == ScreenType.Disclaimer && Settled
             || Game.CurrentScreen >= ScreenType.Title));
         Invoke(() => { DisclaimerManager.Instance.Proceed(); return 0; });
-        Assert.True(WaitUntil(() => Game.CurrentScreen >= ScreenType.Title && Game.TransitionState == TransitionState.None));
+        Assert.True(WaitUntil(() => Game.CurrentScreen >= ScreenType.Title && Settled));
     }
 }

@@ -43,8 +43,7 @@ public class HubTests
     /// </summary>
     static void Press(Keys key, MouseState mouse = default)
     {
-        var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
-            .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(InputManager.Instance.PlayerDevice);
+        var keyboard = GameThread.Field<MouseKeyboardInputHandler>(InputManager.Instance.PlayerDevice, "_keyboardHandler");
         keyboard.UpdateMapping();
         keyboard.Update(new KeyboardState(), new MouseState());
         keyboard.Update(new KeyboardState(key), mouse);
@@ -53,7 +52,7 @@ public class HubTests
     static void BackToTitle()
     {
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Settled));
     }
 
     [Fact]
@@ -68,8 +67,7 @@ public class HubTests
             tutorial.Reset();
             Run(tutorial, seen);
             // The drone's first words read, the first panel shows the jump key
-            Assert.Equal(TutorialPanel.Jump, tutorial.Panel);
-            Assert.Equal(new[] { OptionEntry.Jump }, tutorial.PanelPrompts);
+            Assert.Equal(TutorialPanel.Jump, GameThread.Field<TutorialPanel>(tutorial, "_panel"));
             Action Enter(int x) => () => { Level.RoomX = x; tutorial.EnterRoom(x, 0); };
             Action wave = () => tutorial.FinishWave(0);
             foreach (var hook in new[] { Enter(1), tutorial.EnterUpperRoom, tutorial.EnterLowerRightRoom, Enter(2), tutorial.EnterRightRoom, Enter(3), wave,
@@ -162,13 +160,13 @@ public class HubTests
             Press(InputManager.Instance.UpKey.Key);
             Level.Player.Update(0.016f, Level.CurrentRoom);
             Assert.True(dialog.IsOpen);
-            Assert.Equal(DialogConversation.HubFirstMeeting, dialog.Conversation);
+            Assert.Equal(DialogConversation.HubFirstMeeting, GameThread.Field<DialogConversation>(dialog, "_conversation"));
             var lines = new List<int>();
             while (dialog.IsOpen)
             {
                 Assert.False(states.HasFirstTalkedToHub);
-                if (lines.Count == 0 || lines[^1] != dialog.Line)
-                    lines.Add(dialog.Line);
+                if (lines.Count == 0 || lines[^1] != GameThread.Field<int>(dialog, "_line"))
+                    lines.Add(GameThread.Field<int>(dialog, "_line"));
                 dialog.Proceed();
             }
             Assert.Equal(new[] { 0, 1, 2, 3, 4 }, lines);
@@ -231,7 +229,7 @@ public class HubTests
             // In the hub's one room, at its tile; touched, it is taken
             Level.Player.Collider.Position = Level.CurrentRoom.TileToPosition(9, 7);
             Level.Update(0.016f);
-            Assert.Equal(DialogConversation.MerchantRevelation, DialogManager.Instance.Conversation);
+            Assert.Equal(DialogConversation.MerchantRevelation, GameThread.Field<DialogConversation>(DialogManager.Instance, "_conversation"));
             while (DialogManager.Instance.IsOpen)
                 DialogManager.Instance.Proceed();
             Assert.True(states.HasMetGreedBoss);

@@ -128,13 +128,15 @@ public class LootTests
                 input.Pressed.Clear();
             }
             Assert.Equal(UpgradeTowerState.Activated, room.UpgradeState);
-            var first = room.Upgrades.ToArray();
+            // The offers the tower keeps
+            var upgrades = GameThread.Field<UpgradeType[]>(room, "_upgrades");
+            var first = upgrades.ToArray();
             Assert.Equal(3, first.Distinct().Count(upgrade => upgrade != UpgradeType.None));
             input.Pressed.Add(OptionEntry.Dash);
             room.Update(0.016f, 0.016f);
-            Assert.Empty(room.Upgrades.Intersect(first));
+            Assert.Empty(upgrades.Intersect(first));
             input.Pressed.Clear();
-            room.Upgrades[room.SelectedUpgrade] = UpgradeType.Determinaton;
+            Array.Fill(upgrades, UpgradeType.Determinaton);
             int maxHP = states.PlayerMaxHP;
             input.Pressed.Add(OptionEntry.Jump);
             room.Update(0.016f, 0.016f);

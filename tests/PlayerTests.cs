@@ -30,9 +30,6 @@ public class PlayerTests
 
     const float Dt = 1 / 60f;
 
-    static object Field(Player player, string name) =>
-        typeof(Player).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player);
-
     /// <summary>
     /// A player put in a room whose cells are walls where wall says, driven on the game thread by a
     /// fake device; run(seconds) updates it frame by frame
@@ -150,13 +147,13 @@ public class PlayerTests
                 input.Pressed.Add(OptionEntry.Slash);
                 run(Dt);
             }
-            Assert.Equal(4u, (uint)Field(player, "_slashId"));
+            Assert.Equal(4u, GameThread.Field<uint>(player, "_slashId"));
             run(1f);
             input.Pressed.Add(OptionEntry.Slash);
             run(0.6f);
             input.Pressed.Add(OptionEntry.Slash);
             run(Dt);
-            Assert.Equal(1, (int)Field(player, "_baseSlashId"));
+            Assert.Equal(1, GameThread.Field<int>(player, "_baseSlashId"));
         });
     }
 
@@ -202,7 +199,7 @@ public class PlayerTests
                 run(Dt);
             }
             Assert.Equal(0, states.PlayerAmmo);
-            Assert.Equal(3, BulletPool.Get(BulletPoolType.Player).Count);
+            Assert.Equal(3, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Player), "_activeBullets"));
             // Empty without fury it only clicks; let go, then with fury a press reloads
             run(Dt);
             states.PlayerFury = 100;
@@ -210,7 +207,7 @@ public class PlayerTests
             run(Dt);
             Assert.True(states.PlayerAmmo >= 16);
             Assert.True(states.PlayerFury < 100);
-            Assert.Equal(3, BulletPool.Get(BulletPoolType.Player).Count);
+            Assert.Equal(3, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Player), "_activeBullets"));
         }, RoomType.DroneGift);
     }
 
@@ -226,7 +223,7 @@ public class PlayerTests
                 BulletPool.CleanAll();
                 input.Pressed.Add(OptionEntry.Fire);
                 run(0.5f);
-                Assert.Equal(bullets, BulletPool.Get(BulletPoolType.Player).Count);
+                Assert.Equal(bullets, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Player), "_activeBullets"));
             }
         }, RoomType.DroneGift);
     }
@@ -241,8 +238,8 @@ public class PlayerTests
             BulletPool.Get(BulletPoolType.Enemy).Add(bullet, default(HitSource), player.Position + new Vector2(24, 0), MathF.PI);
             input.Pressed.Add(OptionEntry.Smash);
             run(0.3f);
-            Assert.Equal(0, BulletPool.Get(BulletPoolType.Enemy).Count);
-            var back = ((Bullet[])typeof(BulletPool).GetField("_bullets", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(BulletPool.Get(BulletPoolType.Player)))[0];
+            Assert.Equal(0, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Enemy), "_activeBullets"));
+            var back = GameThread.Field<Bullet[]>(BulletPool.Get(BulletPoolType.Player), "_bullets")[0];
             Assert.True(back.Smashed && back.Direction.X > 0.99f);
         });
     }
@@ -275,7 +272,7 @@ public class PlayerTests
             GameThread.Game.RequestScreen(ScreenType.Gameplay);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Settled));
         GameThread.Invoke(() =>
         {
             GameStates.Instance.PlayerHP = 1;
@@ -289,6 +286,6 @@ public class PlayerTests
             GameThread.Game.RequestScreen(ScreenType.Title);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Settled));
     }
 }

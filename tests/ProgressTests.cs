@@ -10,9 +10,6 @@ public class ProgressTests
 
     static string SavePath => SaveDirectoryHelper.Instance.GetInvariantUserDirectoryPath("0.sav");
 
-    static object Field(object target, string name) =>
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-
     /// <summary>
     /// The title past its prompt, on the main menu
     /// </summary>
@@ -191,7 +188,7 @@ public class ProgressTests
         GameThread.Invoke(() =>
         {
             States.WipeSave();
-            var queued = (bool[])Field(AchievementHelper.Instance, "_queuedAchievements");
+            var queued = GameThread.Field<bool[]>(AchievementHelper.Instance, "_queuedAchievements");
             States.SetEnding(EndingType.Secret);
             States.SaveStates(false, false);
             Assert.True(States.AcquiredAchievements[(int)Achievement.Secret]);

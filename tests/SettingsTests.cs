@@ -120,8 +120,7 @@ public class SettingsTests
         {
             var settings = SettingsManager.Instance;
             var input = InputManager.Instance;
-            var keyboard = (MouseKeyboardInputHandler)typeof(HybridMouseGamePadInputHandler)
-                .GetField("_keyboardHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(input.PlayerDevice);
+            var keyboard = GameThread.Field<MouseKeyboardInputHandler>(input.PlayerDevice, "_keyboardHandler");
             settings.Reset();
             for (int i = 0; i < 3; i++)
                 settings.InputTabRight();

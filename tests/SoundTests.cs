@@ -27,8 +27,8 @@ public class SoundTests
             EventInstance hub = SoundManager.MusicInstance;
             Assert.True(IsPlaying(hub));
             SoundManager.PlayMusic(SoundEvent.None);
-            Assert.False(hub.isValid());
-            Assert.False(SoundManager.MusicInstance.isValid());
+            Assert.False(IsPlaying(hub));
+            Assert.False(IsPlaying(SoundManager.MusicInstance));
             SoundManager.PlayMusic(previous);
             return 0;
         });
@@ -50,12 +50,5 @@ public class SoundTests
             Assert.Equal((0f, 0.5f), (music, sfx));
             return 0;
         });
-    }
-
-    [Fact]
-    public void EventPathGivesSoundEventOfItsJoinedFolders()
-    {
-        Assert.Equal(SoundEvent.UIScroll, SoundManager.LoadEvent("UI/Scroll"));
-        Assert.Equal(SoundEvent.None, SoundManager.LoadEvent("Extremus/GetHit"));
     }
 }

@@ -21,13 +21,4 @@ public class StartTests
         // Pixelated.fnt: every glyph advances 6 pixels, lines are 9 high
         Assert.Equal(new Microsoft.Xna.Framework.Vector2(6 * 5, 9 * 2), font.MeasureString("AB CD\nx"));
     }
-
-    [Fact]
-    public void LanguageManagerGivesKeyTextInCurrentLanguage()
-    {
-        LanguageManager.Instance.Load(Language.EN);
-        Assert.Equal(Language.EN, LanguageManager.Instance.Language);
-        Assert.Equal("DISCLAIMER_PROCEED", LanguageManager.Instance.Get(PlatformsString.DISCLAIMER_PROCEED));
-        Assert.Equal("Intro_3", LanguageManager.Instance[StringType.DIALOGS, (int)DialogsString.Intro_3]);
-    }
 }

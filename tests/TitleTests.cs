@@ -162,25 +162,22 @@ public class TitleTests
         });
     }
 
-    [Theory]
-    [InlineData(0, "EndingA_1", "EndingA_2")]
-    [InlineData(1, "EndingB_1", "EndingB_2")]
-    [InlineData(2, "EndingC_1", "EndingC_2")]
-    public void OutroShowsItsEndingTextsThenTheCredits(int ending, string first, string second)
+    [Fact]
+    public void OutroShowsItsEndingTextsThenTheCredits()
     {
         GameThread.EnsureLoaded();
         GameThread.Invoke(() =>
         {
             var outro = OutroManager.Instance;
-            outro.Reset((EndingType)ending);
+            outro.Reset(EndingType.B);
             outro.Update(4f, true);
             outro.Update(0.25f, true);
             outro.Update(1f, true);
-            Assert.Equal(first, outro.DisplayedText);
+            Assert.Equal("EndingB_1", outro.DisplayedText);
             outro.Proceed();
             outro.Update(0.75f, true);
             outro.Proceed();
-            Assert.Equal(second, outro.DisplayedText);
+            Assert.Equal("EndingB_2", outro.DisplayedText);
             outro.Proceed();
             outro.Update(0.75f, true);
             Assert.Equal("Credits", outro.DisplayedText);

@@ -33,7 +33,7 @@ public class UITests
     {
         GameThread.EnsureTitle();
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Gameplay); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Settled));
         // From the run's start (tutorial or hub) on to the first level, the drone's first-run words read
         GameThread.Invoke(() => { GameStates.Instance.SetHasReachedTheHub(); GameStates.Instance.ToNextLevel(false); Level.EnterLevel(); return 0; });
     }
@@ -41,7 +41,7 @@ public class UITests
     static void BackToTitle()
     {
         GameThread.Invoke(() => { GameThread.Game.RequestScreen(ScreenType.Title); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Settled));
     }
 
     [Fact]
@@ -170,14 +170,14 @@ public class UITests
             Level.Player.ResetInvulnerability();
             return Level.Player.Hit(new HitSource(HitSourceType.SpecialTile, (int)GameoverTrapType.W3ToxicJet, null), Vector2.UnitY);
         });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Game.TransitionState == TransitionState.None));
-        Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameoverManager.Instance.Trap));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameover && GameThread.Settled));
+        Assert.Equal(GameoverTrapType.W3ToxicJet, GameThread.Invoke(() => GameThread.Field<GameoverTrapType>(GameoverManager.Instance, "_trap")));
         // Each fury bonus under its own key: one more super slash, the super reload's step
         var stats = GameThread.Invoke(() => GameoverManager.Stats);
         Assert.Contains((GameplayString.Gameover_FURYSLASHBONUS, "1"), stats);
         Assert.Contains((GameplayString.Gameover_FURYRELOADBONUS, "7%"), stats);
         GameThread.Invoke(() => { GameoverManager.Instance.Proceed(); return 0; });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Settled));
         Assert.False(GameThread.Invoke(() => Level.Player.IsDead));
         BackToTitle();
     }

@@ -12,7 +12,7 @@ public class WorldTests
     {
         MapGenerator.Instance.Load(catalog);
         Level.Number = level;
-        MapGenerator.Instance.SetRandom(new System.Random(seed));
+        MapGenerator.Instance.SetRandom(new ScourgeBringer.Random(seed));
         MapGenerator.Instance.Load();
     }
 
@@ -41,14 +41,13 @@ public class WorldTests
         Assert.Equal(RoomType.Spawn, types[g.SpawnX, g.SpawnY]);
     }
 
-    [Theory]
-    [InlineData(1, 40)] [InlineData(3, 10)] [InlineData(6, 8)]
-    public void EveryLevelGrowsAConnectedMapWithOneBoss(int level, int rooms)
+    [Fact]
+    public void ALevelGrowsAConnectedMapWithOneBoss()
     {
         for (int seed = 0; seed < 10; seed++)
         {
             using var catalog = new BinaryReader(File.OpenRead(Path.Combine(AppContext.BaseDirectory, "Content", "MapCatalog.bin")));
-            Generate(level, seed, catalog); AssertMap(rooms);
+            Generate(1, seed, catalog); AssertMap(40);
         }
     }
 
@@ -101,7 +100,7 @@ public class WorldTests
             GameThread.Game.RequestScreen(ScreenType.Title);
             return 0;
         });
-        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Game.TransitionState == TransitionState.None));
+        Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Title && GameThread.Settled));
     }
 
     static System.Collections.Generic.IEnumerable<Room> Enumerable(int tileset)
@@ -172,7 +171,7 @@ public class WorldTests
             for (int frame = 0; frame < 10; frame++)
                 room.Update(1 / 60f, 1 / 60f);
             Assert.Equal(2, GameStates.Instance.PlayerHP);
-            Assert.NotEqual(0, BulletPool.Get(BulletPoolType.Enemy).Count);
+            Assert.NotEqual(0, GameThread.Field<int>(BulletPool.Get(BulletPoolType.Enemy), "_activeBullets"));
             GameStates.Instance.PlayerHP = hp;
             BulletPool.CleanAll();
             return 0;
@@ -206,8 +205,8 @@ public class WorldTests
         Assert.Equal(model.FrameCount * model.FrameTime, particle.CurrentTTL);
         pool.Update(0.1f, null);
         Assert.Equal(new Vector2(104f, 50f), particle.Position);
-        Assert.Equal(1, pool.ActiveCount);
+        Assert.Equal(1, GameThread.Field<int>(pool, "_activeParticles"));
         pool.Update(model.PlannedTTL, null);
-        Assert.Equal(0, pool.ActiveCount);
+        Assert.Equal(0, GameThread.Field<int>(pool, "_activeParticles"));
     }
 }

@@ -429,6 +429,7 @@ namespace ScourgeBringer
 		// Logs UI
         private LogsUIState _logsUIState;
         private int _logsUISelectedEntry;
+        private Point? _previousLogsMouse;
         private float _logsUIPageTime;
         private int _logsUISelectedPage;
         private int _prevLogsUISelectedEntry;
@@ -1503,9 +1504,11 @@ namespace ScourgeBringer
                 return;
             }
             int offset = _logsUIState == LogsUIState.Achievements ? _achievementsOffset : _indexOffset;
+            // Only a moving mouse selects: a still one leaves the keys and the pad in charge
             var mouse = InputManager.Instance.PlayerDevice.MousePosition;
+            Point? moved = mouse != _previousLogsMouse ? _previousLogsMouse = mouse : null;
             for (int i = 0; i < _maxLogsPerScreen && offset + i < rows.Length; i++)
-                DrawLogOption(spriteBatch, texture, 96 + _xBump * 2, 288, i, offset + i, mouse);
+                DrawLogOption(spriteBatch, texture, 96 + _xBump * 2, 288, i, offset + i, moved);
             int pages = (rows.Length + _maxLogsPerScreen - 1) / _maxLogsPerScreen;
             if (pages > 1)
                 font.DrawString(spriteBatch, language.Get(GameplayString.Computer_PAGE) + " " + (offset / _maxLogsPerScreen + 1) + "/" + pages, new Vector2(96, 200), Color.LightGreen);

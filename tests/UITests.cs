@@ -1,6 +1,7 @@
 using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
 using ScourgeBringer;
 using Xunit;
 
@@ -180,5 +181,39 @@ public class UITests
         Assert.True(GameThread.WaitUntil(() => GameThread.Game.CurrentScreen == ScreenType.Gameplay && GameThread.Settled));
         Assert.False(GameThread.Invoke(() => Level.Player.IsDead));
         BackToTitle();
+    }
+
+    [Fact]
+    public void WithThePointerRestingOverAComputerRowAKeyPressMovesTheSelection()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var ui = UIManager.Instance;
+            var input = InputManager.Instance;
+            var keyboard = GameThread.Field<MouseKeyboardInputHandler>(input.PlayerDevice, "_keyboardHandler");
+            // The window point over a scene point, each axis found on its own
+            int Window(int scene, Func<int, int> toScene) { int at = 0; while (toScene(at) < scene) at++; return at; }
+            var game = GameThread.Game;
+            var overStats = new MouseState(Window(150, x => game.ToScenePosition(new Point(x, 0)).X),
+                Window(130, y => game.ToScenePosition(new Point(0, y)).Y), 0, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released);
+            void Frame(Keys key = Keys.None)
+            {
+                keyboard.Update(new KeyboardState(key), overStats);
+                Render(batch => ui.DrawHubUI(batch));
+            }
+            HubManager.Instance.Open(StaticTextType.Computer);
+            // Moved over the fourth row, the pointer selects it; resting there, W moves up a row and
+            // Space opens the page selected
+            Frame();
+            Assert.Equal(3, GameThread.Field<int>(ui, "_logsUISelectedEntry"));
+            Frame(input.UpKey.Key);
+            Frame();
+            Assert.Equal(2, GameThread.Field<int>(ui, "_logsUISelectedEntry"));
+            Frame(input.JumpKey.Key);
+            Assert.Equal(LogsUIState.Achievements, GameThread.Field<LogsUIState>(ui, "_logsUIState"));
+            HubManager.Instance.Close();
+            return 0;
+        });
     }
 }

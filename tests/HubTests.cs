@@ -178,6 +178,42 @@ public class HubTests
     }
 
     [Fact]
+    public void FromTheHubsFloorAJumpReachesTheGroundBeforeTheNPCAndTheSkillStoneWhereUpUsesThem()
+    {
+        NewGame(true);
+        GameThread.Invoke(() =>
+        {
+            var keyboard = GameThread.Field<MouseKeyboardInputHandler>(InputManager.Instance.PlayerDevice, "_keyboardHandler");
+            var jump = InputManager.Instance.JumpKey.Key;
+            // From the floor at x, a jump with the direction held while the player is short of x
+            // toX, then the landing and up
+            void JumpOnto(int x, int toX, int groundY)
+            {
+                Level.Player.Collider.Position = new Vector2(x, Room.RoomTileHeight * Room.TileSize - 24);
+                keyboard.Update(new KeyboardState(), new MouseState());
+                for (int i = 0; i < 120; i++)
+                {
+                    bool shortOf = Level.Player.Position.X < toX;
+                    keyboard.Update(i < 20 ? new KeyboardState(jump, shortOf ? Keys.D : Keys.None) : new KeyboardState(shortOf ? Keys.D : Keys.None), new MouseState());
+                    Level.Update(1 / 60f);
+                }
+                Assert.Equal(groundY, Level.Player.Collider.Bounds.Bottom);
+                Press(InputManager.Instance.UpKey.Key);
+                Level.Update(1 / 60f);
+            }
+            JumpOnto(Room.HubNPCX - 8, Room.HubNPCX + 8, 208);
+            Assert.True(DialogManager.Instance.IsOpen);
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
+            JumpOnto(Room.HubSkillStoneX + 16, 0, 192);
+            Assert.Equal(StaticTextType.Skilltree, HubManager.Instance.Screen);
+            HubManager.Instance.Close();
+            return 0;
+        });
+        BackToTitle();
+    }
+
+    [Fact]
     public void AStelaReadThroughIsFoundAndThenShownAsFound()
     {
         NewGame(true);

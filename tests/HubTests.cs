@@ -185,6 +185,7 @@ public class HubTests
         {
             var keyboard = GameThread.Field<MouseKeyboardInputHandler>(InputManager.Instance.PlayerDevice, "_keyboardHandler");
             var jump = InputManager.Instance.JumpKey.Key;
+            keyboard.UpdateMapping();
             // From the floor at x, a jump with the direction held while the player is short of x
             // toX, then the landing and up
             void JumpOnto(int x, int toX, int groundY)

@@ -202,6 +202,9 @@ public class UITests
                 keyboard.Update(new KeyboardState(key), overStats);
                 Render(batch => ui.DrawHubUI(batch));
             }
+            keyboard.UpdateMapping();
+            while (DialogManager.Instance.IsOpen)
+                DialogManager.Instance.Proceed();
             HubManager.Instance.Open(StaticTextType.Computer);
             // Moved over the fourth row, the pointer selects it; resting there, W moves up a row and
             // Space opens the page selected

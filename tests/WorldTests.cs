@@ -66,7 +66,9 @@ public class WorldTests
         GameThread.NewGame();
         GameThread.Invoke(() =>
         {
-            // A new run starts before world 1 (tutorial or hub): on to the first level
+            // A new run starts before world 1 (tutorial or hub), whatever run another test stored: on
+            // to the first level
+            GameStates.Instance.SetNewGame(false);
             GameStates.Instance.ToNextLevel(false);
             Level.EnterLevel();
             var generator = MapGenerator.Instance;
@@ -87,14 +89,15 @@ public class WorldTests
                 }
             Assert.True(new Rectangle(0, 0, 336, 240).Contains(Level.Player.Collider.Bounds));
 
-            // Out through a door, in at the matching door of the next room, whose doors close
+            // Out through a door, in at the matching door of the next room, whose doors close (a
+            // challenge's when it is accepted)
             var side = Array.Find(Sides, s => (Level.CurrentRoom.DoorType & s.Door) != 0);
             int x0 = Level.RoomX, y0 = Level.RoomY;
             Level.Player.Collider.Position = Level.CurrentRoom.GetEntryPosition(side.Door) + new Vector2(side.Dx, side.Dy) * 400f;
             Level.Update(0.016f);
             Assert.Equal((x0 + side.Dx, y0 + side.Dy), (Level.RoomX, Level.RoomY));
             Assert.True(Vector2.Distance(Level.CurrentRoom.GetEntryPosition(side.Back), Level.Player.Position) < Room.TileSize);
-            Assert.Equal(!Level.CurrentRoom.IsRoomCleared, Level.CurrentRoom.IsLocked);
+            Assert.Equal(!Level.CurrentRoom.IsRoomCleared && Level.CurrentRoom.Type != RoomType.Challenge, Level.CurrentRoom.IsLocked);
             Assert.Equal(RoomState.Visited, Level.Map[Level.RoomX, Level.RoomY].State & RoomState.Visited);
             Level.CurrentRoom.ClearRoom();
             GameThread.Game.RequestScreen(ScreenType.Title);

@@ -965,20 +965,14 @@ namespace ScourgeBringer
 							return;
 					}
 
+					// Taken and counted once; a boss not yet exploded keeps at least 1 HP.
 					uint dmgVar = (uint)dmg;
 					GameStates.Instance.DealDamage(dmgVar);
-					if (!_hasExploded)
+					_hp -= dmg;
+					if (!_hasExploded && _hp <= 0)
 					{
-						_hp -= dmg;
-						if (_hp <= 0)
-						{
-							_hp = 1;
-						}
-						else
-							damage = 0.0f;
+						_hp = 1;
 					}
-					_hp -= (int)damage;
-					GameStates.Instance.DealDamage((uint)damage);
 				}
 			}
 

@@ -102,6 +102,22 @@ public class BossTests : System.IDisposable
     }
 
     [Fact]
+    public void AnExplosionTakesItsDamageOnceAndLeavesTheBossOneHP()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            var boss = Fight();
+            float dealt = GameThread.Field<float>(GameStates.Instance, "_currentDamageDealt");
+            // Its explosion resistance takes a quarter: 10000 damage
+            boss.HitByBullet(4 * 10000f, 0f, 0f, Vector2.UnitX, true, false, 0f, 6);
+            Assert.Equal((1f, 10000f), (boss.Life, GameThread.Field<float>(GameStates.Instance, "_currentDamageDealt") - dealt));
+            Assert.True(boss.IsAlive);
+            return 0;
+        });
+    }
+
+    [Fact]
     public void ABeatenBossOpensThePortalToTheNextLevelWhoseWorldMusicPlaysAndIsRecorded()
     {
         GameThread.EnsureLoaded();

@@ -202,8 +202,8 @@ namespace ScourgeBringer {
         _touchParticle = eventRamp;
 
         _rampSound = (eventRamp & 2) != 0;
-        eventRamp >>= 2;
-        fireRateSoundId = eventRamp & 3;
+        // Bits 2-3 of byte 0, read from flags since eventRamp was masked, pick the maintain time.
+        fireRateSoundId = (flags >> 2) & 3;
         float firingTime;
         switch (fireRateSoundId) {
           case 0: firingTime = 50f; break;

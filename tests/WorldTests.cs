@@ -182,6 +182,23 @@ public class WorldTests
     }
 
     [Fact]
+    public void ATrapsMaintainTimeComesFromBitsTwoAndThreeOfItsLayoutByte()
+    {
+        GameThread.EnsureLoaded();
+        GameThread.Invoke(() =>
+        {
+            // Second word: byte 0 with bits 2-3 at 1 (half a second), no idle or charge particle
+            var data = new MemoryStream(); var w = new BinaryWriter(data);
+            w.Write(0); w.Write(0x00ffff04); w.Write(new byte[64]);
+            data.Position = 0;
+            var trap = new SpecialTileProperties();
+            trap.Load(new BinaryReader(data));
+            Assert.Equal(0.5f, GameThread.Field<float>(trap, "_weaponMaintainTime"));
+            return 0;
+        });
+    }
+
+    [Fact]
     public void MinibossTracerClearsTheMarksOfThePlayersRoomOnTheMap()
     {
         GameThread.EnsureLoaded();

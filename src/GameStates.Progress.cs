@@ -94,7 +94,7 @@ namespace ScourgeBringer {
             // The run's cursed altar stands on one stage after the first
             this._cursedUpgradeTileset = 1 + Randomizer.Instance.Main.Next(23);
             this._generatedMiniBoss = new bool[4];
-            this._currentGameTime = this._currentPausedGameTime = 0;
+            this._currentGameTime = this._currentPausedGameTime = this._totalPausedGameTime = 0;
             this._currentStatsJudges = this._currentStatsMoney = this._currentStatsSkillPoints = this._currentStatsTotalRooms = 0;
             this._hasUsedHPItem = this._hasUsedUpgrade = this._hasBeenHitBoss = false;
             this.ResetUnsettling();

@@ -61,6 +61,11 @@ namespace ScourgeBringer {
         private int _currentTileset = 0;
         private float _currentGameTime = 0.0f;
         private float _currentPausedGameTime = 0.0f;
+        /// <summary>
+        /// The paused spans taken off the game time given to UpdateTime since the run started
+        /// </summary>
+        [ProtoBuf.ProtoIgnore]
+        private float _totalPausedGameTime = 0.0f;
         private float _currentTilesetTime = 0.0f;
         private bool _isPostGame = false;
         /// <summary>
@@ -1045,10 +1050,11 @@ namespace ScourgeBringer {
         public void UpdateTime(float gameTime, bool isPaused) {
             // Time counts only when gameTime moves forward, so repeated or older values are
             // ignored. When a pause starts, its gameTime is recorded. On the first unpaused
-            // update, the span since that mark is subtracted once and the mark is cleared. Zero
-            // means "not paused", so a pause that starts at gameTime 0 is never recorded.
-            if (gameTime > this._currentGameTime) {
-                this._currentGameTime = gameTime;
+            // update, the span since that mark is taken off, for this and every later update, and
+            // the mark is cleared. Zero means "not paused", so a pause that starts at gameTime 0
+            // is never recorded.
+            if (gameTime - this._totalPausedGameTime > this._currentGameTime) {
+                this._currentGameTime = gameTime - this._totalPausedGameTime;
                 this._currentTilesetTime += GameMain.ElapsedTimeInMilliseconds;
 
                 // Paused Time Compute
@@ -1057,6 +1063,7 @@ namespace ScourgeBringer {
                         this._currentPausedGameTime = gameTime;
                 } else {
                     if (this._currentPausedGameTime != 0) {
+                        this._totalPausedGameTime += gameTime - this._currentPausedGameTime;
                         this._currentGameTime -= gameTime - this._currentPausedGameTime;
                         // Takes back the frame just added, so the tileset timer gains nothing on
                         // the resume update.

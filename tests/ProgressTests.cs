@@ -41,6 +41,16 @@ public class ProgressTests
                 if (field.GetCustomAttribute<ProtoBuf.ProtoIgnoreAttribute>() == null)
                     Assert.True(StructuralComparisons.StructuralEqualityComparer.Equals(field.GetValue(saved), field.GetValue(States)), field.Name);
             Assert.True(States.HasPersistantBlessing == false);
+            // Loading writes back what it read, not its caller's state; a save with its backup
+            // writes the main file as well
+            saved.PlayerMoney = 1;
+            saved.LoadStates(false);
+            States.LoadStates(false);
+            Assert.Equal(77, States.PlayerMoney);
+            States.PlayerMoney = 9;
+            States.SaveStates(false, true);
+            States.LoadStates(false);
+            Assert.Equal(9, States.PlayerMoney);
             return 0;
         });
     }

@@ -18,7 +18,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// A slash, dash, smash or special: it deals its damage while a weak spot is open, a smash
 		/// while smashable stuns it in its alt phase and marks it before; with no weak spot open
-		/// the hit only shakes it
+		/// the hit only shakes it. A dash, smash or pound slash hits once for its attack id.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public SmashResult HitByPlayer(PlayerAttackType attack, float damage, Vector2 hitDirection, uint attackId)
@@ -30,11 +30,29 @@ namespace ScourgeBringer
 				ShakeHit();
 				return SmashResult.ResistHit;
 			}
+			switch (attack)
+			{
+				case PlayerAttackType.Dash:
+					if (_lastDashHitId == attackId)
+						return SmashResult.NoHit;
+					_lastDashHitId = attackId;
+					break;
+				case PlayerAttackType.Smash:
+				case PlayerAttackType.SmashDash:
+					if (IsSmashOnCooldown(attackId, false))
+						return SmashResult.NoHit;
+					_lastSmashHitId = attackId;
+					break;
+				case PlayerAttackType.PoundSlash:
+					if (_lastPoundSlashHitId == attackId)
+						return SmashResult.NoHit;
+					_lastPoundSlashHitId = attackId;
+					break;
+			}
 
 			SmashResult result = SmashResult.NormalHit;
-			if ((attack == PlayerAttackType.Smash || attack == PlayerAttackType.SmashDash) && _smashable && !IsSmashOnCooldown(attackId, false))
+			if ((attack == PlayerAttackType.Smash || attack == PlayerAttackType.SmashDash) && _smashable)
 			{
-				_lastSmashHitId = attackId;
 				if (_isAltPhase)
 					Concussion();
 				else

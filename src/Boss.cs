@@ -113,7 +113,7 @@ namespace ScourgeBringer
 			_bestiaryOrder = reader.ReadInt32();
 			_bestiaryOffsetX = reader.ReadInt32();
 			_bestiaryOffsetY = reader.ReadInt32();
-			_musicStartTime = reader.ReadSingle();
+			_baseMusicStartTime = _musicStartTime = reader.ReadSingle();
 			_altTimeBeforeUIAppears = reader.ReadSingle();
 			_altMusicStartTime = reader.ReadSingle();
 			_outroSprayFrames = reader.ReadInt32();
@@ -159,7 +159,7 @@ namespace ScourgeBringer
 			_sounds = new BossSound[reader.ReadInt32()];
 			for (int i = 0; i < _sounds.Length; i++)
 				_sounds[i] = new BossSound((SoundEvent)reader.ReadUInt32(), reader.ReadString());
-			_attackTable = new BossAttackTable[reader.ReadInt32()];
+			_baseAttackTable = _attackTable = new BossAttackTable[reader.ReadInt32()];
 			for (int i = 0; i < _attackTable.Length; i++)
 				_attackTable[i].Load(reader);
 			_altAttackTable = new BossAttackTable[reader.ReadInt32()];
@@ -473,6 +473,12 @@ namespace ScourgeBringer
 
 		private BossAttackTable[] _attackTable;
 		private BossAttackTable[] _altAttackTable;
+		/// <summary>
+		/// The attack table and music start as loaded, which each fight starts from: FinishSpecial
+		/// replaces them for the rest of its fight
+		/// </summary>
+		private BossAttackTable[] _baseAttackTable;
+		private float _baseMusicStartTime;
 
 		private int[] _attackAnimationID;
 
@@ -563,6 +569,8 @@ namespace ScourgeBringer
 
 			_baseStunTime = 1.5f;
 			_altBaseStunTime = 1.0f;
+			_attackTable = _baseAttackTable;
+			_musicStartTime = _baseMusicStartTime;
 
 			_currentWarningFrame = 0;
 			_currentWarningFrameTime = 0.0f;
@@ -703,7 +711,7 @@ namespace ScourgeBringer
 		/// <summary>
 		/// Switches UI and music timing to the alt values and hides every part. Leaving the alt
 		/// phase copies the alt stun time, HP ceiling and attack table into the primary fields, so
-		/// they stay in effect from then on.
+		/// they stay in effect for the rest of the fight.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void FinishSpecial(float delayDamage)
@@ -916,8 +924,8 @@ namespace ScourgeBringer
 
 			Player player = Player.Instance;
 
-			// Damage and push apply only while the laser cooldown is at or below 0. Every hit that
-			// gets past the early returns restarts it at 0.1 s at the end.
+			// Damage and push apply only while the laser cooldown is at or below 0. A hit that gets
+			// past the early returns with the cooldown run out starts it again at 0.1 s at the end.
 			if (_currentLaserHitCooldown <= 0.0f)
 			{
 				if (!isExplosion)
@@ -1026,7 +1034,8 @@ namespace ScourgeBringer
 			// can match it.
 			_lastSmashHitId = fireID;
 
-			_currentLaserHitCooldown = 0.1f;
+			if (_currentLaserHitCooldown <= 0.0f)
+				_currentLaserHitCooldown = 0.1f;
 
 			if (_hp <= 0)
 				TakeDamage(0.0f, hitDirection);

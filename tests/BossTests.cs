@@ -87,16 +87,27 @@ public class BossTests : System.IDisposable
         GameThread.EnsureLoaded();
         GameThread.Invoke(() =>
         {
-            var boss = Fight();
-            // The alt attack table's threshold: half its life
-            float above = boss.Life - boss.InitialLife / 2 - 1;
-            Assert.Equal(SmashResult.NormalHit, boss.HitByPlayer(PlayerAttackType.Slash, above, Vector2.UnitX, 1));
-            Assert.Equal(boss.InitialLife / 2 + 1, boss.Life);
-            Level.Update(Frame);
-            Assert.False(boss.IsAltPhase);
-            boss.HitByPlayer(PlayerAttackType.Slash, 2, Vector2.UnitX, 2);
-            Level.Update(Frame);
-            Assert.True(boss.IsAltPhase);
+            // The second fight the same as the first, though a special ended the first's alt phase
+            for (int fight = 0; fight < 2; fight++)
+            {
+                var boss = Fight();
+                // A dash hits once, whatever the frames it goes through the boss
+                float life = boss.Life;
+                boss.HitByPlayer(PlayerAttackType.Dash, 1, Vector2.UnitX, 10);
+                Assert.Equal(SmashResult.NoHit, boss.HitByPlayer(PlayerAttackType.Dash, 1, Vector2.UnitX, 10));
+                Assert.Equal(life - 1, boss.Life);
+                // The alt attack table's threshold: half its life
+                float above = boss.Life - boss.InitialLife / 2 - 1;
+                Assert.Equal(SmashResult.NormalHit, boss.HitByPlayer(PlayerAttackType.Slash, above, Vector2.UnitX, 1));
+                Assert.Equal(boss.InitialLife / 2 + 1, boss.Life);
+                Level.Update(Frame);
+                Assert.False(boss.IsAltPhase);
+                boss.HitByPlayer(PlayerAttackType.Slash, 2, Vector2.UnitX, 2);
+                Level.Update(Frame);
+                Assert.True(boss.IsAltPhase);
+                boss.PrepareSpecial();
+                boss.FinishSpecial(0);
+            }
             return 0;
         });
     }
@@ -164,6 +175,19 @@ public class BossTests : System.IDisposable
             float life = boss.Life;
             BulletPatternsFactory.Instance.Create(BulletPatternsFactory.FirstWeaponId, default(HitSource)).Fire(boss.Position - new Vector2(30, 0), 0);
             Assert.True(Run(() => boss.Life < life));
+            // Hits less than its 0.1 s cooldown apart: the cooldown runs from the hit that dealt damage
+            void Hit(uint id) => boss.HitByBullet(10f, 0f, 0f, Vector2.UnitX, false, false, 0f, id);
+            void Frames(int count) { for (int i = 0; i < count; i++) boss.Update(Frame, Level.Player, room); }
+            Frames(7);
+            life = boss.Life;
+            Hit(100);
+            Assert.True(boss.Life < life);
+            Frames(3);
+            Hit(101);
+            life = boss.Life;
+            Frames(4);
+            Hit(102);
+            Assert.True(boss.Life < life);
             room.InitReinforcementsWave(0, Level.Player.Position);
             Assert.True(Run(() => room.Enemies.Count > 1));
             boss.HitByPlayer(PlayerAttackType.Slash, boss.Life, Vector2.UnitX, 5);

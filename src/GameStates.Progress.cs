@@ -83,10 +83,10 @@ namespace ScourgeBringer {
         /// The run's own values start over for a new run; progress, skills and skill points stay
         /// </summary>
         private void ResetRun() {
-            this._playerMaxHP = this._playerHP = DataManager.ComputeMaxHP(0);
+            this._playerMaxHP = this._playerHP = DataManager.ComputeMaxHP(this.HasDyingHard ? 2 : 0);
             this._playerShield = this._playerMaxShield = this._playerAmmo = 0;
             this._playerMoney = this._playerPendingMoney = this._playerPendingSkillPoints = this._playerHighCombo = this._playerLowCombo = 0;
-            this._playerFury = this._playerSpecialProgress = this._gambleChance = 0;
+            this._playerFury = this._playerSpecialProgress = this._gambleChance = this._playerSpecialSlash = 0;
             this._playerWeapon = DropWeaponType.Uninitialized;
             this._playerWeaponMod1 = this._playerWeaponMod2 = this._playerWeaponMod3 = PlayerWeaponMod.None;
             this._playerMaxAmmoBonus = this._playerReloadBonus = this._playerSwordDmgBonus = this._playerDroneDmgBonus = this._playerStunDmgBonus = this._playerSpecialCooldownBonus = 0;

@@ -116,6 +116,9 @@ public class ProgressTests
         GameThread.Invoke(() =>
         {
             States.WipeSave();
+            // A skill stays from run to run, a drop's super slashes don't
+            States.GiveSkill(SkillType.DyingHard);
+            States.PlayerSpecialSlash = 5;
             EnterMainMenu();
             TitleScreenManager.Instance.InputSelect(false);
             Assert.False(TitleScreenManager.Instance.ResquestNewGame);
@@ -125,7 +128,8 @@ public class ProgressTests
             Assert.True(TitleScreenManager.Instance.ResquestNewGame);
             TitleScreenManager.Instance.Reset();
             UserPreferences.Instance.ReplayIntro = ReplayIntroType.Once;
-            Assert.Equal((-1, DataManager.ComputeMaxHP(0)), (States.Tileset, States.PlayerHP));
+            Assert.Equal((-1, DataManager.ComputeMaxHP(2), DataManager.ComputeMaxHP(2), 0), (States.Tileset, States.PlayerHP, States.PlayerMaxHP, States.PlayerSpecialSlash));
+            States.WipeSave();
             return 0;
         });
     }

@@ -816,7 +816,7 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void ShakeHit()
 		{
-			_currentShakeHitTime = 0.65f;
+			_currentShakeHitTime = _shakeHitTime;
 		}
 
 		/// <summary>
@@ -1035,7 +1035,7 @@ namespace ScourgeBringer
 			_lastSmashHitId = fireID;
 
 			if (_currentLaserHitCooldown <= 0.0f)
-				_currentLaserHitCooldown = 0.1f;
+				_currentLaserHitCooldown = _laserHitCooldown;
 
 			if (_hp <= 0)
 				TakeDamage(0.0f, hitDirection);
@@ -1050,9 +1050,9 @@ namespace ScourgeBringer
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		public void Blink()
 		{
-			_currentTimeBeforeNextBlink = 0.4f - 0.1f;
+			_currentTimeBeforeNextBlink = _timeBeforeNextBlink - _hitBlinkFrameTime;
 			_currentHitBlinkFrameTime = 0;
-			_currentHitBlinkTime = 0.2f - 0.1f;
+			_currentHitBlinkTime = _hitBlinkTime - _hitBlinkFrameTime;
 			_currentHitBlinkFrame = 0;
 		}
 

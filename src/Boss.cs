@@ -941,7 +941,7 @@ namespace ScourgeBringer
 					{
 						int extremeTorqueDamage = (int)_extrmeTorqueProgress;
 						_hp -= extremeTorqueDamage;
-						GameStates.Instance.DealDamage((uint)extremeTorqueDamage);
+						GameStates.Instance.DealDamage(extremeTorqueDamage);
 						_extrmeTorqueProgress = _extrmeTorqueProgress - extremeTorqueDamage;
 						if ((int)_extrmeTorqueProgress == 0)
 							_extrmeTorqueProgress = 0;
@@ -974,8 +974,7 @@ namespace ScourgeBringer
 					}
 
 					// Taken and counted once; a boss not yet exploded keeps at least 1 HP.
-					uint dmgVar = (uint)dmg;
-					GameStates.Instance.DealDamage(dmgVar);
+					GameStates.Instance.DealDamage(dmg);
 					_hp -= dmg;
 					if (!_hasExploded && _hp <= 0)
 					{
@@ -990,7 +989,7 @@ namespace ScourgeBringer
 				{
 					// Recoil turns the boss by the sign of the player's Y, scaled by damage and
 					// frame time. C# % keeps the sign, so the result stays within (-2π, 2π).
-					_rotation = (_rotation + recoil * (float)Math.Sign(player.Position.Y) * damage * DeltaTime) % MathHelper.TwoPi;
+					_rotation = (_rotation + recoil * Math.Sign(player.Position.Y) * damage * DeltaTime) % MathHelper.TwoPi;
 					if (!_smashable)
 					{
 						// The push time added by one hit is capped at 0.8 × DeltaTime, and the
@@ -1011,7 +1010,7 @@ namespace ScourgeBringer
 				}
 				else
 				{
-					_rotation = (_rotation + 0.075f * (float)Math.Sign(player.Position.Y)) % MathHelper.TwoPi;
+					_rotation = (_rotation + 0.075f * Math.Sign(player.Position.Y)) % MathHelper.TwoPi;
 					if (!_smashable)
 					{
 						if (isExplosion)

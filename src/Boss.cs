@@ -313,14 +313,14 @@ namespace ScourgeBringer
 			// _weakSpotColliders is.
 			if (_weakSpotColliders != null)
 			{
-				List<BossCollider> particle = new List<BossCollider>();
+				List<BossCollider> colliders = new List<BossCollider>();
 				for (i = 0; i < _weakSpotColliders.Length; i++)
 					if (_weakSpotColliders[i].Name != null)
-						particle.Add(_weakSpotColliders[i]);
+						colliders.Add(_weakSpotColliders[i]);
 				for (i = 0; i < _attackColliders.Length; i++)
 					if (_attackColliders[i].Name != null)
-						particle.Add(_attackColliders[i]);
-				_collidersById = particle.ToArray();
+						colliders.Add(_attackColliders[i]);
+				_collidersById = colliders.ToArray();
 			}
 
 			_colliderSequences = new BossSequence[_animations.Length][];
@@ -995,13 +995,13 @@ namespace ScourgeBringer
 						// The push time added by one hit is capped at 0.8 × DeltaTime, and the
 						// running total at 0.3 s. Example: recoilTime 0.02 and damage 5 at
 						// DeltaTime 1/60 add min(0.1, 0.0133) = 0.0133.
-						float dmg = recoilTime * damage;
-						float dmg8 = 0.8f * DeltaTime;
+						float pushTime = recoilTime * damage;
+						float maxPushTime = 0.8f * DeltaTime;
 
-						if (dmg > dmg8)
-							dmg = dmg8;
+						if (pushTime > maxPushTime)
+							pushTime = maxPushTime;
 
-						_currentForcedHitDirectionTime += dmg;
+						_currentForcedHitDirectionTime += pushTime;
 						if (_currentForcedHitDirectionTime > 0.3f)
 						{
 							_currentForcedHitDirectionTime = 0.3f;

@@ -25,8 +25,7 @@ namespace ScourgeBringer {
 		}
 	}
 	/// <summary>
-	/// This is a ring buffer of 10 slots, and _startSlash indexes the oldest live slash. Every
-	/// literal 10 here must match _maxSlashes.
+	/// This is a ring buffer of _maxSlashes slots, and _startSlash indexes the oldest live slash.
 	/// </summary>
 	internal sealed class SlashPool {
 		private const int _maxSlashes = 10;
@@ -34,7 +33,7 @@ namespace ScourgeBringer {
 		private int _activeSlashes;
 		private int _startSlash;
 		public SlashPool() {
-			_slashes = new Slash[10];
+			_slashes = new Slash[_maxSlashes];
 		}
 		public int Count {
 			get {
@@ -49,23 +48,23 @@ namespace ScourgeBringer {
 			Slash slash;
 			// When the pool is full, the oldest slash is overwritten and the head advances, so
 			// Count stays at 10.
-			if (_activeSlashes >= 10) {
+			if (_activeSlashes >= _maxSlashes) {
 				slash = _slashes[_startSlash];
-				_startSlash = (_startSlash + 1) % 10;
+				_startSlash = (_startSlash + 1) % _maxSlashes;
 			} else {
 				// Slots are created on first use and kept after Clear or expiry, so refilling
 				// allocates nothing.
-				if (_slashes[(_startSlash + _activeSlashes) % 10] == null) {
-					_slashes[(_startSlash + _activeSlashes) % 10] = new Slash();
+				if (_slashes[(_startSlash + _activeSlashes) % _maxSlashes] == null) {
+					_slashes[(_startSlash + _activeSlashes) % _maxSlashes] = new Slash();
 				}
-				slash = _slashes[(_startSlash + _activeSlashes) % 10];
+				slash = _slashes[(_startSlash + _activeSlashes) % _maxSlashes];
 				_activeSlashes += 1;
 			}
 			slash.Init(rotation, model);
 		}
 		public void Update(float gameTime) {
 			for (var i = 0; i < _activeSlashes; i += 1) {
-				var slash = _slashes[(_startSlash + i) % 10];
+				var slash = _slashes[(_startSlash + i) % _maxSlashes];
 				slash.CurrentFrameTime -= gameTime;
 				if (slash.CurrentFrameTime <= 0) {
 					slash.CurrentFrame += 1;
@@ -73,7 +72,7 @@ namespace ScourgeBringer {
 					// i steps back so the following slash is not skipped.
 					if (slash.CurrentFrame >= 7) {
 						_activeSlashes -= 1;
-						_startSlash = (_startSlash + 1) % 10;
+						_startSlash = (_startSlash + 1) % _maxSlashes;
 						i -= 1;
 					} else {
 						// The frame time is added rather than assigned, which carries the
@@ -85,7 +84,7 @@ namespace ScourgeBringer {
 		}
 		public void Draw(SpriteBatch spriteBatch, Vector2 position, Vector2 scenePosition) {
 			for (var i = 0; i < _activeSlashes; i += 1) {
-				var slash = _slashes[(_startSlash + i) % 10];
+				var slash = _slashes[(_startSlash + i) % _maxSlashes];
 				// Sheet cells are 32x32, with the frame as the column and the model's TextureId as
 				// the row. Rotation is about the cell centre (16, 16).
 				Reflection.Slash.DrawCentered(spriteBatch, position - scenePosition, new Rectangle(slash.CurrentFrame * 32, slash.Model.TextureId * 32, 32, 32), Color.White, slash.Rotation, new Vector2(16, 16), slash.Orientation, 0);

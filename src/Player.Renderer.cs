@@ -30,12 +30,11 @@ namespace ScourgeBringer {
 			if (this.IsInvulnerable && _invulnerabilityBlink) {
 				return;
 			}
-			// Drawing continues until the timer drops past -0.16. The radius is 64 * t / 0.32, so
-			// t = 0.16 gives 32. These 0.16 literals repeat _bubbleParticleTime and must change
-			// with it.
-			if (_currentBubbleParticleTime > -0.16f) {
+			// Drawing continues until the timer drops past -_bubbleParticleTime. The radius is
+			// 64 * t / (2 * _bubbleParticleTime), so t = _bubbleParticleTime gives 32.
+			if (_currentBubbleParticleTime > -_bubbleParticleTime) {
 				// Drawn before because of sizes
-				var totalPart = 0.16f * 2;
+				var totalPart = _bubbleParticleTime * 2;
 				var currParticlePath = _currentBubbleParticleTime / totalPart;
 				var size = 64 * currParticlePath;
 				spriteBatch.DrawFilledCircleLight(this.Collider.Position - new Vector2(0, -9) - scenePosition, size, Color.White);

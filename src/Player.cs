@@ -75,7 +75,7 @@ namespace ScourgeBringer {
 
 
 		/// <summary>
-		/// The renderer repeats 0.16 as a literal for the bubble circle, so change both together.
+		/// The renderer sizes the bubble circle from this time.
 		/// </summary>
 		private const float _bubbleParticleTime = .16f;
 		private float _currentBubbleParticleTime;

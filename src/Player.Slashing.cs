@@ -155,7 +155,7 @@ namespace ScourgeBringer {
 				_slashAimAssistLockedEnemy = null;
 				return aim;
 			}
-			this.TryUnlockEnemy();
+			this.TryLockEnemy();
 			var toBest = _slashAimAssistBestEnemy.HitCollider.Position - this.Position;
 			return toBest == Vector2.Zero ? aim : Vector2.Normalize(toBest);
 		}

@@ -13,7 +13,7 @@ namespace ScourgeBringer {
 		/// <summary>
 		/// A lock is overwritten only when a new best exists. A null best keeps the previous lock.
 		/// </summary>
-		private void TryUnlockEnemy() {
+		private void TryLockEnemy() {
 			if (_slashAimAssistBestEnemy != null) {
 				_slashAimAssistLockedEnemy = _slashAimAssistBestEnemy;
 			}

@@ -49,7 +49,6 @@ enum UpgradeType : ulong {
     InstantUpgrade = 4398046511104,
     DoubleEdge = 8796093022208,
     BloodBullet = 17592186044416,
-    /// <summary>
     UpgradeJuggler = 1UL << 45,
     PotatoTransfusion = 1UL << 46,
     GreedyAltar = 1UL << 47,
@@ -57,6 +56,7 @@ enum UpgradeType : ulong {
     Blessing = 1UL << 49,
     PermaSkillBranch = 1UL << 50,
     Accursed = 1UL << 51,
+    /// <summary>
     /// Count is 1&lt;&lt;52, one bit past Accursed at 1&lt;&lt;51, so Count - 1 masks all 52
     /// upgrades. A new upgrade goes before it, and Count moves up one bit.
     /// </summary>

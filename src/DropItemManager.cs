@@ -108,7 +108,7 @@ namespace ScourgeBringer
 					break;
 				case DropItemType.ComputerLog:
 					// The first expedition log not found yet
-					for (int log = 0; log < 15; log++)
+					for (int log = 0; log < HubManager.LogCount; log++)
 						if (!states.Logs.HasFlag((LogEntry)(1u << log)))
 						{
 							states.GiveLog((LogEntry)(1u << log));

@@ -33,7 +33,7 @@ namespace ScourgeBringer {
 			else if (entrance == DoorType.South) {
 				// Bottom entrances snap X up to the next multiple of 16. For example, 35 % 16 = 3,
 				// so X moves 13 to 48.
-				var x = 16 - (int) position.X % 16;
+				var x = Room.TileSize - (int) position.X % Room.TileSize;
 				position.X += x;
 				this.Collider.MoveX(position.X - this.Collider.Position.X);
 				this.Collider.MoveY(position.Y - this.Collider.Position.Y);
@@ -41,7 +41,7 @@ namespace ScourgeBringer {
 			else if (entrance == DoorType.North) {
 				// Top entrances snap X to the middle of its 16 px column. For example, 35 % 16 - 8
 				// = -5, so X becomes 40.
-				var x = (int)position.X % 16 - 8;
+				var x = (int)position.X % Room.TileSize - Room.TileSize / 2;
 				position.X -= x;
 				this.Collider.MoveX(position.X - this.Collider.Position.X);
 				this.Collider.MoveY(position.Y - this.Collider.Position.Y);

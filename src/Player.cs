@@ -322,10 +322,7 @@ namespace ScourgeBringer {
 		#endregion
 
 		#region Smash Resist
-		/// <summary>
-		/// 0.25f * 1f is simply 0.25 s.
-		/// </summary>
-		private const float _smashResistTime = 0.25f * 1f;
+		private const float _smashResistTime = 0.25f;
 		private const float _smashResistForce = 350;
 		private float _currentSmashResistTime;
 		#endregion

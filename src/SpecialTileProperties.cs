@@ -137,14 +137,14 @@ namespace ScourgeBringer {
       // bytes are particle ids and there is no weapon.
       flags = reader.ReadInt32();
       int eventRamp = flags & 0xff;
-      int idleSoundId = (flags >> 8) & 0xff;
-      int chargeSoundId = (flags >> 16) & 0xff;
-      int attackSoundId = (flags >> 24) & 0xff;
+      int idleParticleId = (flags >> 8) & 0xff;
+      int chargeParticleId = (flags >> 16) & 0xff;
+      int touchParticleId = (flags >> 24) & 0xff;
 
       if (eventRamp == 0x41 || eventRamp == 0x42) {
-        _idleParticle = idleSoundId;
-        _chargeParticle = chargeSoundId;
-        _touchParticle = attackSoundId;
+        _idleParticle = idleParticleId;
+        _chargeParticle = chargeParticleId;
+        _touchParticle = touchParticleId;
         _weaponId = -1;
 
         timing = reader.ReadInt32();
@@ -191,12 +191,12 @@ namespace ScourgeBringer {
         // turns on sound ramping.
         eventRamp &= 3;
         // 0xff means no particle. Otherwise the low 6 bits are the id.
-        if (idleSoundId != 0xff) _idleParticle = idleSoundId & 0x3f;
+        if (idleParticleId != 0xff) _idleParticle = idleParticleId & 0x3f;
         else _idleParticle = SpecialTile.NoParticleId;
-        if (chargeSoundId != 0xff) _chargeParticle = chargeSoundId & 0x3f;
+        if (chargeParticleId != 0xff) _chargeParticle = chargeParticleId & 0x3f;
         else {
           _chargeParticle = SpecialTile.NoParticleId;
-          if ((chargeSoundId & firingSoundMask) == firingSoundMask) _weaponId = chargeSoundId & 0x3f;
+          if ((chargeParticleId & firingSoundMask) == firingSoundMask) _weaponId = chargeParticleId & 0x3f;
           else _weaponId = SpecialTile.NoParticleId;
         }
         _touchParticle = eventRamp;

@@ -133,8 +133,7 @@ namespace ScourgeBringer {
         public int FrameCount {
             [MethodImpl(MethodImplOptions.NoInlining)]
             get {
-                var texture = TextureManager.Instance[TextureId, TextureType.Common];
-                return texture.Width / FrameSize;
+                return TextureManager.Instance[TextureId, TextureType.Common].Width / FrameSize;
             }
         }
 

@@ -108,7 +108,7 @@ namespace ScourgeBringer {
     public void Load(BinaryReader reader) {
       int range;
       uint weaponParams = 0;
-      int objSizeParams, firingSoundMask = 0, firingSoundId, timing;
+      int objSizeParams, firingSoundMask = 0, timing;
       // First word layout: bits 0-7 are the id, bits 8-11 the trap range, and the bits above 12
       // are touch flags.
       int flags = reader.ReadInt32();
@@ -218,7 +218,6 @@ namespace ScourgeBringer {
         timing = (int)reader.ReadUInt32();
         weaponParams = reader.ReadUInt32();
         objSizeParams = reader.ReadInt32();
-        firingSoundId = 0xff;
 
         // An id with no entry in PatternToEmitter clears _weaponId. Update then spawns dummy
         // bullets instead of firing an emitter.

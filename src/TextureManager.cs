@@ -71,7 +71,7 @@ namespace ScourgeBringer
         /// Only the outer array of 8 is allocated, matching TilesetsAndBackgroundsCount. Each inner
         /// array stays null until assigned.
         /// </summary>
-        Color[][] _roomBackgroundColors = new Color[8][];
+        Color[][] _roomBackgroundColors = new Color[TilesetsAndBackgroundsCount][];
 
         // Fx
         public const int StunEffectFrameCount = 11;

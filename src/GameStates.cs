@@ -361,7 +361,7 @@ namespace ScourgeBringer {
             // per call. Example: a total of 2000 against a play time of 5000 adds 3000, unless the
             // cap is lower.
             this._currentStatsTotalRooms++;
-            this._statsTotalTime += (double)Math.Min(Player.SPEED_RUN_TIME + 1, this._currentGameTime - this._statsTotalTime);
+            this._statsTotalTime += Math.Min(Player.SPEED_RUN_TIME + 1, this._currentGameTime - this._statsTotalTime);
         }
 
         public void SetEnding(EndingType ending) {

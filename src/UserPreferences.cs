@@ -251,8 +251,8 @@ namespace ScourgeBringer {
                 else if (value.Equals("X1")) InputManager.Instance.AssignMouse(input, MouseButton.XButton1);
                 else if (value.Equals("X2")) InputManager.Instance.AssignMouse(input, MouseButton.XButton2);
                 else {
-                  GamePadButton buttonActionType;
-                  if (System.Enum.TryParse(value, out buttonActionType)) InputManager.Instance.AssignButton(input, buttonActionType);
+                  GamePadButton button;
+                  if (System.Enum.TryParse(value, out button)) InputManager.Instance.AssignButton(input, button);
                   else {
                     Microsoft.Xna.Framework.Input.Keys keyEnum;
                     if (System.Enum.TryParse(value, out keyEnum)) InputManager.Instance.AssignKey(input, keyEnum);

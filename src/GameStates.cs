@@ -620,7 +620,7 @@ namespace ScourgeBringer {
                 this.SetAchievement(Achievement.WasteBasket);
             }
 
-            if (this._world1difficulty == 1 && this.HasBeatSixthBoss) {
+            if (this._world1difficulty == GameStates._maxWorldDifficulty && this.HasBeatSixthBoss) {
                 this.SetAchievement(Achievement.WorldPerfection);
             }
 
@@ -1986,11 +1986,11 @@ namespace ScourgeBringer {
             // Runs after the world 6 option, so when both are set every world ends at difficulty 1
             // rather than 0.
             if (this.PostGameDifficulty != PostGameOptionType.Disabled) {
-                this._world1difficulty = 1;
-                this._world2difficulty = 1;
-                this._world3difficulty = 1;
-                this._world4difficulty = 1;
-                this._world5difficulty = 1;
+                this._world1difficulty = GameStates._maxWorldDifficulty;
+                this._world2difficulty = GameStates._maxWorldDifficulty;
+                this._world3difficulty = GameStates._maxWorldDifficulty;
+                this._world4difficulty = GameStates._maxWorldDifficulty;
+                this._world5difficulty = GameStates._maxWorldDifficulty;
             }
 
             if (this.PostGameEnemy != PostGameOptionType.Disabled) {

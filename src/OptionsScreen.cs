@@ -13,9 +13,9 @@ namespace ScourgeBringer
 		Vsync,
 		Sixty,
 		SeventyFive,
-		Hundred44,
-		Hundred65,
-		TwoHundred40,
+		OneHundredFortyFour,
+		OneHundredSixtyFive,
+		TwoHundredForty,
 		Uncapped
 	}
 

@@ -21,7 +21,7 @@ public class SettingsTests
         preferences.ResolutionWidth = 1280;
         preferences.ResolutionHeight = 720;
         preferences.Fullscreen = FullscreenType.Borderless;
-        preferences.Framerate = FramerateType.Hundred44;
+        preferences.Framerate = FramerateType.OneHundredFortyFour;
         preferences.ReplayIntro = ReplayIntroType.Never;
         preferences.PixelPerfect = true;
         preferences.MusicVolume = 3;
@@ -52,7 +52,7 @@ public class SettingsTests
         preferences.Load();
 
         Assert.Equal(
-            (Language.DE, ButtonPromptsType.Nintendo, ScreenShakeSettingType.Vlambeer, false, false, true, 1280, 720, FullscreenType.Borderless, FramerateType.Hundred44, ReplayIntroType.Never, true, 3, 4),
+            (Language.DE, ButtonPromptsType.Nintendo, ScreenShakeSettingType.Vlambeer, false, false, true, 1280, 720, FullscreenType.Borderless, FramerateType.OneHundredFortyFour, ReplayIntroType.Never, true, 3, 4),
             (preferences.Language, preferences.ButtonPrompts, preferences.Screenshake, preferences.Vibration, preferences.GameoverStats, preferences.IngameTimer, preferences.ResolutionWidth, preferences.ResolutionHeight,
              preferences.Fullscreen, preferences.Framerate, preferences.ReplayIntro, preferences.PixelPerfect, preferences.MusicVolume, preferences.SfxVolume));
         Assert.Equal(

@@ -1,7 +1,7 @@
 namespace ScourgeBringer
 {
     /// <summary>
-    /// Count is 5. New texture groups go above it to keep that equal to the number of groups.
+    /// Count is 6. New texture groups go above it to keep that equal to the number of groups.
     /// </summary>
     enum TextureType
     {
